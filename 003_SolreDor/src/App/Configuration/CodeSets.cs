@@ -1,0 +1,61 @@
+namespace App.Configuration
+{
+    internal enum CodeSetOne
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4,
+        Value5 = 5,
+        Value6 = 6,
+        Value7 = 7,
+        Value8 = 8,
+        Value9 = 9,
+        Value10 = 10,
+    }
+
+    internal enum CodeSetTwo
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4,
+        Value5 = 5,
+    }
+
+    internal enum CodeSetThree
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+    }
+
+    internal enum CodeSetFour
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4,
+        Value5 = 5,
+        Value6 = 6,
+        Value7 = 7,
+        Value8 = 8,
+        Value9 = 9,
+        Value10 = 10,
+        Value11 = 11,
+        Value12 = 12,
+        Value13 = 13,
+        Value14 = 14,
+    }
+
+    internal enum CodeSetFive
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+    }
+}

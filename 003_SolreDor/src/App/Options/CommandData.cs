@@ -1,0 +1,77 @@
+/*
+ * Holds the data used to check one command: request and response byte arrays, an optional timeout,
+ * a validation kind and an optional enabled flag. These are reached through plain get/set method
+ * pairs with no checks.
+ */
+using SolreDor.Xml.Eni;
+
+namespace App.Options
+{
+    /// <summary>
+    /// Both arrays are stored and returned by reference, so a caller editing a returned array
+    /// changes this object's data. For Timeout and Enabled, null means unset, which is distinct
+    /// from 0 or false.
+    /// </summary>
+    internal class CommandData
+    {
+        public byte[] get_RequestBytes()
+        {
+            return this.requestBytes;
+        }
+
+        public void set_RequestBytes(byte[] value)
+        {
+            this.requestBytes = value;
+        }
+
+        public byte[] get_ResponseBytes()
+        {
+            return this.responseBytes;
+        }
+
+        public void set_ResponseBytes(byte[] value)
+        {
+            this.responseBytes = value;
+        }
+
+        public uint? get_Timeout()
+        {
+            return this.timeout;
+        }
+
+        public void set_Timeout(uint? value)
+        {
+            this.timeout = value;
+        }
+
+        public SyvoLioValidateType get_ValidateType()
+        {
+            return this.validateType;
+        }
+
+        public void set_ValidateType(SyvoLioValidateType value)
+        {
+            this.validateType = value;
+        }
+
+        public bool? get_Enabled()
+        {
+            return this.enabled;
+        }
+
+        public void set_Enabled(bool? value)
+        {
+            this.enabled = value;
+        }
+
+        private byte[] requestBytes;
+
+        private byte[] responseBytes;
+
+        private uint? timeout;
+
+        private SyvoLioValidateType validateType;
+
+        private bool? enabled;
+    }
+}

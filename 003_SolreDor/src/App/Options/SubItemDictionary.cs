@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Xml.Schema;
+
+namespace App.Options
+{
+    class SubItemDictionary :
+        SortedDictionary<uint, SubItem2>
+    {
+    }
+}

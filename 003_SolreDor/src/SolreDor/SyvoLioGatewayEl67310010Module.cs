@@ -1,0 +1,11 @@
+namespace SolreDor
+{
+  public class SyvoLioGatewayEl67310010Module : SyvoLioGatewayEl6731BaseModule
+  {
+    public SyvoLioGatewayEl67310010Module(SyvoLioGatewayEl67310010 gateway)
+      : base(gateway)
+    {
+      Name = DraneZa.Module;
+    }
+  }
+}
