@@ -4,6 +4,7 @@ using System.Linq;
 using App.Configuration;
 using App.Layout;
 using App.Options;
+using SlaveInfo = App.Options.SlaveInfo;
 using App.Strings;
 using SolreDor;
 

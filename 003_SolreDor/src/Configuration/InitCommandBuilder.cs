@@ -4,9 +4,10 @@ using System.Linq;
 using App.Configuration;
 using App.Layout;
 using App.Options;
+using SlaveInfo = App.Options.SlaveInfo;
 using App.Strings;
 using EniExport;
-using F;
+using Slaves;
 
 namespace Configuration
 {

@@ -8,7 +8,7 @@ using App.Options;
 using App.Strings;
 using Configuration;
 using DraneZa;
-using F;
+using Slaves;
 
 namespace SolreDor
 {

@@ -8,7 +8,7 @@ using App.Options;
 using App.Strings;
 using Configuration;
 using SyvoLioInitDefinitions;
-using F;
+using Slaves;
 
 namespace SolreDor
 {

@@ -9,8 +9,6 @@ using System.Xml;
 using SolreDor.Xml;
 using SolreDor.Xml.Esi;
 using DraneZa.Logger;
-using CommonTypes;
-using Helpers;
 using App.Configuration;
 using App.Layout;
 using App.Options;

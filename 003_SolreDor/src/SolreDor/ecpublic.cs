@@ -463,6 +463,7 @@ namespace SolreDor
             ESafeop = 1,
             EOp = 2,
         }
+#if ECPUBLIC_ENUM_COPIES // the same enum stands in SolreDor/Xml/Esi/EcEsiPdoEntrySwapDataType.cs, which the build uses
         public enum EcEsiPdoEntrySwapDataType
         {
             ENoSwap = 0,
@@ -470,6 +471,7 @@ namespace SolreDor
             ESwapHwLw = 2,
             ESwapBoth = 3,
         }
+#endif
         public enum EcEsiPdoType
         {
             EInput = 0,
@@ -500,6 +502,7 @@ namespace SolreDor
             EBackplane = 3,
             EHotConnect = 4,
         }
+#if ECPUBLIC_ENUM_COPIES // the same enum stands in SolreDor/Xml/Esi/EcEsiSafetyPdoType.cs, which the build uses
         public enum EcEsiSafetyPdoType
         {
             EFSoeNone = 0,
@@ -508,6 +511,7 @@ namespace SolreDor
             EFSoeMaster = 3,
             EFSoeMultipleMaster = 4,
         }
+#endif
         public enum EcEsiSyncManagerType
         {
             EUndefined = 0,

@@ -132,7 +132,7 @@ namespace Configuration {
       
       global::App.Options.SlaveInfo slaveInfo = base.A().daz();
       
-      List<global::F.CyclicTaskInfo> syncManagers = slaveInfo.aB();
+      List<global::Slaves.CyclicTaskInfo> syncManagers = slaveInfo.aB();
       int outIndex = global::App.Options.IDirectional.A(syncManagers, global::App.Options.LogLevel.Debug);
       if (outIndex == -1) {
         app.Notify(global::SolreDor.SolreDorCode.EErrNoMailboxOutSyncMgrConfigured, new object[]{

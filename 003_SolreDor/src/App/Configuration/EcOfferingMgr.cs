@@ -139,6 +139,26 @@ namespace App.Configuration
             return 0;
         }
 
+        public virtual bool Run()
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual List<LayoutEntry> CollectEntries(SortOrder order)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual uint CodeSize()
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual uint DataSize()
+        {
+            throw new NotImplementedException();
+        }
+
         public List<CategoryEntry> GetSlotsForLevel(uint level)
         {
             // Gives an empty list when no record has an equal level.

@@ -1,4 +1,5 @@
 using App.Configuration;
+using SlaveInfo = App.Configuration.SlaveInfo;
 using App.Options;
 using EniExport;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using App.Configuration;
+using SlaveInfo = App.Configuration.SlaveInfo;
 using App.Options;
 using Configuration;
 using EniExport;

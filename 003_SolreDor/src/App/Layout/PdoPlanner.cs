@@ -17,7 +17,7 @@ namespace App.Layout
     /// <summary>
     /// PDO を割り当てた周期タスクリスト。
     /// </summary>
-    public List<global::F.CyclicTaskInfo> SlotAssignments { get; set; }
+    public List<global::Slaves.CyclicTaskInfo> SlotAssignments { get; set; }
     /// <summary>
     /// 全 PDO リスト。
     /// </summary>
@@ -38,7 +38,7 @@ namespace App.Layout
     public PdoPlanner(LayoutItem project)
     {
       this.Project = project;
-      this.SlotAssignments = new List<global::F.CyclicTaskInfo>();
+      this.SlotAssignments = new List<global::Slaves.CyclicTaskInfo>();
       this.InputSlots = new List<OffsetPair>();
       this.OutputSlots = new List<OffsetPair>();
       this.Pdos = new List<Pdo2>();
@@ -58,7 +58,7 @@ namespace App.Layout
     {
       uint index = 0u;
       this.SlotAssignments.Clear();
-      foreach(global::F.CyclicTaskInfo task in this.Project.Info.CyclicTasks) {
+      foreach(global::Slaves.CyclicTaskInfo task in this.Project.Info.CyclicTasks) {
         if(task.Direction == LogLevel.Fatal || task.Direction == LogLevel.Warning) {
           this.SlotAssignments.Add(task);
           task.SyncManagerIndex = index;

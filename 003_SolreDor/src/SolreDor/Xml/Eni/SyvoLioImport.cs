@@ -9,6 +9,7 @@ using App.Strings;
 using Configuration;
 using SyvoLioInitDefinitions;
 using EniExport;
+using SlaveInfo = EniExport.SlaveInfo;
 
 namespace SolreDor.Xml.Eni
 {

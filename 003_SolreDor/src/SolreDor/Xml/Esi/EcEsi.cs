@@ -8,9 +8,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.XPath;
 using App.Strings;
-using DraneZa.Storage;
-using DraneZa.Storage.Configuration;
-using DraneZa.StorageInfos;
 using EniExport;
 #if DOTNET40
 using System.Runtime.InteropServices;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Xml.XPath;
-using SolreDor.Xml.Esi.Localization;
 using DraneZa;
-using SolreDor.Xml.Esi.Localization.Text;
 
 namespace SolreDor.Xml.Esi
 {

@@ -1,6 +1,5 @@
 using System.Xml;
 using System.Xml.XPath;
-using SolreDor.Xml.Esi.Localization;
 using DraneZa;
 
 namespace SolreDor.Xml.Esi

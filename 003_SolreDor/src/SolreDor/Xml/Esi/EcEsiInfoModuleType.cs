@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
-using SolreDor.Xml.Esi.Localization;
-using SolreDor.Xml.Esi.Localization.Text;
 using DraneZa;
 
 namespace SolreDor.Xml.Esi

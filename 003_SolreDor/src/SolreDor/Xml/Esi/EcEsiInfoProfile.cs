@@ -5,7 +5,7 @@ namespace SolreDor.Xml.Esi
     using System.Xml;
     using System.Xml.XPath;
 
-    using EcCache;
+    using static SolreDor.Xml.Esi.EcCache;
 
     /// <summary>
     /// This object models the properties of the element "Profile" of an ESI.

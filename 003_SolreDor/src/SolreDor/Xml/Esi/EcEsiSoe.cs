@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
-using SolreDor.Xml.Esi.Localization;
 using DraneZa;
 
 namespace SolreDor.Xml.Esi

@@ -1,0 +1,36 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace App.Layout
+{
+    internal class ModuleEntryConfig
+    {
+        public string Description { get; set; }
+        public object GetModule()
+        {
+            throw new NotImplementedException();
+        }
+        public byte[] ImageData { get; set; }
+        public byte[] ModuleClassImageData { get; set; }
+        public object ModuleInfo { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace Configuration
+{
+    internal class SlotCandidate
+    {
+        public object A()
+        {
+            throw new NotImplementedException();
+        }
+        public static void A(InitCommandBuilder p0)
+        {
+            throw new NotImplementedException();
+        }
+        public string a()
+        {
+            throw new NotImplementedException();
+        }
+        public uint B()
+        {
+            throw new NotImplementedException();
+        }
+        public object Definition { get; set; }
+        public string Name { get; set; }
+        public uint Offset { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace DraneZa.Logger
+{
+    internal class FileLogger
+    {
+        public FileLogger(string p0, bool p1, int p2)
+        {
+            throw new NotImplementedException();
+        }
+        public void LogMsg(LogEntry p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace DraneZa.Logger
+{
+    internal class LogEntry
+    {
+        public object LogLevel { get; set; }
+        public int Msg { get; set; }
+        public DateTime Time { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace DraneZa.Logger
+{
+    public enum LogMsg
+    {
+        EcLogMsgAddingEsiFileFailed, EcLogMsgAddingEsiReferenceFailed, EcLogMsgCheckForDesignatedMasterId, EcLogMsgCoEOdObjectNotSupportedToCompleteAccess, EcLogMsgCopySlaveFailed, EcLogMsgCreateAlignPdoUndefInSyncMgr, EcLogMsgCreateAlignPdoUndefOutSyncMgr, EcLogMsgDatatypeNotFound, EcLogMsgDeletingEsiFileFailed, EcLogMsgDuplicatedEsiDevice, EcLogMsgDuplicateDeviceWarning, EcLogMsgDuplicateEntryFound, EcLogMsgDuplicateOdObj, EcLogMsgEmpty, EcLogMsgEniErrorsSolved, EcLogMsgEniImportBaseTypeNameNotDeclared, EcLogMsgEniImportCheckSettings, EcLogMsgEniImportCheckSlaves, EcLogMsgEniImportOdDatatypeNotDeclared, EcLogMsgEsiDeviceGroupNotFound, EcLogMsgEvalVersionExpired, EcLogMsgExportingEniFileFailed, EcLogMsgExportingEsiFileFailed, EcLogMsgExtModuleXmlParsingFailed, EcLogMsgIfFileContainsInvalidWhiteSpacesInCrc32, EcLogMsgInSyncMgrNotDef, EcLogMsgInvalidS2SInCylceFound, EcLogMsgInvalidSyncMgrConfig, EcLogMsgLoadingEsiFileCacheFailed, EcLogMsgLrwMappingUnused, EcLogMsgMailBoxInSyncMgrNotDef, EcLogMsgMasterDoesNotSupportDistributedClocks, EcLogMsgMaxSmSize, EcLogMsgMinSmSize, EcLogMsgNoEsiEntryFoundInCache, EcLogMsgNoMailboxInSyncMgrConfigured, EcLogMsgNoMailboxOutSyncMgrConfigured, EcLogMsgOutSyncMgrNotDef, EcLogMsgOverlappingOffsets, EcLogMsgParsingEniFileFailed, EcLogMsgParsingEsiFileFailed, EcLogMsgParsingFileFailed, EcLogMsgProcessingExtModuleFailed, EcLogMsgProtocolIsNotSupportedFromMaster, EcLogMsgReadingEsiDirectoryFailed, EcLogMsgReadingEsiFileFailed, EcLogMsgRestrictedVersionWithoutEniExport, EcLogMsgSameSlaveAddressFound, EcLogMsgSchemaCompilingFailed, EcLogMsgSchemaProcessingFailed, EcLogMsgSlavesDoesNotSupportRestoreMboxStatusAndState, EcLogMsgSlavesWithSameNameFound, EcLogMsgSlavesWithSameStationAliasAddressFound, EcLogMsgSyncMgrIdxOfFmmuIsOutOfBounds, EcLogMsgVariableNameDuplicated, EcLogMsgVariableWithSameNameFound, EcLogMsgWmbxProtocolIsNotSupported
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace EniExport
+{
+    internal static class InternalStatements
+    {
+        public static string nodDbcErrNoOdEntryFound { get; set; }
+        public static string nodDbcErrOdSubEntryNotFoundEx { get; set; }
+        public static string nodDbcErrOdWriteSubEntryFailed { get; set; }
+        public static string nodDbcErrWriteOdEntriesFailed { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace SolreDor
+{
+    internal class CoeConverter
+    {
+        public CoeConverter(LayoutItem p0)
+        {
+            throw new NotImplementedException();
+        }
+        public bool a()
+        {
+            throw new NotImplementedException();
+        }
+        public static object Convert { get; set; }
+        public static object CreateCoeInitCommand { get; set; }
+        public bool SdoInfo { get; set; }
+        public object Slave { get; set; }
+    }
+}

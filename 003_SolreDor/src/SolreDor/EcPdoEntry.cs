@@ -1,0 +1,33 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace SolreDor
+{
+    internal class EcPdoEntry
+    {
+        public uint BitLen { get; set; }
+        public string DataType { get; set; }
+        public object DisplayName { get; set; }
+        public uint Index { get; set; }
+        public string Name { get; set; }
+        public uint SubIndex { get; set; }
+    }
+}

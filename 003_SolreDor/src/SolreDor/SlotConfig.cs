@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace SolreDor
+{
+    internal class SlotConfig
+    {
+        public object BaseConfiguration { get; set; }
+        public byte[] ImageData { get; set; }
+        public bool IsModuleAllowed(object p0)
+        {
+            throw new NotImplementedException();
+        }
+        public bool IsSet { get; set; }
+        public string Name { get; set; }
+        public object SlotName { get; set; }
+        public int SlotNr { get; set; }
+    }
+}

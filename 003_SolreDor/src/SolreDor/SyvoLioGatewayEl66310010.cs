@@ -1,0 +1,46 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace SolreDor
+{
+    public class SyvoLioGatewayEl66310010 : SyvoLioGateway
+    {
+        public SyvoLioGatewayEl66310010(SyvoLioSlave p0)
+        {
+            throw new NotImplementedException();
+        }
+        public static void GetModulePdos(List<SyvoLioSlavePdo.Pdo> p0, SyvoLioGatewayEl66310010.El66310010CatalogDevice[] p1)
+        {
+            throw new NotImplementedException();
+        }
+        public static List<SyvoLioSlavePdo.Pdo> GetPdos(SyvoLioSlave p0, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+        public static bool IsSupportedGateway(SyvoLioSlave p0)
+        {
+            throw new NotImplementedException();
+        }
+        public class El66310010CatalogDevice
+        {
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Eni;
+using SyvoLioInitDefinitions;
+
+namespace SolreDor.Xml.Esi
+{
+    internal class Crc32Calculator
+    {
+        public Crc32Calculator(int p0, int p1, int p2, bool p3, bool p4)
+        {
+            throw new NotImplementedException();
+        }
+        public uint ComputeChecksum(byte[] p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

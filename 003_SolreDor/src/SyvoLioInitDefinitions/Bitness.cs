@@ -1,0 +1,32 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.XPath;
+using App.Configuration;
+using App.Layout;
+using App.Options;
+using App.Strings;
+using Configuration;
+using DraneZa;
+using DraneZa.Logger;
+using EniExport;
+using Slaves;
+using SolreDor;
+using SolreDor.Xml.Esi;
+using SolreDor.Xml.Eni;
+
+namespace SyvoLioInitDefinitions
+{
+    internal class Bitness
+    {
+        public static object BitnessMode { get; set; }
+        public static object DcModeConverter { get; set; }
+        public object Type { get; set; }
+        public bool Use64BitDc { get; set; }
+        public bool UseSyncWindowMonitoring { get; set; }
+    }
+}
