@@ -1,28 +1,32 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace Configuration
 {
+    /// <summary>
+    /// Use of an FMMU as the device description gives it. The numbers follow the description's
+    /// FMMU types (0 undefined, 1 outputs, 2 inputs, 3 mailbox state), so a value can be cast to
+    /// and from the other FMMU type enums. The callers know each use under several names.
+    /// </summary>
     internal enum AttributeKind
     {
-        a, B, b, C, Input, Inputs, MailboxState, Output, Outputs, Read, ReadWrite, Reference, StatusMonitoring, Write
+        Undefined = 0,
+
+        /// <summary>Maps the outputs: the master writes them (FMMU direction write).</summary>
+        Outputs = 1,
+        a = Outputs,
+        Output = Outputs,
+        Write = Outputs,
+
+        /// <summary>Maps the inputs: the master reads them (FMMU direction read).</summary>
+        Inputs = 2,
+        B = Inputs,
+        C = Inputs,
+        Input = Inputs,
+        Read = Inputs,
+
+        /// <summary>Maps the mailbox state bit of the input mailbox, polled in the cyclic frame.</summary>
+        MailboxState = 3,
+        b = MailboxState,
+        Reference = MailboxState,
+        StatusMonitoring = MailboxState,
+        ReadWrite = MailboxState
     }
 }

@@ -1,62 +1,116 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
 using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 using SlaveInfo = App.Options.SlaveInfo;
 
 namespace Configuration
 {
+    /// <summary>
+    /// The distributed clock part of a slave's description: its operation modes and the one that
+    /// is active. DcSlaveSync adds the timing values computed from the active mode.
+    /// </summary>
     internal class DcConfiguration
     {
-        public DcConfiguration(SlaveInfo p0)
+        private readonly List<DcOpModeRecord> opModes;
+
+        private DcOpModeRecord opMode;
+
+        public DcConfiguration(SlaveInfo aSlave)
         {
-            throw new NotImplementedException();
+            Slave = aSlave;
+            opModes = new List<DcOpModeRecord>();
         }
-        public static DcSlaveSync A(EcSerializationInfo p0, SlaveInfo p1)
+
+        /// <summary>
+        /// Reads the distributed clock settings of the slave in the info. Returns null when the
+        /// description has no distributed clock or no operation mode; otherwise the first
+        /// operation mode of the description is active.
+        /// </summary>
+        public static DcSlaveSync A(EcSerializationInfo info, SlaveInfo slave)
         {
-            throw new NotImplementedException();
+            if (info == null || info.SlaveConfiguration == null || info.SlaveConfiguration.B() == null)
+            {
+                return null;
+            }
+
+            EcEsiInfoDc esiDc = info.SlaveConfiguration.B().Dc;
+            if (esiDc == null || esiDc.OpModes == null || esiDc.OpModes.Count == 0)
+            {
+                return null;
+            }
+
+            DcSlaveSync result = new DcSlaveSync(slave);
+            foreach (EcEsiInfoDcOpMode esiOpMode in esiDc.OpModes)
+            {
+                result.OpModes.Add(DcOpModeRecord.FromEsi(esiOpMode));
+            }
+
+            result.ReferenceClock = esiDc.TimeLoopControlOnly;
+            result.SetActiveOpMode(result.OpModes[0]);
+            return result;
         }
-        public object C()
+
+        /// <summary>The slave settings these distributed clock settings belong to.</summary>
+        public SlaveInfo Slave { get; private set; }
+
+        /// <summary>The operation modes of the description, in description order.</summary>
+        public List<DcOpModeRecord> OpModes
         {
-            throw new NotImplementedException();
+            get { return opModes; }
         }
-        public object d()
+
+        public List<DcOpModeRecord> d()
         {
-            throw new NotImplementedException();
+            return opModes;
         }
-        public bool DcEnabled { get; set; }
+
+        /// <summary>The active operation mode.</summary>
+        public DcOpModeRecord OpMode
+        {
+            get { return opMode; }
+        }
+
         public DcOpModeRecord E()
         {
-            throw new NotImplementedException();
+            return opMode;
         }
+
+        public void SetActiveOpMode(DcOpModeRecord mode)
+        {
+            opMode = mode;
+        }
+
+        public void A(DcOpModeRecord mode)
+        {
+            SetActiveOpMode(mode);
+        }
+
+        /// <summary>
+        /// True when the description restricts the clock to the time loop control; such a
+        /// slave gets no distributed clock start-up commands. Null when the description leaves
+        /// it open.
+        /// </summary>
+        public bool? ReferenceClock { get; set; }
+
+        /// <summary>
+        /// True when the active operation mode activates a unit of the distributed clock (its
+        /// activation word is not 0).
+        /// </summary>
+        public bool DcEnabled
+        {
+            get { return opMode != null && (opMode.B() != 0 || opMode.b() != 0); }
+        }
+
         public bool e()
         {
-            throw new NotImplementedException();
+            return DcEnabled;
         }
-        public object OpMode { get; set; }
-        public object OpModes { get; set; }
-        public object ReferenceClock { get; set; }
-        public void SetActiveOpMode(object p0)
+
+        /// <summary>True when the active operation mode generates the SYNC0 signal.</summary>
+        public bool Sync0Enabled
         {
-            throw new NotImplementedException();
+            get { return opMode != null && opMode.h(); }
         }
-        public object Slave { get; set; }
-        public bool Sync0Enabled { get; set; }
     }
 }

@@ -1,37 +1,42 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
 using App.Layout;
-using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace Configuration
 {
+    /// <summary>
+    /// The identification value of a hot connect group: the value the head slave of the group
+    /// must return when it is identified.
+    /// </summary>
     internal class HcIdentitySetting
     {
-        public HcIdentitySetting(DcConfig p0)
+        public HcIdentitySetting(DcConfig aConfig)
         {
-            throw new NotImplementedException();
+            Config = aConfig;
         }
-        public object a()
+
+        /// <summary>The group configuration this setting belongs to.</summary>
+        public DcConfig Config { get; private set; }
+
+        public UInt16 IdentityValue { get; set; }
+
+        public UInt16 a()
         {
-            throw new NotImplementedException();
+            return IdentityValue;
         }
-        public object Config { get; set; }
-        public byte IdentityValue { get; set; }
+
+        public void A(UInt16 value)
+        {
+            IdentityValue = value;
+        }
+
+        public UInt16 Identification()
+        {
+            return IdentityValue;
+        }
+
+        public void Identification(UInt16 value)
+        {
+            IdentityValue = value;
+        }
     }
 }

@@ -114,9 +114,9 @@ namespace Configuration
                 return false;
             }
 
-            return (((ad().OutputEntries() != null) &&
-                     (ad().OutputEntries().Count > 0)) ||
-                    ((ad().InputEntries() != null) && (ad().InputEntries().Count > 0)));
+            return (((ad().OutputEntries != null) &&
+                     (ad().OutputEntries.Count > 0)) ||
+                    ((ad().InputEntries != null) && (ad().InputEntries.Count > 0)));
         }
 
         private RelocationPass diagnosticSettings;
@@ -129,6 +129,14 @@ namespace Configuration
         public void DiagnosticSettings(RelocationPass value)
         {
             diagnosticSettings = value;
+        }
+
+        /// <summary>
+        /// The Us/Up rail values of this slave, as the power distribution pass names them.
+        /// </summary>
+        public new RelocationPass GetModulePdoGroup()
+        {
+            return diagnosticSettings;
         }
 
         private V commandSet;
@@ -579,7 +587,7 @@ namespace Configuration
             cmd.A(StringTable.tW());
             cmd.A(DisplayMode.Summary);
             cmd.A(CodeSetFour.Value2);
-            cmd.A(((uint?)((ushort)base.A().daz().A())));
+            cmd.A(((uint?)((ushort)ConfiguredAddress())));
             cmd.a((uint?)1280u);
             cmd.A(new byte[1]);
             cmd.b(groupId);
@@ -627,7 +635,7 @@ namespace Configuration
                 cmd.A(StringTable.tW());
                 cmd.A(DisplayMode.Summary);
                 cmd.A(CodeSetFour.Value2);
-                cmd.A(((uint?)((ushort)base.A().daz().A())));
+                cmd.A(((uint?)((ushort)ConfiguredAddress())));
                 cmd.a((uint?)1280u);
                 cmd.A(new byte[1]);
                 cmd.b(groupId);
@@ -1207,7 +1215,7 @@ namespace Configuration
             uint? mailboxOutIndex = null;
             uint? mailboxInIndex = null;
             uint position = 0;
-            DcConfiguration dc = base.A().daz().ae();
+            ModuleStateInfo dc = base.A().daz().ae();
             bool hasBootMailbox = ((dc != null) && (dc.C() != null));
             InitCmdData command;
             foreach (IDirectional syncManager in base.A().daz().aB())
@@ -1379,7 +1387,7 @@ namespace Configuration
             var writeCycleTime = ((opMode != null) && opMode.h());
             var writeShiftTime = ((opMode != null) &&
                                   (opMode.h() || opMode.J() || opMode.j() || opMode.K()));
-            if (dc.DcActive())
+            if (dc.DcActive)
             {
                 writeShiftTime = true;
             }
@@ -1389,12 +1397,12 @@ namespace Configuration
                 var allSyncOff = (!opMode.h() && !opMode.I() && !opMode.i());
                 var syncZeroOne = (opMode.h() && !opMode.I() && opMode.i());
                 var latchOnly = (opMode.j() && opMode.j() && !opMode.J());
-                if ((allSyncOff & latchOnly) && (dc.SendCycleTime() == 0u))
+                if ((allSyncOff & latchOnly) && (dc.SendCycleTime == 0u))
                 {
                     writeShiftTime = false;
                 }
 
-                if ((syncZeroOne & latchOnly) && (dc.SendCycleTime() == 0u))
+                if ((syncZeroOne & latchOnly) && (dc.SendCycleTime == 0u))
                 {
                     writeShiftTime = false;
                 }
@@ -1414,10 +1422,10 @@ namespace Configuration
                     (
                         new byte[]
                             {
-                                (byte)dc.SendCycleTime(), (byte)(dc.SendCycleTime() >> 8), (byte)(dc.SendCycleTime() >> 16),
-                                (byte)(dc.SendCycleTime() >> 24), (byte)dc.SystemTimeOffset(), (byte)(dc.SystemTimeOffset() >> 8),
-                                (byte)(dc.SystemTimeOffset() >> 16),
-                                (byte)(dc.SystemTimeOffset() >> 24)
+                                (byte)dc.SendCycleTime, (byte)(dc.SendCycleTime >> 8), (byte)(dc.SendCycleTime >> 16),
+                                (byte)(dc.SendCycleTime >> 24), (byte)dc.SystemTimeOffset, (byte)(dc.SystemTimeOffset >> 8),
+                                (byte)(dc.SystemTimeOffset >> 16),
+                                (byte)(dc.SystemTimeOffset >> 24)
                             });
                 cmd.b(groupId);
                 cmd.B(1);
@@ -1436,10 +1444,10 @@ namespace Configuration
                 shiftCmd.a((uint?)2448u);
                 shiftCmd.A(new byte[8]);
                 command = shiftCmd;
-                var shift = dc.DriftCorrection();
-                if (dc.Sync0Time() > dc.ShiftTime())
+                var shift = dc.DriftCorrection;
+                if (dc.Sync0Time > dc.ShiftTime)
                 {
-                    shift += ((int)dc.ShiftTime());
+                    shift += ((int)dc.ShiftTime);
                 }
 
                 if (shift < 0)
@@ -1585,16 +1593,16 @@ namespace Configuration
                     }
 
                     var newPair = new OffsetPair();
-                    newPair.StartOffset(range.D());
+                    newPair.StartOffset = range.D();
                     var pair = newPair;
                     if (!nextOffsets.ContainsKey(range))
                     {
                         nextOffsets.Add(range, range.D());
                     }
 
-                    pair.StartOffset(nextOffsets[range]);
-                    pair.BitLength(range.A(index));
-                    nextOffsets[range] += pair.BitLength();
+                    pair.StartOffset = nextOffsets[range];
+                    pair.BitLength = range.A(index);
+                    nextOffsets[range] += pair.BitLength;
                     offsets.Add(pair);
                 }
             }
@@ -1605,8 +1613,8 @@ namespace Configuration
         private void UpdateSlotAssignments()
         {
             this.SlaveSettings().BuildSlotAssignments();
-            this.SlaveSettings().InputSlots(this.CollectOffsets(LogLevel.Warning));
-            this.SlaveSettings().OutputSlots(this.CollectOffsets(LogLevel.Fatal));
+            this.SlaveSettings().InputSlots = this.CollectOffsets(LogLevel.Warning);
+            this.SlaveSettings().OutputSlots = this.CollectOffsets(LogLevel.Fatal);
         }
 
         private int IndexOfTask(CyclicTaskInfo task)

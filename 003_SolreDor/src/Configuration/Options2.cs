@@ -1,62 +1,86 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
 using App.Layout;
 using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace Configuration
 {
-    internal class Options2
+    /// <summary>
+    /// One SoE init command of a slave. The IInitCmdData fields hold the channel (drive number,
+    /// Index), the IDN (Address), data, comment, transitions and the fixed flag; this class adds
+    /// the SoE command fields opcode, elements, attribute, timeout and the disabled flag.
+    /// </summary>
+    internal class Options2 : IInitCmdData
     {
-        public uint Address { get; set; }
-        public string Comment { get; set; }
-        public byte[] Data { get; set; }
-        public object DriveNo { get; set; }
+        private bool disabled;
+        private uint timeout;
+        private ChannelKind opCode;
+        private AccessFlags elements;
+        private uint attribute;
+
+        public Options2()
+        {
+        }
+
+        /// <summary>Drive number (channel) the command is sent to.</summary>
+        public uint DriveNo
+        {
+            get { return Index; }
+            set { Index = value; }
+        }
+
+        /// <summary>The IDN the command writes.</summary>
+        public uint Idn
+        {
+            get { return Address; }
+            set { Address = value; }
+        }
+
+        /// <summary>True when the command is fixed (taken from the description, not editable).</summary>
         public bool GetEnabled()
         {
-            throw new NotImplementedException();
+            return IsFixed;
         }
-        public object Idn { get; set; }
-        public uint Index { get; set; }
-        public void SetCapacity(object p0)
+
+        public void SetEnabled(bool value)
         {
-            throw new NotImplementedException();
+            IsFixed = value;
         }
-        public void SetEnabled(bool p0)
+
+        public void SetVerbose(bool value)
         {
-            throw new NotImplementedException();
+            disabled = value;
         }
-        public void SetFilter(object p0)
+
+        public void SetCapacity(uint value)
         {
-            throw new NotImplementedException();
+            timeout = value;
         }
-        public void SetPolicy(object p0)
+
+        public void SetPolicy(ChannelKind value)
         {
-            throw new NotImplementedException();
+            opCode = value;
         }
-        public void SetSize(uint p0)
+
+        /// <summary>Sets the comment (the editor's form of the call).</summary>
+        public void SetPolicy(string value)
         {
-            throw new NotImplementedException();
+            Comment = value;
         }
-        public void SetVerbose(bool p0)
+
+        public void SetFilter(AccessFlags value)
         {
-            throw new NotImplementedException();
+            elements = value;
         }
-        public List<ResultCode> Transitions { get; set; }
+
+        /// <summary>Sets the data (the editor's form of the call).</summary>
+        public void SetFilter(byte[] value)
+        {
+            Data = value;
+        }
+
+        public void SetSize(uint value)
+        {
+            attribute = value;
+        }
     }
 }

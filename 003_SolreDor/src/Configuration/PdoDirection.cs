@@ -1,28 +1,11 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace Configuration
 {
+    /// <summary>
+    /// Direction of a PDO as the SoE command builder tests it. The value matches the PDO's
+    /// direction (SortOrder): Input is 0, the direction of the transmit (input) PDOs.
+    /// </summary>
     internal enum PdoDirection
     {
-        Input
+        Input = 0
     }
 }

@@ -36,7 +36,7 @@ namespace Configuration
             this.Entries = new List<Options2>();
         }
 
-        public void BuildCommands()
+        public override void BuildCommands()
         {
             InitCmdCollection configuration = Slave.Configuration;
             this.Entries.Clear();
@@ -46,13 +46,13 @@ namespace Configuration
             for (UInt32 count = this.GetChannelCount(), channel = 0; channel < count; channel++)
             {
                 this.AddChannelCommand(channel);
-                this.AddPdoConfigs(this.Entries, configuration.AvailableEntries, channel);
-                this.AddPdoConfigs(this.Entries, configuration.ActivePatches, channel);
+                this.AddPdoConfigs(this.Entries, configuration.AvailableEntries(), channel);
+                this.AddPdoConfigs(this.Entries, configuration.ActivePatches(), channel);
             }
 
-            if (configuration.SupplementalItems != null)
+            if (configuration.SupplementalItems() != null)
             {
-                foreach (Options2 item in configuration.SupplementalItems)
+                foreach (Options2 item in configuration.SupplementalItems())
                 {
                     // entry is the same object as item, so the supplemental item itself is
                     // changed.
@@ -88,8 +88,8 @@ namespace Configuration
 
             InitCmdCollection configuration = Slave.Configuration;
             List<EcPdoBase> pdos = new List<EcPdoBase>();
-            pdos.AddRange(configuration.AvailableEntries);
-            pdos.AddRange(configuration.ActivePatches);
+            pdos.AddRange(configuration.AvailableEntries());
+            pdos.AddRange(configuration.ActivePatches());
 
             count = 0;
             for (UInt32 channel = 0; channel < this.ChannelCount; channel++)
@@ -147,7 +147,7 @@ namespace Configuration
             if (pdoChannel != channel)
                 return;
 
-            ushort excluded = pdo.Direction == PdoDirection.Input ? (ushort)135 : (ushort)134;
+            ushort excluded = (PdoDirection)pdo.Direction == PdoDirection.Input ? (ushort)135 : (ushort)134;
             UInt32 count = (UInt32)pdo.Entries.Count(entry => entry.Width != excluded);
             UInt32 length = 4 + count * 2;
 
@@ -156,7 +156,7 @@ namespace Configuration
             command.Transitions = new List<ResultCode> { ResultCode.Busy };
             ((IInitCmdData)command).Address = address;
             command.Data = new byte[length];
-            command.Comment = pdo.Direction == PdoDirection.Input ? StringTable.LookupString2056() : StringTable.LookupString2055();
+            command.Comment = (PdoDirection)pdo.Direction == PdoDirection.Input ? StringTable.LookupString2056() : StringTable.LookupString2055();
             command.SetEnabled(true);
 
             command.SetEnabled(true);

@@ -33,7 +33,7 @@ namespace Configuration
                 InitCmdData request = new InitCmdData();
                 request.Transitions = new List<ResultCode>();
                 request.Comment = StringTable.GetIdentityRequestComment();
-                request.Mode = DisplayMode.Summary;
+                request.set_Mode(DisplayMode.Summary);
                 request.Command = CodeSetFour.Value2;
                 request.Adp = 0;
                 request.Ado = 0x0120;
@@ -58,7 +58,7 @@ namespace Configuration
                     0x21, 0x00, 0x00, 0x00, (byte)IdentityValue, (byte)(IdentityValue >> 8)
                 };
                 checkValidate.DataMask = new byte[] { 0x2F, 0x00, 0x00, 0x00, 0xFF, 0xFF };
-                checkValidate.Timeout = 5000;
+                checkValidate.set_Timeout(5000);
                 check.Validate = checkValidate;
                 Entries.Add(check);
                 return;
@@ -66,7 +66,7 @@ namespace Configuration
             InitCmdData read = new InitCmdData();
             read.Transitions = new List<ResultCode>();
             read.Comment = StringTable.GetIdentityCheckComment();
-            read.Mode = DisplayMode.Summary;
+            read.set_Mode(DisplayMode.Summary);
             read.Command = CodeSetFour.Value1;
             read.Adp = 0;
             read.Ado = (UInt32)identificationAdo;
@@ -75,7 +75,7 @@ namespace Configuration
             read.Retries = retries;
             CommandData readValidate = new CommandData();
             readValidate.Data = new byte[] { (byte)IdentityValue, (byte)(IdentityValue >> 8) };
-            readValidate.Timeout = 5000;
+            readValidate.set_Timeout(5000);
             read.Validate = readValidate;
             Entries.Add(read);
         }

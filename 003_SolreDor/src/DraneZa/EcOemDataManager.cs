@@ -1,28 +1,67 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Globalization;
 
 namespace DraneZa
 {
-    internal static class EcOemDataManager
+    /// <summary>
+    /// Key/value store of the OEM data (company, vendor id, serial texts...) shown in generated
+    /// files. A key that was never set reads as an empty text.
+    /// </summary>
+    internal class EcOemDataManager
     {
-        public static object Instance { get; set; }
+        private static readonly EcOemDataManager instance = new EcOemDataManager();
+
+        private readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public static EcOemDataManager Instance
+        {
+            get { return instance; }
+        }
+
+        public string this[string key]
+        {
+            get { return Get(key); }
+        }
+
+        public string Get(string key)
+        {
+            if (key == null)
+            {
+                return String.Empty;
+            }
+            lock (values)
+            {
+                string value;
+                return values.TryGetValue(key, out value) && value != null ? value : String.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The value as a number (decimal, or hex with the prefix "0x" or "#x"); 0 if the key is
+        /// not set or the value is no number.
+        /// </summary>
+        public int GetAsInt(string key)
+        {
+            string value = Get(key).Trim();
+            int result;
+            if (value.StartsWith("0x", StringComparison.OrdinalIgnoreCase) || value.StartsWith("#x", StringComparison.OrdinalIgnoreCase))
+            {
+                return Int32.TryParse(value.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out result) ? result : 0;
+            }
+            return Int32.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
+        }
+
+        public void Set(string key, string value)
+        {
+            if (key == null)
+            {
+                throw new ArgumentNullException("key");
+            }
+            lock (values)
+            {
+                values[key] = value;
+            }
+        }
     }
 }

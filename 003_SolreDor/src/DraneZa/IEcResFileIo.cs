@@ -1,27 +1,14 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace DraneZa
 {
+    /// <summary>
+    /// Access to the resource files of the application (ESI files, schemas, caches). Every stream
+    /// handed out by an implementation is given back through <see cref="ReleaseStream"/>.
+    /// </summary>
     public interface IEcResFileIo
     {
+        /// <summary>Gives back a stream opened by the implementation and closes it.</summary>
+        void ReleaseStream(Stream stream);
     }
 }

@@ -1,73 +1,63 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace DraneZa
 {
+    /// <summary>
+    /// Names of the SoE data types and access flags as the ESI files write them, and the texts of
+    /// the ESI parse errors.
+    /// </summary>
     internal static class Resource
     {
-        public static int ARR_OF { get; set; }
-        public static string BIT_1 { get; set; }
-        public static string BIT_2 { get; set; }
-        public static string BIT_3 { get; set; }
-        public static string BIT_4 { get; set; }
-        public static string BIT_5 { get; set; }
-        public static string BIT_6 { get; set; }
-        public static string BIT_7 { get; set; }
-        public static string BIT_8 { get; set; }
-        public static string BITARR_16 { get; set; }
-        public static string BITARR_32 { get; set; }
-        public static string BITARR_8 { get; set; }
-        public static string BOOLEAN { get; set; }
-        public static int BRACKET_CLOSE { get; set; }
-        public static string BYTE { get; set; }
-        public static string DWORD { get; set; }
-        public static string ESIError_MalformedHex { get; set; }
-        public static string ESIError_MissingMandatoryAttr { get; set; }
-        public static object INT_PAR_NULL { get; set; }
-        public static string INTEGER_16 { get; set; }
-        public static string INTEGER_24 { get; set; }
-        public static string INTEGER_32 { get; set; }
-        public static string INTEGER_40 { get; set; }
-        public static string INTEGER_48 { get; set; }
-        public static string INTEGER_56 { get; set; }
-        public static string INTEGER_64 { get; set; }
-        public static string INTEGER_8 { get; set; }
-        public static int OCTETSTRING { get; set; }
-        public static string REAL_32 { get; set; }
-        public static string REAL_64 { get; set; }
-        public static string SOE_DT_UNKNOWN { get; set; }
-        public static string SOE_FLAGS_RO { get; set; }
-        public static string SOE_FLAGS_RW { get; set; }
-        public static string SOE_FLAGS_UNKNOWN { get; set; }
-        public static string SOE_FLAGS_WO { get; set; }
-        public static int UNICODESTRING { get; set; }
-        public static string UNSIGNED_16 { get; set; }
-        public static string UNSIGNED_24 { get; set; }
-        public static string UNSIGNED_32 { get; set; }
-        public static string UNSIGNED_40 { get; set; }
-        public static string UNSIGNED_48 { get; set; }
-        public static string UNSIGNED_56 { get; set; }
-        public static string UNSIGNED_64 { get; set; }
-        public static string UNSIGNED_8 { get; set; }
-        public static int VISIBLESTRING { get; set; }
-        public static string WORD { get; set; }
+        // SoE data types
+        public const string BOOLEAN = "BOOLEAN";
+        public const string BYTE = "BYTE";
+        public const string WORD = "WORD";
+        public const string DWORD = "DWORD";
+        public const string BIT_1 = "BIT1";
+        public const string BIT_2 = "BIT2";
+        public const string BIT_3 = "BIT3";
+        public const string BIT_4 = "BIT4";
+        public const string BIT_5 = "BIT5";
+        public const string BIT_6 = "BIT6";
+        public const string BIT_7 = "BIT7";
+        public const string BIT_8 = "BIT8";
+        public const string BITARR_8 = "BITARR8";
+        public const string BITARR_16 = "BITARR16";
+        public const string BITARR_32 = "BITARR32";
+        public const string INTEGER_8 = "INT8";
+        public const string INTEGER_16 = "INT16";
+        public const string INTEGER_24 = "INT24";
+        public const string INTEGER_32 = "INT32";
+        public const string INTEGER_40 = "INT40";
+        public const string INTEGER_48 = "INT48";
+        public const string INTEGER_56 = "INT56";
+        public const string INTEGER_64 = "INT64";
+        public const string UNSIGNED_8 = "UINT8";
+        public const string UNSIGNED_16 = "UINT16";
+        public const string UNSIGNED_24 = "UINT24";
+        public const string UNSIGNED_32 = "UINT32";
+        public const string UNSIGNED_40 = "UINT40";
+        public const string UNSIGNED_48 = "UINT48";
+        public const string UNSIGNED_56 = "UINT56";
+        public const string UNSIGNED_64 = "UINT64";
+        public const string REAL_32 = "REAL32";
+        public const string REAL_64 = "REAL64";
+
+        // SoE string and array types: VISSTRING<n>[], OCTSTRING<n-1>[], OCTSTRING<n-1>[](UNI), OCTSTRING<n-1><element type>
+        public const string VISIBLESTRING = "VISSTRING";
+        public const string BRACKET_CLOSE = "[]";
+        public const string ARR_OF = "OCTSTRING";
+        public const string OCTETSTRING = "[]";
+        public const string UNICODESTRING = "[](UNI)";
+        public const string SOE_DT_UNKNOWN = "<UNKNOWN>";
+
+        // SoE access flags
+        public const string SOE_FLAGS_RO = "RO";
+        public const string SOE_FLAGS_WO = "WO";
+        public const string SOE_FLAGS_RW = "RW";
+        public const string SOE_FLAGS_UNKNOWN = "-";
+
+        // messages
+        public const string INT_PAR_NULL = "Parameter must not be null or empty!";
+        public const string ESIError_MalformedHex = "Malformed hex value";
+        public const string ESIError_MissingMandatoryAttr = "Missing mandatory attribute";
     }
 }

@@ -1,31 +1,24 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
 using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// Names of the device DC modes in the builder configuration XML.
+    /// </summary>
     internal static class DcModeConverter
     {
-        public static string ConvertDcMode(object p0)
+        public static string ConvertDcMode(SyvoLioDevice.SettingsDcMode mode)
         {
-            throw new NotImplementedException();
+            switch (mode)
+            {
+                case SyvoLioDevice.SettingsDcMode.EDcModeBusShift:
+                    return "BusShift";
+                case SyvoLioDevice.SettingsDcMode.EDcModeExternalSync:
+                    return "ExternalSync";
+                case SyvoLioDevice.SettingsDcMode.EDcModeMasterShift:
+                default:
+                    return "MasterShift";
+            }
         }
     }
 }

@@ -1,44 +1,26 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Names of the slave settings in the builder configuration XML.
+    /// </summary>
     internal static class EcBuilderXmlStatementsEni
     {
-        public static string XDevBacktoinitTimeout { get; set; }
-        public static string XDevBacktosafeopTimeout { get; set; }
-        public static string XDevCheckProductCode { get; set; }
-        public static string XDevCheckRevisionNo { get; set; }
-        public static string XDevCheckSerialnumber { get; set; }
-        public static string XDevCheckVendorId { get; set; }
-        public static string XDevDataExchangeMode { get; set; }
-        public static string XDevIdentificationAdo { get; set; }
-        public static string XDevMailboxAccessTimeout { get; set; }
-        public static string XDevMailboxInputSize { get; set; }
-        public static string XDevMailboxOutputSize { get; set; }
-        public static string XDevOverwriteDefRefClockChoice { get; set; }
-        public static string XDevPdiWatchdog { get; set; }
-        public static string XDevPreopTimeout { get; set; }
-        public static string XDevSafeopTimeout { get; set; }
-        public static string XDevSmWatchdog { get; set; }
-        public static string XDevWatchdogMultiplier { get; set; }
+        public const string XDevDataExchangeMode = "UseLrdLwr";
+        public const string XDevCheckVendorId = "CheckVendorId";
+        public const string XDevCheckProductCode = "CheckProductCode";
+        public const string XDevCheckRevisionNo = "CheckRevisionNo";
+        public const string XDevCheckSerialnumber = "CheckSerialNo";
+        public const string XDevIdentificationAdo = "IdentificationAdo";
+        public const string XDevWatchdogMultiplier = "WatchdogMultiplier";
+        public const string XDevPdiWatchdog = "PdiWatchdog";
+        public const string XDevSmWatchdog = "SmWatchdog";
+        public const string XDevOverwriteDefRefClockChoice = "PotentialReferenceClock";
+        public const string XDevMailboxAccessTimeout = "MailboxAccessTimeout";
+        public const string XDevPreopTimeout = "PreopTimeout";
+        public const string XDevSafeopTimeout = "SafeopOpTimeout";
+        public const string XDevBacktoinitTimeout = "BackToInitTimeout";
+        public const string XDevBacktosafeopTimeout = "BackToSafeopTimeout";
+        public const string XDevMailboxOutputSize = "MailboxOutSize";
+        public const string XDevMailboxInputSize = "MailboxInSize";
     }
 }

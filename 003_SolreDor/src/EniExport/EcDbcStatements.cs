@@ -1,28 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Messages of the builder configuration export.
+    /// </summary>
     internal static class EcDbcStatements
     {
-        public static object msgAntyOPanic { get; set; }
+        public const string msgAntyOPanic = "The device must not be null.";
     }
 }

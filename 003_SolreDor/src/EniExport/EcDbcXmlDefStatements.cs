@@ -1,29 +1,18 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Default values of the builder configuration XML.
+    /// </summary>
     internal static class EcDbcXmlDefStatements
     {
-        public static object CModuleDefaultNamePrefix { get; set; }
-        public static string XEmpty { get; set; }
+        /// <summary>
+        /// Start of the name a module gets when the user has not named it.
+        /// </summary>
+        public const string CModuleDefaultNamePrefix = "Module";
+
+        /// <summary>
+        /// Written for a name or data type that is not set.
+        /// </summary>
+        public const string XEmpty = "";
     }
 }

@@ -1,41 +1,27 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Attribute names of the builder configuration XML that have no counterpart in the ENI file.
+    /// </summary>
     internal static class EcDbcXmlStatementsAdditional
     {
-        public static string XDevEntrySu { get; set; }
-        public static string XDevEntrySu1 { get; set; }
-        public static string XDevSmuWdMultiplier2 { get; set; }
-        public static string XDevTraceVarSizeInBits { get; set; }
-        public static string XGenPdoIndex { get; set; }
-        public static string XGroupPdiOutOffset { get; set; }
-        public static string XGroupTaskId { get; set; }
-        public static string XGwObjSi { get; set; }
-        public static string XGwValue { get; set; }
-        public static string XModIdent { get; set; }
-        public static string XPdoEntryIndex { get; set; }
-        public static string XPdoExclAlturnativeIndex { get; set; }
-        public static string XSyncUnitPairSmuId { get; set; }
-        public static string XVal { get; set; }
+        public const string XGenPdoIndex = "PdoIndex";
+        public const string XPdoEntryIndex = "EntryIndex";
+        public const string XDevEntrySu = "EntrySubIndex";
+        public const string XDevEntrySu1 = "SourceEntrySubIndex";
+        public const string XPdoExclAlturnativeIndex = "AlternativeIndex";
+        public const string XDevSmuWdMultiplier2 = "WatchdogTime";
+        public const string XDevTraceVarSizeInBits = "BitSize";
+        public const string XGroupPdiOutOffset = "OutputOffset";
+        public const string XGroupTaskId = "TaskId";
+        public const string XSyncUnitPairSmuId = "SlaveSyncUnitId";
+        public const string XModIdent = "ModuleIdent";
+        public const string XGwObjSi = "SubEntry";
+        public const string XGwValue = "Value";
+
+        /// <summary>
+        /// Path of the type specific settings, used in error messages.
+        /// </summary>
+        public const string XVal = "TypeSpecific/Settings";
     }
 }

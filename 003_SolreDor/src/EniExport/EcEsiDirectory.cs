@@ -23,8 +23,8 @@ namespace EniExport
             // first create all virtual devices
             List<DeviceGroup2> groups =
                 // Table "Device" joined with "SubDevice" by DeviceId
-                _db.CacheDb().Device.Cast<EcEsiCacheDb.DeviceRow>().Join(
-                    _db.CacheDb().SubDevice.Cast<EcEsiCacheDb.SubDeviceRow>(),
+                _db.CacheDb.Device.Cast<EcEsiCacheDb.DeviceRow>().Join(
+                    _db.CacheDb.SubDevice.Cast<EcEsiCacheDb.SubDeviceRow>(),
                     device => device.DeviceId,
                     subDevice => subDevice.DeviceId,
                     (device, subDevice) => new { Device = device, SubDevice = subDevice }).
@@ -52,7 +52,7 @@ namespace EniExport
             // find other related virtual devices
             foreach (EcEsiCacheDb.SubDeviceRow subDevice in rootGroup.SubDevices)
             {
-                EcEsiCacheDb.DeviceRow deviceRow = _db.CacheDb().FindByDeviceId(subDevice.DeviceId);
+                EcEsiCacheDb.DeviceRow deviceRow = _db.CacheDb.FindByDeviceId(subDevice.DeviceId);
                 if (deviceRow != null)
                 {
                     EcEsiCacheDb.DeviceRow device = _db.FindDevice(deviceRow.VendorId,

@@ -61,6 +61,21 @@ namespace EniExport {
         }
 
         /// <summary>
+        /// Loads a dictionary given as a stream of the reference list of an ESI file; the ESI file
+        /// name is used in the notifications.
+        /// </summary>
+        public static EcEsiInfoOd LoadEds(EcEsiEngineApp app, Stream stream, string esiFilename) {
+            return LoadFromStream(app, stream, esiFilename);
+        }
+
+        /// <summary>
+        /// Loads a dictionary file referenced by an ESI file, resolved relative to that ESI file.
+        /// </summary>
+        public static EcEsiInfoOd LoadEds(EcEsiEngineApp app, string fileName, string esiFilename) {
+            return LoadFromFile(app, fileName, esiFilename);
+        }
+
+        /// <summary>
         /// One SectionMatcher serves the whole parse, so all parsing methods share its cursor and
         /// options.
         /// </summary>

@@ -1,31 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Common strings and formats.
+    /// </summary>
     internal static class EcGlobalValues
     {
-        public static string CEmptyString { get; set; }
-        public static string CSlash { get; set; }
-        public static string CStringSpace { get; set; }
-        public static string DispFmt9 { get; set; }
+        public const string CEmptyString = "";
+        public const string CSlash = "/";
+        public const string CStringSpace = " ";
+
+        /// <summary>
+        /// Decimal display of a value.
+        /// </summary>
+        public const string DispFmt9 = "{0}";
     }
 }

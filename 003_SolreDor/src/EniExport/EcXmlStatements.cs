@@ -1,28 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Formats of XML values.
+    /// </summary>
     internal static class EcXmlStatements
     {
-        public static string fmtHexPre { get; set; }
+        /// <summary>
+        /// Hexadecimal value with the "#x" prefix of the HexDec data type.
+        /// </summary>
+        public const string fmtHexPre = "#x{0:X4}";
     }
 }

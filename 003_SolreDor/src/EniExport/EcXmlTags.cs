@@ -1,38 +1,25 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Element and attribute names shared with the ENI file.
+    /// </summary>
     internal static class EcXmlTags
     {
-        public static string AddrAliasOffset { get; set; }
-        public static string AddrProcessDataInOffset { get; set; }
-        public static string AddrWatchdogDivider { get; set; }
-        public static string Comment { get; set; }
-        public static string CyclicTaskOffset { get; set; }
-        public static string IdentificationValue { get; set; }
-        public static string IsInput { get; set; }
-        public static string Name { get; set; }
-        public static string TaskId { get; set; }
-        public static string TerminalAddressList { get; set; }
-        public static string Type { get; set; }
+        public const string Name = "Name";
+        public const string Comment = "Comment";
+        public const string Type = "DataType";
+        public const string IsInput = "IsInput";
+
+        /// <summary>
+        /// Station address of a slave; also the address a sync unit pair or copy link refers to.
+        /// </summary>
+        public const string TaskId = "PhysAddr";
+
+        public const string TerminalAddressList = "Slaves";
+        public const string AddrProcessDataInOffset = "InputOffset";
+        public const string IdentificationValue = "IdentificationValue";
+        public const string CyclicTaskOffset = "CycleTime";
+        public const string AddrWatchdogDivider = "WatchdogDivider";
+        public const string AddrAliasOffset = "AliasOffset";
     }
 }

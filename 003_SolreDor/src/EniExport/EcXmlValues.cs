@@ -1,33 +1,23 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Values written into the builder configuration XML.
+    /// </summary>
     internal static class EcXmlValues
     {
-        public static string CAttrFalse { get; set; }
-        public static string CAttrTrue { get; set; }
-        public static object CDefCalcAndCopyType { get; set; }
-        public static string CNoMacAddress { get; set; }
-        public static string CValueFalse { get; set; }
-        public static string CValueTrue { get; set; }
+        public const string CAttrTrue = "true";
+        public const string CAttrFalse = "false";
+        public const string CValueTrue = "1";
+        public const string CValueFalse = "0";
+
+        /// <summary>
+        /// Written for the MAC address of a slave that has none.
+        /// </summary>
+        public const string CNoMacAddress = "";
+
+        /// <summary>
+        /// Name of the task a device has by default.
+        /// </summary>
+        public const string CDefCalcAndCopyType = "CalcAndCopy";
     }
 }

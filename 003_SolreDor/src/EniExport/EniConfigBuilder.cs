@@ -13,6 +13,7 @@ using App.Layout;
 using App.Options;
 using Configuration;
 using SyvoLioInitDefinitions;
+using Logger = DraneZa.Logger;
 
 namespace EniExport
 {
@@ -636,8 +637,8 @@ namespace EniExport
             if (eniSlaveConfig.SmWatchdog != null && eniSlaveConfig.SmWatchdog != infoSlaveConfig.SmWatchdog)
                 ebiSlave.Settings.Add(EcBuilderXmlStatementsEni.XDevSmWatchdog, eniSlaveConfig.SmWatchdog.Value.ToString());
 
-            if (eniSlaveConfig.ActivatedAsPotentialRefClock != infoSlaveConfig.ActivatedAsPotentialRefClock)
-                ebiSlave.Settings.Add(EcBuilderXmlStatementsEni.XDevOverwriteDefRefClockChoice, eniSlaveConfig.ActivatedAsPotentialRefClock.ToString() ?? EcGlobalValues.CEmptyString);
+            if (eniSlaveConfig.PotentialRefClock != infoSlaveConfig.PotentialRefClock)
+                ebiSlave.Settings.Add(EcBuilderXmlStatementsEni.XDevOverwriteDefRefClockChoice, eniSlaveConfig.PotentialRefClock.ToString() ?? EcGlobalValues.CEmptyString);
 
             if (eniSlaveConfig.MailboxAccessTimout != infoSlaveConfig.MailboxAccessTimout)
                 ebiSlave.Settings.Add(EcBuilderXmlStatementsEni.XDevMailboxAccessTimeout, string.Concat(eniSlaveConfig.MailboxAccessTimout));
@@ -811,21 +812,21 @@ namespace EniExport
             foreach (ModuleEntry2 module in addedModules)
             {
                 Dictionary<string, string> odSetting = new Dictionary<string, string>();
-                odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id));
-                odSetting.Add(EcDbcXmlStatementsAdditional.XModIdent, string.Format(EcXmlStatements.fmtHexPre, module.ModuleType.Ident));
-                if (module.Name.StartsWith(EcDbcXmlDefStatements.CModuleDefaultNamePrefix) == false)
-                    odSetting.Add(EcXmlTags.Name, module.Name);
+                odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id()));
+                odSetting.Add(EcDbcXmlStatementsAdditional.XModIdent, string.Format(EcXmlStatements.fmtHexPre, module.ModuleType().Ident));
+                if (module.Name().StartsWith(EcDbcXmlDefStatements.CModuleDefaultNamePrefix) == false)
+                    odSetting.Add(EcXmlTags.Name, module.Name());
                 ebiSlave.Mdp.DataToAdd.Add(odSetting);
             }
 
             // edit
             foreach (ModuleEntry2 module in editedModules)
             {
-                if (module.Name.StartsWith(EcDbcXmlDefStatements.CModuleDefaultNamePrefix) == false)
+                if (module.Name().StartsWith(EcDbcXmlDefStatements.CModuleDefaultNamePrefix) == false)
                 {
                     Dictionary<string, string> odSetting = new Dictionary<string, string>();
-                    odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id));
-                    odSetting.Add(EcXmlTags.Name, module.Name);
+                    odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id()));
+                    odSetting.Add(EcXmlTags.Name, module.Name());
                     ebiSlave.Mdp.DataToEdit.Add(odSetting);
                 }
             }
@@ -834,7 +835,7 @@ namespace EniExport
             foreach (ModuleEntry2 module in removedModules)
             {
                 Dictionary<string, string> odSetting = new Dictionary<string, string>();
-                odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id));
+                odSetting.Add(EcEbiXmlStatements.ASrcSlot, string.Format(EcGlobalValues.DispFmt9, module.Id()));
                 ebiSlave.Mdp.DataToRemove.Add(odSetting);
             }
         }
@@ -892,7 +893,7 @@ namespace EniExport
                 {
                     if (transitions.Length > 0)
                         transitions += EcGlobalValues.CStringSpace;
-                    transitions += DataTypeExtensions.GetDisplayName(transition);
+                    transitions += App.Layout.DataTypeExtensions.GetDisplayName(transition);
                 }
                 cmd.Add(EcGlobalStatements.ATransition, transitions);
                 cmd.Add(EcEbiXmlStatements.AData, EcXmlUtility.ToHexBinary(initCmd.Data));
@@ -987,7 +988,7 @@ namespace EniExport
                 {
                     if (transitions.Length > 0)
                         transitions += EcGlobalValues.CStringSpace;
-                    transitions += DataTypeExtensions.GetDisplayName(transition);
+                    transitions += App.Layout.DataTypeExtensions.GetDisplayName(transition);
                 }
                 cmd.Add(EcGlobalStatements.ATransition, transitions);
                 cmd.Add(EcEbiXmlStatements.AData, EcXmlUtility.ToHexBinary(soeInitCmd.Data));
@@ -1097,7 +1098,7 @@ namespace EniExport
                 Dictionary<string, string> pdoDict = new Dictionary<string, string>();
                 pdoDict.Add(EcXmlTags.Name, pdo.Name);
                 pdoDict.Add(EcGlobalStatements.AIndex, string.Format(EcXmlStatements.fmtHexPre, pdo.PdoIndex));
-                pdoDict.Add(EcEbiXmlStatements.ATerminalName, pdo.Direction == EPdoDirection.EOutput ? EcEbiXmlStatements.SPdoOutput : EcEbiXmlStatements.SPdoInput);
+                pdoDict.Add(EcEbiXmlStatements.ATerminalName, pdo.Direction == SortOrder.Descending ? EcEbiXmlStatements.SPdoOutput : EcEbiXmlStatements.SPdoInput);
 
                 // add
                 ebiSlave.Pdos.DataToAdd.Add(pdoDict);
@@ -1128,7 +1129,7 @@ namespace EniExport
                 }
                 else
                     pdoDict.Add(EcXmlTags.Name, pdo.Name);
-                pdoDict.Add(EcEbiXmlStatements.ATerminalName, pdo.Direction == EPdoDirection.EOutput ? EcEbiXmlStatements.SPdoOutput : EcEbiXmlStatements.SPdoInput);
+                pdoDict.Add(EcEbiXmlStatements.ATerminalName, pdo.Direction == SortOrder.Descending ? EcEbiXmlStatements.SPdoOutput : EcEbiXmlStatements.SPdoInput);
 
                 // add
                 ebiSlave.Pdos.DataToEdit.Add(pdoDict);
@@ -1605,7 +1606,7 @@ namespace EniExport
                 bool found = false;
                 foreach (ModuleEntry2 otherModule in otherModules)
                 {
-                    if (module.Id == otherModule.Id && module.ModuleType.Ident == otherModule.ModuleType.Ident)
+                    if (module.Id() == otherModule.Id() && module.ModuleType().Ident == otherModule.ModuleType().Ident)
                     {
                         found = true;
                         if (addMatches)

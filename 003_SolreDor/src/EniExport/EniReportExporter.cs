@@ -10,6 +10,7 @@ namespace EniExport
 	using App.Options;
 	using App.Strings;
 	using SyvoLioInitDefinitions;
+	using TaskGroup = EniExport.PdoMapper;
 
 	internal class EniReportExporter
 	{
@@ -168,14 +169,14 @@ namespace EniExport
 				foreach (OffsetPair input in item.GetProcessImage().GetLayout().GetInputs())
 				{
 					stringBuilder.AppendLine(string.Format(StringTable.GetString1437(), item.GetProcessImage().GetLayout().GetInputs().IndexOf(input)));
-					stringBuilder.AppendLine(string.Format(StringTable.GetString1438(), input.StartOffset()));
-					stringBuilder.AppendLine(string.Format(StringTable.GetString1439(), input.BitLength()));
+					stringBuilder.AppendLine(string.Format(StringTable.GetString1438(), input.StartOffset));
+					stringBuilder.AppendLine(string.Format(StringTable.GetString1439(), input.BitLength));
 				}
 				foreach (OffsetPair output in item.GetProcessImage().GetLayout().GetOutputs())
 				{
 					stringBuilder.AppendLine(string.Format(StringTable.GetString1440(), item.GetProcessImage().GetLayout().GetOutputs().IndexOf(output)));
-					stringBuilder.AppendLine(string.Format(StringTable.GetString1438(), output.StartOffset()));
-					stringBuilder.AppendLine(string.Format(StringTable.GetString1439(), output.BitLength()));
+					stringBuilder.AppendLine(string.Format(StringTable.GetString1438(), output.StartOffset));
+					stringBuilder.AppendLine(string.Format(StringTable.GetString1439(), output.BitLength));
 				}
 				List<InitCmdData> list = item.GetProcessImage().GetInitCommands().Where(command => command.GetComment() != null && command.GetComment().StartsWith(StringTable.GetString2017())).ToList();
 				if (list.Count > 0)
@@ -208,7 +209,7 @@ namespace EniExport
 				foreach (CyclicFrameSource frame in section.GetFrameSources())
 				{
 					stringBuilder.AppendLine(string.Format(StringTable.GetString1449(), section.GetFrameSources().IndexOf(frame)));
-					foreach (SlaveInfo slave in frame.GetSlaves())
+					foreach (App.Configuration.SlaveInfo slave in frame.GetSlaves())
 					{
 						stringBuilder.AppendLine(string.Format(StringTable.GetString1450(), frame.GetSlaves().IndexOf(slave)));
 						TaskGroup task = context.GetPassHost().GetPass().GetSource().GetSchedule().GetTaskGroups().FirstOrDefault(group => group.GetEntries().Any(entry => ReferenceEquals(entry.GetSlave(), slave)));

@@ -38,12 +38,9 @@ namespace EniExport
         #endregion
 
         #region Singleton
-        public static EsiCacheManager Instance
+        public static EsiCacheManager Instance()
         {
-            get
-            {
-                return m_Instance ?? (m_Instance = new EsiCacheManager());
-            }
+            return m_Instance ?? (m_Instance = new EsiCacheManager());
         }
         #endregion
 
@@ -134,7 +131,7 @@ namespace EniExport
         /// <returns>Returns the best matching reference row if found, else null.</returns>
         private EcEsiCacheDb.ReferenceRow GetReferenceRow(String referenceName, int fileId = -1)
         {
-            return Instance.CacheDb.Reference.Cast<EcEsiCacheDb.ReferenceRow>().
+            return Instance().CacheDb.Reference.Cast<EcEsiCacheDb.ReferenceRow>().
                 Where(r => (fileId == -1 || r.FileId == fileId) && r.ReferenceName.Equals(referenceName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
         }
 
@@ -148,7 +145,7 @@ namespace EniExport
 
             String fileName = Path.IsPathRooted(esiFileName) ? Path.GetFileName(esiFileName) : esiFileName;
 
-            EcEsiCacheDb.FileRow fileRow = Instance.CacheDb.File.Cast<EcEsiCacheDb.FileRow>().Where(r => r.FileName.Equals(fileName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+            EcEsiCacheDb.FileRow fileRow = Instance().CacheDb.File.Cast<EcEsiCacheDb.FileRow>().Where(r => r.FileName.Equals(fileName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 
             if (fileRow == null)
             {
@@ -358,7 +355,7 @@ namespace EniExport
             return null;
         }
 
-        internal EcEsiDeviceData ParseDeviceData(SolreDorApp eniEngine, Stream esiFileStream, String esiFileName, uint deviceIndex, SolreDor.EcEsiReferenceList references = null)
+        internal EcEsiDeviceData ParseDeviceData(SolreDorApp eniEngine, Stream esiFileStream, String esiFileName, uint deviceIndex, SolreDor.Xml.Esi.EcEsiReferenceList references = null)
         {
             if (SchemaRegistry.GetInstance().GetSetCount() == 0)
                 return null;
@@ -371,9 +368,9 @@ namespace EniExport
         private void RegenerateDeviceConfigurationHashSet()
         {
             DeviceKeys = new HashSet<DeviceKey>(
-                EsiCacheManager.Instance.CacheDb.Device.Cast<EcEsiCacheDb.DeviceRow>().
+                EsiCacheManager.Instance().CacheDb.Device.Cast<EcEsiCacheDb.DeviceRow>().
                 Join(
-                    EsiCacheManager.Instance.CacheDb.HideType.Cast<EcEsiCacheDb.HideTypeRow>(),
+                    EsiCacheManager.Instance().CacheDb.HideType.Cast<EcEsiCacheDb.HideTypeRow>(),
                     dr => dr.DeviceId,
                     cr => cr.DeviceId,
                     (dr, cr) => new DeviceKey(dr.VendorId, cr.ProductCode, cr.RevisionNo)));
@@ -412,7 +409,7 @@ namespace EniExport
                         CacheDb.ReadXml(cacheStream);
 
                         String cacheVersion =
-                                Instance.CacheDb.General.Cast<EcEsiCacheDb.GeneralRow>().
+                                Instance().CacheDb.General.Cast<EcEsiCacheDb.GeneralRow>().
                                  Where(r => r.Key.Equals(StringTable.GetString758())).
                                  Select(r => r.Value).FirstOrDefault();
 
@@ -464,7 +461,7 @@ namespace EniExport
 
         public EcEsiFile LoadEsiFile(SolreDorApp eniEngine, String esiFileName, 
             String languageTag = "1033", EcEsiManagerEsiReferenceHandler esiReferenceHandler = null, bool checkFileExists = false, 
-            SolreDor.EcEsiReferenceList esiInfoReferences = null, EcEsiFile.IDeviceFilter esiDeviceFilter = null)
+            SolreDor.Xml.Esi.EcEsiReferenceList esiInfoReferences = null, EcEsiFile.IDeviceFilter esiDeviceFilter = null)
         {
             if (InternalError.Assert(languageTag != null, StringTable.GetString754()))
                 return null;
@@ -483,7 +480,7 @@ namespace EniExport
 
         public EcEsiFile ParseEsiFile(SolreDorApp eniEngine, Stream esiFileStream, String esiFileName, 
             String languageTag = "1033", EcEsiManagerEsiReferenceHandler esiReferenceHandler = null, bool checkFileExists = false, 
-            SolreDor.EcEsiReferenceList esiInfoReferences = null, EcEsiFile.IDeviceFilter esiDeviceFilter = null)
+            SolreDor.Xml.Esi.EcEsiReferenceList esiInfoReferences = null, EcEsiFile.IDeviceFilter esiDeviceFilter = null)
         {
             if (InternalError.Assert(languageTag != null, StringTable.GetString754()))
                 return null;
@@ -567,7 +564,7 @@ namespace EniExport
                 return null;
 
             String existingHash =
-                 Instance.CacheDb.General.Cast<EcEsiCacheDb.GeneralRow>().
+                 Instance().CacheDb.General.Cast<EcEsiCacheDb.GeneralRow>().
                  Where(r => r.Key.Equals(StringTable.GetString759())).
                  Select(r => r.Value).FirstOrDefault();
 

@@ -1,44 +1,54 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
 using App.Layout;
 using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// One sync unit of the process image as built by PdoMapper.BuildMappings: the anchor settings
+    /// of the unit, its number, the EntryRefs assigned to it and the category entries the layout
+    /// pass builds from them.
+    /// </summary>
     internal class FrameGroup
     {
-        public DcConfig Anchor { get; set; }
-        public List<object> Entries()
+        public FrameGroup()
         {
-            throw new NotImplementedException();
+            Links = new List<EntryRef>();
+            Records = new List<CategoryEntry>();
         }
+
+        public DcConfig Anchor { get; set; }
         public uint Key { get; set; }
         public List<EntryRef> Links { get; set; }
-        public object LookupKey(SortOrder p0)
-        {
-            throw new NotImplementedException();
-        }
-        public object Owner()
-        {
-            throw new NotImplementedException();
-        }
         public List<CategoryEntry> Records { get; set; }
-        public IEnumerable<LayoutItem> Tags { get; set; }
+
+        /// <summary>
+        /// The slaves owning the linked entries, each once, in link order.
+        /// </summary>
+        public IEnumerable<LayoutItem> Tags
+        {
+            get { return Links.Select(x => x.Parent.Owner).Distinct(); }
+        }
+
+        /// <summary>
+        /// Fixed byte offset of the unit for one direction (Ascending = inputs,
+        /// Descending = outputs), or null when the anchor gives none.
+        /// </summary>
+        public uint? LookupKey(SortOrder direction)
+        {
+            return direction == SortOrder.Ascending ? Anchor.InputOffset : Anchor.OutputOffset;
+        }
+
+        public List<CategoryEntry> Entries()
+        {
+            return Records;
+        }
+
+        public DcConfig Owner()
+        {
+            return Anchor;
+        }
     }
 }

@@ -1,39 +1,28 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
-    internal class GroupWithFirst<T1,T2>
+    /// <summary>
+    /// A group together with its first element: A() is the group, akm() the first element
+    /// (null when the group is empty).
+    /// </summary>
+    internal class GroupWithFirst<T1, T2>
     {
-        public GroupWithFirst(object p0, object p1)
+        private readonly T1 group;
+        private readonly T2 first;
+
+        public GroupWithFirst(T1 group, T2 first)
         {
-            throw new NotImplementedException();
+            this.group = group;
+            this.first = first;
         }
-        public object A()
+
+        public T1 A()
         {
-            throw new NotImplementedException();
+            return this.group;
         }
-        public object akm()
+
+        public T2 akm()
         {
-            throw new NotImplementedException();
+            return this.first;
         }
     }
 }

@@ -1,31 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace EniExport
 {
+    /// <summary>
+    /// Error texts of the builder configuration import; {0} is the position of the setting.
+    /// </summary>
     internal static class InternalStatements
     {
-        public static string nodDbcErrNoOdEntryFound { get; set; }
-        public static string nodDbcErrOdSubEntryNotFoundEx { get; set; }
-        public static string nodDbcErrOdWriteSubEntryFailed { get; set; }
-        public static string nodDbcErrWriteOdEntriesFailed { get; set; }
+        public const string nodDbcErrNoOdEntryFound = "Setting {0}: no object dictionary entry with this name found.";
+        public const string nodDbcErrOdSubEntryNotFoundEx = "Setting {0}: no sub entry with this name found.";
+        public const string nodDbcErrOdWriteSubEntryFailed = "Setting {0}: writing the sub entry failed.";
+        public const string nodDbcErrWriteOdEntriesFailed = "Setting {0}: writing the object dictionary entries failed.";
     }
 }

@@ -207,7 +207,7 @@ namespace EniExport
                         if (retObj.Version < 2u) // Migrate v1
                         {
                             // set corresponding bit in the features value depending on the old value
-                            OemDat.Feature feature = retObj.GetFeature(StringTable.Text381());
+                            OemDat.Feature feature = retObj.FindFeature(StringTable.Text381());
                             uint featureValue = UInt32.Parse(feature.Value);
                             uint updatedByVersionMigration = 0;
 
@@ -934,8 +934,8 @@ namespace EniExport
                         case 3:
                             {
                                 // proxy address and credentials from the file
-                                return AnalyzeProxyData(httpProxyLogger, proxyDataObj.RequestUrl, new WebProxy(proxyDataObj.GetProxyUrl(), false, null,
-                                     proxyDataObj.GetCredentials()));
+                                return AnalyzeProxyData(httpProxyLogger, proxyDataObj.RequestUrl, new WebProxy(proxyDataObj.BuildUri(), false, null,
+                                     proxyDataObj.BuildCredentials()));
                             }
                         case 4:
                             {

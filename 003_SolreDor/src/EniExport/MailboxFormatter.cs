@@ -1,31 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
 using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// Text of the EtherCAT command of a cyclic command in the process data report, e.g. LRW.
+    /// </summary>
     internal static class MailboxFormatter
     {
-        public static object Format(object p0)
+        public static string Format(CodeSetFour command)
         {
-            throw new NotImplementedException();
+            // The command enum names carry an "E" in front of the mnemonic (ELrw -> LRW).
+            return ((SyvoLioCommandType)command).ToString().Substring(1).ToUpperInvariant();
         }
     }
 }

@@ -1,81 +1,109 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// One master sync unit of the network configuration. The short accessors are the ones the
+    /// sync-unit pass (PdoMapper) uses: A() is the unit number, a() the task id, c() the name,
+    /// B() whether fixed offsets are used, b()/C() the input/output offsets, and D() the lowest
+    /// slave address whose entries belong to the unit (set by B(uint) before sorting).
+    /// </summary>
     internal class MasterSyncUnit2
     {
-        public int A()
+        private uint lowestSlaveAddress;
+
+        public ushort Su { get; set; }
+        public string Task { get; set; }
+        public string Name { get; set; }
+        public bool ReservedSyncUnitSignLen { get; set; }
+        public uint ReservedSyncUnitInputOffset { get; set; }
+        public uint ReservedSyncUnitOutputOffset { get; set; }
+        public ushort? SmuWatchdogDivider { get; set; }
+        public ushort? SmuWatchdogTime { get; set; }
+
+        public ushort Id
         {
-            throw new NotImplementedException();
+            get { return Su; }
         }
-        public void A(object p0)
+
+        public string TaskId
         {
-            throw new NotImplementedException();
+            get { return Task; }
+        }
+
+        /// <summary>
+        /// The watchdog registers of the unit are written only when both values are set.
+        /// </summary>
+        public bool IsSmuRegEnabled()
+        {
+            return SmuWatchdogDivider.HasValue && SmuWatchdogTime.HasValue;
+        }
+
+        public string GetName()
+        {
+            return Name;
+        }
+
+        public ushort GetId()
+        {
+            return Su;
+        }
+
+        public ushort A()
+        {
+            return Su;
+        }
+        public void A(ushort su)
+        {
+            Su = su;
+        }
+        public void A(string task)
+        {
+            Task = task;
+        }
+        public void A(bool useFixedOffsets)
+        {
+            ReservedSyncUnitSignLen = useFixedOffsets;
+        }
+        public void A(uint inputOffset)
+        {
+            ReservedSyncUnitInputOffset = inputOffset;
         }
         public string a()
         {
-            throw new NotImplementedException();
+            return Task;
         }
-        public void a(object p0)
+        public void a(string name)
         {
-            throw new NotImplementedException();
+            Name = name;
+        }
+        public void a(uint outputOffset)
+        {
+            ReservedSyncUnitOutputOffset = outputOffset;
         }
         public bool B()
         {
-            throw new NotImplementedException();
+            return ReservedSyncUnitSignLen;
         }
-        public void B(uint p0)
+        public void B(uint slaveAddress)
         {
-            throw new NotImplementedException();
+            lowestSlaveAddress = slaveAddress;
         }
-        public byte b()
+        public uint b()
         {
-            throw new NotImplementedException();
+            return ReservedSyncUnitInputOffset;
         }
-        public byte C()
+        public uint C()
         {
-            throw new NotImplementedException();
+            return ReservedSyncUnitOutputOffset;
         }
-        public object c()
+        public string c()
         {
-            throw new NotImplementedException();
+            return Name;
         }
-        public int D()
+        public uint D()
         {
-            throw new NotImplementedException();
+            return lowestSlaveAddress;
         }
-        public object Id { get; set; }
-        public bool IsSmuRegEnabled()
-        {
-            throw new NotImplementedException();
-        }
-        public string Name { get; set; }
-        public uint ReservedSyncUnitInputOffset { get; set; }
-        public uint ReservedSyncUnitOutputOffset { get; set; }
-        public bool ReservedSyncUnitSignLen { get; set; }
-        public object SmuWatchdogDivider { get; set; }
-        public object SmuWatchdogTime { get; set; }
-        public ushort Su { get; set; }
-        public string Task { get; set; }
-        public string TaskId { get; set; }
     }
 }

@@ -1,31 +1,34 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// Grouping key around one value: two keys are equal when their values are equal, so
+    /// GroupBy puts items with the same value into one group. akj() gives the value back.
+    /// </summary>
     internal class NumericKey<T1>
     {
-        public NumericKey(object p0)
+        private readonly T1 value;
+
+        public NumericKey(T1 value)
         {
-            throw new NotImplementedException();
+            this.value = value;
+        }
+
+        public T1 akj()
+        {
+            return this.value;
+        }
+
+        public override bool Equals(object obj)
+        {
+            NumericKey<T1> other = obj as NumericKey<T1>;
+            return other != null && EqualityComparer<T1>.Default.Equals(this.value, other.value);
+        }
+
+        public override int GetHashCode()
+        {
+            return EqualityComparer<T1>.Default.GetHashCode(this.value);
         }
     }
 }

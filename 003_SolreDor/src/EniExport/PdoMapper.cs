@@ -66,6 +66,18 @@ namespace EniExport
       {
         this.links = value;
       }
+      /// <summary>
+      /// The process data report reads a mapper as a task group: the unit is its task and the
+      /// links are its entries.
+      /// </summary>
+      public MasterSyncUnit2 GetTask()
+      {
+        return this.GetSource();
+      }
+      public List<SyncLink> GetEntries()
+      {
+        return this.GetLinks();
+      }
       public uint GetVendorId()
       {
         return this.vendorId;
@@ -756,7 +768,7 @@ namespace EniExport
     public class SyncLink
     {
       private CyclicFrameSource manager;
-      private SlaveInfo direction;
+      private App.Configuration.SlaveInfo direction;
       public CyclicFrameSource Manager()
       {
         return this.manager;
@@ -765,13 +777,20 @@ namespace EniExport
       {
         this.manager = value;
       }
-      public SlaveInfo Direction()
+      public App.Configuration.SlaveInfo Direction()
       {
         return this.direction;
       }
-      public void SetDirection(SlaveInfo value)
+      public void SetDirection(App.Configuration.SlaveInfo value)
       {
         this.direction = value;
+      }
+      /// <summary>
+      /// The frame command of the link, as the process data report names it.
+      /// </summary>
+      public App.Configuration.SlaveInfo GetSlave()
+      {
+        return this.direction;
       }
     }
 

@@ -1,27 +1,16 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
 using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
-    internal class PdoMappingFormatter
+    /// <summary>
+    /// Text of a command state in the process data report: the state name of the ENI file.
+    /// </summary>
+    internal static class PdoMappingFormatter
     {
+        public static string Format(PdoMapping state)
+        {
+            return SyvoLioCyclicCommand.GetStateName((SyvoLioStateType)state);
+        }
     }
 }

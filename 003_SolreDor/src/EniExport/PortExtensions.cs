@@ -1,6 +1,7 @@
 using App.Strings;
 using SolreDor.Xml.Esi;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace EniExport;
 

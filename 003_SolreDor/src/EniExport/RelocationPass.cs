@@ -105,6 +105,14 @@ namespace EniExport
             this.totalCurrentUp = value;
         }
 
+        /// <summary>
+        /// Entry point of the layout passes; runs Distribute over the whole context.
+        /// </summary>
+        public static void Apply(LayoutContext context)
+        {
+            RelocationPass.Distribute(context);
+        }
+
         public static void Distribute(LayoutContext context)
         {
             // The starts are copied with ToList before looping. Each identified item starts its
@@ -133,7 +141,7 @@ namespace EniExport
                     // supports EtherCAT and is not identified; the first item failing either test
                     // ends the scan. The cast throws InvalidCastException if the slave is not a
                     // SlaveInfo.
-                    if (!((SlaveInfo)context.GetItems()[index].GetSlave()).SupportsEtherCat() || context.GetItems()[index].GetSlave().IsIdentified())
+                    if (!((App.Options.SlaveInfo)context.GetItems()[index].GetSlave()).SupportsEtherCat() || context.GetItems()[index].GetSlave().IsIdentified())
                     {
                         break;
                     }
@@ -175,7 +183,7 @@ namespace EniExport
         public static double AllocateFirst(List<LayoutItem> items, bool initialize)
         {
             bool exhausted = false;
-            double supplyVoltage = ((SlaveInfo)items[0].GetSlave()).GetUserVoltageUs();
+            double supplyVoltage = ((App.Options.SlaveInfo)items[0].GetSlave()).GetUserVoltageUs();
 
             // Only the first call resets voltages; later calls reuse the voltages of the previous
             // pass, which is what lets Limited and Unlimited currents converge.
@@ -204,15 +212,15 @@ namespace EniExport
                 // min 0.1 and Limited load 0.5 at 20 V gives 2.4 + 10 = 12.4, so a current of
                 // 0.62. A kind outside these three leaves power at the previously visited item's
                 // value.
-                if (item.GetSlave().GetCurrentTypeUs() == SlaveInfo.CurrentKind.None)
+                if (item.GetSlave().GetCurrentTypeUs() == App.Options.SlaveInfo.CurrentKind.None)
                 {
                     power = 24D * item.GetSlave().GetMinVoltageUs() + item.GetSlave().GetLoadUs();
                 }
-                else if (item.GetSlave().GetCurrentTypeUs() == SlaveInfo.CurrentKind.Limited)
+                else if (item.GetSlave().GetCurrentTypeUs() == App.Options.SlaveInfo.CurrentKind.Limited)
                 {
                     power = 24D * item.GetSlave().GetMinVoltageUs() + item.GetSlave().GetLoadUs() * item.GetSlave().GetModulePdoGroup().GetVoltageUs();
                 }
-                else if (item.GetSlave().GetCurrentTypeUs() == SlaveInfo.CurrentKind.Unlimited)
+                else if (item.GetSlave().GetCurrentTypeUs() == App.Options.SlaveInfo.CurrentKind.Unlimited)
                 {
                     if (item.GetSlave().GetLoadUs() != 0D)
                     {
@@ -395,15 +403,15 @@ namespace EniExport
                 // Power is the load for None, load times voltage for Limited, and voltage squared
                 // over load for Unlimited, or 0 when that load is zero. Example: Unlimited at 24 V
                 // with load 48 gives 576/48 = 12, so a current of 0.5.
-                if (item.GetSlave().GetCurrentTypeUp() == SlaveInfo.CurrentKind.None)
+                if (item.GetSlave().GetCurrentTypeUp() == App.Options.SlaveInfo.CurrentKind.None)
                 {
                     power = item.GetSlave().GetLoadUp();
                 }
-                else if (item.GetSlave().GetCurrentTypeUp() == SlaveInfo.CurrentKind.Limited)
+                else if (item.GetSlave().GetCurrentTypeUp() == App.Options.SlaveInfo.CurrentKind.Limited)
                 {
                     power = item.GetSlave().GetLoadUp() * item.GetSlave().GetModulePdoGroup().GetVoltageUp();
                 }
-                else if (item.GetSlave().GetCurrentTypeUp() == SlaveInfo.CurrentKind.Unlimited)
+                else if (item.GetSlave().GetCurrentTypeUp() == App.Options.SlaveInfo.CurrentKind.Unlimited)
                 {
                     if (item.GetSlave().GetLoadUp() != 0D)
                     {

@@ -190,6 +190,15 @@ namespace EniExport
             this.Links = new List<SlaveLink>();
         }
 
+        /// <summary>
+        /// The station address of the slave; it is the value the import also sets as the
+        /// configured address.
+        /// </summary>
+        public uint GetAddress()
+        {
+            return this.VendorId;
+        }
+
         public void Load(EcEsiSerializationInfo info, XPathNavigator navigator, SolreDor.Xml.Eni.SyvoLioImport.EFormat format)
         {
             XPathNavigator node = navigator.SelectSingleNode(StringTable.GetString1144());
@@ -313,29 +322,31 @@ namespace EniExport
                         }
                     }
                 }
+                // The kinds are those whose device-mode commands the slave builder writes back:
+                // one kind per found combination, in the numbering of CheckTypeTable.
                 if (hasOther)
                 {
-                    this.Kind = CheckTypeTable.Generic;
+                    this.Kind = CheckTypeTable.PrimaryAlt;
                 }
                 else if (hasFifth)
                 {
-                    this.Kind = CheckTypeTable.Extended;
+                    this.Kind = CheckTypeTable.Tertiary;
                 }
                 else if (hasFirst && !hasSecond && !hasFourth)
                 {
-                    this.Kind = CheckTypeTable.Primary;
+                    this.Kind = CheckTypeTable.Secondary;
                 }
                 else if (hasFirst & hasFourth)
                 {
-                    this.Kind = CheckTypeTable.PrimaryWithOption;
+                    this.Kind = CheckTypeTable.TertiaryAlt;
                 }
                 else if (hasSecond && !hasFirst && !hasThird)
                 {
-                    this.Kind = CheckTypeTable.Secondary;
+                    this.Kind = CheckTypeTable.SecondaryAlt;
                 }
                 else if (hasSecond & hasThird)
                 {
-                    this.Kind = CheckTypeTable.SecondaryWithOption;
+                    this.Kind = CheckTypeTable.Quaternary;
                 }
             }
             this.HasDistributedClock = initCommands.Any(command => !string.IsNullOrEmpty(command.Name) && command.Name.Equals(StringTable.GetString1950()));
@@ -443,6 +454,28 @@ namespace EniExport
 
         public class MailboxInfo : ConfigBase
         {
+            public uint Start { get; internal set; }
+            public uint Size { get; internal set; }
+            public uint Status { get; internal set; }
+
+            /// <summary>
+            /// The three values in the order they are read: address, offset and size of the link.
+            /// </summary>
+            public new uint GetAddress()
+            {
+                return this.Start;
+            }
+
+            public uint GetOffset()
+            {
+                return this.Size;
+            }
+
+            public uint GetSize()
+            {
+                return this.Status;
+            }
+
             internal void Load(EcEsiSerializationInfo info, XPathNavigator navigator)
             {
                 XPathNavigator node = navigator.SelectSingleNode(StringTable.GetString1346());
@@ -560,6 +593,35 @@ namespace EniExport
             {
                 get { return this.label; }
                 internal set { this.label = value; }
+            }
+
+            /// <summary>
+            /// Register offset the identification value is read from.
+            /// </summary>
+            public ushort GetAddressOffset()
+            {
+                return this.Index;
+            }
+
+            /// <summary>
+            /// Number of slaves that follow this one in its group.
+            /// </summary>
+            public uint GetTotalAddressOffset()
+            {
+                return this.Flags;
+            }
+
+            public string GetComment()
+            {
+                return this.Label;
+            }
+
+            /// <summary>
+            /// The identification value read from the register at GetAddressOffset().
+            /// </summary>
+            public ushort GetDescription()
+            {
+                return this.Size;
             }
 
             public bool Load(EcEsiSerializationInfo info, XPathNavigator navigator)

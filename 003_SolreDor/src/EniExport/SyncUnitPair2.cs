@@ -1,53 +1,56 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace EniExport
 {
+    /// <summary>
+    /// Assigns the sync unit SlaveSu of the slave at SlaveAddress to the master sync unit Su.
+    /// A() / a() / B() are the accessors of the sync-unit pass (PdoMapper), where SlaveSu is the
+    /// position of the entry in the slave's own entry list.
+    /// </summary>
     internal class SyncUnitPair2
     {
+        public uint Su { get; set; }
+        public uint SlaveAddress { get; set; }
+        public int SlaveSu { get; set; }
+
+        public uint Id
+        {
+            get { return Su; }
+        }
+
+        public uint TaskId
+        {
+            get { return SlaveAddress; }
+        }
+
+        public int MasterSyncUnitId
+        {
+            get { return SlaveSu; }
+        }
+
         public uint A()
         {
-            throw new NotImplementedException();
+            return Su;
         }
-        public void A(int p0)
+        public void A(uint su)
         {
-            throw new NotImplementedException();
+            Su = su;
+        }
+        public void A(int slaveSu)
+        {
+            SlaveSu = slaveSu;
         }
         public uint a()
         {
-            throw new NotImplementedException();
+            return SlaveAddress;
         }
-        public void a(uint p0)
+        public void a(uint slaveAddress)
         {
-            throw new NotImplementedException();
+            SlaveAddress = slaveAddress;
         }
         public int B()
         {
-            throw new NotImplementedException();
+            return SlaveSu;
         }
-        public uint Id { get; set; }
-        public object MasterSyncUnitId { get; set; }
-        public uint SlaveAddress { get; set; }
-        public int SlaveSu { get; set; }
-        public uint Su { get; set; }
-        public object TaskId { get; set; }
     }
 }

@@ -90,7 +90,7 @@ namespace EniExport
         /// </summary>
         private void _PatchSlaveInitCmds()
         {
-            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries ) {
+            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries() ) {
 
                 var patch = pe.Patch;
                 // An entry without its own finder uses the default finder, so every patch gets a
@@ -130,7 +130,7 @@ namespace EniExport
 
                     // The wrapper list is rebuilt for each patch, so the finder sees the result of
                     // earlier patches, and it matches InitCommands index for index.
-                    var patchList = _builder.InitCommands.Select( PatchFactory.CreatePatch ).ToList();
+                    var patchList = _builder.InitCommands().Select( PatchFactory.CreatePatch ).ToList();
 
                     // The finder gets the wrappers and the patch and returns one of those
                     // wrappers, or null when nothing matches.
@@ -143,11 +143,11 @@ namespace EniExport
 
                         // A match at index 2 of 5 puts the new command at index 3 and shifts the
                         // later ones up; a -1 index also lands at 0.
-                        _builder.InitCommands.Insert( pos+1, cmnd );
+                        _builder.InitCommands().Insert( pos+1, cmnd );
                     }
                     else {
                         // With no match the command goes to the front of the list.
-                        _builder.InitCommands.Insert( 0, cmnd );
+                        _builder.InitCommands().Insert( 0, cmnd );
                     }
                 }
 
@@ -155,7 +155,7 @@ namespace EniExport
                 if( patch is SyvoLioSlavePatch.RemoveSlaveInitCmd ) {
                     var p = patch as SyvoLioSlavePatch.RemoveSlaveInitCmd;
 
-                    var patchList = _builder.InitCommands.Select( PatchFactory.CreatePatch ).ToList();
+                    var patchList = _builder.InitCommands().Select( PatchFactory.CreatePatch ).ToList();
 
                     var patchItem = finder( patchList, p );
 
@@ -163,7 +163,7 @@ namespace EniExport
                         int pos = patchList.IndexOf( patchItem );
 
                         // With an index of -1, RemoveAt throws ArgumentOutOfRangeException.
-                        _builder.InitCommands.RemoveAt( pos );
+                        _builder.InitCommands().RemoveAt( pos );
                     }
                 }
             }
@@ -175,7 +175,7 @@ namespace EniExport
         /// </summary>
         private void _PatchAoeInitCmds()
         {
-            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries ) {
+            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries() ) {
 
                 var patch = pe.Patch;
                 var finder = pe.Finder ?? new SyvoLioSlavePatch.Finder( SyvoLioSlavePatch.DefaultFinder );
@@ -232,7 +232,7 @@ namespace EniExport
         /// </summary>
         private void _PatchCoeInitCmds()
         {
-            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries ) {
+            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries() ) {
 
                 var patch = pe.Patch;
                 var finder = pe.Finder ?? new SyvoLioSlavePatch.Finder( SyvoLioSlavePatch.DefaultFinder );
@@ -291,7 +291,7 @@ namespace EniExport
         /// </summary>
         private void _PatchEoeInitCmds()
         {
-            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries ) {
+            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries() ) {
 
                 var patch = pe.Patch;
                 var finder = pe.Finder ?? new SyvoLioSlavePatch.Finder( SyvoLioSlavePatch.DefaultFinder );
@@ -301,7 +301,7 @@ namespace EniExport
 
                     var cmnd = new EoeCommandSource();
                     cmnd.Transitions = _EnumTransition( p.Transition );
-                    ( ( EoeCommandFlags )cmnd ).FrameType = ( EoeFrameKind )p.EoeFrameType;
+                    ( ( EoeCommandFlags )cmnd ).FrameType = ( EoeFrameType )p.EoeFrameType;
                     cmnd.Payload = p.Data;
                     cmnd.Name = p.Comment;
                     cmnd.Active = p.Fixed;
@@ -345,7 +345,7 @@ namespace EniExport
         /// </summary>
         private void _PatchSoeInitCmds()
         {
-            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries ) {
+            foreach( SyvoLioSlavePatch.Entry pe in _builder.GetSlaveConfiguration().SlaveDevice.PatchEntries() ) {
 
                 var patch = pe.Patch;
                 var finder = pe.Finder ?? new SyvoLioSlavePatch.Finder( SyvoLioSlavePatch.DefaultFinder );
@@ -444,7 +444,7 @@ namespace EniExport
 
                 if( xmlTransition != null ) {
                     foreach( ResultCode t in xmlTransition ) {
-                        transition += DataTypeExtensions.GetDisplayName( t );
+                        transition += App.Layout.DataTypeExtensions.GetDisplayName( t );
                     }
                 }
 
@@ -468,7 +468,7 @@ namespace EniExport
             static public SyvoLioSlavePatch.IPatch CreatePatch( AoeCommandSource command )
             {
                 return new PatchRecord {
-                    Transition = _ListToString( ( ( AoeInitSource )command ).Transitions ),
+                    Transition = _ListToString( command.Transitions ),
                     Comment = command.Comment,
                     CustomData = null,
                     ObjectData = command

@@ -27,6 +27,6 @@ namespace SolreDor
         public byte[] Data { get; set; }
         public object DataLength { get; set; }
         public bool Fixed { get; set; }
-        public List<ResultCode> Transitions { get; set; }
+        public List<ResultCode> Transitions { get; set; } = new List<ResultCode>();
     }
 }

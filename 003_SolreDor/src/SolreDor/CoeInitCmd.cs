@@ -21,47 +21,107 @@ using SyvoLioInitDefinitions;
 
 namespace SolreDor
 {
-    internal class CoeInitCmd
+    /// <summary>
+    /// Short accessors of a CoE init command as the CoE editor calls them. A CoE init command is a
+    /// CoeInitCommand: its own IsConfigured is the "fixed" flag, while the hidden base members of
+    /// CoeCommandFlags carry the complete-access flag (IsConfigured) and the client command
+    /// specifier (StationAddress, 1 = download). ConfigIndex is the object index, ProcessDataSize
+    /// the subindex, Payload the data, Label the comment and Length the command id.
+    /// </summary>
+    internal static class CoeInitCmdAccess
     {
-        public bool A()
+        /// <summary>Fixed (read-only) flag of the command.</summary>
+        public static bool A(this CoeInitCommand cmd)
         {
-            throw new NotImplementedException();
+            return cmd.IsConfigured;
         }
-        public void A(object p0)
+
+        public static void A(this CoeInitCommand cmd, bool isFixed)
         {
-            throw new NotImplementedException();
+            cmd.IsConfigured = isFixed;
         }
-        public void a(uint p0)
+
+        /// <summary>Complete-access flag (base member of the command).</summary>
+        public static bool A(this CoeCommandFlags cmd)
         {
-            throw new NotImplementedException();
+            return cmd.IsConfigured;
         }
-        public void B(uint p0)
+
+        public static void A(this CoeCommandFlags cmd, bool completeAccess)
         {
-            throw new NotImplementedException();
+            cmd.IsConfigured = completeAccess;
         }
-        public uint b()
+
+        /// <summary>Client command specifier (base member of the command).</summary>
+        public static uint a(this CoeCommandFlags cmd)
         {
-            throw new NotImplementedException();
+            return cmd.StationAddress;
         }
-        public void C(uint p0)
+
+        public static void A(this CoeCommandFlags cmd, uint ccs)
         {
-            throw new NotImplementedException();
+            cmd.StationAddress = ccs;
         }
-        public uint D()
+
+        /// <summary>Transitions in which the command is sent.</summary>
+        public static List<ResultCode> B(this CoeCommandFlags cmd)
         {
-            throw new NotImplementedException();
+            return cmd.Transitions;
         }
-        public byte[] d()
+
+        /// <summary>Object index.</summary>
+        public static uint b(this CoeInitCommand cmd)
         {
-            throw new NotImplementedException();
+            return cmd.ConfigIndex;
         }
-        public string E()
+
+        public static void a(this CoeInitCommand cmd, uint index)
         {
-            throw new NotImplementedException();
+            cmd.ConfigIndex = index;
         }
-        public uint G()
+
+        /// <summary>Object subindex.</summary>
+        public static uint D(this CoeInitCommand cmd)
         {
-            throw new NotImplementedException();
+            return cmd.ProcessDataSize;
+        }
+
+        public static void B(this CoeInitCommand cmd, uint subIndex)
+        {
+            cmd.ProcessDataSize = subIndex;
+        }
+
+        /// <summary>Data written by the command.</summary>
+        public static byte[] d(this CoeInitCommand cmd)
+        {
+            return cmd.Payload;
+        }
+
+        public static void A(this CoeInitCommand cmd, byte[] data)
+        {
+            cmd.Payload = data;
+        }
+
+        /// <summary>Comment of the command.</summary>
+        public static string E(this CoeInitCommand cmd)
+        {
+            return cmd.Label;
+        }
+
+        public static void A(this CoeInitCommand cmd, string comment)
+        {
+            cmd.Label = comment;
+        }
+
+        /// <summary>Id of the command (0 when the user gave none).</summary>
+        public static uint G(this CoeInitCommand cmd)
+        {
+            return cmd.Length;
+        }
+
+        public static void C(this CoeInitCommand cmd, uint id)
+        {
+            cmd.Length = id;
         }
     }
 }

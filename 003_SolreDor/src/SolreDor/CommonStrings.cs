@@ -1,30 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
+    /// <summary>
+    /// Texts shared by the ESI manager.
+    /// </summary>
     internal static class CommonStrings
     {
-        public static object DeviceDescription { get; set; }
-        public static string EcEsiManager_SlvInfoFormat { get; set; }
-        public static object EcEsiParser { get; set; }
+        /// <summary>Report of a missing ESI engine argument.</summary>
+        public const string EcEsiParser = "ESI parser: no engine given";
+
+        /// <summary>Report of a missing device description argument.</summary>
+        public const string DeviceDescription = "Device description: no name given";
+
+        /// <summary>Port name, port type and connectors of a slave port: {0} ({1}) {2}.</summary>
+        public const string EcEsiManager_SlvInfoFormat = "{0} ({1}) {2}";
     }
 }

@@ -1,28 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
-    internal enum ECatalogDeviceId
+    /// <summary>
+    /// Ids of the catalogue devices that stand for a PROFIBUS slave.
+    /// </summary>
+    internal static class ECatalogDeviceId
     {
-        EEl6731, EEl6731GsdSlave
+        // slave terminal on the PROFIBUS, its modules are generated
+        public const string EEl6731 = "EL6731-0010";
+        // slave described by a GSD file
+        public const string EEl6731GsdSlave = "GSD";
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {

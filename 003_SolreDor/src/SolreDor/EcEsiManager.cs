@@ -24,6 +24,7 @@ using App.Strings;
 using SyvoLioSlavePortType = SolreDor.SyvoLioSlave.SlavePort.PortType;
 using SyvoLioSlavePort = SolreDor.SyvoLioSlave.SlavePort;
 using System.Globalization;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -64,7 +65,7 @@ namespace SolreDor
         {
             get
             {
-                return EsiCacheManager.Instance().CacheDb();
+                return EsiCacheManager.Instance().CacheDb;
             }
         }
         
@@ -76,7 +77,7 @@ namespace SolreDor
         {
             get
             {
-                return EsiCacheManager.Instance().DeviceKeys();
+                return EsiCacheManager.Instance().DeviceKeys;
             }
         }
 
@@ -127,7 +128,7 @@ namespace SolreDor
             LcId = EcEsiText.ParseLcid(esiLanguageTag);
             // tryOnly is passed through unchanged; this method always passes false as the last
             // argument.
-            return EsiCacheManager.Instance().LoadCache(_eniEngine, esiLanguageTag, tryOnly, false);
+            return EsiCacheManager.Instance().LoadCachedEsiFiles(_eniEngine, esiLanguageTag, tryOnly, false);
         }
 
         /// <summary>
@@ -1117,7 +1118,7 @@ namespace SolreDor
         {
             // Passes when aggregateIncl is null or when any remaining character equals the state
             // character of one of the requested kinds.
-            return aggregateIncl == null || physicsValue.Any(character => aggregateIncl.Any(x => PortExtensions.StateChar(x) == character));
+            return aggregateIncl == null || physicsValue.Any(character => aggregateIncl.Any(x => App.Layout.PortExtensions.StateChar(x) == character));
         }
 
         /// <summary>

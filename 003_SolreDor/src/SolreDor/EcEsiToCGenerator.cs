@@ -9,6 +9,7 @@ using App.Strings;
 using Configuration;
 using DraneZa;
 using Slaves;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -190,9 +191,9 @@ namespace SolreDor
                     string entriesList = StringTable.GetString58();
                     int entryItr = 0;
 
-                    if (pdo.Entries().Count > 0)
+                    if (pdo.Entries.Count > 0)
                     {
-                        foreach (PdoEntry2 entry in pdo.Entries())
+                        foreach (PdoEntry2 entry in pdo.Entries)
                         {
                             if (entriesList.Length > 0)
                                 entriesList += StringTable.Text552();
@@ -201,15 +202,15 @@ namespace SolreDor
                             stream.WriteLine(StringTable.Text563()
                                 + entryID
                                 + StringTable.Text564()
-                                + entry.Width().ToString(StringTable.Text565())
+                                + entry.Width.ToString(StringTable.Text565())
                                 + StringTable.Text552()
-                                + StringOrDefault(entry.MaxSize(), StringTable.Text566())
+                                + StringOrDefault(entry.MaxSize, StringTable.Text566())
                                 + StringTable.Text552()
-                                + entry.Offset()
+                                + entry.Offset
                                 + StringTable.Text567()
                                 + entry.DataType()
                                 + StringTable.Text568()
-                                + entry.Format()
+                                + entry.Format
                                 + StringTable.Text569());
                             entriesList = entriesList + StringTable.Text553() + entryID;
                             entryItr++;
@@ -220,7 +221,7 @@ namespace SolreDor
                         entriesList += StringTable.GetString22();
                     }
 
-                    entriesList = StringTable.Text570() + entriesListName + StringTable.GetString76() + ListCount(pdo.Entries())
+                    entriesList = StringTable.Text570() + entriesListName + StringTable.GetString76() + ListCount(pdo.Entries)
                             + StringTable.Text555() + entriesList;
                     entriesList += StringTable.Text556();
                     stream.WriteLine(entriesList);
@@ -228,15 +229,15 @@ namespace SolreDor
                     stream.WriteLine(StringTable.Text571()
                             + pdoID
                             + StringTable.Text572()
-                            + StringOrDefault(pdo.SyncManager(), StringTable.Text573())
+                            + StringOrDefault(pdo.SyncManager, StringTable.Text573())
                             + StringTable.Text574()
                             + pdo.ObjectIndex().ToString(StringTable.Text565())
                             + StringTable.Text567()
-                            + pdo.Name()
+                            + pdo.Name
                             + StringTable.Text575()
                             + entriesListName
                             + StringTable.Text576()
-                            + pdo.Entries().Count
+                            + pdo.Entries.Count
                             + StringTable.Text556());
                     if (pdosList.Length > 0)
                         pdosList += StringTable.Text552();
@@ -258,8 +259,8 @@ namespace SolreDor
 
         private void Generate(SyvoLioSlave slave, StreamWriter stream, string slaveID)
         {
-            string name = slave.SlaveConfig.Builder().Name();
-            uint vendorId = slave.SlaveConfig.Identity().VendorId();
+            string name = slave.SlaveConfig.Builder().Name;
+            uint vendorId = slave.SlaveConfig.Identity.VendorId;
             uint productCode = slave.SlaveConfig.Builder().ProductCode();
             uint revisionNo = slave.SlaveConfig.Builder().RevisionNo() ?? 0;
             string description = slave.SlaveConfig.Builder().Description();
@@ -303,9 +304,9 @@ namespace SolreDor
             int taskItr = 0;
             string tasksListName = slaveID + StringTable.Text579();
             string tasksList = StringTable.GetString58();
-            if (builder.CyclicTasks().Count > 0)
+            if (builder.CyclicTasks.Count > 0)
             {
-                foreach (CyclicTaskInfo task in builder.CyclicTasks())
+                foreach (CyclicTaskInfo task in builder.CyclicTasks)
                 {
                     string level = StringTable.Text580();
                     if (task.Level() == LogLevel.Debug)
@@ -345,7 +346,7 @@ namespace SolreDor
             {
                 tasksList += StringTable.GetString22();
             }
-            tasksList = StringTable.Text587() + tasksListName + StringTable.GetString76() + ListCount(builder.CyclicTasks())
+            tasksList = StringTable.Text587() + tasksListName + StringTable.GetString76() + ListCount(builder.CyclicTasks)
                 + StringTable.Text555() + tasksList;
             tasksList += StringTable.Text556();
             stream.WriteLine(tasksList);
@@ -379,9 +380,9 @@ namespace SolreDor
             stream.WriteLine(layoutsList);
 
             string inputPdosID = slaveID + StringTable.Text594();
-            Generate(builder.InputPdos(), stream, inputPdosID);
+            Generate(builder.InputPdos, stream, inputPdosID);
             string outputPdosID = slaveID + StringTable.Text595();
-            Generate(builder.OutputPdos(), stream, outputPdosID);
+            Generate(builder.OutputPdos, stream, outputPdosID);
 
             stream.WriteLine(StringTable.Text596()
                 + slaveID
@@ -428,7 +429,7 @@ namespace SolreDor
                 + StringTable.Text601()
                 + tasksListName
                 + StringTable.Text576()
-                + builder.CyclicTasks().Count
+                + builder.CyclicTasks.Count
                 + StringTable.Text601()
                 + layoutsListName
                 + StringTable.Text576()
@@ -436,11 +437,11 @@ namespace SolreDor
                 + StringTable.Text601()
                 + inputPdosID
                 + StringTable.Text602()
-                + builder.InputPdos().Count
+                + builder.InputPdos.Count
                 + StringTable.Text601()
                 + outputPdosID
                 + StringTable.Text602()
-                + builder.OutputPdos().Count
+                + builder.OutputPdos.Count
                 + StringTable.Text559());
         }
         #endregion

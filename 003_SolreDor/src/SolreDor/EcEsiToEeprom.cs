@@ -9,6 +9,7 @@ using App.Strings;
 using Configuration;
 using SyvoLioInitDefinitions;
 using Slaves;
+using SlaveInfo = App.Options.SlaveInfo;
 
 namespace SolreDor
 {
@@ -758,13 +759,13 @@ namespace SolreDor
                 image.BootstrapRxMailbox = new byte[8];
                 image.BootstrapTxMailbox = slave.SlaveConfig.Info.Eeprom.BootStrap ?? new byte[8];
                 image.FinalizingRead();
-                CyclicTaskInfo boxOut = slave.SlaveConfig.Info.SyncManagers.FirstOrDefault(m => { return ((IDirectional)m).Direction == LogLevel.Debug; });
+                CyclicTaskInfo boxOut = slave.SlaveConfig.Info.SyncManagers.FirstOrDefault(m => { return ((IDirectional)m).Type == LogLevel.Debug; });
                 if (boxOut != null)
                 {
                     image.MailboxConfig.RxMailboxOffset = (ushort)boxOut.StartAddress;
                     image.MailboxConfig.RxMailboxSize = (ushort)(boxOut.DefaultSize ?? 0);
                 }
-                CyclicTaskInfo boxIn = slave.SlaveConfig.Info.SyncManagers.FirstOrDefault(m => { return ((IDirectional)m).Direction == LogLevel.Information; });
+                CyclicTaskInfo boxIn = slave.SlaveConfig.Info.SyncManagers.FirstOrDefault(m => { return ((IDirectional)m).Type == LogLevel.Information; });
                 if (boxIn != null)
                 {
                     image.MailboxConfig.TxMailboxOffset = (ushort)boxIn.StartAddress;
@@ -797,12 +798,12 @@ namespace SolreDor
                     sm.DefaultSize = (ushort)(xmlSm.DefaultSize ?? 0);
                     sm.ControlByte = xmlSm.ControlByte;
                     sm.Enabled = xmlSm.Enable.HasValue ? xmlSm.Enable.Value : false;
-                    sm.Virtual = xmlSm.Virtual.HasValue ? xmlSm.Virtual.Value : false;
+                    sm.Virtual = xmlSm.VirtualFlag.HasValue ? xmlSm.VirtualFlag.Value : false;
                     sm.OpOnly = xmlSm.OpOnly;
-                    if (((IDirectional)xmlSm).Direction == LogLevel.Debug) { sm.Direction = SyncManagerCategory.SyncManagerDirection.MailboxOut; }
-                    else if (((IDirectional)xmlSm).Direction == LogLevel.Information) { sm.Direction = SyncManagerCategory.SyncManagerDirection.MailboxIn; }
-                    else if (((IDirectional)xmlSm).Direction == LogLevel.Warning) { sm.Direction = SyncManagerCategory.SyncManagerDirection.Outputs; }
-                    else if (((IDirectional)xmlSm).Direction == LogLevel.Fatal) { sm.Direction = SyncManagerCategory.SyncManagerDirection.Inputs; }
+                    if (((IDirectional)xmlSm).Type == LogLevel.Debug) { sm.Direction = SyncManagerCategory.SyncManagerDirection.MailboxOut; }
+                    else if (((IDirectional)xmlSm).Type == LogLevel.Information) { sm.Direction = SyncManagerCategory.SyncManagerDirection.MailboxIn; }
+                    else if (((IDirectional)xmlSm).Type == LogLevel.Warning) { sm.Direction = SyncManagerCategory.SyncManagerDirection.Outputs; }
+                    else if (((IDirectional)xmlSm).Type == LogLevel.Fatal) { sm.Direction = SyncManagerCategory.SyncManagerDirection.Inputs; }
                     image.SyncManagers.Managers.Add(sm);
                 }
                 foreach (EntryRef pm in slave.SlaveConfig.Info.ProcessImageMapping)
@@ -876,12 +877,12 @@ namespace SolreDor
                 foreach (var info in slave.SlaveConfig.Info.Eeprom.Categories)
                 {
                     byte[] bytes = null;
-                    if (info.Bytes != null) { bytes = info.Bytes; }
-                    else if (info.String != null) { bytes = Encoding.ASCII.GetBytes(info.String); }
-                    else if (info.Number.HasValue) { bytes = BitConverter.GetBytes(info.Number.Value); }
-                    else if (info.NumberHex.HasValue) { bytes = BitConverter.GetBytes(info.NumberHex.Value); }
+                    if (info.Data != null) { bytes = info.Data; }
+                    else if (info.DataString != null) { bytes = Encoding.ASCII.GetBytes(info.DataString); }
+                    else if (info.DataUint.HasValue) { bytes = BitConverter.GetBytes(info.DataUint.Value); }
+                    else if (info.DataUdint.HasValue) { bytes = BitConverter.GetBytes(info.DataUdint.Value); }
                     else { continue; }
-                    this.ReservedCategoryRange.Add(new RawCategory((ushort)info.Index, bytes));
+                    this.ReservedCategoryRange.Add(new RawCategory((ushort)info.CatNo, bytes));
                 }
             }
 
@@ -944,19 +945,19 @@ namespace SolreDor
                         {
                             this.General.Mailboxes.Add(GeneralCategory.MailboxProtocol.CoeSdoInfo);
                         }
-                        if (coeInfo.PdoAssign)
+                        if (coeInfo.AssignPdos)
                         {
                             this.General.Mailboxes.Add(GeneralCategory.MailboxProtocol.CoePdoAssign);
                         }
-                        if (coeInfo.PdoConfig)
+                        if (coeInfo.MapPdos)
                         {
                             this.General.Mailboxes.Add(GeneralCategory.MailboxProtocol.CoePdoConfig);
                         }
-                        if (coeInfo.PdoUpload)
+                        if (coeInfo.UploadPdos)
                         {
                             this.General.Mailboxes.Add(GeneralCategory.MailboxProtocol.CoePdoUpload);
                         }
-                        if (coeInfo.CompleteAccess)
+                        if (coeInfo.UseCompleteAccess)
                         {
                             this.General.Mailboxes.Add(GeneralCategory.MailboxProtocol.CoeCompleteAccess);
                         }

@@ -1,28 +1,36 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
 using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor
 {
+    /// <summary>
+    /// Holds the file access used by the whole library. Until an application sets its own, the
+    /// default access to the files below the installation directory is used.
+    /// </summary>
     internal static class EcFileManager
     {
-        public static ISyvoLioFileIo GlobalFileIo { get; set; }
+        private static IEcResFileIo globalFileIo;
+        private static readonly object sync = new object();
+
+        public static IEcResFileIo GlobalFileIo
+        {
+            get
+            {
+                if (globalFileIo == null)
+                {
+                    lock (sync)
+                    {
+                        if (globalFileIo == null)
+                        {
+                            globalFileIo = new SyvoLioFileIo();
+                        }
+                    }
+                }
+                return globalFileIo;
+            }
+            set
+            {
+                globalFileIo = value;
+            }
+        }
     }
 }

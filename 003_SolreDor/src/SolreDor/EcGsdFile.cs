@@ -260,7 +260,9 @@ namespace SolreDor
             ESigned16,
             ESigned32,
             EBit,
-            EBitArea
+            EBitArea,
+            // constant parameter data (Ext_User_Prm_Data_Const), no data type
+            ENone
         }
         #endregion #######################################################################################
         #region constructors ##########################################################################

@@ -1,31 +1,32 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Diagnostics;
 
 namespace SolreDor
 {
+    /// <summary>
+    /// Measures how long a piece of work takes and writes the time to the debug log.
+    /// </summary>
     internal static class EcPerfMon
     {
-        public static void Trace(string p0, Delegate p1)
+        /// <summary>
+        /// Runs the action and logs "label: time"; the time is logged also when the action throws.
+        /// </summary>
+        public static void Trace(string label, Action action)
         {
-            throw new NotImplementedException();
+            if (action == null)
+            {
+                return;
+            }
+            Stopwatch watch = Stopwatch.StartNew();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                watch.Stop();
+                DraneZa.Logger.LogManager.GlobalLogger.LogDebug(string.Format("{0}: {1} ms", label, watch.ElapsedMilliseconds));
+            }
         }
     }
 }

@@ -516,7 +516,7 @@ namespace SolreDor
         /// <param name="serInfo"></param>
         /// <param name="node"></param>
         /// <returns></returns>
-        public static uint ParseHexUInt32(string str, IEcSerializationInfo serInfo, XPathNavigator node = null)
+        public static uint ParseHexUInt32(string str, IEcSerializationInfo serInfo = null, XPathNavigator node = null)
         {
             uint? strU32 = EcXmlUtility.ParseHexUInt32B(str, serInfo, node);
             return ( strU32 == null ? UInt32.MaxValue : (uint)strU32 );
@@ -528,7 +528,7 @@ namespace SolreDor
         /// <param name="serInfo"></param>
         /// <param name="node"></param>
         /// <returns></returns>
-        public static uint? ParseHexUInt32B(string str, IEcSerializationInfo serInfo, XPathNavigator node = null)
+        public static uint? ParseHexUInt32B(string str, IEcSerializationInfo serInfo = null, XPathNavigator node = null)
         {
             if (str == null)
             {

@@ -23,7 +23,7 @@ namespace SolreDor
 {
     internal class EniBuilder
     {
-        public object BuildEniFile(LayoutContext p0)
+        public Xml.Eni.SyvoLioFile BuildEniFile(LayoutContext p0)
         {
             throw new NotImplementedException();
         }

@@ -21,11 +21,14 @@ using SyvoLioInitDefinitions;
 
 namespace SolreDor
 {
+    /// <summary>
+    /// Converts a port kind into the letter the ESI physics string uses for it.
+    /// </summary>
     internal static class PortKindConverter
     {
-        public static char ToPhysicsChar(int p0)
+        public static char ToPhysicsChar(PortKind kind)
         {
-            throw new NotImplementedException();
+            return kind.StateChar();
         }
     }
 }

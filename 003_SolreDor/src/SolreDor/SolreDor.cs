@@ -190,12 +190,12 @@ namespace SolreDor
                 return null;
             }
 
-            if (_slave.SlaveConfig.GetEsiSlave().GetProfile() == null)
+            if (_slave.SlaveConfig.GetEsiSlave().Information.FirstProfile == null)
             {
                 return null;
             }
 
-            if (_slave.SlaveConfig.GetEsiSlave().GetProfile().GetDictionary() == null)
+            if (_slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary == null)
             {
                 return null;
             }
@@ -205,7 +205,7 @@ namespace SolreDor
             // the profile; the description-side creator needs both, together with the configured
             // slave it was built from.
             SolreDor.Xml.Esi.EcEsiEngineApp engineApp = _slave.SlaveConfig.GetEsiConfigSlave().ConfigurationDevice.EsiEngine;
-            SolreDor.Xml.Esi.EcEsiInfoOd esiOd = _slave.SlaveConfig.GetEsiSlave().GetProfileInfo().ObjectDictionary;
+            SolreDor.Xml.Esi.EcEsiInfoOd esiOd = _slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary;
             SolreDor.Xml.Esi.EcEsiOdCreator creator = new SolreDor.Xml.Esi.EcEsiOdCreator(_slave.SlaveConfig.GetEsiConfigSlave());
 
             SolreDor.Xml.Esi.EcEsiOd estOd = creator.CreateOd(engineApp, esiOd);

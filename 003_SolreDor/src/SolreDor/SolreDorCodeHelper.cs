@@ -137,6 +137,14 @@ namespace SolreDor
           return StringTable.GetString743();
         case SolreDorCode.EErrNoSciEntryFoundInCache:
           return StringTable.GetString744();
+        case SolreDorCode.EErrNoOutputSyncUnit:
+          return "Slave '{0}': no sync manager for output process data";
+        case SolreDorCode.EErrNoInputSyncUnit:
+          return "Slave '{0}': no sync manager for input process data";
+        case SolreDorCode.EErrOutputSyncMgrOfFmmuNotFound:
+          return "Slave '{0}': the output sync manager of an FMMU was not found";
+        case SolreDorCode.EErrInputSyncMgrOfFmmuNotFound:
+          return "Slave '{0}': the input sync manager of an FMMU was not found";
         default:
           return StringTable.GetString172();
       }
@@ -263,6 +271,10 @@ namespace SolreDor
           return LogMsg.EcLogMsgInvalidS2SInCylceFound;
         case SolreDorCode.EErrParsingFileFailed:
           return LogMsg.EcLogMsgParsingFileFailed;
+        case SolreDorCode.EErrOutputSyncMgrOfFmmuNotFound:
+          return LogMsg.EcLogMsgOutSyncMgrNotDef;
+        case SolreDorCode.EErrInputSyncMgrOfFmmuNotFound:
+          return LogMsg.EcLogMsgInSyncMgrNotDef;
         default:
           return LogMsg.EcLogMsgEmpty;
       }

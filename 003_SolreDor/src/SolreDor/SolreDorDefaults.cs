@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using DraneZa;
 using App.Strings;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {

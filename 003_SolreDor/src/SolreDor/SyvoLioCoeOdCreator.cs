@@ -44,18 +44,18 @@ namespace SolreDor
                 return null;
             }
             
-            if (null == _slave.SlaveConfig.SlaveInfo.SlaveInformation)
+            if (null == _slave.SlaveConfig.SlaveInfo.Information.FirstProfile)
             {
                 return null;
             }
 
-            if (null == _slave.SlaveConfig.SlaveInfo.SlaveInformation.ObjectDictionary)
+            if (null == _slave.SlaveConfig.SlaveInfo.Information.FirstProfile.ObjectDictionary)
             {
                 return null;
             }
 
             Xml.Esi.EcEsiEngineApp engineApp = _slave.SlaveConfig.SlaveInfo.ConfigurationDevice.EsiEngine;
-            EcEsiInfoOd infoOd = _slave.SlaveConfig.SlaveInfo.SlaveInformation.ObjectDictionary;
+            EcEsiInfoOd infoOd = _slave.SlaveConfig.SlaveInfo.Information.FirstProfile.ObjectDictionary;
 
             // create the ESI based OD
             var odCreator = new Xml.Esi.EcEsiCoeOdCreator(_slave.SlaveConfig.SlaveInfo);
@@ -117,13 +117,13 @@ namespace SolreDor
             }
 
             bool read = (esiAccess.AccessFlags == EcInfoOdAccessFlags.ERw || esiAccess.AccessFlags == EcInfoOdAccessFlags.ERo);
-            if (esiAccess.ReadRestrictions != EcInfoOdAccessRestrictions.ENone)
+            if (esiAccess.ReadRestrictions != EcInfoOdAccessRestrictions.ENoRestrictions)
             {
                 read = read && stateRead;
             }
 
             bool write = (esiAccess.AccessFlags == EcInfoOdAccessFlags.ERw || esiAccess.AccessFlags == EcInfoOdAccessFlags.EWo);
-            if (esiAccess.WriteRestrictions != EcInfoOdAccessRestrictions.ENone)
+            if (esiAccess.WriteRestrictions != EcInfoOdAccessRestrictions.ENoRestrictions)
             {
                 write = write && stateWrite;
             }

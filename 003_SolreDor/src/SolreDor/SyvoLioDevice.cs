@@ -24,6 +24,7 @@ namespace SolreDor
     using SyvoLioInitDefinitions;
     using EniExport;
     using DraneZa;
+    using Logger = DraneZa.Logger;
 
     /// <summary>
     /// *** SolreDor public interface ***
@@ -2230,7 +2231,7 @@ namespace SolreDor
                 InitCmdCollection slaveConfig = slave.SlaveConfig.InitCmds;
                 // Reset first; it becomes true only for slaves whose parent is a real slave, so
                 // slaves directly below the root stay false.
-                slaveConfig.IsInitialized = false;
+                slaveConfig.IsInitialized(false);
 
                 // Set EtherCAT_Connection
                 TreeNode<SyvoLioSlave> parentNode = ((TreeNode<SyvoLioSlave>)node).GetParent();
@@ -2242,7 +2243,7 @@ namespace SolreDor
 
                     // The previous port follows from which port kind of the parent the slave hangs
                     // on; other kinds leave the earlier value in place.
-                    PreviousPortInfo previousPort = slaveConfig.Metadata;
+                    PreviousPortInfo previousPort = slaveConfig.Metadata();
                     if (portOnN2 == ErrorCode.Faulted)
                     {
                         previousPort.Port = PriorityLevel.Normal;
@@ -2256,9 +2257,9 @@ namespace SolreDor
                         previousPort.Port = PriorityLevel.Critical;
                     }
 
-                    previousPort.InstanceId = upstreamSlave.SlaveConfig.InitCmds.InstanceId;
+                    previousPort.InstanceId = upstreamSlave.SlaveConfig.InitCmds.InstanceId();
 
-                    slaveConfig.IsInitialized = true;
+                    slaveConfig.IsInitialized(true);
                 }
 
                 // Add ENI slave
@@ -2269,7 +2270,7 @@ namespace SolreDor
                     if (slave.SlaveConfig.PbSlave.HasValidationFailure())
                     {
                         // The slot list is outdated if the slave module/device info has changed
-                        slave.MdpSlotList.Rebuild((List<ModuleEntry2>)slave.SlaveConfig.InitCmds.Loader, slave.MdpModulesList);
+                        slave.MdpSlotList.Rebuild((List<ModuleEntry2>)slave.SlaveConfig.InitCmds.Loader(), slave.MdpModulesList);
                     }
 
                     // Slaves without valid ESI data stay in the tree but are left out of the
@@ -2294,7 +2295,7 @@ namespace SolreDor
         List<uint> list = new List<uint>();
         foreach (SyvoLioSlave item in Slaves)
         {
-            foreach (CopyLinkEntry item2 in item.SlaveConfig.InitCmds.PendingItems)
+            foreach (CopyLinkEntry item2 in item.SlaveConfig.InitCmds.PendingItems())
             {
                 if (list.All((uint s) => s != item.Address))
                 {
@@ -2373,7 +2374,7 @@ namespace SolreDor
         {
             if (!slave.IsEsiInfoValid && !SolreDorDefaults.ActivateInspectorHandling)
             {
-                AppInstance.EniEngine.Notify(SolreDorCode.EErrNoEsiEntryFoundInCache, slave.SlaveConfig.InitCmds.InstanceId, slave.SlaveConfig.Identity.VendorId, slave.SlaveConfig.PbSlave.GetProductCode(), slave.SlaveConfig.PbSlave.GetRevisionNo());
+                AppInstance.EniEngine.Notify(SolreDorCode.EErrNoEsiEntryFoundInCache, slave.SlaveConfig.InitCmds.InstanceId(), slave.SlaveConfig.Identity.VendorId, slave.SlaveConfig.PbSlave.GetProductCode(), slave.SlaveConfig.PbSlave.GetRevisionNo());
                 return;
             }
         }

@@ -168,7 +168,7 @@ namespace SolreDor
         public List<MasterSyncUnit> ReadGeneratedMasterSyncUnits(bool generatedOnly = true)
         {
             var masterSyncUnits = new List<MasterSyncUnit>();
-            if (_device.ConfigDevice.Options.Config == null)
+            if (_device.ConfigDevice.Options == null)
                 return masterSyncUnits;
 
             foreach (var msuEntry in _device.ConfigDevice.Options.MasterSyncUnits)
@@ -190,7 +190,7 @@ namespace SolreDor
         public List<SyncUnitPair> ReadGeneratedSyncUnitPairs(bool generatedOnly = true)
         {
             var syncUnitPairs = new List<SyncUnitPair>();
-            if (_device.ConfigDevice.Options.Config == null)
+            if (_device.ConfigDevice.Options == null)
                 return syncUnitPairs;
 
             foreach (var subuEntry in _device.ConfigDevice.Options.SlaveSyncUnits)

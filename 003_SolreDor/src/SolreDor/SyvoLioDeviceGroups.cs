@@ -56,7 +56,7 @@ namespace SolreDor
         public bool Read()
         {
             Groups.Clear();
-            var itemBundles = _device.ConfigDevice.Config()
+            var itemBundles = _device.ConfigDevice.GetItems()
                 .Cast<LayoutItem>().GroupBy(i => i.GroupLink().GroupId()).Select(g => new { Members = g, Items = g.FirstOrDefault() })
                 .Where(c => c.Items != null).Select(b => new { BaseGroup = b.Items.Group().BaseGroup(), Data = b.Members.ToList() }).ToList();
 
@@ -329,7 +329,7 @@ namespace SolreDor
         #region methods - helpers only
         public static bool IsHotConnectChangable(SyvoLioSlave slave)
         {
-            HcIdentificationSetting hc = null;
+            SyncEntryBuilder hc = null;
             if (slave.SlaveConfig.Group() != null && slave.SlaveConfig.Group().BaseGroup() != null)
             {
                 hc = slave.SlaveConfig.Group().BaseGroup().Hotconnect();
@@ -358,6 +358,27 @@ namespace SolreDor
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Legacy form of DetachHcGroup for one slave: moves the slave's hot connect group to the
+        /// end. Only detaching is supported; with detachHcNode false nothing is changed.
+        /// </summary>
+        internal static void SetHotConnect(SyvoLioSlave slave, bool detachHcNode)
+        {
+            HcSlaveAttach(slave, !detachHcNode);
+        }
+
+        /// <summary>
+        /// Legacy form of CanAttachHcGroup (tryOnly) and AttachHcGroup for one slave.
+        /// </summary>
+        internal static bool TrySetHotConnect(SyvoLioSlave slave, bool tryOnly)
+        {
+            if (tryOnly)
+            {
+                return IsHeadOfDetachedHcGroup(slave) && HcSlaveDetach(slave, true);
+            }
+            return HcSlaveDetach(slave, false);
         }
 
         public static void AddAsDetachedHcNode(SyvoLioSlave slave)

@@ -236,7 +236,7 @@ namespace SolreDor
                 // null PdoInfo. The entry itself is kept in EcCopyLink because ClearLink needs it
                 // to remove the link. The Clear above makes Read replace the old snapshot instead
                 // of appending to it.
-                foreach (var l in s.SlaveConfig.EcCopyLinks.EcCopyLinks)
+                foreach (var l in s.SlaveConfig.EcCopyLinks.PendingItems())
                 {
                     // Create a dynamic copy link
                     this.CopyLinks.Add(
@@ -327,7 +327,7 @@ namespace SolreDor
         {
             // Links from a root slave go into the device-level list; all other links go into the
             // source slave's own list.
-            var copyLinks = (srcSlave.IsRootSlave) ? srcSlave.Device.ConfigDevice.CopyLinks : srcSlave.SlaveConfig.EcCopyLinks.EcCopyLinks;
+            var copyLinks = (srcSlave.IsRootSlave) ? srcSlave.Device.ConfigDevice.CopyLinks : srcSlave.SlaveConfig.EcCopyLinks.PendingItems();
 
             // Create a new link
             var link = new Config.CopyLinkEntry(srcSlave.SlaveConfig);
@@ -380,7 +380,7 @@ namespace SolreDor
             // Uses the same choice of list as ApplyLinkWithRelativeOffsets. To add several links,
             // pass skipUpdateDependencies as true for all but the last one, so UpdateDependencies
             // runs only once, at the end.
-            var copyLinks = (srcSlave.IsRootSlave) ? srcSlave.Device.ConfigDevice.CopyLinks : srcSlave.SlaveConfig.EcCopyLinks.EcCopyLinks;
+            var copyLinks = (srcSlave.IsRootSlave) ? srcSlave.Device.ConfigDevice.CopyLinks : srcSlave.SlaveConfig.EcCopyLinks.PendingItems();
 
             // Create a new S2S link
             var link = new Config.CopyLinkEntry(srcSlave.SlaveConfig);
@@ -416,7 +416,7 @@ namespace SolreDor
 
             // Removal depends on the EcCopyLink reference that Read stored, so copyLink should
             // come from CopyLinks. CopyLinks itself keeps the entry until Read runs again.
-            srcSlave.SlaveConfig.EcCopyLinks.EcCopyLinks.Remove(copyLink.EcCopyLink);
+            srcSlave.SlaveConfig.EcCopyLinks.PendingItems().Remove(copyLink.EcCopyLink);
 
             // Update dependnecies
             this.Device.UpdateDependencies();
@@ -432,7 +432,7 @@ namespace SolreDor
             {
                 // Every slave's list is emptied first, and dependencies are then refreshed once
                 // rather than once per slave. CopyLinks keeps the old snapshot until Read.
-                s.SlaveConfig.EcCopyLinks.EcCopyLinks.Clear();
+                s.SlaveConfig.EcCopyLinks.PendingItems().Clear();
             }
 
             // Update dependnecies

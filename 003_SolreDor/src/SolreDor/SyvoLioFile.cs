@@ -6,6 +6,7 @@ using App.Options;
 using App.Strings;
 using SolreDor.Xml.Esi;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -68,7 +69,7 @@ namespace SolreDor
             LanguageTag = StringTable.Text611();
 
             EniEngine = new SolreDorApp();
-            EniEngine.A(EniEngineCallback);
+            EniEngine.AddNotificationHandler(EniEngineCallback);
 
             EsiManager = EcEsiManager.Create(EniEngine);
 

@@ -299,6 +299,107 @@ namespace SolreDor
             }
         }
 
+        // Creates an empty gateway PDO; outputs are assigned to SM2 and inputs to SM3.
+        internal static SyvoLioSlavePdo.Pdo CreateGatewayPdo(uint index, string name, bool isOutput)
+        {
+            return new SyvoLioSlavePdo.Pdo
+            {
+                Index = index,
+                Name = name,
+                IsOutput = isOutput,
+                Sm = isOutput ? 2u : 3u
+            };
+        }
+
+        // Creates a PDO entry for a gateway variable.
+        internal static SyvoLioSlavePdo.PdoEntry CreateGatewayPdoEntry(uint index, uint subIndex, string name, string dataType, uint bitLen)
+        {
+            return new SyvoLioSlavePdo.PdoEntry
+            {
+                Index = index,
+                Subindex = subIndex,
+                Name = name,
+                Datatype = dataType,
+                BitLen = bitLen
+            };
+        }
+
+        // Maps the PDOs of a sub-bus slave and of its modules into one TxPDO (0x1A00 + n, entries in
+        // 0x6000 + n * 0x10) and one RxPDO (0x1600 + n, entries in 0x7000 + n * 0x10) of the EtherCAT
+        // slave, n being the zero based position of the sub-bus slave.
+        protected void AddSlaveToProcessImage(ProcessImageData piData, SyvoLioGatewaySlave gwSlave, uint slaveIdx)
+        {
+            var inputPdo = CreateGatewayPdo(0x1A00 + slaveIdx, gwSlave.Name, false);
+            var outputPdo = CreateGatewayPdo(0x1600 + slaveIdx, gwSlave.Name, true);
+
+            var devices = new List<SyvoLioGatewaySlave> { gwSlave };
+            devices.AddRange(GetSubDevices(gwSlave));
+
+            foreach (var device in devices)
+            {
+                device.ProcessImagePdos.Clear();
+                foreach (var pdo in device.Pdos)
+                {
+                    var target = pdo.IsOutput ? outputPdo : inputPdo;
+                    var entryIndex = (pdo.IsOutput ? 0x7000u : 0x6000u) + slaveIdx * 0x10;
+                    foreach (var pdoEntry in pdo.PdoEntries)
+                    {
+                        var newEntry = pdoEntry.Clone();
+                        newEntry.EcPdoEntryObject = null;
+                        if (pdoEntry.Index != 0)
+                        {
+                            // padding entries keep index 0
+                            newEntry.Index = entryIndex;
+                            newEntry.Subindex = (uint)(target.PdoEntries.Count(e => e.Index != 0) + 1);
+                        }
+                        target.PdoEntries.Add(newEntry);
+                    }
+                    device.ProcessImagePdos.Add(pdo);
+                }
+            }
+
+            foreach (var pdo in new[] { inputPdo, outputPdo })
+            {
+                if (pdo.PdoEntries.Count == 0) continue;
+                pdo.CalcBitLen();
+                piData.Pdos.Add(pdo);
+            }
+        }
+
+        // settings object 1 with the activation as sub index 0
+        internal static List<OdEntry> CreateActivationEntries(bool activated)
+        {
+            var od = new OdEntry { Index = 1, Name = DraneZa.GatewayTexts.Settings, Visible = true };
+            od.SubEntries.Add(new OdSubEntry
+            {
+                Name = "Activated",
+                DataType = OdDataType.EInt,
+                ReadOnly = false,
+                Value = activated ? DraneZa.GatewayTexts.ConstTrue : DraneZa.GatewayTexts.ConstFalse,
+                Visible = true,
+                EnumValues = new List<OdEnumEntry>
+                {
+                    new OdEnumEntry { Name = "Disabled", Value = DraneZa.GatewayTexts.ConstFalse },
+                    new OdEnumEntry { Name = "Enabled", Value = DraneZa.GatewayTexts.ConstTrue }
+                }
+            });
+            od.UpdateParentOfSubEntries();
+            return new List<OdEntry> { od };
+        }
+
+        // Returns the devices below a device of the gateway tree, depth first and in port order.
+        protected List<SyvoLioGatewaySlave> GetSubDevices(SyvoLioTreeDevice parent)
+        {
+            var result = new List<SyvoLioGatewaySlave>();
+            foreach (var entry in Tree.Entries.Where(e => e.Dst == parent).OrderBy(e => e.TypeDataAsUint))
+            {
+                var device = entry.Src as SyvoLioGatewaySlave;
+                if (device == null) continue;
+                result.Add(device);
+                result.AddRange(GetSubDevices(device));
+            }
+            return result;
+        }
 
         public enum EGatewayType
         {

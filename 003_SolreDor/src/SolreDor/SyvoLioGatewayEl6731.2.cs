@@ -4,6 +4,7 @@ using System.Xml;
 
 namespace SolreDor
 {
+  using DraneZa = global::DraneZa.GatewayTexts;
   public class SyvoLioGatewayEl6731BaseSlave : SyvoLioGatewaySlave
   {
     public El6731SlaveSettings Settings { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace SolreDor
 {
+  using DraneZa = global::DraneZa.GatewayTexts;
   public class SyvoLioGatewayEl6731BaseModule : SyvoLioGatewaySlave
   {
     public List<SyvoLioGatewayEl6731BaseSlave.El6731SlavePrmData> PrmData { get; set; }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using App.Strings;
 namespace SolreDor
 {
+	using DraneZa = global::DraneZa.GatewayTexts;
 	public class SyvoLioGatewayEl6751Filter : SyvoLioGatewaySlave
 	{
 		private List<SyvoLioGatewayDevice.OdEntry> _odEntries;

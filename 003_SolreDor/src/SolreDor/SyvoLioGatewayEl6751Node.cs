@@ -1,6 +1,7 @@
 using App.Strings;
 namespace SolreDor
 {
+	using DraneZa = global::DraneZa.GatewayTexts;
 	public class SyvoLioGatewayEl6751Node : SyvoLioGatewaySlave
 	{
 		public SyvoLioGatewayEl6751Node(SyvoLioGateway gateway) : base(gateway)

@@ -4,6 +4,7 @@ using System.Linq;
 using App.Strings;
 namespace SolreDor
 {
+	using DraneZa = global::DraneZa.GatewayTexts;
 	public class SyvoLioGatewayEl6751Pdo : SyvoLioGatewaySlave
 	{
 		public const uint CobIdTx = 0x180;

@@ -1,6 +1,7 @@
 using App.Strings;
 namespace SolreDor
 {
+	using DraneZa = global::DraneZa.GatewayTexts;
 	public class SyvoLioGatewayEl6751Variable : SyvoLioGatewaySlave
 	{
 		public uint DataType { get; set; }

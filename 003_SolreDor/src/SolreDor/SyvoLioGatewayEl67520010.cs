@@ -1,5 +1,6 @@
 using System.Linq;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor 
 {

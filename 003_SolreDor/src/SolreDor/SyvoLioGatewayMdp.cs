@@ -10,6 +10,7 @@ using SolreDor;
 using SolreDor.Xml.Esi;
 using SyvoLioInitDefinitions;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -504,13 +505,13 @@ namespace SolreDor
                         ImageData = ecEsiModuleEntry.ImageData,
                         ModuleClassImageData = ecEsiModuleEntry.ModuleClassImageData,
                         Name = ecEsiModuleEntry.Name,
-                        ModuleIdent = ecEsiModuleEntry.ModuleInfo.Ident,
+                        ModuleIdent = ecEsiModuleEntry.ModuleInfo.ModuleType,
                         ModuleName = ecEsiModuleEntry.ModuleInfo.Name,
-                        ModuleType = ecEsiModuleEntry.ModuleInfo.Type,
-                        ModuleClass = ecEsiModuleEntry.ModuleInfo.Class,
+                        ModuleType = ecEsiModuleEntry.ModuleInfo.ModuleIdent,
+                        ModuleClass = ecEsiModuleEntry.ModuleInfo.ModuleClass,
                         Description = ecEsiModuleEntry.Description,
                         SyvoLioModuleEntry = ecEsiModuleEntry,
-                        SafetyParaMapping = ecEsiModuleEntry.ModuleInfo.SafetyMapping.Select(x => SyvoLioSlavePdo.From(x, null)).ToList(),
+                        SafetyParaMapping = ecEsiModuleEntry.ModuleInfo.SafetyPdos.Select(x => SyvoLioSlavePdo.From(x, null)).ToList(),
                     };
 
                     moduleEntries.Add(moduleEntry);
@@ -651,7 +652,7 @@ namespace SolreDor
                 {
                     ModuleEntry modEntry = entry as ModuleEntry;
                     if (modEntry != null &&
-                        modEntry.SyvoLioModuleEntry.ModuleInfo.Ident == moduleIdent)
+                        modEntry.SyvoLioModuleEntry.ModuleInfo.ModuleType == moduleIdent)
                     {
                         return modEntry;
                     }
@@ -674,7 +675,7 @@ namespace SolreDor
                 {
                     ModuleEntry modEntry = entry as ModuleEntry;
                     if (modEntry != null &&
-                        modEntry.SyvoLioModuleEntry.ModuleInfo.Type.Equals(moduleType))
+                        modEntry.SyvoLioModuleEntry.ModuleInfo.ModuleIdent.Equals(moduleType))
                     {
                         return modEntry;
                     }
@@ -840,7 +841,7 @@ namespace SolreDor
             if (!src.IsModuleAssigned)
                 return false;
             
-            ModuleEntry srcModuleEntry = FindModuleEntry(src.ModuleEntry.SyvoLioModuleEntry.ModuleInfo.Ident);
+            ModuleEntry srcModuleEntry = FindModuleEntry(src.ModuleEntry.SyvoLioModuleEntry.ModuleInfo.ModuleType);
             if (srcModuleEntry == null)
                 return false;
 
@@ -991,8 +992,8 @@ namespace SolreDor
             List<uint> pdoIndex = new List<uint>();
 
             List<List<Pdo2>> lists = new List<List<Pdo2>>();
-            lists.Add(module.SyvoLioModuleEntry.ModuleInfo.RxPdoList);
-            lists.Add(module.SyvoLioModuleEntry.ModuleInfo.TxPdoList);
+            lists.Add(module.SyvoLioModuleEntry.ModuleInfo.RxPdos);
+            lists.Add(module.SyvoLioModuleEntry.ModuleInfo.TxPdos);
 
             foreach (List<Pdo2> list in lists)
             {
@@ -1029,8 +1030,8 @@ namespace SolreDor
                 return 0;
 
             List<EcPdoBase> pdoList = new List<EcPdoBase>();
-            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.RxPdoList);
-            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.TxPdoList);
+            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.RxPdos);
+            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.TxPdos);
             EcPdoBase pdo = pdoList.FirstOrDefault(x => x.PdoIndex == pdoIndex);
             if (pdo == null)
                 return 0;
@@ -1075,8 +1076,8 @@ namespace SolreDor
                 return 0;
 
             List<EcPdoBase> pdoList = new List<EcPdoBase>();
-            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.RxPdoList);
-            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.TxPdoList);
+            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.RxPdos);
+            pdoList.AddRange(module.SyvoLioModuleEntry.ModuleInfo.TxPdos);
             EcPdoBase pdo = pdoList.FirstOrDefault(x => x.PdoIndex == pdoIndex);
             if (pdo == null)
                 return 0;
@@ -1116,7 +1117,7 @@ namespace SolreDor
             if (Logger.InternalError.AssertArgument(module.SyvoLioModuleEntry != null))
                 return 0;
 
-            CoeInitCommand initCmd = module.SyvoLioModuleEntry.ModuleInfo.CoeInitCmd.FirstOrDefault(x => x.Index == initCmdIndex);
+            CoeInitCommand initCmd = module.SyvoLioModuleEntry.ModuleInfo.CoeInitCommands.FirstOrDefault(x => x.Index == initCmdIndex);
             if (initCmd == null)
                 return 0;
 

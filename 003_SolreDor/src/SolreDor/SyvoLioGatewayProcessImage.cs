@@ -163,5 +163,25 @@ namespace SolreDor
         {
             IsDirty = true;
         }
+
+        internal void Update(SyvoLioGatewaySlave gwSlave)
+        {
+            MarkSlaveDirty(gwSlave);
+        }
+
+        internal void AddForGatewaySlave(SyvoLioGatewaySlave gwSlave)
+        {
+            MarkSlaveDirty(gwSlave);
+        }
+
+        internal void InvalidateChild(SyvoLioGatewaySlave gwSlave)
+        {
+            MarkSlaveDirty(gwSlave);
+        }
+
+        internal void InvalidateControl()
+        {
+            MarkDirty();
+        }
     }
 }

@@ -15,6 +15,7 @@ using Configuration;
 using SolreDor.Xml.Esi;
 using SolreDor.Xsd.Esi;
 using SyvoLioInitDefinitions;
+using SlaveInfo = App.Options.SlaveInfo;
 using EcEsiFile = SolreDor.Xml.Esi.EcEsiFile;
 
 namespace SolreDor
@@ -93,7 +94,7 @@ namespace SolreDor
 
         public uint Address { get { return SlaveConfig.ProcessingInformation.Address; } set { if (SlaveConfig.ProcessingInformation.Address != value) { SlaveConfig.ProcessingInformation.Address = value; Device.UpdateDependencies(); } } }
 
-        public int AutoIncrementAddress { get { if (SlaveConfig.CurrentDeviceCategory == null) { return default(int); } return SlaveConfig.CurrentDeviceCategory.ConfiguredAddress; } }
+        public int AutoIncrementAddress { get { if (SlaveConfig.CurrentDeviceCategory == null) { return default(int); } return SlaveConfig.CurrentDeviceCategory.ConfiguredAddress(); } }
 
         public uint VendorId { get { return SlaveConfig.CurrentDeviceVendor.Id; } }
 
@@ -111,7 +112,7 @@ namespace SolreDor
 
         public bool IsImportedSafetySlave { get { return SlaveConfig.ProcessingInformation.IsImportedSafetySlave; } }
         public bool IsEsiInfoValid { get { return (!string.IsNullOrEmpty(SlaveConfig.CurrentDeviceVendor.EsiFileName) && (SlaveConfig.EsiInfo != null) && (!string.IsNullOrEmpty(SlaveConfig.EsiInfo.Id.EsiFileName))); } }
-        public bool IsSci { get { return SlaveConfig.CurrentDeviceCategory.IsSci; } }
+        public bool IsSci { get { return SlaveConfig.CurrentDeviceCategory.IsSci(); } }
         public bool IsFakeEsiSlave { get { return ((VendorId == SyvoLioSlave.VendorIdValvovia) && (ProductCode == SyvoLioSlave.FakeEsiSlaveProductCode)); } }
         public XmlDocument VendorSpecific { get { return SlaveConfig.CurrentDeviceCategory.VendorSpecific; } }
         public XmlDocument InfoVendorSpecific { get { return SlaveConfig.CurrentDeviceCategory.InfoVendorSpecific; } }
@@ -391,24 +392,24 @@ namespace SolreDor
             SettingsData.Read();
             InitCmds.Clear();
             InitCommandBuilder ecInitCmdDb = SlaveConfig.CurrentDeviceCategory;
-            foreach (InitCmdData esiData in ecInitCmdDb.InitCommands)
+            foreach (InitCmdData esiData in ecInitCmdDb.InitCommands())
             {
                 InitCmd initCmd = new InitCmd();
-                initCmd.Comment = esiData.Comment;
-                foreach (ResultCode t in esiData.Transition)
+                initCmd.Comment = esiData.get_Label();
+                foreach (ResultCode t in esiData.get_Categories())
                 {
                     initCmd.Transition.Add((SyvoLioSlaveInitCmd.ETransition)t);
                 }
-                initCmd.Retries = esiData.Retries;
-                initCmd.Addr = esiData.Addr;
-                initCmd.Ado = esiData.Ado;
-                initCmd.Adp = esiData.Adp;
-                initCmd.Cmd = (ECommandType)esiData.Cmd;
-                initCmd.Cnt = esiData.Cnt;
-                initCmd.Data = esiData.Data;
-                initCmd.DataLength = esiData.DataLength;
-                initCmd.Requires = (ERequiresType)esiData.Requires;
-                initCmd.Timeout = esiData.Timeout;
+                initCmd.Retries = esiData.get_Threshold();
+                initCmd.Addr = esiData.get_AddressIndex();
+                initCmd.Ado = esiData.get_ProcessLength();
+                initCmd.Adp = esiData.get_SyncOffset();
+                initCmd.Cmd = (ECommandType)esiData.get_ValidateKind();
+                initCmd.Cnt = esiData.get_Limit();
+                initCmd.Data = esiData.get_Payload();
+                initCmd.DataLength = esiData.get_Priority();
+                initCmd.Requires = (ERequiresType)esiData.get_Mode();
+                initCmd.Timeout = esiData.get_DelayUs();
                 InitCmds.Add(initCmd);
             }
             if (IsSupported(EFeature.EDc))
@@ -604,7 +605,7 @@ namespace SolreDor
 
             SyvoLioSlave ecSlave = slave;
             ecSlave.DeviceId = deviceId;
-            EcEsiCacheDb.DeviceRow deviceRow = deviceId != null ? EcEsiManager.Create(device.ConfigDevice.AppInstance).FindEsiDeviceByDeviceRowId(deviceId.Value) : EcEsiManager.Create(device.ConfigDevice.AppInstance).FindSimilarEsiDevice(vendorId, productCode, revisionNo, sciName, StringTable.Text611());
+            EcEsiCacheDb.DeviceRow deviceRow = deviceId != null ? EcEsiManager.Create(device.ConfigDevice.AppInstance).FindDeviceRowById(deviceId.Value) : EcEsiManager.Create(device.ConfigDevice.AppInstance).FindDeviceRow(vendorId, productCode, revisionNo, sciName, StringTable.Text611());
             if (deviceRow != null)
             {
                 SlaveEsiInfo cslave = slave.SlaveConfig.CurrentDeviceVendor;
@@ -702,7 +703,7 @@ namespace SolreDor
                 serializationInfo.LanguageTag = device.AppInstance.LanguageTag;
 
                 XPathNavigator slaveNavi = plainNavigator.SelectSingleNode(StringTable.Text628());
-                EcEsiConfigSlave cslave = EcEsiConfigSlave.Create(serializationInfo, slaveNavi);
+                EcEsiConfigSlave cslave = EcEsiConfigSlave.LoadSlave(serializationInfo, slaveNavi);
                 return CreateFromEsiConfig(device, cslave).SerializeEsiBytes(true);
             }
         }
@@ -842,8 +843,8 @@ namespace SolreDor
             {
                 return null;
             }
-            EcEsiCacheDb.DeviceRow deviceRow = deviceId != null ? EcEsiManager.Create(SlaveConfig.ConfigDevice.AppInstance).FindEsiDeviceByDeviceRowId(deviceId.Value)  :
-                EcEsiManager.Create(SlaveConfig.ConfigDevice.AppInstance).FindSimilarEsiDevice(VendorId, ProductCode, RevisionNo, sciName, StringTable.Text611());
+            EcEsiCacheDb.DeviceRow deviceRow = deviceId != null ? EcEsiManager.Create(SlaveConfig.ConfigDevice.AppInstance).FindDeviceRowById(deviceId.Value)  :
+                EcEsiManager.Create(SlaveConfig.ConfigDevice.AppInstance).FindDeviceRow(VendorId, ProductCode, RevisionNo, sciName, StringTable.Text611());
             if (deviceRow == null)
             {
                 return StringTable.GetString58();
@@ -1287,7 +1288,7 @@ namespace SolreDor
         #region RELOAD_ESI_FILE
         public bool CanReloadEsiData()
         {
-            if (EcEsiManager.Create(Device.ConfigDevice.AppInstance).FindSimilarEsiDevice(VendorId, ProductCode, RevisionNo, null, StringTable.Text611()) != null)
+            if (EcEsiManager.Create(Device.ConfigDevice.AppInstance).FindDeviceRow(VendorId, ProductCode, RevisionNo, null, StringTable.Text611()) != null)
             {
                 return true;
             }
@@ -1326,10 +1327,10 @@ namespace SolreDor
         public List<SlavePort> GetCompatibleOutputPortsWithConnector(SyvoLioSlave slave)
         {
             List<SlavePort> compatiblePorts = new List<SlavePort>();
-            EcEsiManager.EsiPortsHelper ownPorts = new EcEsiManager.EsiPortsHelper(this);
-            EcEsiManager.EsiPortsHelper otherPorts = new EcEsiManager.EsiPortsHelper(slave);
-            EcEsiManager.EsiPortCandidate inputPort = ownPorts.GetCandidates()[0];
-            EcEsiManager.EsiPortCandidate[] candidates = otherPorts.GetCandidates();
+            EcEsiManager.SlavePortChain ownPorts = new EcEsiManager.SlavePortChain(this);
+            EcEsiManager.SlavePortChain otherPorts = new EcEsiManager.SlavePortChain(slave);
+            EcEsiManager.IPortInfo inputPort = ownPorts.GetPorts()[0];
+            EcEsiManager.IPortInfo[] candidates = otherPorts.GetPorts();
             if (candidates == null || candidates.Length <= 1)
             {
                 return compatiblePorts;
@@ -1341,7 +1342,7 @@ namespace SolreDor
             }
             for (int k = 1; k < candidates.Length; k++)
             {
-                if (EcEsiManager.IsCompatible(candidates[k], inputPort))
+                if (EcEsiManager.ArePortChainsEqual(candidates[k], inputPort))
                 {
                     compatiblePorts.Add(ports[k]);
                 }

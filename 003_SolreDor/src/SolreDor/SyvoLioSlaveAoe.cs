@@ -17,6 +17,7 @@ using App.Layout;
 using App.Options;
 using App.Strings;
 using SyvoLioInitDefinitions;
+using SlaveInfo = App.Options.SlaveInfo;
 
 namespace SolreDor
 {
@@ -117,7 +118,7 @@ namespace SolreDor
             // default.
             if(!Settings.UserdefinedNetId)
             {
-                Settings.NetId = GenerateDefaultNetId(((SlaveInfo)_slave.SlaveConfig.DC).GetSlaveConfiguration().Info.PhysAddr);
+                Settings.NetId = GenerateDefaultNetId(((SlaveInfo)_slave.SlaveConfig.DC).GetSlaveConfiguration().ProcessingInformation.Address);
             }
         }
 

@@ -16,6 +16,8 @@ using App.Strings;
 using Configuration;
 using SyvoLioInitDefinitions;
 using EniExport;
+using SlaveInfo = App.Options.SlaveInfo;
+using CoeInitCmd = SyvoLioInitDefinitions.CoeInitCommand;
 
 #endregion Using Directives
 namespace SolreDor
@@ -445,7 +447,7 @@ namespace SolreDor
             {
                 var list = new List<OdDataType>();
 
-                foreach (var item in coeOdDataTypes.Select(t => new OdDataType { Name = t.Key, BitSize = t.Value.Index() }))
+                foreach (var item in coeOdDataTypes.Select(t => new OdDataType { Name = t.Key, BitSize = t.Value.Index }))
                 {
                     list.Add(item);
                 }
@@ -1065,8 +1067,8 @@ namespace SolreDor
 						Name = odItem.Name,
 						SubIndex = odItem.SubIndex,
                         Value = EcTypeConverter.ConvertOdEntryValue(odItem, odItem.Value),
-                        MinValue = (odItem.MinValue.Type != SyvoLioOdDataType.EIsNone) ? EcTypeConverter.ConvertOdEntryValue(odItem, odItem.MinValue) : null,
-                        MaxValue = (odItem.MinValue.Type != SyvoLioOdDataType.EIsNone) ? EcTypeConverter.ConvertOdEntryValue(odItem, odItem.MaxValue) : null,
+                        MinValue = (odItem.MinValue.Type != SyvoLioOdDataType.EUnknown) ? EcTypeConverter.ConvertOdEntryValue(odItem, odItem.MinValue) : null,
+                        MaxValue = (odItem.MinValue.Type != SyvoLioOdDataType.EUnknown) ? EcTypeConverter.ConvertOdEntryValue(odItem, odItem.MaxValue) : null,
                         Unit = CoeUnitFormatter.Format(odItem.Unit),
                         EnumValues = EcTypeConverter.ConvertEnumConstants(odItem),
                         ValueAsString = EcTypeConverter.ConvertOdEntryToString(odItem),
@@ -1262,7 +1264,7 @@ namespace SolreDor
             if (localModel == null)
                 return 0;
 
-            var removed = localModel.O();
+            var removed = localModel.RemoveUnlockedPatches();
 
             if (removed > 0 && skipUpdateDependencies == false)
             {
@@ -1288,7 +1290,7 @@ namespace SolreDor
             foreach (SyvoLioGateway gw in this.Slave.Gateways.Gateways)
                 gw.NotifyObjectChanged(SyvoLioGateway.EObjectType.ECoeInitCmdRemove, new object[] { initCmd });
 
-			if (localModel.A(eniInitCmd))
+			if (localModel.RemoveProfileEntry(eniInitCmd))
             {
                 if (skipUpdateDependencies == false)
                 {
@@ -1305,9 +1307,9 @@ namespace SolreDor
         public bool IsGeneratedOnlyInitCmd(InitCmd initCmd)
         {
             if(this.Slave.IsSupported(SyvoLioSlave.EFeature.EMdp) && 
-                this.Slave.SlaveConfig.b().A(InitCmdCollection.aip.B))
+                this.Slave.SlaveConfig.b().MatchesScope(InitCmdCollection.ScopeFlags.Remote))
             {
-                var list = this.Slave.SlaveConfig.b().J();
+                var list = this.Slave.SlaveConfig.b().ProfileEntries();
                 if (list == null)
                     return false;
 
@@ -1415,14 +1417,14 @@ namespace SolreDor
 			if (dt == null)
 				return null;
 
-            if (dt.Name() == null)
+            if (dt.Name == null)
                 return null;
 
-			if (dt.Name().Count == 0)
+			if (dt.Name.Count == 0)
 				return null;
 
 			List<string> list = new List<string>();
-			foreach (var item in dt.Name())
+			foreach (var item in dt.Name)
 			{
 				list.Add(String.Format("{1} = {0}", item.Value, item.Text));
 			}
@@ -1542,7 +1544,7 @@ namespace SolreDor
                         0)
                 };
                 // Use flags of subindex 0
-                odObj.Flags = SyvoLioOdCreator.A(obj.Entries[0].Flags);
+                odObj.Flags = SyvoLioOdCreator.ToEsiFlags(obj.Entries[0].Flags);
 
                 // Check for enum constants 
                 if (obj.Entries.Count == 1)
@@ -1763,7 +1765,7 @@ namespace SolreDor
                             {
                                 var et = new EcEsiInfoOdDataTypeEnumConstant()
                                 {
-                                    Text = new EcEsiText(constant.Name, (uint)0x0409),
+                                    Text = new EcEsiText(constant.Name, 0x0409),
                                     Enum = constantMapCount
                                 };
 
@@ -1907,7 +1909,7 @@ namespace SolreDor
                         }
 
                         // fill item flags from object flags
-                        dataTypeSubItem.Flags = SyvoLioOdCreator.A(entry.Flags);
+                        dataTypeSubItem.Flags = SyvoLioOdCreator.ToEsiFlags(entry.Flags);
                         mapCount++;
                     }
                     dataTypeComplex.BitSize = bitsize;
@@ -1954,7 +1956,7 @@ namespace SolreDor
                         {
                             var et = new EcEsiInfoOdDataTypeEnumConstant()
                             {
-                                Text = new EcEsiText(constant.Name, (uint)0x0409),
+                                Text = new EcEsiText(constant.Name, 0x0409),
                                 Enum = i
                             };
 

@@ -69,7 +69,7 @@ namespace SolreDor
 				return eoe;
 			}
 
-			if (slave.SlaveConfig.daz().aD().C() == null)
+			if (slave.SlaveConfig.daz().aD().Eoe == null)
 			{
 				return eoe;
 			}
@@ -83,37 +83,37 @@ namespace SolreDor
 			var eoeSettings = _slave.EoeData.Settings;
 
 			// eoe settings
-			eoeSettings.MacAddress = _slave.SlaveConfig.daz().aD().C().d();
-			eoeSettings.UserdefinedMacAddress = _slave.SlaveConfig.daz().aD().C().D();
-			eoeSettings.TimeStampSupported = _slave.SlaveConfig.daz().aD().C().b();
-			eoeSettings.VirtualSwitchPortEnabled = _slave.SlaveConfig.daz().aD().C().C();
-			eoeSettings.DnsName = _slave.SlaveConfig.daz().aD().C().G();
-			eoeSettings.IpAddressAssigned = _slave.SlaveConfig.daz().aD().C().a();
-			eoeSettings.EoESetIpRequest = _slave.SlaveConfig.daz().aD().C().c();
-			eoeSettings.IpAddress = _slave.SlaveConfig.daz().aD().C().E();
-			eoeSettings.SubnetMask = _slave.SlaveConfig.daz().aD().C().e();
-			eoeSettings.DefaultGateway = _slave.SlaveConfig.daz().aD().C().F();
-			eoeSettings.DnsServerIpAddress = _slave.SlaveConfig.daz().aD().C().f();
+			eoeSettings.MacAddress = _slave.SlaveConfig.daz().aD().Eoe.MacAddress;
+			eoeSettings.UserdefinedMacAddress = _slave.SlaveConfig.daz().aD().Eoe.HasGateway;
+			eoeSettings.TimeStampSupported = _slave.SlaveConfig.daz().aD().Eoe.HasTimestamp;
+			eoeSettings.VirtualSwitchPortEnabled = _slave.SlaveConfig.daz().aD().Eoe.HasDataPort;
+			eoeSettings.DnsName = _slave.SlaveConfig.daz().aD().Eoe.Hostname;
+			eoeSettings.IpAddressAssigned = _slave.SlaveConfig.daz().aD().Eoe.HasIpAddress;
+			eoeSettings.EoESetIpRequest = _slave.SlaveConfig.daz().aD().Eoe.HasDnsServer;
+			eoeSettings.IpAddress = _slave.SlaveConfig.daz().aD().Eoe.IpAddress;
+			eoeSettings.SubnetMask = _slave.SlaveConfig.daz().aD().Eoe.SubnetMask;
+			eoeSettings.DefaultGateway = _slave.SlaveConfig.daz().aD().Eoe.Gateway;
+			eoeSettings.DnsServerIpAddress = _slave.SlaveConfig.daz().aD().Eoe.DnsServer;
 
 			if (!eoeSettings.UserdefinedMacAddress)
 			{
 				GenerateDefaultMacAddress(_slave.SlaveConfig.b().a(), eoeSettings.MacAddress);
 			}
 
-			if (_slave.SlaveConfig.daz().aD().C().A() != null)
+			if (_slave.SlaveConfig.daz().aD().Eoe.InitCommands != null)
 			{
 				var initCmds = new List<InitCmd>();
 
-				foreach (var initCmd in _slave.SlaveConfig.daz().aD().C().A())
+				foreach (var initCmd in _slave.SlaveConfig.daz().aD().Eoe.InitCommands)
 				{
 					var entry = new InitCmd()
 					{
-						Fixed = initCmd.A(),
-						Data = initCmd.B(),
-						Comment = initCmd.b()
+						Fixed = initCmd.Active,
+						Data = initCmd.Payload,
+						Comment = initCmd.Name
 					};
 
-					foreach (var transition in ((global::App.Configuration.EoeCommandFlags)initCmd).A())
+					foreach (var transition in ((global::App.Configuration.EoeCommandFlags)initCmd).Transitions)
 					{
 						entry.Transition.Add((SyvoLioSlaveInitCmd.ETransition)transition);
 					}
@@ -134,19 +134,19 @@ namespace SolreDor
 
 			for (var i = 0; i < eoe.MacAddress.Length; i++)
 			{
-				_slave.SlaveConfig.daz().aD().C().d()[i] = eoe.MacAddress[i];
+				_slave.SlaveConfig.daz().aD().Eoe.MacAddress[i] = eoe.MacAddress[i];
 			}
 
-			_slave.SlaveConfig.daz().aD().C().c(eoe.UserdefinedMacAddress);
-			_slave.SlaveConfig.daz().aD().C().B(eoe.TimeStampSupported);
-			_slave.SlaveConfig.daz().aD().C().b(eoe.VirtualSwitchPortEnabled);
-			_slave.SlaveConfig.daz().aD().C().A(eoe.DnsName);
-			_slave.SlaveConfig.daz().aD().C().A(eoe.IpAddressAssigned);
-			_slave.SlaveConfig.daz().aD().C().C(eoe.EoESetIpRequest);
-			_slave.SlaveConfig.daz().aD().C().A(eoe.IpAddress);
-			_slave.SlaveConfig.daz().aD().C().a(eoe.SubnetMask);
-			_slave.SlaveConfig.daz().aD().C().B(eoe.DefaultGateway);
-			_slave.SlaveConfig.daz().aD().C().b(eoe.DnsServerIpAddress);
+			_slave.SlaveConfig.daz().aD().Eoe.HasGateway = eoe.UserdefinedMacAddress;
+			_slave.SlaveConfig.daz().aD().Eoe.HasTimestamp = eoe.TimeStampSupported;
+			_slave.SlaveConfig.daz().aD().Eoe.HasDataPort = eoe.VirtualSwitchPortEnabled;
+			_slave.SlaveConfig.daz().aD().Eoe.Hostname = eoe.DnsName;
+			_slave.SlaveConfig.daz().aD().Eoe.HasIpAddress = eoe.IpAddressAssigned;
+			_slave.SlaveConfig.daz().aD().Eoe.HasDnsServer = eoe.EoESetIpRequest;
+			_slave.SlaveConfig.daz().aD().Eoe.IpAddress = eoe.IpAddress;
+			_slave.SlaveConfig.daz().aD().Eoe.SubnetMask = eoe.SubnetMask;
+			_slave.SlaveConfig.daz().aD().Eoe.Gateway = eoe.DefaultGateway;
+			_slave.SlaveConfig.daz().aD().Eoe.DnsServer = eoe.DnsServerIpAddress;
 
 			_slave.Device.UpdateDependencies();
 

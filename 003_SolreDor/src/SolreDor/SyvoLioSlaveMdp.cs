@@ -8,6 +8,7 @@ using App.Options;
 using SolreDor.Xml.Esi;
 using SyvoLioInitDefinitions;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {

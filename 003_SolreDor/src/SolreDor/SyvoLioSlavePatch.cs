@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DraneZa;
 using App.Strings;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -238,7 +239,7 @@ namespace SolreDor
             if (Logger.InternalError.AssertArgument(patch != null, StringTable.GetString259()))
                 return;
 
-            _slave.SlaveConfig.Patch.Entries.Add(new Entry
+            _slave.SlaveConfig.Patch.PatchEntries().Add(new Entry
             {
                 Patch = patch,
                 Finder = finder

@@ -19,6 +19,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -137,12 +138,12 @@ namespace SolreDor
                     // undefined, 1 and 2 mailbox, 3 outputs, 4 inputs.
                     var entry = new SyncManager
                     {
-                        Type = (ESyncManagerType)((IDirectional)sm).Type(),
-                        DefaultSize = sm.DefaultSize(),
-                        MinSize = ((IDirectional)sm).MinSize(),
-                        MaxSize = ((IDirectional)sm).MaxSize(),
-                        Virtual = sm.VirtualFlag(),
-                        StartAddress = sm.StartAddress(),
+                        Type = (ESyncManagerType)((IDirectional)sm).Type,
+                        DefaultSize = sm.DefaultSize,
+                        MinSize = ((IDirectional)sm).MinSize,
+                        MaxSize = ((IDirectional)sm).MaxSize,
+                        Virtual = sm.VirtualFlag,
+                        StartAddress = sm.StartAddress,
                     };
 
                     smList.Add(entry);
@@ -204,7 +205,7 @@ namespace SolreDor
                     // and two equal items would share the first one's Idx; the search also makes
                     // the loop quadratic in the number of items.
                     entry.Idx = Slave.SlaveConfig.daz().ab().IndexOf(syncItem);
-                    entry.Content = syncItem.Content;
+                    entry.Content = syncItem.get_Content();
                     syncList.Add(entry);
                 }
 
@@ -272,7 +273,7 @@ namespace SolreDor
             // 0x6000 and Subindex 1; two null subindexes also count as equal.
             foreach (PdoEntry pdoEntry in pdo.PdoEntries)
             {
-                if (pdoEntry.Index == ecPdoEntry.Width() && pdoEntry.Subindex == ecPdoEntry.MaxSize()) return pdoEntry;
+                if (pdoEntry.Index == ecPdoEntry.Width && pdoEntry.Subindex == ecPdoEntry.MaxSize) return pdoEntry;
             }
 
             return null;
@@ -494,14 +495,14 @@ namespace SolreDor
             // exists; a null excluded keeps the stored ones, which MovePdoEntry relies on, and an
             // empty list clears them. Each number is wrapped in an ItemFlags through A, the value
             // ToEniPdo reads back into Pdo.Excluded.
-            if ((excluded != null) && (serializedPdo.J() != null))
+            if ((excluded != null) && (serializedPdo.Excludes != null))
             {
-                serializedPdo.J().Clear();
+                serializedPdo.Excludes.Clear();
                 foreach (uint excl in excluded)
                 {
                     var flag = new ItemFlags();
                     flag.A(excl);
-                    serializedPdo.J().Add(flag);
+                    serializedPdo.Excludes.Add(flag);
                 }
             }
 
@@ -530,7 +531,7 @@ namespace SolreDor
                     // null. Example: Subindex 0 with no Datatype keeps a null subindex, the same
                     // with a Datatype gives 0. Every other value, null included, is written as it
                     // is.
-                    if (serializedPdoEntry.MaxSize() == null && entry.Subindex == 0u && entry.Subindex != null)
+                    if (serializedPdoEntry.MaxSize == null && entry.Subindex == 0u && entry.Subindex != null)
                     {
                         serializedPdoEntry.A(entry.Datatype == null ? null : entry.Subindex);
                     }
@@ -1001,11 +1002,11 @@ namespace SolreDor
             {
                 // Only an explicit false is switched to true; a null Enable() stays null, and an
                 // item already enabled causes no dependency update.
-                if (smList[pdoSmAssigned].Enable() != null)
+                if (smList[pdoSmAssigned].Enable != null)
                 {
-                    if (!(bool)smList[pdoSmAssigned].Enable())
+                    if (!(bool)smList[pdoSmAssigned].Enable)
                     {
-                        smList[pdoSmAssigned].Enable((bool?)true);
+                        smList[pdoSmAssigned].Enable = true;
                         Slave.Device.UpdateDependencies();
                     }
                 }
@@ -1038,7 +1039,7 @@ namespace SolreDor
             // Excluded is read from the ItemFlags list through A(), the reverse of Write;
             // ExcludedSm above is taken from a() as it is.
             entry.Excluded = ecPdo.J().Select(exc => exc.A()).ToList();
-            entry.BitLen = ecPdo.j();
+            entry.BitLen = (uint)ecPdo.j();
             // A given isOutput wins; otherwise Descending from dnw() means output, as in
             // IsOutputPdo.
             entry.IsOutput = isOutput == null ? ecPdo.dnw() == SortOrder.Descending : (bool)isOutput;
@@ -1064,18 +1065,18 @@ namespace SolreDor
                     Fixed = ecPdoEntry.B(),
                     Name = ecPdoEntry.b(),
                     CustomProcessVariableName = ecPdoEntry.C(),
-                    Index = ecPdoEntry.Width(),
-                    Subindex = ecPdoEntry.MaxSize(),
-                    BitLen = ecPdoEntry.Offset(),
-                    Comment = ecPdoEntry.Unit(),
-                    EnabledForExport = ecPdoEntry.IsDefault(),
-                    Datatype = ecPdoEntry.Format(),
-                    RootVarName = ecPdoEntry.Category(),
-                    IsInWatchlist = ecPdoEntry.IsReserved(),
+                    Index = ecPdoEntry.Width,
+                    Subindex = ecPdoEntry.MaxSize,
+                    BitLen = ecPdoEntry.Offset,
+                    Comment = ecPdoEntry.Unit,
+                    EnabledForExport = ecPdoEntry.IsDefault,
+                    Datatype = ecPdoEntry.Format,
+                    RootVarName = ecPdoEntry.Category,
+                    IsInWatchlist = ecPdoEntry.IsReserved,
                     SwapData = (ESwapDataType)((TypeDescriptor)ecPdoEntry).Clone(),
                     DependOnSlot = ecPdoEntry.c(),
                     DependOnSlotGroup = ecPdoEntry.D(),
-                    UserTag = ecPdoEntry.Remarks(),
+                    UserTag = ecPdoEntry.Remarks,
                 };
 
                 pdo.PdoEntries.Add(pdoEntry);
@@ -1096,21 +1097,21 @@ namespace SolreDor
 
             // Takes the first item in daz().B() whose Label starts with the StringTable format
             // text filled in with idx; items without a label are skipped.
-            var ecFmmuInfo = Slave.SlaveConfig.daz().B().Where(i => i.Label != null && i.Label.StartsWith(string.Format(StringTable.GetString1700(), idx))).FirstOrDefault();
+            var ecFmmuInfo = Slave.SlaveConfig.daz().B().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1700(), idx))).FirstOrDefault();
             if (ecFmmuInfo == null) return null;
 
             var fmmuInfo = new FmmuInfo();
             // The payload is little-endian and needs at least ten bytes, or indexing throws. Bytes
             // 0 to 3 form the logical start address, lowest byte first: 00 10 00 00 gives
             // 0x00001000.
-            fmmuInfo.LogicalStartAddress = ((uint)ecFmmuInfo.Payload[3]) << 24 | ((uint)ecFmmuInfo.Payload[2]) << 16 | ((uint)ecFmmuInfo.Payload[1]) << 8 | ((uint)ecFmmuInfo.Payload[0]);
+            fmmuInfo.LogicalStartAddress = ((uint)ecFmmuInfo.get_Payload()[3]) << 24 | ((uint)ecFmmuInfo.get_Payload()[2]) << 16 | ((uint)ecFmmuInfo.get_Payload()[1]) << 8 | ((uint)ecFmmuInfo.get_Payload()[0]);
             // Bytes 4 and 5 give the length in bytes, low byte first: 20 00 gives 32.
-            fmmuInfo.ByteLength = (uint)(ecFmmuInfo.Payload[5]) << 8 | ((uint)ecFmmuInfo.Payload[4]);
+            fmmuInfo.ByteLength = (uint)(ecFmmuInfo.get_Payload()[5]) << 8 | ((uint)ecFmmuInfo.get_Payload()[4]);
             // Bytes 6 and 7 are taken one each as start and end bit.
-            fmmuInfo.LogicalStartBit = ecFmmuInfo.Payload[6];
-            fmmuInfo.LogicalEndBit = ecFmmuInfo.Payload[7];
+            fmmuInfo.LogicalStartBit = ecFmmuInfo.get_Payload()[6];
+            fmmuInfo.LogicalEndBit = ecFmmuInfo.get_Payload()[7];
             // Bytes 8 and 9 give the physical address, low byte first.
-            fmmuInfo.PhysicalAddress = (uint)(ecFmmuInfo.Payload[9]) << 8 | ((uint)ecFmmuInfo.Payload[8]);
+            fmmuInfo.PhysicalAddress = (uint)(ecFmmuInfo.get_Payload()[9]) << 8 | ((uint)ecFmmuInfo.get_Payload()[8]);
 
             return fmmuInfo;
         }
@@ -1125,7 +1126,7 @@ namespace SolreDor
             if (Slave.SlaveConfig.daz() == null) return null;
 
             // Same label lookup as GetFmmuInfo, with another format text.
-            var ecSmInfo = Slave.SlaveConfig.daz().B().Where(i => i.Label != null && i.Label.StartsWith(string.Format(StringTable.GetString1701(), idx))).FirstOrDefault();
+            var ecSmInfo = Slave.SlaveConfig.daz().B().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1701(), idx))).FirstOrDefault();
             // Without a labelled item the values come from position idx of daz().aB(), so idx must
             // be a valid position there or the indexer throws. StatusRegister and PdiControl stay
             // 0, Length is 0 when DefaultSize is null, and Activate is 1 only for an explicit
@@ -1136,11 +1137,11 @@ namespace SolreDor
                 var smDetailed = Slave.SlaveConfig.daz().aB()[idx];
                 var smInfoDetailed = new SmInfo()
                 {
-                    StartAddress = smDetailed.StartAddress(),
-                    Length = smDetailed.DefaultSize() ?? 0,
-                    ControlRegister = smDetailed.ControlByte(),
-                    Activate = (byte)((smDetailed.Enable() ?? false) ? 1 : 0),
-                    Virtual = smDetailed.VirtualFlag() ?? false,
+                    StartAddress = smDetailed.StartAddress,
+                    Length = smDetailed.DefaultSize ?? 0,
+                    ControlRegister = smDetailed.ControlByte,
+                    Activate = (byte)((smDetailed.Enable ?? false) ? 1 : 0),
+                    Virtual = smDetailed.VirtualFlag ?? false,
                 };
 
                 return smInfoDetailed;
@@ -1151,13 +1152,13 @@ namespace SolreDor
             var smInfo = new SmInfo();
             // Start address and length are little-endian 16-bit values: bytes 00 10 give 0x1000
             // and bytes 80 00 give 128.
-            smInfo.StartAddress = ((uint)ecSmInfo.Payload[1]) << 8 | ((uint)ecSmInfo.Payload[0]);
-            smInfo.Length = (uint)(ecSmInfo.Payload[3]) << 8 | ((uint)ecSmInfo.Payload[2]);
+            smInfo.StartAddress = ((uint)ecSmInfo.get_Payload()[1]) << 8 | ((uint)ecSmInfo.get_Payload()[0]);
+            smInfo.Length = (uint)(ecSmInfo.get_Payload()[3]) << 8 | ((uint)ecSmInfo.get_Payload()[2]);
             // Bytes 4 to 7 are copied one each into the four register fields.
-            smInfo.ControlRegister = ecSmInfo.Payload[4];
-            smInfo.StatusRegister = ecSmInfo.Payload[5];
-            smInfo.Activate = ecSmInfo.Payload[6];
-            smInfo.PdiControl = ecSmInfo.Payload[7];
+            smInfo.ControlRegister = ecSmInfo.get_Payload()[4];
+            smInfo.StatusRegister = ecSmInfo.get_Payload()[5];
+            smInfo.Activate = ecSmInfo.get_Payload()[6];
+            smInfo.PdiControl = ecSmInfo.get_Payload()[7];
 
             return smInfo;
         }

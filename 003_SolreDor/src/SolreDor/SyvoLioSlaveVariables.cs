@@ -84,7 +84,7 @@ namespace SolreDor
                 // Sorting by BitOffset puts entries in layout order, which the merge below relies
                 // on: a continuation entry can only be folded into the variable created just
                 // before it.
-                List<PdoEntry2> entries = ((EcPdoBase)word).A().OrderBy(x => x.BitOffset()).ToList();
+                List<PdoEntry2> entries = ((EcPdoBase)word).A().OrderBy(x => x.BitOffset).ToList();
                 // v is reset for every word, so a merge never crosses from one PDO word into the
                 // next.
                 Variable v = null;
@@ -103,7 +103,7 @@ namespace SolreDor
                     // L(), a backslash, the word's i() value and another backslash, so FullName
                     // gives L()\i()\Name. Entries whose Format() is null are flagged as alignment
                     // entries, and a null MaxSize() becomes subindex 0.
-                    v = new Variable(this) { Path = (string.IsNullOrEmpty(this.Slave.SlaveConfig.b().L())) ? "" : this.Slave.SlaveConfig.b().L() + @"\" + word.i() + @"\", Name = entry.b(), CustomName = entry.C(), Comment = entry.Unit(), Offset = entry.BitOffset(), Size = entry.Offset(), DataType = entry.Format(), IsInput = word.dnw() == SortOrder.Input, EnabledForExport = entry.IsDefault(), IsAlignmentEntry = entry.Format() == null, IsInWatchlist = entry.IsReserved(), PdoIndex = (uint)word.H(), PdoEntryIndex = entry.Width(), PdoEntrySubIndex = entry.MaxSize() ?? 0 };
+                    v = new Variable(this) { Path = (string.IsNullOrEmpty(this.Slave.SlaveConfig.b().L())) ? "" : this.Slave.SlaveConfig.b().L() + @"\" + word.i() + @"\", Name = entry.b(), CustomName = entry.C(), Comment = entry.Unit, Offset = entry.BitOffset, Size = entry.Offset, DataType = entry.Format, IsInput = word.dnw() == SortOrder.Input, EnabledForExport = entry.IsDefault, IsAlignmentEntry = entry.Format == null, IsInWatchlist = entry.IsReserved, PdoIndex = (uint)word.H(), PdoEntryIndex = entry.Width, PdoEntrySubIndex = entry.MaxSize ?? 0 };
                     // Pdo and PdoEntry are resolved through PdosData using the word's direction.
                     // When PdoEntry comes back null, WriteName, WriteComment and WriteEnabled do
                     // nothing for this variable.
@@ -113,10 +113,10 @@ namespace SolreDor
                     // current PdoEntry's RootVarName only grows v.Size, and a continuation that
                     // matches neither case is dropped.
                     this.Variables.Add(v);
-                    } else if ((v.PdoEntry != null) && (entry.Category() == v.PdoEntry.RootVarName))
+                    } else if ((v.PdoEntry != null) && (entry.Category == v.PdoEntry.RootVarName))
                     {
                         // just add to the size
-                        v.Size += entry.Offset(); 
+                        v.Size += entry.Offset; 
                     } 
                 }
             }
@@ -159,13 +159,13 @@ namespace SolreDor
                if ((var == null) || (var.Name == null))
             return true;
 
-               if (entry.Format() != null)
+               if (entry.Format != null)
             return true;
 
-               if (string.IsNullOrEmpty(entry.Category()))
+               if (string.IsNullOrEmpty(entry.Category))
             return true;
 
-               if ((var.Name != entry.b()) && (var.Name != entry.Category()))
+               if ((var.Name != entry.b()) && (var.Name != entry.Category))
             return true;
 
                return false;

@@ -45,7 +45,7 @@ namespace SolreDor
 				return null;
 			// get EC-Engineer od
 			EcEsiEngineApp esiEngine = this._slave.SlaveConfig.EsiEngine.ConfigurationDevice.EsiEngine;
-			EcEsiInfoOd ecEngineerOd = this._slave.SlaveConfig.SlaveXmlDevice.ProfileInfo.ObjectDictionary;
+			EcEsiInfoOd ecEngineerOd = this._slave.SlaveConfig.EsiEngine.Information.FirstProfile.ObjectDictionary;
 			EcEsiSoeOdCreator odCreator = new EcEsiSoeOdCreator(this._slave.SlaveConfig.EsiEngine);
 			// create od
 			EcEsiSoeOd soeOd = odCreator.CreateOd(esiEngine, ecEngineerOd);

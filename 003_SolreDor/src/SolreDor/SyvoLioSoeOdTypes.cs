@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor
 {

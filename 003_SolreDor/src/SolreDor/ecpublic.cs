@@ -72,6 +72,11 @@ namespace SolreDor
         EErrInvalidS2SInCylceFound = 429,
         EErrParsingFileFailed = 430,
         EErrNoSciEntryFoundInCache = 431,
+        EErrPdoEntryWithSameNameFound = 432,
+        EErrNoOutputSyncUnit = 433,
+        EErrNoInputSyncUnit = 434,
+        EErrOutputSyncMgrOfFmmuNotFound = 435,
+        EErrInputSyncMgrOfFmmuNotFound = 436,
     }
     public enum SyvoLioOdDataType
     {
@@ -327,12 +332,15 @@ namespace SolreDor
             EStatBase = 100,
             EInfBase = 200,
             EInfUnableToHandleOdObject = 201,
+            EInfUnableToHandleCoeOdObject = EInfUnableToHandleOdObject,
             EInfDatatypeNotFound = 202,
             EWrnBase = 300,
             EWrnProcessingExtModuleFailed = 301,
             EWrnParsingEsiFileFailed = 302,
             EWrnOdDatatypeIsNotDeclared = 303,
+            EWrnCoeOdDatatypeIsNotDeclared = EWrnOdDatatypeIsNotDeclared,
             EWrnOdBaseTypeNameIsNotDeclared = 304,
+            EWrnCoeOdBaseTypeNameIsNotDeclared = EWrnOdBaseTypeNameIsNotDeclared,
             EWrnParsingExtModuleFailed = 305,
             EWrnCrc32ContainsInvalidWhiteSpaces = 306,
             EErrBase = 400,

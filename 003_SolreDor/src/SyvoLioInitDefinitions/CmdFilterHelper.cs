@@ -18,6 +18,7 @@ using Configuration;
 using SolreDor;
 using SolreDor.Xml.Esi;
 using Slaves;
+using SlaveInfo = App.Options.SlaveInfo;
 
 namespace SyvoLioInitDefinitions
 {
@@ -79,9 +80,9 @@ namespace SyvoLioInitDefinitions
 
             // The first pass over ProfileEntries takes only configured entries, so they run before
             // mapping and assignment; the unconfigured ones are added by the last pass.
-            if (configuration.ProfileEntries != null)
+            if (configuration.ProfileEntries() != null)
             {
-                foreach (CoeInitCommand entry in configuration.ProfileEntries)
+                foreach (CoeInitCommand entry in configuration.ProfileEntries())
                 {
                     if (!entry.IsConfigured)
                         continue;
@@ -89,7 +90,7 @@ namespace SyvoLioInitDefinitions
                     // command and entry are the same object, so setting StationAddress and the
                     // cycle-time payload changes the entry held in ProfileEntries itself.
                     CoeInitCommand command = entry;
-                    command.StationAddress = Slave.Configuration.SelectedIndex;
+                    command.StationAddress = Slave.Configuration.SelectedIndex();
                     // Does nothing unless the slave's first profile is CiA402 and the entry's
                     // index passes IsSpecialRegister.
                     this.ApplyCia402CycleTime(entry);
@@ -110,17 +111,17 @@ namespace SyvoLioInitDefinitions
             // entries come before active patches.
             if (this.MapPdos)
             {
-                this.AddPdoMappings(this.Commands, configuration.AvailableEntries);
-                this.AddPdoMappings(this.Commands, configuration.ActivePatches);
+                this.AddPdoMappings(this.Commands, configuration.AvailableEntries());
+                this.AddPdoMappings(this.Commands, configuration.ActivePatches());
             }
 
             // PDOs without a sync manager are left out. GroupBy keeps the order in which each key
             // first appears, with active patches ahead of available entries. The query only runs
             // when the loop below enumerates it.
-            IEnumerable<IGrouping<UInt32, Pdo2>> groups = configuration.ActivePatches.Select(p => p)
-                .Concat(configuration.AvailableEntries.Select(p => p))
-                .Where(p => p.SyncManager.HasValue)
-                .GroupBy(p => p.SyncManager ?? 0u);
+            IEnumerable<IGrouping<UInt32, Pdo2>> groups = configuration.ActivePatches().Select(p => p)
+                .Concat(configuration.AvailableEntries().Select(p => p))
+                .Where(p => p.SyncManagerIndex.HasValue)
+                .GroupBy(p => p.SyncManagerIndex ?? 0u);
 
             if (this.AssignPdos || info.GetDeviceType() == StringTable.GetString1400() || info.GetDeviceType() == StringTable.GetString1401())
             {
@@ -133,38 +134,38 @@ namespace SyvoLioInitDefinitions
             }
 
             // The ident list (0xF030) is written only in Remote scope and when the rules ask for
-            // it. The address list (0xF020) below needs Remote scope and WriteModuleAddresses set
+            // it. The address list (0xF020) below needs Remote scope and DownloadModuleAddresses set
             // to true, with null counting as false.
-            if (configuration.MatchesScope(InitCmdCollection.ScopeFlags.Remote) && info.GetRules().WriteModuleIdents)
+            if (configuration.MatchesScope(InitCmdCollection.ScopeFlags.Remote) && info.GetRules().UsesDownloadModuleIdents)
             {
                 if (this.UseCompleteAccess)
-                    this.AddModuleListComplete(this.Commands, false, info.GetRules().ModuleIdentTransition);
+                    this.AddModuleListComplete(this.Commands, false, info.GetRules().DownloadTransition);
                 else
-                    this.AddModuleList(this.Commands, false, info.GetRules().ModuleIdentTransition);
+                    this.AddModuleList(this.Commands, false, info.GetRules().DownloadTransition);
             }
 
             if (configuration.MatchesScope(InitCmdCollection.ScopeFlags.Remote))
             {
-                if (info.GetRules().WriteModuleAddresses.HasValue && info.GetRules().WriteModuleAddresses.Value)
+                if (info.GetRules().DownloadModuleAddresses.HasValue && info.GetRules().DownloadModuleAddresses.Value)
                 {
                     if (this.UseCompleteAccess)
-                        this.AddModuleListComplete(this.Commands, true, info.GetRules().ModuleIdentTransition);
+                        this.AddModuleListComplete(this.Commands, true, info.GetRules().DownloadTransition);
                     else
-                        this.AddModuleList(this.Commands, true, info.GetRules().ModuleIdentTransition);
+                        this.AddModuleList(this.Commands, true, info.GetRules().DownloadTransition);
                 }
             }
 
             // The second pass adds the entries the first pass skipped, with the same station
             // address and cycle-time handling but without the 0xF800 substitution.
-            if (configuration.ProfileEntries != null)
+            if (configuration.ProfileEntries() != null)
             {
-                foreach (CoeInitCommand entry in configuration.ProfileEntries)
+                foreach (CoeInitCommand entry in configuration.ProfileEntries())
                 {
                     if (entry.IsConfigured)
                         continue;
 
                     CoeInitCommand command = entry;
-                    command.StationAddress = Slave.Configuration.SelectedIndex;
+                    command.StationAddress = Slave.Configuration.SelectedIndex();
                     this.ApplyCia402CycleTime(entry);
                     this.Commands.Add(command);
                 }
@@ -202,7 +203,7 @@ namespace SyvoLioInitDefinitions
         private void ApplyCia402CycleTime(CoeCommandFlags command)
         {
             var profile = Slave.Info.GetFirstProfile();
-            if (profile == null || profile.ProfileNo != EcEsiInfoProfileNo.ECia402)
+            if (profile == null || profile.a() != EcEsiInfoProfileNo.ECia402)
                 return;
             if (!IsSpecialRegister(command.ConfigIndex))
                 return;
@@ -248,12 +249,20 @@ namespace SyvoLioInitDefinitions
         }
 
         /// <summary>
-        /// Decides by index and label whether a command passes. Unlabelled commands never pass and
-        /// special registers always do. Indices 0xF020 and 0xF030 pass only with the labels this
-        /// class gives its own module list commands. Every other command needs a matching prefix
-        /// and suffix pair.
+        /// True for the CiA402 special registers (see IsSpecialRegister).
         /// </summary>
-        public static bool IsAllowedEntry(CoeInitCommand command)
+        public static bool A(UInt32 index)
+        {
+            return IsSpecialRegister(index);
+        }
+
+        /// <summary>
+        /// Decides by index and label whether a command is one this class generates. Unlabelled
+        /// commands never pass and special registers always do. Indices 0xF020 and 0xF030 pass
+        /// only with the labels this class gives its own module list commands. Every other command
+        /// needs a matching prefix and suffix pair.
+        /// </summary>
+        public static bool IsGenerated(CoeInitCommand command)
         {
             if (string.IsNullOrEmpty(command.Label))
                 return false;
@@ -315,14 +324,14 @@ namespace SyvoLioInitDefinitions
             if (!addressList && transition != default(ResultCode))
                 command.Transitions = new List<ResultCode> { transition };
             command.IsConfigured = true;
-            command.StationAddress = Slave.Configuration.SelectedIndex;
+            command.StationAddress = Slave.Configuration.SelectedIndex();
             commands.Add(command);
 
             // maxId is the highest module Id and no slot beyond it gets an entry; with no modules
             // loaded it stays 0 and only the opening subindex 0 write is made.
             UInt32 maxId = 0;
-            if (configuration.Loader.Count != 0)
-                maxId = configuration.Loader.Max(m => m.Id);
+            if (configuration.Loader().Count != 0)
+                maxId = configuration.Loader().Max(m => m.Id());
 
             UInt32 count = 0;
             UInt32 slot = 1;
@@ -345,7 +354,7 @@ namespace SyvoLioInitDefinitions
                     if (!addressList && transition != default(ResultCode))
                         command.Transitions = new List<ResultCode> { transition };
                     command.IsConfigured = true;
-                    command.StationAddress = Slave.Configuration.SelectedIndex;
+                    command.StationAddress = Slave.Configuration.SelectedIndex();
                     commands.Add(command);
                     count++;
 
@@ -353,10 +362,10 @@ namespace SyvoLioInitDefinitions
                     {
                         // A slot with no module of that Id keeps four zero bytes; an ident is
                         // stored low byte first.
-                        ModuleEntry2 module = configuration.Loader.FirstOrDefault(m => m.Id == slot);
+                        ModuleEntry2 module = configuration.Loader().FirstOrDefault(m => m.Id() == slot);
                         if (module != null)
                         {
-                            UInt32 ident = module.ModuleType.ModuleIdent;
+                            UInt32 ident = module.ModuleType().Ident;
                             command.Payload = new byte[] { (byte)ident, (byte)(ident >> 8), (byte)(ident >> 16), (byte)(ident >> 24) };
                         }
                     }
@@ -376,7 +385,7 @@ namespace SyvoLioInitDefinitions
                 if (!addressList && transition != default(ResultCode))
                     command.Transitions = new List<ResultCode> { transition };
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
             }
         }
@@ -391,8 +400,8 @@ namespace SyvoLioInitDefinitions
             InitCmdCollection configuration = Slave.Configuration;
 
             UInt32 maxId = 0;
-            if (configuration.Loader.Count != 0)
-                maxId = configuration.Loader.Max(m => m.Id);
+            if (configuration.Loader().Count != 0)
+                maxId = configuration.Loader().Max(m => m.Id());
 
             UInt32 length = addressList ? maxId * 2 + 2 : maxId * 4 + 2;
 
@@ -406,7 +415,7 @@ namespace SyvoLioInitDefinitions
             if (!addressList && transition != default(ResultCode))
                 command.Transitions = new List<ResultCode> { transition };
             command.IsConfigured = true;
-            command.StationAddress = Slave.Configuration.SelectedIndex;
+            command.StationAddress = Slave.Configuration.SelectedIndex();
             // The command is added before its payload is filled in; the list holds the same
             // object, so the later writes still reach it.
             commands.Add(command);
@@ -417,10 +426,10 @@ namespace SyvoLioInitDefinitions
             // The address list keeps every slot value at zero; only the count bytes are set.
             if (!addressList)
             {
-                foreach (ModuleEntry2 module in configuration.Loader)
+                foreach (ModuleEntry2 module in configuration.Loader())
                 {
-                    UInt32 ident = module.ModuleType.ModuleIdent;
-                    UInt32 position = module.Id - 1;
+                    UInt32 ident = module.ModuleType().Ident;
+                    UInt32 position = module.Id() - 1;
                     command.Payload[(int)position * 4 + 2] = (byte)ident;
                     command.Payload[(int)position * 4 + 3] = (byte)(ident >> 8);
                     command.Payload[(int)position * 4 + 4] = (byte)(ident >> 16);
@@ -459,7 +468,7 @@ namespace SyvoLioInitDefinitions
                 command.ProcessDataSize = 0;
                 command.Payload = new byte[1];
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
                 return;
             }
@@ -469,9 +478,9 @@ namespace SyvoLioInitDefinitions
             // bytes. Otherwise the refill step in BuildCommands writes this sync manager's full
             // list in one command.
             InitCmdCollection configuration = Slave.Configuration;
-            bool unassigned = configuration.ActivePatches.Select(p => p)
-                .Concat(configuration.AvailableEntries.Select(p => p))
-                .All(p => !p.SyncManager.HasValue || p.SyncManager.Value != smIndex);
+            bool unassigned = configuration.ActivePatches().Select(p => p)
+                .Concat(configuration.AvailableEntries().Select(p => p))
+                .All(p => !p.SyncManagerIndex.HasValue || p.SyncManagerIndex.Value != smIndex);
             if (unassigned)
             {
                 this.AddPdoAssignmentComplete(commands, new List<Pdo2>(), smIndex, true);
@@ -500,7 +509,7 @@ namespace SyvoLioInitDefinitions
                 command.ProcessDataSize = count + 1;
                 command.Payload = new byte[] { (byte)pdo.Index, (byte)(pdo.Index >> 8) };
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
                 count++;
             }
@@ -514,7 +523,7 @@ namespace SyvoLioInitDefinitions
                 command.ProcessDataSize = 0;
                 command.Payload = new byte[] { (byte)count };
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
             }
         }
@@ -541,7 +550,7 @@ namespace SyvoLioInitDefinitions
             command.ProcessDataSize = 0;
             command.Payload = new byte[length];
             command.IsConfigured = true;
-            command.StationAddress = Slave.Configuration.SelectedIndex;
+            command.StationAddress = Slave.Configuration.SelectedIndex();
             commands.Add(command);
 
             command.Payload[0] = (byte)count;
@@ -584,7 +593,7 @@ namespace SyvoLioInitDefinitions
             command.ProcessDataSize = 0;
             command.Payload = new byte[1];
             command.IsConfigured = true;
-            command.StationAddress = Slave.Configuration.SelectedIndex;
+            command.StationAddress = Slave.Configuration.SelectedIndex();
             commands.Add(command);
 
             UInt32 count = 0;
@@ -603,7 +612,7 @@ namespace SyvoLioInitDefinitions
                     (byte)(entry.Width >> 8)
                 };
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
                 count++;
             }
@@ -617,7 +626,7 @@ namespace SyvoLioInitDefinitions
                 command.ProcessDataSize = 0;
                 command.Payload = new byte[] { (byte)count };
                 command.IsConfigured = true;
-                command.StationAddress = Slave.Configuration.SelectedIndex;
+                command.StationAddress = Slave.Configuration.SelectedIndex();
                 commands.Add(command);
             }
         }
@@ -638,7 +647,7 @@ namespace SyvoLioInitDefinitions
             command.ProcessDataSize = 0;
             command.Payload = new byte[length];
             command.IsConfigured = true;
-            command.StationAddress = Slave.Configuration.SelectedIndex;
+            command.StationAddress = Slave.Configuration.SelectedIndex();
             commands.Add(command);
 
             command.Payload[0] = (byte)pdo.Entries.Count;

@@ -6,6 +6,7 @@
  * first.
  */
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -32,9 +33,77 @@ namespace SyvoLioInitDefinitions
             set { this._initCommands = value; }
         }
 
+        private bool _enabled;
+        private bool _useDhcp;
+        private bool _forwardingEnabled;
+        private bool _broadcastEnabled;
+
+        /// <summary>
+        /// EoE is used for the slave; true unless switched off.
+        /// </summary>
+        public bool Enabled
+        {
+            get { return this._enabled; }
+            set { this._enabled = value; }
+        }
+
+        /// <summary>
+        /// The slave takes its IP parameters from DHCP instead of the given addresses.
+        /// </summary>
+        public bool UseDhcp
+        {
+            get { return this._useDhcp; }
+            set { this._useDhcp = value; }
+        }
+
+        /// <summary>
+        /// Frames of the slave are forwarded by the master's virtual switch.
+        /// </summary>
+        public bool ForwardingEnabled
+        {
+            get { return this._forwardingEnabled; }
+            set { this._forwardingEnabled = value; }
+        }
+
+        /// <summary>
+        /// Broadcast frames are passed to the slave.
+        /// </summary>
+        public bool BroadcastEnabled
+        {
+            get { return this._broadcastEnabled; }
+            set { this._broadcastEnabled = value; }
+        }
+
+        /// <summary>
+        /// True once the MAC buffer holds an address, i.e. not all six bytes are zero.
+        /// </summary>
+        public bool HasMacAddress
+        {
+            get { return this.MacAddress != null && this.MacAddress.Any(b => b != 0); }
+        }
+
+        /// <summary>
+        /// Default gateway of the slave; the base Gateway.
+        /// </summary>
+        public IPAddress DefaultGateway
+        {
+            get { return this.Gateway; }
+            set { this.Gateway = value; }
+        }
+
+        /// <summary>
+        /// DNS (host) name of the slave; the base Hostname.
+        /// </summary>
+        public string DnsName
+        {
+            get { return this.Hostname; }
+            set { this.Hostname = value; }
+        }
+
         public EoeSettings2(LayoutItem slave) : base(slave)
         {
             this.InitCommands = new List<EoeCommandSource>();
+            this.Enabled = true;
         }
 
         private void WriteAddress(BinaryWriter writer, IPAddress address)
@@ -105,7 +174,7 @@ namespace SyvoLioInitDefinitions
             this.InitCommands.Add(command);
         }
 
-        public void BuildCommands()
+        public override void BuildCommands()
         {
             this.InitCommands.Clear();
             if (this.HasDnsServer)

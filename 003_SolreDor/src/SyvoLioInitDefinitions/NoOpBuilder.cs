@@ -11,7 +11,7 @@ namespace SyvoLioInitDefinitions
         {
         }
 
-        public void BuildCommands()
+        public override void BuildCommands()
         {
         }
     }

@@ -1,11 +1,12 @@
 /*
  * Keeps slave devices in a tree where each node has three child slots, one per port route. Nodes
- * move between slots and parents as devices are linked, unlinked or regrouped. ConnectSlaves
+ * move between slots and parents as devices are linked, unlinked or regrouped. AddSlaves
  * builds the tree once from saved configuration, matching each slave to its predecessor by
- * instance id and priority; later edits go through ConnectPort, Attach, TryRelink and
- * AttachMatching. Group heads keep a count in ViewModel().a(), which every move adjusts by the
- * size of the subtree joining or leaving. ValidateChain, CountSlotsAfter and AncestorsAreClear
- * check those counts against the tree without changing it.
+ * instance id and priority; later edits go through ConnectPort, InsertSlaveBeforeCurrentInTree,
+ * AttachHcNode and AttachMatching. Group heads keep a count in ViewModel().a(), which every move
+ * adjusts by the size of the subtree joining or leaving. CanBePartOfHotConnectGroup,
+ * CountSlotsAfter and IsPartOfHotConnectGroup check those counts against the tree without
+ * changing it.
  */
 using System;
 using System.Collections.Generic;
@@ -41,7 +42,7 @@ namespace SyvoLioInitDefinitions
 			base.SetContent((SyvoLioSlave)null);
 		}
 
-		public Boolean Attach(SyvoLioSlave slave)
+		public Boolean InsertSlaveBeforeCurrentInTree(SyvoLioSlave slave)
 		{
 			if (!IsSamePortChild(slave)) {
 				return false;
@@ -61,6 +62,50 @@ namespace SyvoLioInitDefinitions
 			UInt32 count = (UInt32)slave.PhysicalTreeNode.Descendants().Count();
 			this.ExchangeInParent(slave.PhysicalTreeNode, target.PhysicalTreeNode, index);
 			return ISlaveSequence.A(GetContent(), slave, count, index);
+		}
+
+		/// <summary>
+		/// The checks of InsertSlaveBeforeCurrentInTree without changing the tree.
+		/// </summary>
+		public Boolean TryInsertSlaveBeforeCurrentInTree(SyvoLioSlave slave)
+		{
+			if (!IsSamePortChild(slave)) {
+				return false;
+			}
+			int position = base.IndexInParent();
+			return position >= 0 && position < 3;
+		}
+
+		/// <summary>
+		/// Hangs slave with its subtree into the slot of port kind of this node, replacing what
+		/// the slot held; used when the tree is rebuilt from a saved topology.
+		/// </summary>
+		public void AttachSlaveAt(SyvoLioSlave slave, ErrorCode kind)
+		{
+			if (slave == null || slave.PhysicalTreeNode == null) {
+				return;
+			}
+			this.AttachChildAt(slave.PhysicalTreeNode, (int)kind.KindToRoute());
+		}
+
+		/// <summary>
+		/// Takes this node out of its hot connect line and keeps it as a detached node under the
+		/// root (see ApplyGroupState). Not possible for a node that is already detached, has no
+		/// slave, or is the first slave of the root. With testOnly only the check is made.
+		/// </summary>
+		public Boolean DetachHcNode(Boolean testOnly)
+		{
+			if (GetContent() == null || base.GetParent() == null) {
+				return false;
+			}
+			if (base.GetParent().GetContent() != null && base.GetParent().GetContent().IsRootSlave) {
+				return false;
+			}
+			if (testOnly) {
+				return true;
+			}
+			this.ApplyGroupState(true);
+			return true;
 		}
 
 		public void ApplyGroupState(Boolean leaveGroup)
@@ -98,7 +143,7 @@ namespace SyvoLioInitDefinitions
 			}
 		}
 
-		public Boolean TryRelink(Boolean checkOnly)
+		public Boolean AttachHcNode(Boolean checkOnly)
 		{
 			if (GetContent() == null) {
 				return false;
@@ -106,7 +151,7 @@ namespace SyvoLioInitDefinitions
 			TreeNode<SyvoLioSlave> root = base.FindRoot();
 			// Initialized slaves and the anchor in root slot 1 need no relinking, which counts as
 			// success.
-			if (!IsSecondaryChild()) {
+			if (!IsDetachedHcNode()) {
 				return true;
 			}
 			int index;
@@ -124,7 +169,7 @@ namespace SyvoLioInitDefinitions
 				InitCmdCollection config = GetContent().SlaveConfig.b();
 				// Linking under the root leaves the slave uninitialized. Any other target records
 				// that target's instance id and a priority from the slot: Automatic Normal, Hybrid
-				// High, Manual Critical. This is the inverse of the mapping in ConnectSlaves.
+				// High, Manual Critical. This is the inverse of the mapping in AddSlaves.
 				config.IsInitialized(!rootIsTarget);
 				if (config.IsInitialized() && config.Metadata().A() != target.SlaveConfig.b().InstanceId()) {
 					config.Metadata().A(target.SlaveConfig.b().InstanceId());
@@ -208,7 +253,7 @@ namespace SyvoLioInitDefinitions
 			config.A(config.a() - count);
 		}
 
-		public SyvoLioSlave FindFirstFree()
+		public SyvoLioSlave CutUntilCompatibleOwnChild()
 		{
 			return this.AttachMatching(new Predicate<ISlaveSequence>(this.IsOnSamePort));
 		}
@@ -230,19 +275,19 @@ namespace SyvoLioInitDefinitions
 			});
 		}
 
-		public System.Collections.Generic.IEnumerable<ISlaveSequence> GetFreeChildren()
+		public System.Collections.Generic.IEnumerable<ISlaveSequence> GetContinuousSlavesDownward()
 		{
 			return this.TraverseDescendants(new Predicate<TreeNode<SyvoLioSlave>>(this.IsOnSamePort), null).Cast<ISlaveSequence>();
 		}
 
-		public System.Collections.Generic.IEnumerable<ISlaveSequence> GetAllChildren()
+		public System.Collections.Generic.IEnumerable<ISlaveSequence> GetSlavesUntilNextGroup()
 		{
 			// TraverseDescendants gets two filters here: one requires a nonzero a(), the other a
 			// missing e().
 			return this.TraverseDescendants(new Predicate<TreeNode<SyvoLioSlave>>((TreeNode<SyvoLioSlave> node) => node.GetContent().SlaveConfig.b().ViewModel().a() != 0), new Predicate<TreeNode<SyvoLioSlave>>((TreeNode<SyvoLioSlave> node) => node.GetContent().SlaveConfig.b().ViewModel().e() == null)).Cast<ISlaveSequence>();
 		}
 
-		public Boolean ValidateChain(Boolean requireGroup = false)
+		public Boolean CanBePartOfHotConnectGroup(Boolean requireGroup = false)
 		{
 			bool blocked = false;
 			int pending = 0;
@@ -290,7 +335,7 @@ namespace SyvoLioInitDefinitions
 			return true;
 		}
 
-		public Boolean AncestorsAreClear()
+		public Boolean IsPartOfHotConnectGroup()
 		{
 			ISlaveSequence node = this;
 			while (node.GetParent() != null) {
@@ -307,7 +352,7 @@ namespace SyvoLioInitDefinitions
 			return true;
 		}
 
-		public Boolean IsSecondaryChild()
+		public Boolean IsDetachedHcNode()
 		{
 			TreeNode<SyvoLioSlave> root = base.FindRoot();
 			// Assert returns true on failure, so a node without content is never treated as
@@ -553,7 +598,7 @@ namespace SyvoLioInitDefinitions
 			}
 		}
 
-		internal static void ConnectSlaves(System.Collections.Generic.List<SyvoLioSlave> slaves, SlaveSequencer sequencer)
+		internal static void AddSlaves(System.Collections.Generic.List<SyvoLioSlave> slaves, SlaveSequencer sequencer)
 		{
 			ConnectSlavesCore(slaves, sequencer);
 		}

@@ -19,6 +19,7 @@ using SolreDor;
 using DraneZa.Logger;
 using EniExport;
 using Slaves;
+using LogLevel = App.Options.LogLevel;
 
 
 namespace SyvoLioInitDefinitions

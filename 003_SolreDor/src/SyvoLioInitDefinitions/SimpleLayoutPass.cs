@@ -16,107 +16,107 @@ namespace SyvoLioInitDefinitions {
 
 		}
 
-		public override bool Run() {
-			var layout = GetData().Layout();
-			layout.Counters().Reset();
+		public override bool IsReady() {
+			var layout = Character.Result;
+			layout.Statistics.Reset();
 
 			int missingAddress = 0;
 			uint sequence = 0u, statusSlaveCount = 0u, eoeSlaveCount = 0u;
 
-			foreach (var item in GetData().Items()) {
-				var builder = item.Builder();
+			foreach (var item in Character.Items) {
+				var builder = item.Slave;
 
-				if (LayoutUtil.IndexOf(item.Builder().Attributes(), AttributeKind.StatusMonitoring) != -1) {
+				if (LayoutUtil.FindIndex(item.Slave.GetModules(), AttributeKind.Reference) != -1) {
 					++statusSlaveCount;
 				}
 
-				if (item.Builder().IsEnabled()
-					&& ((EoeConfigWrapper)item.Builder().DeviceSettings()).Eoe() != null
-					&& ((EoeConfigWrapper)item.Builder().DeviceSettings()).Eoe().IsEnabled()) {
+				if (item.Slave.HasDistributedClock()
+					&& ((EoeConfigWrapper)item.Slave.GetDistributedClock()).Settings != null
+					&& ((EoeConfigWrapper)item.Slave.GetDistributedClock()).Settings.IsEnabled) {
 					++eoeSlaveCount;
 				}
 
-				// devices without a fixed address get negative placeholder addresses
-				if (!((SlaveInfo)((SlaveInfo)builder).Item().Builder()).IsFixed()) {
-					builder.ConfiguredAddress(missingAddress--);
+				// invisible devices get no position address, the others 0, -1, -2 ...
+				if (!builder.GetSlaveConfiguration().Slave.IsInvisible()) {
+					builder.ConfiguredAddress = missingAddress--;
 				}
 				builder.RefreshComponents();
 
-				var owner = ((SlaveInfo)builder).Item();
-				if (owner.Builder().IsEnabled()) {
-					if (owner.Slave().InitState() == 0) {
-						if (owner.Slave().SupportsStateChange()) {
-							owner.Builder().DeviceSettings().Sequence().Set(sequence++);
+				var owner = builder.GetSlaveConfiguration();
+				if (owner.Slave.HasDistributedClock()) {
+					if (owner.Settings.StateChange == 0) {
+						if (owner.Settings.SupportsStateChange) {
+							owner.Slave.GetDistributedClock().StateInfo.Index = sequence++;
 						}
 						else {
-							owner.Builder().DeviceSettings().Sequence().Set(null);
-							GetData().GetDelegateAccess().Notify(SolreDor.SolreDorCode.EWrnMboxStateChangeIsNotSupported, new object[] { item.Slave().Address() });
+							owner.Slave.GetDistributedClock().StateInfo.Index = null;
+							Character.Log.Notify(SolreDor.SolreDorCode.EWrnMboxStateChangeIsNotSupported, new object[] { item.Info.Address });
 						}
 					}
 					else {
-						owner.Builder().DeviceSettings().Sequence().Set(null);
+						owner.Slave.GetDistributedClock().StateInfo.Index = null;
 					}
 				}
-				GetData().Layout().Slaves().Add(builder);
+				Character.Result.Slaves.Add(builder);
 			}
 
-			DcSlaveSync.ConfigureDcMaster(GetData());
+			DcSlaveSync.ConfigureDcMaster(Character);
 
-			if (!GetData().config().HasOption(DeviceConfigData.OptionFlag.SkipPagination)) {
-				Paginator.Paginate(GetData(), false);
+			if (!Character.Config.HasOption(DeviceConfigData.OptionFlag.SkipPagination)) {
+				Paginator.Paginate(Character, false);
 			}
 
-			PdoLinker.AccumulateSizes(GetData());
-			RelocationPass.Apply(GetData());
+			PdoLinker.AccumulateSizes(Character);
+			RelocationPass.Apply(Character);
 
-			foreach (var slave in GetData().Layout().Slaves()) {
+			foreach (var slave in Character.Result.Slaves) {
 				slave.Generate();
 			}
 
-			PdoEntryCounter.UpdateEntryCounts(GetData());
-			PdoMapper.ResolvePdoOffsets(GetData());
-			PdoMapper.RemoveDuplicateEntries(GetData());
-			PdoMapper.MergeContiguousEntries(GetData());
-			PatchWriter.Apply(GetData());
-			PdoLinker.LinkPdoEntries(GetData());
+			PdoEntryCounter.UpdateEntryCounts(Character);
+			App.Layout.PdoMapper.ResolvePdoOffsets(Character);
+			App.Layout.PdoMapper.RemoveDuplicateEntries(Character);
+			App.Layout.PdoMapper.MergeContiguousEntries(Character);
+			PatchWriter.ApplyPdoOffsets(Character);
+			PdoLinker.LinkPdoEntries(Character);
 
-			layout.Counters().SetStatusSlaveCount(statusSlaveCount);
-			layout.Counters().SetEoeSlaveCount(eoeSlaveCount);
+			layout.Statistics.SetAttributeSlaveCount(statusSlaveCount);
+			layout.Statistics.SetMailboxStateSlaveCount(eoeSlaveCount);
 			return true;
 		}
 
 		//----------------------------
-		public override List<LayoutEntry> CollectEntries(SortOrder direction) {
+		public override List<LayoutEntry> GetEntries(SortOrder direction) {
 			var entries = new List<LayoutEntry>();
 
-			foreach (var slave in GetData().Layout().Slaves()) {
-				foreach (var pdo in slave.SlaveSettings().Pdos()) {
-					if (pdo.Direction() == direction && pdo.AssignedSyncManager().HasValue) {
-						AddPdoEntry(((SlaveInfo)slave).Item(), pdo, entries);
+			foreach (var slave in Character.Result.Slaves) {
+				foreach (var pdo in slave.Item.GetInitCmdCollection().AvailableEntries()) {
+					if (pdo.Direction == direction && pdo.SyncManagerIndex.HasValue) {
+						BuildEntries(slave.Item, pdo, entries);
 					}
 				}
 			}
 
 			if (direction == SortOrder.Descending) {
-				foreach (var reference in GetData().Layout().ExternalRefs()) {
+				foreach (var reference in Character.Result.ExternalRefs) {
 					entries.Add(new LayoutEntry {
-						Name = reference.Variable().Name(),
-						DataType = reference.Variable().DataType(),
-						BitSize = reference.Variable().BitSize(),
-						BitOffset = reference.BitOffset()
+						Text = reference.Info.ProductName,
+						Label = reference.Info.Channel,
+						Amount = reference.Info.BuildNumber,
+						Weight = reference.Offset
 					});
 				}
 			}
 
-			foreach (var slave in GetData().Layout().Slaves()) {
-				foreach (var candidate in slave.PdoEntries()) {
+			foreach (var slave in Character.Result.Slaves) {
+				foreach (var candidate in slave.PdoEntries) {
 					bool isDescending = direction == SortOrder.Descending;
-					if (isDescending && candidate.Variable().IsInput() || !isDescending && !candidate.Variable().IsInput()) {
+					if (isDescending && candidate.Definition.IsSecondary || !isDescending && !candidate.Definition.IsSecondary) {
 						entries.Add(new LayoutEntry {
-							Name = candidate.Name(),
-							DataType = candidate.Variable().DataType(),
-							BitSize = candidate.Variable().BitSize(),
-							BitOffset = candidate.BitOffset()
+							Text = candidate.Name,
+							Label = candidate.Definition.Comment,
+							Amount = candidate.Definition.BitLength,
+							Weight = candidate.Offset
 						});
 					}
 				}

@@ -33,9 +33,9 @@ namespace SyvoLioInitDefinitions
 			bool moveFirstToSlot = children[0].GetContent().SlaveConfig.b().B();
 			if (!moveFirstToSlot)
 			{
-				if (children[0].GetContent().SlaveConfig.b().D() != null)
+				if (children[0].GetContent().SlaveConfig.b().ViewModel() != null)
 				{
-					moveFirstToSlot = children[0].GetContent().SlaveConfig.b().D().e() == null;
+					moveFirstToSlot = children[0].GetContent().SlaveConfig.b().ViewModel().e() == null;
 				}
 				else
 				{

@@ -1,29 +1,18 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
+/*
+ * The parts of a slave's configuration the module layout of a modular slave updates. The short
+ * names are the ones the module list uses: a for the PDOs, B for the init commands and b for the
+ * object dictionary.
+ */
 namespace t
 {
+    [System.Flags]
     internal enum ProcessOptions
     {
-        a, B, b, InitCommands, ObjectDictionary, Pdos
+        Pdos = 1,
+        InitCommands = 2,
+        ObjectDictionary = 4,
+        a = Pdos,
+        B = InitCommands,
+        b = ObjectDictionary,
     }
 }

@@ -126,6 +126,26 @@ namespace Configuration {
       this.OutSyncManager = new global::App.Configuration.SyncManagerOut();
     }
     
+    /// <summary>The CoE part of the mailbox.</summary>
+    public global::SyvoLioInitDefinitions.CmdFilterHelper c() {
+      return this.Coe;
+    }
+
+    /// <summary>The SoE part of the mailbox.</summary>
+    public global::App.Configuration.EntryCollection d() {
+      return this.Soe;
+    }
+
+    /// <summary>The AoE part of the mailbox.</summary>
+    public global::App.Layout.AoeSource D() {
+      return this.AoE;
+    }
+
+    /// <summary>The VoE part of the mailbox.</summary>
+    public global::App.Layout.VoeMailboxBase E() {
+      return this.VoE;
+    }
+
     public void ConfigureMailbox() {
       global::SolreDor.SolreDorApp app = base.A().C().daq();
       global::App.Layout.InitCmdCollection initCmds = base.A().b();

@@ -116,47 +116,74 @@ namespace App.Configuration
         public LayoutContext Character { get; protected set; }
 
         /// <summary>
-        /// Base defaults report not ready, no entries and zero values; derived passes override
-        /// them.
+        /// The passes come in two renderings that name the same four steps differently:
+        /// IsReady/Run lays out the process image, GetEntries/CollectEntries lists the entries of
+        /// one direction, GetBaseValue/CodeSize and GetBonus/DataSize give the image sizes. Each
+        /// first name defers to the second, so a pass may override either; the base reports not
+        /// ready, no entries and zero sizes.
         /// </summary>
         public virtual bool IsReady()
         {
-            return false;
+            return Run();
         }
 
         public virtual List<LayoutEntry> GetEntries(SortOrder order)
         {
-            return new List<LayoutEntry>();
+            return CollectEntries(order);
         }
 
         public virtual uint GetBaseValue()
         {
-            return 0;
+            return CodeSize();
         }
 
         public virtual uint GetBonus()
         {
-            return 0;
+            return DataSize();
         }
 
         public virtual bool Run()
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public virtual List<LayoutEntry> CollectEntries(SortOrder order)
         {
-            throw new NotImplementedException();
+            return new List<LayoutEntry>();
         }
 
         public virtual uint CodeSize()
         {
-            throw new NotImplementedException();
+            return 0;
         }
 
         public virtual uint DataSize()
         {
-            throw new NotImplementedException();
+            return 0;
+        }
+
+        /// <summary>Size of the input image, as laid out by the pass.</summary>
+        public uint InputByteSize
+        {
+            get { return GetBaseValue(); }
+        }
+
+        /// <summary>Size of the output image, as laid out by the pass.</summary>
+        public uint OutputByteSize
+        {
+            get { return GetBonus(); }
+        }
+
+        /// <summary>The device configuration the pass works on.</summary>
+        protected LayoutContext GetData()
+        {
+            return this.Character;
+        }
+
+        /// <summary>Adds the display entries of one PDO of the given slave.</summary>
+        protected static void AddPdoEntry(LayoutItem item, Pdo2 pdo, List<LayoutEntry> entries)
+        {
+            BuildEntries(item, pdo, entries);
         }
 
         public List<CategoryEntry> GetSlotsForLevel(uint level)
@@ -257,6 +284,49 @@ namespace App.Configuration
             public string Label { get; set; }
 
             public uint Weight { get; set; }
+
+            /// <summary>The entry's name, the same as Text.</summary>
+            public string Name
+            {
+                get { return Text; }
+                set { Text = value; }
+            }
+
+            /// <summary>The data type name, the same as Label.</summary>
+            public string DataType
+            {
+                get { return Label; }
+                set { Label = value; }
+            }
+
+            /// <summary>Size in bits, the same as Amount.</summary>
+            public uint BitSize
+            {
+                get { return Amount; }
+                set { Amount = value; }
+            }
+
+            /// <summary>Bit offset in the image, the same as Weight.</summary>
+            public uint BitOffset
+            {
+                get { return Weight; }
+                set { Weight = value; }
+            }
+
+            public string GetName()
+            {
+                return Text;
+            }
+
+            public uint GetLength()
+            {
+                return Amount;
+            }
+
+            public uint GetOffset()
+            {
+                return Weight;
+            }
         }
     }
 }

@@ -21,19 +21,36 @@ using SyvoLioInitDefinitions;
 
 namespace App.Configuration
 {
+    /// <summary>
+    /// Access of one object dictionary entry: its basic read/write right and the device states in
+    /// which reading and writing are allowed.
+    /// </summary>
     internal class EntryAccessInfo
     {
-        public object GetReadRestriction()
+        private readonly ReadWriteRight readWriteRight;
+        private readonly AccessLevel readRestriction;
+        private readonly AccessLevel writeRestriction;
+
+        public EntryAccessInfo(ReadWriteRight readWriteRight, AccessLevel readRestriction, AccessLevel writeRestriction)
         {
-            throw new NotImplementedException();
+            this.readWriteRight = readWriteRight;
+            this.readRestriction = readRestriction;
+            this.writeRestriction = writeRestriction;
         }
-        public object GetReadWriteRight()
+
+        public AccessLevel GetReadRestriction()
         {
-            throw new NotImplementedException();
+            return this.readRestriction;
         }
-        public object GetWriteRestriction()
+
+        public ReadWriteRight GetReadWriteRight()
         {
-            throw new NotImplementedException();
+            return this.readWriteRight;
+        }
+
+        public AccessLevel GetWriteRestriction()
+        {
+            return this.writeRestriction;
         }
     }
 }

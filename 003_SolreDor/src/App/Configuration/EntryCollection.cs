@@ -15,7 +15,7 @@ namespace App.Configuration
     using System.Collections.Generic;
     using System.Linq;
 
-    internal class EntryCollection
+    internal abstract class EntryCollection
     {
         private LayoutItem slave;
         private uint channelCount;
@@ -44,6 +44,17 @@ namespace App.Configuration
             this.Slave = slave;
             this.InitCommands = new List<Options2>();
         }
+
+        /// <summary>
+        /// Rebuilds the SoE init commands once the mailbox of the slave is configured.
+        /// </summary>
+        public void a()
+        {
+            this.BuildCommands();
+        }
+
+        /// <summary>Builds the SoE init commands from the channels and the PDO settings.</summary>
+        public abstract void BuildCommands();
 
         public static SoeSource CreateSoeConfig(EcSerializationInfo info)
         {

@@ -1,55 +1,104 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
+/*
+ * The mailbox of one slave with its protocol parts: CoE, SoE, EoE, FoE, AoE and VoE, each null
+ * when the description does not offer the protocol. MailboxConfigurator (ENG1.cs) adds the sync
+ * manager settings of the mailbox; A(info) builds one from the description.
+ */
 using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
 using SyvoLioInitDefinitions;
 
 namespace App.Configuration
 {
     internal class EoeConfigWrapper
     {
-        public EoeConfigWrapper(LayoutItem p0)
+        private readonly LayoutItem slave;
+
+        public EoeConfigWrapper(LayoutItem slave)
         {
-            throw new NotImplementedException();
+            this.slave = slave;
         }
-        public object A()
+
+        /// <summary>The slave configuration the mailbox belongs to.</summary>
+        public LayoutItem A()
         {
-            throw new NotImplementedException();
+            return slave;
         }
-        public static MailboxConfigurator A(EcSerializationInfo p0)
+
+        /// <summary>
+        /// Builds the mailbox of the slave in the info from its description, with one part per
+        /// protocol the description lists; null when the description has no mailbox.
+        /// </summary>
+        public static global::Configuration.MailboxConfigurator A(EcSerializationInfo info)
         {
-            throw new NotImplementedException();
+            if (info == null || info.SlaveConfiguration == null || info.SlaveConfiguration.B() == null
+                || info.SlaveConfiguration.B().Mailbox == null)
+            {
+                return null;
+            }
+
+            SolreDor.Xml.Esi.EcEsiInfoMailbox esiMailbox = info.SlaveConfiguration.B().Mailbox;
+            global::Configuration.MailboxConfigurator mailbox = new global::Configuration.MailboxConfigurator(info.SlaveConfiguration);
+            mailbox.DataLinkLayer = esiMailbox.DataLinkLayer;
+            mailbox.StateSupported = esiMailbox.MboxStateSupported;
+            if (esiMailbox.Coe != null)
+            {
+                mailbox.Coe = new CmdFilterHelper(info.SlaveConfiguration);
+            }
+
+            mailbox.Soe = EntryCollection.CreateSoeConfig(info);
+            mailbox.Eoe = EoeDetails.CreateEoeConfig(info);
+            mailbox.Foe = FoeBase.CreateFoeConfig(info);
+            mailbox.AoE = AoeMailboxBase.CreateFrom(info);
+            mailbox.VoE = VoeMailboxBase.CreateFrom(info);
+            return mailbox;
         }
-        public object AoE { get; set; }
-        public object Aoe { get; set; }
+
+        /// <summary>CoE part, null without CoE.</summary>
+        public CmdFilterHelper Coe { get; set; }
+
+        /// <summary>SoE part, null without SoE.</summary>
+        public EntryCollection Soe { get; set; }
+
+        /// <summary>EoE part, null without EoE.</summary>
+        public EoeDetails Eoe { get; set; }
+
+        /// <summary>FoE part, null without FoE.</summary>
+        public FoeBase Foe { get; set; }
+
+        /// <summary>AoE part, null without AoE.</summary>
+        public AoeSource AoE { get; set; }
+
+        /// <summary>The AoE part, the same as AoE.</summary>
+        public AoeSource Aoe
+        {
+            get { return AoE; }
+        }
+
+        /// <summary>VoE part, null without VoE.</summary>
+        public VoeMailboxBase VoE { get; set; }
+
+        /// <summary>The description's data link layer flag, null when it gives none.</summary>
+        public bool? DataLinkLayer { get; set; }
+
+        /// <summary>The slave can report its mailbox state.</summary>
+        public bool StateSupported { get; set; }
+
+        /// <summary>True when the mailbox state cannot be read from the slave.</summary>
         public bool B()
         {
-            throw new NotImplementedException();
+            return !StateSupported;
         }
-        public object b()
+
+        /// <summary>The EoE part.</summary>
+        public EoeDetails b()
         {
-            throw new NotImplementedException();
+            return Eoe;
         }
-        public object C()
+
+        /// <summary>The FoE part.</summary>
+        public FoeBase C()
         {
-            throw new NotImplementedException();
+            return Foe;
         }
-        public object Eoe { get; set; }
-        public object Settings { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace App.Configuration
     using System.Collections.Generic;
     using System.Net;
 
-    internal class EoeDetails
+    internal abstract class EoeDetails
     {
         /// <summary>
         /// The layout item this configuration belongs to; the constructor sets it.
@@ -136,6 +136,17 @@ namespace App.Configuration
             this.MacAddress = new byte[6];
             this.InitCommands = new List<global::SyvoLioInitDefinitions.EoeCommandSource>();
         }
+
+        /// <summary>
+        /// Rebuilds the EoE init commands once the mailbox of the slave is configured.
+        /// </summary>
+        public void b()
+        {
+            this.BuildCommands();
+        }
+
+        /// <summary>Builds the EoE init commands from the IP settings and the described commands.</summary>
+        public abstract void BuildCommands();
 
         public static global::SyvoLioInitDefinitions.EoeSettings2 CreateEoeConfig(EcSerializationInfo info)
         {

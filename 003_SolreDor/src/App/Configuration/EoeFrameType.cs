@@ -1,27 +1,15 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace App.Configuration
 {
-    internal class EoeFrameType
+    /// <summary>
+    /// Type of an EoE frame exchanged between master and slave; the values are those of the
+    /// description's EoeType, so the description and patch enums convert to it by number.
+    /// </summary>
+    internal enum EoeFrameType
     {
+        Unknown = -1,
+        FragmentRequest = 0,
+        TimestampResponse = 1,
+        IpParameterRequest = 2,
+        SetMacAddressFilterRequest = 4,
     }
 }

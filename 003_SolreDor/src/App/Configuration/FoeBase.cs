@@ -9,7 +9,7 @@ namespace App.Configuration
     using SolreDor;
     using SolreDor.Xml.Esi;
 
-    internal class FoeBase
+    internal abstract class FoeBase
     {
         private LayoutItem slave;
 
@@ -23,6 +23,17 @@ namespace App.Configuration
         {
             this.Slave = slave;
         }
+
+        /// <summary>
+        /// Rebuilds the FoE init commands once the mailbox of the slave is configured.
+        /// </summary>
+        public void B()
+        {
+            this.BuildCommands();
+        }
+
+        /// <summary>Builds the FoE init commands of the slave.</summary>
+        public abstract void BuildCommands();
 
         public static NoOpBuilder CreateFoeConfig(EcSerializationInfo info)
         {

@@ -142,8 +142,8 @@ namespace App.Configuration
         /// </summary>
         public bool LoadFromModuleType(EcSerializationInfo info, EcEsiInfoModuleType moduleType)
         {
-            this.ModuleType = moduleType.Type;
-            this.ModuleIdent = moduleType.ModuleIdent;
+            this.ModuleType = moduleType.ModuleIdent;
+            this.ModuleIdent = moduleType.Type;
             this.ModuleClass = moduleType.ModuleClass;
             this.PdoGroup = moduleType.ModulePdoGroup;
             this.SraSupported = moduleType.SraParameterSupported;

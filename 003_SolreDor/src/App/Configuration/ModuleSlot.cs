@@ -1,27 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
+/*
+ * The place a module description comes from: the module list file of a modular device. Each
+ * ModuleInfo keeps the list it was read from as its owner.
+ */
 namespace App.Configuration
 {
     internal class ModuleSlot
     {
+        public ModuleSlot(string fileName)
+        {
+            this.FileName = fileName;
+        }
+
+        /// <summary>The name of the module list file, as the device description references it.</summary>
+        public string FileName { get; private set; }
     }
 }

@@ -18,6 +18,7 @@ using SolreDor;
 using SolreDor.Xml.Esi;
 using SolreDor.Xml.Eni;
 using SyvoLioInitDefinitions;
+using LogLevel = App.Options.LogLevel;
 
 namespace App.Configuration
 {

@@ -21,19 +21,46 @@ using SyvoLioInitDefinitions;
 
 namespace App.Configuration
 {
+    /// <summary>
+    /// Start address and length of one mailbox sync manager as configured for the ENI.
+    /// </summary>
     internal class SyncManagerIn
     {
-        public int A()
+        private uint start;
+        private uint length;
+        private uint? pollTime;
+
+        /// <summary>Start address.</summary>
+        public uint A()
         {
-            throw new NotImplementedException();
+            return start;
         }
-        public void A(object p0)
+
+        public void A(uint value)
         {
-            throw new NotImplementedException();
+            start = value;
         }
-        public void a(uint p0)
+
+        /// <summary>Length in bytes.</summary>
+        public uint a()
         {
-            throw new NotImplementedException();
+            return length;
+        }
+
+        public void a(uint value)
+        {
+            length = value;
+        }
+
+        /// <summary>Polling time of the input mailbox, null when it is not polled.</summary>
+        public uint? PollTime()
+        {
+            return pollTime;
+        }
+
+        public void A(uint? value)
+        {
+            pollTime = value;
         }
     }
 }

@@ -21,23 +21,34 @@ using SyvoLioInitDefinitions;
 
 namespace App.Configuration
 {
+    /// <summary>
+    /// Start address and length of one mailbox sync manager as configured for the ENI.
+    /// </summary>
     internal class SyncManagerOut
     {
-        public int A()
+        private uint start;
+        private uint length;
+
+        /// <summary>Start address.</summary>
+        public uint A()
         {
-            throw new NotImplementedException();
+            return start;
         }
-        public void A(uint p0)
+
+        public void A(uint value)
         {
-            throw new NotImplementedException();
+            start = value;
         }
-        public int a()
+
+        /// <summary>Length in bytes.</summary>
+        public uint a()
         {
-            throw new NotImplementedException();
+            return length;
         }
-        public void a(uint p0)
+
+        public void a(uint value)
         {
-            throw new NotImplementedException();
+            length = value;
         }
     }
 }

@@ -115,10 +115,10 @@ namespace App.Layout
 			// transition is cast straight to ResultCode with no range check.
 			foreach (EcEsiInfoAoeInitCommand command in info.SlaveConfiguration.B().Mailbox.Aoe.AoEInitCommands) {
 				AoeCommandSource commandSource = new AoeCommandSource();
-				commandSource.Data(command.Data);
-				commandSource.Comment(command.Comment);
+				commandSource.Data = command.Data;
+				commandSource.Comment = command.Comment;
 				foreach (EcEsiTransitionType transition in command.Transition) {
-					((AoeInitSource)commandSource).Transitions().Add((ResultCode)transition);
+					commandSource.Transitions.Add((ResultCode)transition);
 				}
 				source.InitCommands().Add(commandSource);
 			}
@@ -214,6 +214,15 @@ namespace App.Layout
 		public void Settings(LayoutItem value)
 		{
 			this.settings = value;
+		}
+
+		/// <summary>
+		/// The slave configuration the VoE part belongs to; VoE has no settings of its own to
+		/// complete once the mailbox is configured.
+		/// </summary>
+		public LayoutItem A()
+		{
+			return this.Settings();
 		}
 
 // Methods

@@ -71,7 +71,7 @@ namespace App.Layout
         return ResultCode.Absent;
       if (target == StringTable.GetString1138())
         return ResultCode.Unknown;
-      return ResultCode.Ok;
+      return ResultCode.Success;
     }
   }
 }

@@ -31,7 +31,7 @@ namespace App.Layout
         {
             throw new NotImplementedException();
         }
-        public int a()
+        public uint a()
         {
             throw new NotImplementedException();
         }
@@ -104,7 +104,7 @@ namespace App.Layout
         {
             throw new NotImplementedException();
         }
-        public object InputOffset { get; set; }
+        public uint? InputOffset { get; set; }
         public bool IsLogical { get; set; }
         public void MSU(ushort p0)
         {
@@ -131,7 +131,7 @@ namespace App.Layout
             throw new NotImplementedException();
         }
         public uint Offset { get; set; }
-        public object OutputOffset { get; set; }
+        public uint? OutputOffset { get; set; }
         public object PdiOffset()
         {
             throw new NotImplementedException();

@@ -32,5 +32,11 @@ namespace App.Layout
 		Medium = 2, 
 		MediumAlt = 3, 
 		High = 4, 
+		// Port physics as the slave model names them.
+		Unused = Low,
+		Ebus = LowAlt,
+		Mii = Medium,
+		Backplane = MediumAlt,
+		HotConnect = High,
 		}
 	}

@@ -21,33 +21,25 @@ using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
+    /// <summary>
+    /// A trace variable (Info; BuildNumber is its bit size) placed in the process image at the
+    /// bit Offset.
+    /// </summary>
     internal class ExternalRef
     {
-        public ExternalRef(VersionInfo p0)
+        public ExternalRef(VersionInfo info)
         {
-            throw new NotImplementedException();
-        }
-        public object A()
-        {
-            throw new NotImplementedException();
-        }
-        public void A(uint p0)
-        {
-            throw new NotImplementedException();
-        }
-        public object a()
-        {
-            throw new NotImplementedException();
+            this.Info = info;
         }
         public VersionInfo GetTarget()
         {
-            throw new NotImplementedException();
+            return this.Info;
         }
-        public object Info { get; set; }
+        public VersionInfo Info { get; set; }
         public uint Offset { get; set; }
-        public void SetOffset(uint p0)
+        public void SetOffset(uint offset)
         {
-            throw new NotImplementedException();
+            this.Offset = offset;
         }
     }
 }

@@ -47,6 +47,7 @@ namespace App.Layout
         private uint? selectedProfileId;
         private uint? defaultProfileId;
         private ModuleCollection loader;
+        private readonly global::t.ProcessOptions processOptions = global::t.ProcessOptions.Pdos | global::t.ProcessOptions.InitCommands | global::t.ProcessOptions.ObjectDictionary;
         private List<SyvoLioSlavePatch.Entry> patchEntries;
         private string displayName;
         private List<CopyLinkEntry> pendingItems;
@@ -77,6 +78,130 @@ namespace App.Layout
 
             this.PatchEntries(new List<SyvoLioSlavePatch.Entry>());
         }
+
+        #region Station data
+
+        private uint stationAddress;
+        private bool isUnlocked;
+        private ToggleState mailboxStateMode;
+        private bool mailboxStateUnsupported;
+        private uint mailboxPollingTime;
+        private uint? outMailboxSize;
+        private uint? inMailboxSize;
+
+        ///<summary>Returns the station (configured) address of the slave.</summary>
+        public uint a()
+        {
+            return stationAddress;
+        }
+
+        ///<summary>Sets the station (configured) address of the slave.</summary>
+        public void A(uint value)
+        {
+            stationAddress = value;
+        }
+
+        ///<summary>Station address as a property, read and written like a() and A(uint).</summary>
+        public uint Address
+        {
+            get { return stationAddress; }
+            set { stationAddress = value; }
+        }
+
+        ///<summary>Set by the slave settings when they are locked (false) or unlocked (true).</summary>
+        public void a(bool unlocked)
+        {
+            isUnlocked = unlocked;
+        }
+
+        ///<summary>Returns whether the slave settings may be changed.</summary>
+        public bool IsUnlocked()
+        {
+            return isUnlocked;
+        }
+
+        ///<summary>The name of the slave, the same as the display name.</summary>
+        public string L()
+        {
+            return DisplayName();
+        }
+
+        public string Name
+        {
+            get { return DisplayName(); }
+            set { DisplayName(value); }
+        }
+
+        ///<summary>Sets how the mailbox state is read (On: by polling).</summary>
+        public void A(ToggleState value)
+        {
+            mailboxStateMode = value;
+        }
+
+        ///<summary>Returns how the mailbox state is read (On: by polling).</summary>
+        public ToggleState e()
+        {
+            return mailboxStateMode;
+        }
+
+        ///<summary>Sets whether the mailbox state cannot be read from the slave.</summary>
+        public void b(bool value)
+        {
+            mailboxStateUnsupported = value;
+        }
+
+        ///<summary>Returns whether the mailbox state cannot be read from the slave.</summary>
+        public bool B()
+        {
+            return mailboxStateUnsupported;
+        }
+
+        ///<summary>Polling time of the mailbox state, used while e() is On.</summary>
+        public uint f()
+        {
+            return mailboxPollingTime;
+        }
+
+        public void F(uint value)
+        {
+            mailboxPollingTime = value;
+        }
+
+        ///<summary>Size of the output mailbox replacing the ESI value, null to keep it.</summary>
+        public uint? g()
+        {
+            return outMailboxSize;
+        }
+
+        public void g(uint? value)
+        {
+            outMailboxSize = value;
+        }
+
+        ///<summary>Size of the input mailbox replacing the ESI value, null to keep it.</summary>
+        public uint? G()
+        {
+            return inMailboxSize;
+        }
+
+        public void G(uint? value)
+        {
+            inMailboxSize = value;
+        }
+
+        ///<summary>True when the settings were imported from a configuration file.</summary>
+        public bool IsImported()
+        {
+            return this.Source() == SourceKind.Imported;
+        }
+
+        ///<summary>The modules of a modular slave, the same as Loader().</summary>
+        public ModuleCollection SlotModuleList
+        {
+            get { return Loader(); }
+        }
+
+        #endregion
 
         #region Properties applied during creation of the ENI.
 
@@ -241,6 +366,18 @@ namespace App.Layout
         {
             return this.loader;
         }
+        ///<summary>The modules placed in the slots of the slave, the same as Loader().</summary>
+        public ModuleCollection H()
+        {
+            return this.loader;
+        }
+        ///<summary>
+        /// True when the module layout updates the given parts of the slave; every slave has the
+        /// PDOs, the init commands and the object dictionary updated.</summary>
+        public bool A(global::t.ProcessOptions option)
+        {
+            return (this.processOptions & option) == option;
+        }
         ///<summary>Sets the loader.</summary>
         protected void Loader(ModuleCollection value)
         {
@@ -331,7 +468,7 @@ namespace App.Layout
         {
             // The CoE list sits under the mailbox, so a missing link anywhere on that path gives
             // null instead of an empty list.
-            if (this.SlaveConfiguration().EsiSlave() == null || this.SlaveConfiguration().EsiSlave().Mailbox() == null || this.SlaveConfiguration().EsiSlave().Mailbox().Coe() == null)
+            if (this.SlaveConfiguration().EsiSlave() == null || this.SlaveConfiguration().EsiSlave().Mailbox == null || this.SlaveConfiguration().EsiSlave().Mailbox.Coe == null)
             {
                 return null;
             }
@@ -350,7 +487,7 @@ namespace App.Layout
                 return this.SlaveConfiguration().EsiSlave().Implementation().ProfileEntries();
             }
 
-            return this.SlaveConfiguration().EsiSlave().Mailbox().Coe().InitCommands();
+            return this.SlaveConfiguration().EsiSlave().Mailbox.Coe.InitCommands();
         }
 
         ///<summary>
@@ -360,13 +497,13 @@ namespace App.Layout
         public List<global::Configuration.Options2> SupplementalItems()
         {
             // No scope check here; SoE commands always come from the mailbox.
-            if (this.SlaveConfiguration().EsiSlave() == null || this.SlaveConfiguration().EsiSlave().Mailbox() == null || this.SlaveConfiguration().EsiSlave().Mailbox().Soe() == null)
+            if (this.SlaveConfiguration().EsiSlave() == null || this.SlaveConfiguration().EsiSlave().Mailbox == null || this.SlaveConfiguration().EsiSlave().Mailbox.Soe == null)
             {
                 return null;
             }
             // The SoE object is cast to EntryCollection to reach its InitCommands;
             // RemoveSupplementalItem uses the same cast on the same list.
-            return ( (global::App.Configuration.EntryCollection)this.SlaveConfiguration().EsiSlave().Mailbox().Soe()).InitCommands();
+            return ( (global::App.Configuration.EntryCollection)this.SlaveConfiguration().EsiSlave().Mailbox.Soe).InitCommands;
         }
 
         ///<summary>
@@ -395,7 +532,7 @@ namespace App.Layout
             //Take the profile from the loaded esi
             else
             {
-                return this.SlaveConfiguration().EsiInfo().FirstProfile;
+                return this.SlaveConfiguration().B().FirstProfile;
             }
         }
 
@@ -413,7 +550,7 @@ namespace App.Layout
                     SlaveConfiguration = this.SlaveConfiguration(),
                     DeviceConfiguration = this.SlaveConfiguration().DeviceConfiguration(),
                     FileType = SolreDor.EcSerializationInfo.EFileType.EEsi,
-                    CurrentXmlSource = this.SlaveConfiguration().Owner().XmlSource(),
+                    CurrentXmlSource = this.SlaveConfiguration().A().B(),
                     LanguageTag = global::App.Strings.StringTable.Text611()
                 };
 
@@ -534,9 +671,9 @@ namespace App.Layout
         {
             uint resultNumberOfRemovedObjectCtrls = 0;
 
-            // This reads Mailbox().Coe() directly, so the ESI slave must have a mailbox with CoE
+            // This reads Mailbox.Coe directly, so the ESI slave must have a mailbox with CoE
             // before this is called.
-            List<global::SyvoLioInitDefinitions.CoeInitCommand> resultOfUsedSlaveCtrlObjects = this.SlaveConfiguration().EsiSlave().Mailbox().Coe().InitCommands();
+            List<global::SyvoLioInitDefinitions.CoeInitCommand> resultOfUsedSlaveCtrlObjects = this.SlaveConfiguration().EsiSlave().Mailbox.Coe.InitCommands();
 
             //Remove entries that are not configured
             if (resultOfUsedSlaveCtrlObjects != null)
@@ -545,7 +682,7 @@ namespace App.Layout
 
                 // FindAll collects the matches into a separate list first, so removing items does
                 // not alter the list being enumerated.
-                listToDelete = resultOfUsedSlaveCtrlObjects.FindAll(item => !item.IsConfigured());
+                listToDelete = resultOfUsedSlaveCtrlObjects.FindAll(item => !item.IsConfigured);
                 foreach(global::SyvoLioInitDefinitions.CoeInitCommand itemToDelete in listToDelete)
                 {
                     // Counted only when Remove reports success.
@@ -575,7 +712,7 @@ namespace App.Layout
         {
             if (value.ImplementationIndex() == uint.MaxValue)
             {
-                return this.SlaveConfiguration().EsiSlave().Mailbox().Coe().InitCommands().Remove(value);
+                return this.SlaveConfiguration().EsiSlave().Mailbox.Coe.InitCommands().Remove(value);
             }
             else
             {
@@ -588,7 +725,7 @@ namespace App.Layout
         public bool RemoveSupplementalItem(global::Configuration.Options2 value)
         {
             // Returns List.Remove's result, which is false if the item is not in the SoE list.
-            return ((global::App.Configuration.EntryCollection)this.SlaveConfiguration().EsiSlave().Mailbox().Soe()).InitCommands().Remove(value);
+            return ((global::App.Configuration.EntryCollection)this.SlaveConfiguration().EsiSlave().Mailbox.Soe).InitCommands.Remove(value);
         }
         /// <summary>
         /// Call after anything that changes EsiProfile's result, so the next BuildSerializer builds

@@ -115,7 +115,7 @@ namespace App.Layout
 
                 ApplyVariables(module, profiles[num]);
 
-                profiles[num].A(u.A(profiles[num]));
+                profiles[num].A(SyncSnapshot.Clone(profiles[num]));
 				flag = false;
 			}
 
@@ -326,8 +326,8 @@ namespace App.Layout
 
 					foreach (TypeDescriptor t_MBXsubindex in ((EcPdoBase)subinfos_module_).A())
                     {
-						t_MBXsubindex.BitOffset(t_MBXsubindex.Width() - from_.Offset());
-						t_MBXsubindex.BitOffset(t_MBXsubindex.Width() + from.Offset());
+						t_MBXsubindex.BitOffset = t_MBXsubindex.Width - from_.Offset();
+						t_MBXsubindex.BitOffset = t_MBXsubindex.Width + from.Offset();
 					}
 
 					foreach (ItemFlags dc_dummy_al in subinfos_module_.J())

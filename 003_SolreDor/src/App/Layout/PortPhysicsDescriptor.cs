@@ -161,5 +161,26 @@ namespace App.Layout
 		{
 			return ((ModeKind)index).RouteToKind();
 		}
+
+		// Names the slave model uses for the members above.
+		public string SortedValue { get { return this.ToCode(); } }
+
+		public PortKind ValueTop { get { return this.SecondPort(); } }
+
+		public PortKind GetValueFromIdx() { return this.PrimaryPort(); }
+
+		public PortKind[] GetValuesWcState() { return this.Ports(); }
+
+		public PortKind GetPortType(ErrorCode kind) { return this.GetPort(kind); }
+
+		public void SetValueAndWcState(string code) { this.LoadFromCode(code); }
+
+		public void SetValueAndWcState(byte value) { this.LoadFromByte(value); }
+
+		public void A(string code) { this.LoadFromCode(code); }
+
+		public static ErrorCode OutputIndexByValue(int index) { return PortPhysicsDescriptor.KindFromIndex(index); }
+
+		public static char GetPortPhysChar(PortKind state) { return PortPhysicsDescriptor.StateToChar(state); }
 	}
 }

@@ -21,30 +21,42 @@ using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
+    /// <summary>
+    /// Where a slave is connected: the instance id of the previous slave, the port of that slave
+    /// (as the priority of its slot: Normal port B, High port C, Critical port D) and, as read from
+    /// a configuration file, the port letter (Mode) and station address (Value) of the previous
+    /// slave.
+    /// </summary>
     internal class PreviousPortInfo
     {
-        public int A()
+        /// <summary>Instance id of the previous slave; 0 while not set.</summary>
+        public uint A()
         {
-            throw new NotImplementedException();
+            return this.InstanceId;
         }
-        public void A(PriorityLevel p0)
+        public void A(uint instanceId)
         {
-            throw new NotImplementedException();
+            this.InstanceId = instanceId;
+        }
+        public void A(PriorityLevel port)
+        {
+            this.Port = port;
         }
         public PriorityLevel a()
         {
-            throw new NotImplementedException();
+            return this.Port;
         }
+        /// <summary>Station address of the previous slave.</summary>
         public uint GetNodeAddress()
         {
-            throw new NotImplementedException();
+            return this.Value;
         }
-        public object GetPort()
+        public PriorityLevel GetPort()
         {
-            throw new NotImplementedException();
+            return this.Port;
         }
-        public object InstanceId { get; set; }
-        public object Mode { get; set; }
+        public uint InstanceId { get; set; }
+        public PriorityLevel Mode { get; set; }
         public PriorityLevel Port { get; set; }
         public uint Value { get; set; }
     }

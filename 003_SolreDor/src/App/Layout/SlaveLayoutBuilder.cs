@@ -8,6 +8,7 @@ using Configuration;
 using SolreDor;
 using SolreDor.Xml.Esi;
 using SyvoLioInitDefinitions;
+using SlaveInfo = App.Options.SlaveInfo;
 
 namespace App.Layout
 {
@@ -71,7 +72,7 @@ namespace App.Layout
       if(this.Project.Slave.HasOption(global::t.ProcessOptions.InitCommands)) {
         this.ProcessVariables.Clear();
         if(this.Project.Info.Mailbox != null && this.Project.Info.Mailbox.Coe != null) {
-          this.ProcessVariables.AddRange(this.Project.Info.Mailbox.Coe.InitCommands);
+          this.ProcessVariables.AddRange(this.Project.Info.Mailbox.Coe.InitCommands());
         }
       }
       if(this.Project.Slave.HasOption(global::t.ProcessOptions.ObjectDictionary)) {
@@ -85,11 +86,11 @@ namespace App.Layout
         this.CollectPdos(((SlaveInfo)this.Project.Info).FmmuIndex, outputsByFmmu, this.Project.Info.OutputPdos);
       }
       foreach(ModuleEntry2 module in modules) {
-        var moduleType = module.ModuleType;
+        var moduleType = module.ModuleType();
         if(!modules.EnsureModule(module)) {
           if(this.Project.Slave.HasOption(global::t.ProcessOptions.Pdos)) {
-            this.ShiftPdos(module, module.Profile.InputPdos);
-            this.ShiftPdos(module, module.Profile.OutputPdos);
+            this.ShiftPdos(module, module.Profile().InputPdos);
+            this.ShiftPdos(module, module.Profile().OutputPdos);
           }
           if(this.Project.Slave.HasOption(global::t.ProcessOptions.InitCommands)) {
             this.ShiftInitCommands(module);
@@ -102,25 +103,25 @@ namespace App.Layout
           modules.RemapModule(module);
         }
         if(this.Project.Slave.HasOption(global::t.ProcessOptions.Pdos)) {
-          this.RenamePdos(module, module.Profile.InputPdos);
-          this.RenamePdos(module, module.Profile.OutputPdos);
-          if(module.Profile.InputPdos != null) {
-            module.Profile.InputPdos.ForEach(pdo => pdo.IsDirty = true);
+          this.RenamePdos(module, module.Profile().InputPdos);
+          this.RenamePdos(module, module.Profile().OutputPdos);
+          if(module.Profile().InputPdos != null) {
+            module.Profile().InputPdos.ForEach(pdo => pdo.IsDirty = true);
           }
-          this.CollectPdos(moduleType.FmmuIndex, inputsByFmmu, module.Profile.InputPdos);
-          if(module.Profile.OutputPdos != null) {
-            module.Profile.OutputPdos.ForEach(pdo => pdo.IsDirty = true);
+          this.CollectPdos(moduleType.FmmuIndex, inputsByFmmu, module.Profile().InputPdos);
+          if(module.Profile().OutputPdos != null) {
+            module.Profile().OutputPdos.ForEach(pdo => pdo.IsDirty = true);
           }
-          this.CollectPdos(moduleType.FmmuIndex, outputsByFmmu, module.Profile.OutputPdos);
+          this.CollectPdos(moduleType.FmmuIndex, outputsByFmmu, module.Profile().OutputPdos);
         }
         if(this.Project.Slave.HasOption(global::t.ProcessOptions.InitCommands)) {
-          this.ProcessVariables.AddRange(module.Profile.InitCommands);
+          this.ProcessVariables.AddRange(module.Profile().InitCommands);
         }
       }
       modules.ClearPendingRemaps();
       if(this.Project.Slave.HasOption(global::t.ProcessOptions.Pdos)) {
-        this.AppendPadding(inputsByFmmu, SortOrder.Descending, this.PdoInputs);
-        this.AppendPadding(outputsByFmmu, SortOrder.Ascending, this.PdoOutputs);
+        this.AppendPadding(inputsByFmmu, SortOrder.Ascending, this.PdoInputs);
+        this.AppendPadding(outputsByFmmu, SortOrder.Descending, this.PdoOutputs);
       }
     }
 
@@ -151,30 +152,30 @@ namespace App.Layout
     /// </summary>
     private void ShiftPdos(ModuleEntry2 module, List<Pdo2> pdos)
     {
-      uint slot = module.Id - 1u;
-      uint slotGroup = module.Device.SlotGroup;
+      uint slot = module.Id() - 1u;
+      uint slotGroup = module.Device().SlotGroup;
       foreach(Pdo2 pdo in pdos) {
         if(pdo.DependOnSlot) {
-          pdo.PdoIndex += this.SlotPosition(slot) * module.Device.SlotPdoIncrement;
+          pdo.PdoIndex += this.SlotPosition(slot) * module.Device().SlotPdoIncrement;
         }
         if(pdo.DependOnSlotGroup) {
-          pdo.PdoIndex += slotGroup * module.Device.SlotGroupPdoIncrement;
+          pdo.PdoIndex += slotGroup * module.Device().SlotGroupPdoIncrement;
         }
-        pdo.Name = string.Format(StringTable.ModulePdoNameFormat(), module.Name, module.ModuleType.TypeName, pdo.Name);
+        pdo.Name = string.Format(StringTable.ModulePdoNameFormat(), module.Name(), module.ModuleType().TypeName, pdo.Name);
         foreach(PdoEntry2 entry in pdo.Entries) {
           if(entry.DependOnSlot) {
-            ((TypeDescriptor)entry).BitOffset = entry.Width + this.SlotPosition(slot) * module.Device.SlotIndexIncrement;
+            ((TypeDescriptor)entry).BitOffset = entry.Width + this.SlotPosition(slot) * module.Device().SlotIndexIncrement;
           }
           if(entry.DependOnSlotGroup) {
-            ((TypeDescriptor)entry).BitOffset = entry.Width + slotGroup * module.Device.SlotGroupIndexIncrement;
+            ((TypeDescriptor)entry).BitOffset = entry.Width + slotGroup * module.Device().SlotGroupIndexIncrement;
           }
         }
         foreach(ItemFlags item in pdo.Excludes) {
           if(item.DependOnSlot) {
-            item.Index += this.SlotPosition(slot) * module.Device.SlotPdoIncrement;
+            item.Index += this.SlotPosition(slot) * module.Device().SlotPdoIncrement;
           }
           if(item.IsWritable) {
-            item.Index += slotGroup * module.Device.SlotGroupPdoIncrement;
+            item.Index += slotGroup * module.Device().SlotGroupPdoIncrement;
           }
         }
       }
@@ -185,7 +186,7 @@ namespace App.Layout
     /// </summary>
     private uint CompactSlotIndex(uint slotNumber)
     {
-      List<uint> moduleIds = this.Project.Slave.Modules.Select(module => module.Id).ToList();
+      List<uint> moduleIds = this.Project.Slave.Modules.Select(module => module.Id()).ToList();
       uint occupied = 0u;
       uint current = 1u;
       foreach(SlaveDevice slot in this.Project.Info.Slots) {
@@ -209,7 +210,7 @@ namespace App.Layout
     {
       foreach(Pdo2 pdo in pdos) {
         string suffix = pdo.Name.Substring(pdo.Name.LastIndexOf('.') + 1);
-        pdo.Name = string.Format(StringTable.GetString345(), module.Name, suffix);
+        pdo.Name = string.Format(StringTable.GetString345(), module.Name(), suffix);
       }
     }
 
@@ -218,14 +219,14 @@ namespace App.Layout
     /// </summary>
     private void ShiftInitCommands(ModuleEntry2 module)
     {
-      uint slot = module.Id - 1u;
-      uint slotGroup = module.Device.SlotGroup;
-      foreach(CoeInitCommand command in module.Profile.InitCommands) {
+      uint slot = module.Id() - 1u;
+      uint slotGroup = module.Device().SlotGroup;
+      foreach(CoeInitCommand command in module.Profile().InitCommands) {
         if(command.DependOnSlot) {
-          command.Index += slot * module.Device.SlotIndexIncrement;
+          command.Index += slot * module.Device().SlotIndexIncrement;
         }
         if(command.DependOnSlotGroup) {
-          command.Index += slotGroup * module.Device.SlotGroupIndexIncrement;
+          command.Index += slotGroup * module.Device().SlotGroupIndexIncrement;
         }
       }
     }
@@ -235,28 +236,28 @@ namespace App.Layout
     /// </summary>
     private void ShiftObjectDictionary(ModuleEntry2 module)
     {
-      if(module.Profile.EsiProfile == null || module.Profile.EsiProfile.ObjectDictionary == null) {
+      if(module.Profile().EsiProfile == null || module.Profile().EsiProfile.ObjectDictionary == null) {
         return;
       }
       var pdos = new List<EcPdoBase>();
-      pdos.AddRange(module.Profile.Template.OutputPdos);
-      pdos.AddRange(module.Profile.Template.InputPdos);
-      uint slot = module.Id - 1u;
-      uint slotGroup = module.Device.SlotGroup;
-      SortedDictionary<uint, EcEsiInfoOdObject> objects = module.Profile.EsiProfile.ObjectDictionary.Objects;
+      pdos.AddRange(module.Profile().Template.OutputPdos);
+      pdos.AddRange(module.Profile().Template.InputPdos);
+      uint slot = module.Id() - 1u;
+      uint slotGroup = module.Device().SlotGroup;
+      SortedDictionary<uint, EcEsiInfoOdObject> objects = module.Profile().EsiProfile.ObjectDictionary.Objects;
       foreach(var pair in objects.ToList()) {
         EcEsiInfoOdObject odObject = pair.Value;
         bool isPdo = pdos.Any(pdo => pdo.PdoIndex == odObject.Index);
         if(odObject.DependOnSlot) {
-          odObject.Index += slot * (isPdo ? module.Device.SlotPdoIncrement : module.Device.SlotIndexIncrement);
+          odObject.Index += slot * (isPdo ? module.Device().SlotPdoIncrement : module.Device().SlotIndexIncrement);
         }
         if(odObject.DependOnSlotGroup) {
-          odObject.Index += slotGroup * (isPdo ? module.Device.SlotGroupPdoIncrement : module.Device.SlotGroupIndexIncrement);
+          odObject.Index += slotGroup * (isPdo ? module.Device().SlotGroupPdoIncrement : module.Device().SlotGroupIndexIncrement);
         }
         if(pair.Key != odObject.Index) {
           objects.Remove(pair.Key);
           if(objects.ContainsKey(odObject.Index)) {
-            this.Project.Owner.App.Notify(SolreDorCode.EWrnDuplicateOdObj, new object[] { module.ModuleType.TypeName, odObject.Index, this.Project.Slave.Name });
+            this.Project.Owner.App.Notify(SolreDorCode.EWrnDuplicateOdObj, new object[] { module.ModuleType().TypeName, odObject.Index, this.Project.Slave.Name });
           }
           else {
             objects.Add(odObject.Index, odObject);
@@ -271,7 +272,7 @@ namespace App.Layout
     private void MergeProfile(ModuleEntry2 module)
     {
       SolreDorApp app = this.Project.Owner.App;
-      EcEsiInfoProfile source = module.Profile.EsiProfile;
+      EcEsiInfoProfile source = module.Profile().EsiProfile;
       if(source == null || source.ObjectDictionary == null || source.ObjectDictionary.Objects.Count == 0 || source.ObjectDictionary.DataTypes.Count == 0) {
         return;
       }
@@ -283,7 +284,7 @@ namespace App.Layout
       foreach(var pair in sourceOd.Objects) {
         EcEsiInfoOdObject odObject = pair.Value;
         if(profile.ObjectDictionary.Objects.ContainsKey(pair.Key)) {
-          app.Notify(SolreDorCode.EWrnDuplicateOdObj, new object[] { module.ModuleType.TypeName, odObject.Index, this.Project.Slave.Name });
+          app.Notify(SolreDorCode.EWrnDuplicateOdObj, new object[] { module.ModuleType().TypeName, odObject.Index, this.Project.Slave.Name });
         }
         else {
           profile.ObjectDictionary.Objects.Add(pair.Key, pair.Value);
@@ -309,7 +310,7 @@ namespace App.Layout
     {
       uint total = 0u;
       foreach(Pdo2 pdo in pdos) {
-        if(pdo.SyncManager.HasValue && pdo.IsAssigned) {
+        if(pdo.SyncManagerIndex.HasValue && pdo.IsAssigned) {
           total += pdo.BitLength;
         }
       }
@@ -324,12 +325,12 @@ namespace App.Layout
       SolreDorApp app = this.Project.Owner.App;
       var pdo = new Pdo2(direction) {
         IsAssigned = true,
-        Mandatory = true,
+        IsMandatory = true,
         IsDirty = true,
       };
       int syncManager = IDirectional.FindIndex(this.Project.Info.CyclicTasks, direction == SortOrder.Ascending ? LogLevel.Fatal : LogLevel.Warning);
       if(syncManager == -1) {
-        app.Notify(direction == SortOrder.Ascending ? SolreDorCode.EErrNoOutputSyncUnit : SolreDorCode.EErrNoInputSyncUnit, new object[] { this.Project.Slave.Name });
+        app.Notify(direction == SortOrder.Descending ? SolreDorCode.EErrNoOutputSyncUnit : SolreDorCode.EErrNoInputSyncUnit, new object[] { this.Project.Slave.Name });
         return null;
       }
       pdo.SyncManager = (uint)syncManager;
@@ -392,7 +393,7 @@ namespace App.Layout
           }
           uint padding = EniExport.AlignmentHelper.AlignUpChecked(bitLength, fmmu.Alignment.Value * 8u) - bitLength;
           if(padding > 0u) {
-            uint? paddingIndex = direction == SortOrder.Ascending ? fmmu.OutputPaddingIndex : fmmu.InputPaddingIndex;
+            uint? paddingIndex = direction == SortOrder.Descending ? fmmu.OutputPaddingIndex : fmmu.InputPaddingIndex;
             if(!paddingIndex.HasValue) {
               EcXmlUtility.ReportSlaveError(this.Project, StringTable.MissingPaddingIndex());
             }
@@ -419,11 +420,11 @@ namespace App.Layout
       if(modules == null) {
         return false;
       }
-      ModuleEntry2 module = modules.FirstOrDefault(m => m.Id == variable.ModuleId);
+      ModuleEntry2 module = modules.FirstOrDefault(m => m.Id() == variable.ModuleId);
       if(module == null) {
         return false;
       }
-      List<CoeInitCommand> commands = module.Profile.InitCommands;
+      List<CoeInitCommand> commands = module.Profile().InitCommands;
       if(commands != null) {
         if(commands.Remove(variable)) {
           return true;
@@ -447,7 +448,7 @@ namespace App.Layout
       }
       uint removed = 0u;
       foreach(ModuleEntry2 module in modules) {
-        List<CoeInitCommand> commands = module.Profile.InitCommands;
+        List<CoeInitCommand> commands = module.Profile().InitCommands;
         if(commands != null) {
           foreach(CoeInitCommand command in commands.FindAll(c => !c.Assigned)) {
             if(commands.Remove(command)) {

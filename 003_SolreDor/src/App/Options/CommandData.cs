@@ -64,6 +64,42 @@ namespace App.Options
             this.enabled = value;
         }
 
+        // The validation under the names of the ENI Validate element (Data, DataMask) and the
+        // short setters of the init command builder: A(byte[]) the expected data, a(byte[]) the
+        // mask, A(uint?) the timeout and A(SyvoLioValidateType) the comparison.
+
+        public byte[] Data
+        {
+            get { return this.requestBytes; }
+            set { this.requestBytes = value; }
+        }
+
+        public byte[] DataMask
+        {
+            get { return this.responseBytes; }
+            set { this.responseBytes = value; }
+        }
+
+        public void A(byte[] value)
+        {
+            this.requestBytes = value;
+        }
+
+        public void a(byte[] value)
+        {
+            this.responseBytes = value;
+        }
+
+        public void A(uint? value)
+        {
+            this.timeout = value;
+        }
+
+        public void A(SyvoLioValidateType value)
+        {
+            this.validateType = value;
+        }
+
         private byte[] requestBytes;
 
         private byte[] responseBytes;

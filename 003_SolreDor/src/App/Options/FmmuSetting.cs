@@ -15,6 +15,18 @@ namespace App.Options
 
 		public uint? TxPdo { get; set; }
 
+		/// <summary>Index of the padding PDO for outputs (RxPdo).</summary>
+		public uint? OutputPaddingIndex
+		{
+			get { return this.RxPdo; }
+		}
+
+		/// <summary>Index of the padding PDO for inputs (TxPdo).</summary>
+		public uint? InputPaddingIndex
+		{
+			get { return this.TxPdo; }
+		}
+
 		public static FmmuSetting Create(EcSerializationInfo info, EcEsiInfoModulePdoGroup pdoGroup)
 		{
 			FmmuSetting setting = new FmmuSetting();

@@ -63,6 +63,29 @@ namespace App.Options
 			return -1;
 		}
 
+		/// <summary>Index of the first sync manager of the given kind, -1 when there is none.</summary>
+		public static int A(List<CyclicTaskInfo> syncManagers, LogLevel type)
+		{
+			return IndexOfType(syncManagers, type);
+		}
+
+		public static int FindIndex(List<CyclicTaskInfo> syncManagers, LogLevel type)
+		{
+			return IndexOfType(syncManagers, type);
+		}
+
+		/// <summary>Start address of the sync manager.</summary>
+		public uint C()
+		{
+			return StartAddress;
+		}
+
+		/// <summary>Default length of the sync manager, null when the description gives none.</summary>
+		public uint? b()
+		{
+			return DefaultSize;
+		}
+
 		public override string ToString()
 		{
 			return this.Type + StringTable.GetString1556() + this.Enable;
@@ -75,11 +98,11 @@ namespace App.Options
 		internal static List<CyclicTaskInfo> CreateSyncManagers(SolreDor.EcSerializationInfo info)
 		{
 			List<CyclicTaskInfo> list = new List<CyclicTaskInfo>();
-			if (info.SlaveConfiguration.EsiSlave.SyncManagers == null)
+			if (info.SlaveConfiguration.B().SyncManagers == null)
 			{
 				return list;
 			}
-			foreach (SolreDor.Xml.Esi.EcEsiInfoSyncManager current in info.SlaveConfiguration.EsiSlave.SyncManagers)
+			foreach (SolreDor.Xml.Esi.EcEsiInfoSyncManager current in info.SlaveConfiguration.B().SyncManagers)
 			{
 				// Each entry is tied to the slave configuration and filled through its
 				// IDirectional base properties.
@@ -108,7 +131,7 @@ namespace App.Options
 		{
 			bool flag = syncManager.Type == LogLevel.Fatal || syncManager.Type == LogLevel.Warning;
 			byte result;
-			if (flag && layout.Settings.SyncManagerMode == SolreDor.SyvoLioSlaveSettings.SyncManagerModes.EBuffered)
+			if (flag && layout.Settings.SyncManagerMode() == SolreDor.SyvoLioSlaveSettings.SyncManagerModes.EBuffered)
 			{
 				// The cleared or set bit is written back into the sync manager itself, so this
 				// call also changes its ControlByte; calling it again with the same mode gives the
@@ -117,7 +140,7 @@ namespace App.Options
 				result = syncManager.ControlByte;
 				return result;
 			}
-			if (flag && layout.Settings.SyncManagerMode == SolreDor.SyvoLioSlaveSettings.SyncManagerModes.EMailbox)
+			if (flag && layout.Settings.SyncManagerMode() == SolreDor.SyvoLioSlaveSettings.SyncManagerModes.EMailbox)
 			{
 				syncManager.ControlByte = (byte)(syncManager.ControlByte | 2);
 				result = syncManager.ControlByte;

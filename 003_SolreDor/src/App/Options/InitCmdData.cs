@@ -157,6 +157,149 @@ namespace App.Options
             this.delayUs = value;
         }
 
+        // The fields above under the names of the ENI init command elements: Transition list,
+        // Comment, Cmd, Adp, Ado, Data, DataLength, Cnt, Retries and Validate. The command
+        // builders of the configuration write them through these names.
+
+        public List<ResultCode> Transitions
+        {
+            get { return this.categories; }
+            set { this.categories = value; }
+        }
+
+        public string Comment
+        {
+            get { return this.label; }
+            set { this.label = value; }
+        }
+
+        public CodeSetFour Command
+        {
+            get { return this.validateKind; }
+            set { this.validateKind = value; }
+        }
+
+        public uint? Adp
+        {
+            get { return this.syncOffset; }
+            set { this.syncOffset = value; }
+        }
+
+        public uint? Ado
+        {
+            get { return this.processLength; }
+            set { this.processLength = value; }
+        }
+
+        public byte[] Data
+        {
+            get { return this.payload; }
+            set { this.payload = value; }
+        }
+
+        public uint DataLength
+        {
+            get { return this.priority; }
+            set { this.priority = value; }
+        }
+
+        public uint? Cnt
+        {
+            get { return this.limit; }
+            set { this.limit = value; }
+        }
+
+        public uint? Retries
+        {
+            get { return this.threshold; }
+            set { this.threshold = value; }
+        }
+
+        public CommandData Validate
+        {
+            get { return this.validation; }
+            set { this.validation = value; }
+        }
+
+        // Short setters of the init command builder, one per field type: A(...) sets the
+        // transitions, comment, requires mode, command, Adp, data or validation; a(uint?) the Ado,
+        // a(uint) the data length, b the retries, B the expected working counter and C the timeout.
+
+        public List<ResultCode> A()
+        {
+            return this.categories;
+        }
+
+        public void A(List<ResultCode> value)
+        {
+            this.categories = value;
+        }
+
+        public void A(string value)
+        {
+            this.label = value;
+        }
+
+        public void A(DisplayMode value)
+        {
+            this.mode = value;
+        }
+
+        public void A(CodeSetFour value)
+        {
+            this.validateKind = value;
+        }
+
+        public void A(uint? value)
+        {
+            this.syncOffset = value;
+        }
+
+        public void A(byte[] value)
+        {
+            this.payload = value;
+        }
+
+        public void A(CommandData value)
+        {
+            this.validation = value;
+        }
+
+        public void a(uint? value)
+        {
+            this.processLength = value;
+        }
+
+        public void a(uint value)
+        {
+            this.priority = value;
+        }
+
+        public void b(uint? value)
+        {
+            this.threshold = value;
+        }
+
+        public void B(uint? value)
+        {
+            this.limit = value;
+        }
+
+        public void C(uint? value)
+        {
+            this.delayUs = value;
+        }
+
+        public byte[] E()
+        {
+            return this.payload;
+        }
+
+        public CommandData G()
+        {
+            return this.validation;
+        }
+
         /// <summary>
         /// Each preset gets its own list instance, so adding a code to one entry's Categories
         /// leaves the other entries unchanged.

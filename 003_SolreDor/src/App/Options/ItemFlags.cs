@@ -22,6 +22,24 @@ namespace App.Options
             set { _isWritable = value; }
         }
 
+        /// <summary>The index of the excluded PDO (BitSize).</summary>
+        public uint Index {
+            get { return _bitSize; }
+            set { _bitSize = value; }
+        }
+
+        /// <summary>The excluded index moves with the slot of a modular device (MayRead).</summary>
+        public bool DependOnSlot {
+            get { return _mayRead; }
+            set { _mayRead = value; }
+        }
+
+        /// <summary>The excluded index moves with the slot group (IsWritable).</summary>
+        public bool DependOnSlotGroup {
+            get { return _isWritable; }
+            set { _isWritable = value; }
+        }
+
         public ItemFlags Clone() {
             return (ItemFlags)this.MemberwiseClone();
         }

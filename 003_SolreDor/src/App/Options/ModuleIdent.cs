@@ -4,6 +4,7 @@
  */
 using App.Strings;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace App.Options
 {

@@ -1,49 +1,70 @@
-using System;
+/*
+ * The modules one module list file of a modular device offers. A reads the module types of the
+ * referenced list from the device description into ModuleType objects, in description order.
+ */
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
 using App.Layout;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
 using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Options
 {
-    internal class ModuleListing : IEnumerable<ModuleInfo>
+    internal class ModuleListing : ModuleSlot, IEnumerable<ModuleInfo>
     {
-        public ModuleListing(string p0)
+        private readonly List<ModuleInfo> modules = new List<ModuleInfo>();
+
+        public ModuleListing(string fileName) : base(fileName)
         {
-            throw new NotImplementedException();
         }
-        public void A(EcSerializationInfo p0)
+
+        public int Count
         {
-            throw new NotImplementedException();
+            get { return this.modules.Count; }
         }
-        public void AddRange(ModuleListing p0)
+
+        /// <summary>
+        /// Reads the module types of the list with this file name from the description of the
+        /// slave in the info; a list the description does not reference adds nothing.
+        /// </summary>
+        public void A(EcSerializationInfo info)
         {
-            throw new NotImplementedException();
+            EcEsiInfoReferenceList references = info.SlaveConfiguration.D().Information.InfoReferenceList;
+            if (references == null)
+            {
+                return;
+            }
+            EcEsiInfoModuleTypeList moduleTypes = references.FirstOrDefault(list => list.ModulesFilename == this.FileName);
+            if (moduleTypes == null)
+            {
+                return;
+            }
+            foreach (EcEsiInfoModuleType esiModule in moduleTypes.Items)
+            {
+                ModuleType module = new ModuleType(this);
+                module.LoadFromModuleType(info, esiModule);
+                this.modules.Add(module);
+            }
         }
+
+        /// <summary>Appends the modules of another listing.</summary>
+        public void AddRange(ModuleListing other)
+        {
+            this.modules.AddRange(other);
+        }
+
         public void Clear()
         {
-            throw new NotImplementedException();
+            this.modules.Clear();
         }
-        public int Count { get; set; }
+
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
         public IEnumerator<ModuleInfo> GetEnumerator()
         {
-            throw new NotImplementedException();
+            return this.modules.GetEnumerator();
         }
     }
 }

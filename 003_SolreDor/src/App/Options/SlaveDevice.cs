@@ -14,6 +14,7 @@ using DraneZa;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Logger = DraneZa.Logger;
 
 namespace App.Options
 {
@@ -116,6 +117,60 @@ namespace App.Options
 		}
 
 		public RetryPolicy TreeviewType { get; set; }
+
+		/// <summary>The PDO index increment per slot (PdoIncrement).</summary>
+		public uint SlotPdoIncrement
+		{
+			get { return this.PdoIncrement; }
+		}
+
+		/// <summary>The number of positions the slot takes up (MaxInstances).</summary>
+		public uint InstanceCount
+		{
+			get { return this.MaxInstances; }
+		}
+
+		/// <summary>The name of the slot.</summary>
+		public string a()
+		{
+			return this.Name;
+		}
+
+		/// <summary>The slot group of the slot.</summary>
+		public uint c()
+		{
+			return this.SlotGroup;
+		}
+
+		/// <summary>The number of positions the slot takes up.</summary>
+		public uint d()
+		{
+			return this.MaxInstances;
+		}
+
+		/// <summary>The PDO index increment per slot.</summary>
+		public uint E()
+		{
+			return this.PdoIncrement;
+		}
+
+		/// <summary>The PDO index increment per slot group.</summary>
+		public uint e()
+		{
+			return this.SlotGroupPdoIncrement;
+		}
+
+		/// <summary>The object index increment per slot.</summary>
+		public uint F()
+		{
+			return this.SlotIndexIncrement;
+		}
+
+		/// <summary>The object index increment per slot group.</summary>
+		public uint f()
+		{
+			return this.SlotGroupIndexIncrement;
+		}
 
 		/// <summary>
 		/// The parent is kept for the increment fallbacks; if it is null and an increment was never

@@ -1121,6 +1121,309 @@ namespace App.Options
             return (GetModuleList().Any(module => module.SafetyPdos.Count > 0));
         }
 
+        #region Short accessors
+
+        // The callers reach the settings above under these short names and properties; each one
+        // returns or changes the stored value named in its comment.
+
+        /// <summary>The slave configuration (GetSlaveConfiguration).</summary>
+        public LayoutItem A()
+        {
+            return GetSlaveConfiguration();
+        }
+
+        /// <summary>Sets the product code.</summary>
+        public void A(uint value)
+        {
+            SetProductCode(value);
+        }
+
+        /// <summary>Sets the revision number.</summary>
+        public void A(uint? value)
+        {
+            SetRevisionNo(value);
+        }
+
+        /// <summary>Sets the device type (the short type name of the description).</summary>
+        public void A(string value)
+        {
+            SetDeviceType(value);
+        }
+
+        /// <summary>Sets the name (the long name of the description).</summary>
+        public void a(string value)
+        {
+            SetName(value);
+        }
+
+        /// <summary>The mailbox with its protocol parts (GetDistributedClock).</summary>
+        public MailboxConfigurator aD()
+        {
+            return GetDistributedClock();
+        }
+
+        public MailboxConfigurator Mailbox
+        {
+            get { return GetDistributedClock(); }
+        }
+
+        public MailboxConfigurator AoEConfig
+        {
+            get { return GetDistributedClock(); }
+        }
+
+        /// <summary>The distributed clock settings (GetMailboxConfig).</summary>
+        public DcSlaveSync ad()
+        {
+            return GetMailboxConfig();
+        }
+
+        public DcSlaveSync Dc
+        {
+            get { return GetMailboxConfig(); }
+        }
+
+        /// <summary>True when the slave has distributed clock settings.</summary>
+        public bool aI()
+        {
+            return GetMailboxConfig() != null;
+        }
+
+        /// <summary>True when the description's distributed clock supports oversampling.</summary>
+        public bool ag()
+        {
+            return GetEsiInfo() != null && GetEsiInfo().DcWithOversampling;
+        }
+
+        /// <summary>True when the mailbox offers CoE.</summary>
+        public bool aH()
+        {
+            return GetDistributedClock() != null && GetDistributedClock().Coe != null;
+        }
+
+        /// <summary>The first profile of the description (GetFirstProfile).</summary>
+        public ProfileInfo z()
+        {
+            return GetFirstProfile();
+        }
+
+        /// <summary>The process image entries (GetMailboxes).</summary>
+        public List<EntryRef> ab()
+        {
+            return GetMailboxes();
+        }
+
+        public List<EntryRef> ProcessImageMapping
+        {
+            get { return GetMailboxes(); }
+        }
+
+        /// <summary>The sync managers (GetDataTypes).</summary>
+        public List<CyclicTaskInfo> aB()
+        {
+            return GetDataTypes();
+        }
+
+        public List<CyclicTaskInfo> SyncManagers
+        {
+            get { return GetDataTypes(); }
+        }
+
+        public List<CyclicTaskInfo> CyclicTasks
+        {
+            get { return GetDataTypes(); }
+        }
+
+        /// <summary>The FMMUs (GetModules).</summary>
+        public List<LayoutUtil> aa()
+        {
+            return GetModules();
+        }
+
+        public List<LayoutUtil> Fmmus
+        {
+            get { return GetModules(); }
+        }
+
+        /// <summary>The input PDOs (GetInputPdos).</summary>
+        public List<Pdo2> ac()
+        {
+            return GetInputPdos();
+        }
+
+        public List<Pdo2> InputPdos
+        {
+            get { return GetInputPdos(); }
+        }
+
+        /// <summary>The output PDOs (GetOutputPdos).</summary>
+        public List<Pdo2> aC()
+        {
+            return GetOutputPdos();
+        }
+
+        public List<Pdo2> OutputPdos
+        {
+            get { return GetOutputPdos(); }
+        }
+
+        /// <summary>The module rules of the description (GetRules).</summary>
+        public SyncManagerCollection aE()
+        {
+            return GetRules();
+        }
+
+        /// <summary>The slots of a modular device with their shared settings (GetRules).</summary>
+        public SyncManagerCollection Slots
+        {
+            get { return GetRules(); }
+        }
+
+        /// <summary>The module types the module lists of the description offer.</summary>
+        public IEnumerable<ModuleType> aG()
+        {
+            return GetModuleList().OfType<ModuleType>();
+        }
+
+        /// <summary>
+        /// The module PDO group of the device's own PDOs; it selects their alignment and padding
+        /// PDOs among the slots' module PDO groups.
+        /// </summary>
+        public uint FmmuIndex
+        {
+            get { return GetEsiInfo().ModulePdoGroup; }
+        }
+
+        /// <summary>The modules placed in the slots of the slave.</summary>
+        public ModuleCollection Modules
+        {
+            get { return GetSlaveConfiguration().b().Loader(); }
+        }
+
+        /// <summary>True when the module layout is to update the given part of the slave.</summary>
+        public bool HasOption(global::t.ProcessOptions option)
+        {
+            return GetSlaveConfiguration().b().A(option);
+        }
+
+        /// <summary>
+        /// Drops the serializer built from the slave's profile, because the module layout is
+        /// about to change the object dictionary.
+        /// </summary>
+        public void ResetProfile()
+        {
+            GetSlaveConfiguration().b().ResetSerializer();
+        }
+
+        /// <summary>The module state data of the description (GetModuleInfo).</summary>
+        public ModuleStateInfo ae()
+        {
+            return GetModuleInfo();
+        }
+
+        /// <summary>The identification value in use (GetEffectiveIdentification).</summary>
+        public uint D()
+        {
+            return GetEffectiveIdentification();
+        }
+
+        public string Name
+        {
+            get { return GetName(); }
+        }
+
+        public string Type
+        {
+            get { return GetDeviceType(); }
+        }
+
+        public int EbusCurrent
+        {
+            get { return GetEbusCurrent(); }
+        }
+
+        public bool LrwEnabled
+        {
+            get { return GetUseLrdLwr(); }
+        }
+
+        /// <summary>The EEPROM section of the description, null without one.</summary>
+        public SolreDor.Xml.Esi.EcEsiInfoEeprom Eeprom
+        {
+            get { return GetEsiInfo() != null ? GetEsiInfo().Eeprom : null; }
+        }
+
+        #endregion
+
+        #region Implementation and module settings
+
+        /// <summary>
+        /// 0 uses the description's own PDO assignment and commands; any other value lets an
+        /// implementation (settings supplied for the slave, e.g. by a gateway) take part, see
+        /// InitCmdCollection.MatchesScope.
+        /// </summary>
+        private uint settingsMode;
+
+        private InitCmdCollection implementation;
+
+        private InitCmdCollection moduleSettings;
+
+        private bool usesModuleSettings;
+
+        public uint SettingsMode()
+        {
+            return settingsMode;
+        }
+
+        public void SettingsMode(uint value)
+        {
+            settingsMode = value;
+        }
+
+        /// <summary>Settings supplied by an implementation, null when there is none.</summary>
+        public InitCmdCollection Implementation()
+        {
+            return implementation;
+        }
+
+        /// <summary>Sets the implementation; with one the settings mode is switched on.</summary>
+        public void Implementation(InitCmdCollection value)
+        {
+            implementation = value;
+            SettingsMode(value != null ? 1u : 0u);
+        }
+
+        /// <summary>Settings collected from the slave's modules, null when there are none.</summary>
+        public InitCmdCollection ModuleSettings()
+        {
+            return moduleSettings;
+        }
+
+        public void ModuleSettings(InitCmdCollection value)
+        {
+            moduleSettings = value;
+            usesModuleSettings = value != null;
+        }
+
+        public bool UsesModuleSettings()
+        {
+            return usesModuleSettings && moduleSettings != null;
+        }
+
+        /// <summary>The PDOs assigned to a sync manager, outputs first.</summary>
+        public List<Pdo2> ActivePatches()
+        {
+            return GetOutputPdos().Concat(GetInputPdos()).Where(pdo => pdo.IsAssigned).ToList();
+        }
+
+        /// <summary>All PDOs of the description, outputs first.</summary>
+        public List<Pdo2> AvailableEntries()
+        {
+            return GetOutputPdos().Concat(GetInputPdos()).ToList();
+        }
+
+        #endregion
+
         /// <summary>
         /// Reads through the slave configuration on every call, so it always reflects what that
         /// object holds now; Load calls it for the rules, the module reference lists and the

@@ -12,6 +12,18 @@ namespace App.Options
 
 		public byte[] ImageData { get; set; }
 
+		/// <summary>The number of the slot group.</summary>
+		public uint A()
+		{
+			return this.SlotGroup;
+		}
+
+		/// <summary>The name of the slot group.</summary>
+		public string a()
+		{
+			return this.Name;
+		}
+
 		/// <summary>
 		/// Returns the resolved Name, so a group without a name shows as null.
 		/// </summary>

@@ -21,12 +21,12 @@ namespace App.Options
 		{
 			// Returns null, not an empty list, when the description has no sub-device list;
 			// otherwise one entry per source item, in the same order.
-			if (info.SlaveConfiguration.EsiSlave.SubDevices == null)
+			if (info.SlaveConfiguration.B().SubDevices == null)
 			{
 				return null;
 			}
 			List<SubDevice> list = new List<SubDevice>();
-			foreach (SolreDor.Xml.Esi.EcEsiInfoSubDevice current in info.SlaveConfiguration.EsiSlave.SubDevices)
+			foreach (SolreDor.Xml.Esi.EcEsiInfoSubDevice current in info.SlaveConfiguration.B().SubDevices)
 			{
 				SubDevice item = new SubDevice
 				{

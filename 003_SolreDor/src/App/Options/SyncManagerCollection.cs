@@ -123,8 +123,8 @@ namespace App.Options
 				return null;
 			}
 			SyncManagerCollection collection = new SyncManagerCollection();
-			collection.MaxSlotCount = slave.Slots.MaxSlotCount;
-			collection.MaxSlotGroupCount = slave.Slots.MaxSlotGroupCount;
+			collection.MaxSlotCount = slave.Slots.MaxSlotCount.GetValueOrDefault();
+			collection.MaxSlotGroupCount = slave.Slots.MaxSlotGroupCount.GetValueOrDefault();
 			collection.SlotPdoIncrement = slave.Slots.SlotPdoIncrement;
 			collection.SlotGroupPdoIncrement = slave.Slots.SlotGroupPdoIncrement;
 			collection.SlotIndexIncrement = slave.Slots.SlotIndexIncrement;
@@ -152,6 +152,27 @@ namespace App.Options
 				collection.ModulePdoGroups.Add(item3);
 			}
 			return collection;
+		}
+
+		/// <summary>The slot at the given position (GetSlotByIndex).</summary>
+		public SlaveDevice C(uint index)
+		{
+			return this.GetSlotByIndex(index);
+		}
+
+		/// <summary>The slot group data of the device.</summary>
+		public List<SlotType2> F()
+		{
+			return this.SlotGroupData;
+		}
+
+		/// <summary>
+		/// The module PDO groups with their alignment and padding PDOs; a module's PDO group
+		/// number is the position in this list.
+		/// </summary>
+		public List<FmmuSetting> Fmmus
+		{
+			get { return this.ModulePdoGroups; }
 		}
 
 		/// <summary>

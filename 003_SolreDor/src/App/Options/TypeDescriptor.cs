@@ -108,6 +108,27 @@ namespace App.Options
             set { _remarks = value; }
         }
 
+        /// <summary>
+        /// The object index of the entry (Width) as the slot shifts and padding entries set it;
+        /// PdoEntry2 hides it with the bit offset of the entry in its PDO.
+        /// </summary>
+        public uint BitOffset {
+            get { return _width; }
+            set { _width = value; }
+        }
+
+        /// <summary>The entry index moves with the slot of a modular device.</summary>
+        public bool DependOnSlot {
+            get { return _readWriteAccessEnabled; }
+            set { _readWriteAccessEnabled = value; }
+        }
+
+        /// <summary>The entry index moves with the slot group of a modular device.</summary>
+        public bool DependOnSlotGroup {
+            get { return _bitDataTypeMapping; }
+            set { _bitDataTypeMapping = value; }
+        }
+
         protected TypeDescriptor() {
         }
 

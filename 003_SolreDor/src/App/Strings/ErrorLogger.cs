@@ -1,55 +1,112 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Text;
 
 namespace App.Strings
 {
+    /// <summary>
+    /// Collects the exceptions of reading one XML document against several schema versions, each
+    /// with the line and position where reading stopped. The most relevant one is the exception of
+    /// the try that got furthest into the document: that schema version fits the document best.
+    /// </summary>
     internal class ErrorLogger
     {
-        public void Add(int p0, int p1, Exception p2)
+        private class Entry
         {
-            throw new NotImplementedException();
+            public int Line;
+            public int Position;
+            public Exception Exception;
         }
-        public void FindBestWarn(out int p0, out int p1, out Exception p2)
-        {
-            throw new NotImplementedException();
-        }
-        public void GetCombined(out int p0, out int p1, out Exception p2)
-        {
-            throw new NotImplementedException();
-        }
-        public void GetException(out int p0, out int p1, out Exception p2)
-        {
-            throw new NotImplementedException();
-        }
-        public void Insert(int p0, int p1, Exception p2)
-        {
-            throw new NotImplementedException();
-        }
+
+        private readonly List<Entry> entries = new List<Entry>();
+
+        /// <summary>Forgets all collected exceptions.</summary>
         public void Reset()
         {
-            throw new NotImplementedException();
+            entries.Clear();
         }
-        public void SetException(int p0, int p1, Exception p2)
+
+        public void Add(int line, int position, Exception exception)
         {
-            throw new NotImplementedException();
+            if (exception == null)
+            {
+                return;
+            }
+            entries.Add(new Entry { Line = line, Position = position, Exception = exception });
+        }
+
+        public void Insert(int line, int position, Exception exception)
+        {
+            Add(line, position, exception);
+        }
+
+        public void SetException(int line, int position, Exception exception)
+        {
+            Add(line, position, exception);
+        }
+
+        /// <summary>
+        /// The exception of the try that got furthest into the document (the latest one on a tie);
+        /// 0, 0 and null if nothing was collected.
+        /// </summary>
+        public void GetException(out int line, out int position, out Exception exception)
+        {
+            Entry best = FindFurthest();
+            line = best != null ? best.Line : 0;
+            position = best != null ? best.Position : 0;
+            exception = best != null ? best.Exception : null;
+        }
+
+        public void FindBestWarn(out int line, out int position, out Exception exception)
+        {
+            GetException(out line, out position, out exception);
+        }
+
+        /// <summary>
+        /// The position of the try that got furthest, and an exception whose message lists the
+        /// different messages of all tries with their positions; its inner exception is the one
+        /// of the furthest try. With a single message, that exception itself is returned.
+        /// </summary>
+        public void GetCombined(out int line, out int position, out Exception exception)
+        {
+            GetException(out line, out position, out exception);
+            if (exception == null)
+            {
+                return;
+            }
+
+            var messages = entries.GroupBy(e => e.Exception.Message).Select(g => g.Last()).ToList();
+            if (messages.Count < 2)
+            {
+                return;
+            }
+
+            var text = new StringBuilder();
+            foreach (Entry entry in messages)
+            {
+                if (text.Length > 0)
+                {
+                    text.AppendLine();
+                }
+                text.AppendFormat("({0},{1}) {2}", entry.Line, entry.Position, entry.Exception.Message);
+            }
+            exception = new Exception(text.ToString(), exception);
+        }
+
+        private Entry FindFurthest()
+        {
+            Entry best = null;
+            foreach (Entry entry in entries)
+            {
+                if (best == null
+                    || entry.Line > best.Line
+                    || (entry.Line == best.Line && entry.Position >= best.Position))
+                {
+                    best = entry;
+                }
+            }
+            return best;
         }
     }
 }

@@ -1,35 +1,43 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Text;
 
 namespace DraneZa.Logger
 {
-    internal class FileLogger
+    /// <summary>
+    /// Writes log entries as lines of text into a file.
+    /// </summary>
+    public class FileLogger
     {
-        public FileLogger(string p0, bool p1, int p2)
+        private readonly string fileName;
+        private readonly int maxFileSize;
+        private readonly object sync = new object();
+
+        /// <param name="fileName">path of the log file</param>
+        /// <param name="append">false: an existing file is started anew</param>
+        /// <param name="maxFileSize">size in bytes at which the file is started anew, 0: no limit</param>
+        public FileLogger(string fileName, bool append, int maxFileSize)
         {
-            throw new NotImplementedException();
+            this.fileName = fileName;
+            this.maxFileSize = maxFileSize;
+            if (!append && File.Exists(fileName))
+            {
+                File.WriteAllText(fileName, string.Empty);
+            }
         }
-        public void LogMsg(LogEntry p0)
+
+        public void LogMsg(LogEntry entry)
         {
-            throw new NotImplementedException();
+            if (entry == null)
+                return;
+            lock (sync)
+            {
+                if (maxFileSize > 0 && File.Exists(fileName) && new FileInfo(fileName).Length >= maxFileSize)
+                {
+                    File.WriteAllText(fileName, string.Empty);
+                }
+                File.AppendAllText(fileName, entry.ToString() + Environment.NewLine, Encoding.UTF8);
+            }
         }
     }
 }

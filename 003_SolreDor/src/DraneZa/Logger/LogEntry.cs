@@ -1,30 +1,20 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace DraneZa.Logger
 {
-    internal class LogEntry
+    /// <summary>
+    /// One message handed to the registered loggers.
+    /// </summary>
+    public class LogEntry
     {
-        public object LogLevel { get; set; }
-        public int Msg { get; set; }
+        public LogLevel LogLevel { get; set; }
+        public string Msg { get; set; }
         public DateTime Time { get; set; }
+
+        public override string ToString()
+        {
+            DateTime time = Time == default(DateTime) ? DateTime.Now : Time;
+            return string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}", time, LogLevel, Msg);
+        }
     }
 }

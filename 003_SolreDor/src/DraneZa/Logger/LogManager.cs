@@ -1,60 +1,100 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Diagnostics;
 
 namespace DraneZa.Logger
 {
-    internal class LogManager
+    /// <summary>
+    /// Hands log messages to the registered loggers, filtered by the log level.
+    /// Without a registered logger the messages go to the trace listeners.
+    /// </summary>
+    public class LogManager
     {
-        public static LogManager GlobalLogger { get; set; }
-        public void LogDebug(string p0)
+        private static readonly LogManager globalLogger = new LogManager();
+
+        private readonly List<FileLogger> loggers = new List<FileLogger>();
+        private LogLevel logLevel = LogLevel.Debug;
+
+        /// <summary>The logger of the application.</summary>
+        public static LogManager GlobalLogger
         {
-            throw new NotImplementedException();
+            get { return globalLogger; }
         }
-        public void LogError(string p0)
+
+        public void RegisterLogger(FileLogger logger)
         {
-            throw new NotImplementedException();
+            if (logger == null)
+                return;
+            lock (loggers)
+            {
+                if (!loggers.Contains(logger))
+                    loggers.Add(logger);
+            }
         }
-        public void LogException(object p0, Exception p1)
+
+        public void SetLogLevel(LogLevel level)
         {
-            throw new NotImplementedException();
+            logLevel = level;
         }
-        public void LogInternal(object p0)
+
+        public void LogMsg(LogLevel level, string msg)
         {
-            throw new NotImplementedException();
+            if (level < logLevel)
+                return;
+
+            var entry = new LogEntry { LogLevel = level, Msg = msg, Time = DateTime.Now };
+            FileLogger[] targets;
+            lock (loggers)
+            {
+                targets = loggers.ToArray();
+            }
+            if (targets.Length == 0)
+            {
+                Trace.WriteLine(entry.ToString());
+                return;
+            }
+            foreach (var logger in targets)
+            {
+                try
+                {
+                    logger.LogMsg(entry);
+                }
+                catch (Exception e)
+                {
+                    // a failing log file must not stop the application
+                    Trace.WriteLine(entry.ToString() + " (" + e.Message + ")");
+                }
+            }
         }
-        public void LogMsg(LogLevel p0, string p1)
+
+        public void LogDebug(string msg)
         {
-            throw new NotImplementedException();
+            LogMsg(LogLevel.Debug, msg);
         }
-        public void LogWarn(string p0)
+
+        public void LogInternal(string msg)
         {
-            throw new NotImplementedException();
+            LogMsg(LogLevel.Internal, msg);
         }
-        public void RegisterLogger(FileLogger p0)
+
+        public void LogWarn(string msg)
         {
-            throw new NotImplementedException();
+            LogMsg(LogLevel.Warning, msg);
         }
-        public void SetLogLevel(object p0)
+
+        public void LogError(string msg)
         {
-            throw new NotImplementedException();
+            LogMsg(LogLevel.EError, msg);
+        }
+
+        public void LogException(object context, Exception e)
+        {
+            if (e == null)
+            {
+                LogMsg(LogLevel.EError, Convert.ToString(context));
+                return;
+            }
+            LogMsg(LogLevel.EError, string.Format("{0} {1}", context, e));
         }
     }
 }

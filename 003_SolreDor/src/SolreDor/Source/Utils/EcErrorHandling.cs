@@ -1,32 +1,28 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
+using System.Globalization;
 
 namespace SolreDor.Source.Utils
 {
     internal static class EcErrorHandling
     {
-        public static string FormatResString(object p0, object p1)
+        /// <summary>
+        /// Fills the placeholders of a resource text. A text that does not fit its arguments is
+        /// returned with the arguments appended, so a report is never lost.
+        /// </summary>
+        public static string FormatResString(string resString, params object[] args)
         {
-            throw new NotImplementedException();
+            if (resString == null)
+            {
+                return args == null ? String.Empty : String.Join(" ", args);
+            }
+            try
+            {
+                return String.Format(CultureInfo.InvariantCulture, resString, args ?? new object[0]);
+            }
+            catch (FormatException)
+            {
+                return args == null ? resString : resString + " " + String.Join(" ", args);
+            }
         }
     }
 }

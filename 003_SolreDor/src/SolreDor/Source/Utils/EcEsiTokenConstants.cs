@@ -1,44 +1,29 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Source.Utils
 {
+    /// <summary>
+    /// Element names, attribute names and values of the sync manager (Sm) and sync unit (Su)
+    /// elements of the ESI format.
+    /// </summary>
     internal static class EcEsiTokenConstants
     {
-        public static string EcTokenControlByte { get; set; }
-        public static string EcTokenDefaultSize { get; set; }
-        public static string EcTokenDevSyncUnit { get; set; }
-        public static string EcTokenEnable { get; set; }
-        public static string EcTokenInputs { get; set; }
-        public static string EcTokenMailboxIn { get; set; }
-        public static string EcTokenMailboxOut { get; set; }
-        public static string EcTokenManagerInfos { get; set; }
-        public static string EcTokenMaxSize { get; set; }
-        public static string EcTokenMinSize { get; set; }
-        public static string EcTokenOpOnly { get; set; }
-        public static string EcTokenOutputs { get; set; }
-        public static string EcTokenSeparateFrame { get; set; }
-        public static string EcTokenSeparateSu { get; set; }
-        public static string EcTokenStartAddress { get; set; }
-        public static string EcTokenVirtual { get; set; }
+        public const string EcTokenManagerInfos = "Sm";
+        public const string EcTokenMinSize = "MinSize";
+        public const string EcTokenMaxSize = "MaxSize";
+        public const string EcTokenDefaultSize = "DefaultSize";
+        public const string EcTokenStartAddress = "StartAddress";
+        public const string EcTokenControlByte = "ControlByte";
+        public const string EcTokenEnable = "Enable";
+        public const string EcTokenVirtual = "Virtual";
+        public const string EcTokenOpOnly = "OpOnly";
+
+        // values of the Sm element
+        public const string EcTokenMailboxOut = "MBoxOut";
+        public const string EcTokenMailboxIn = "MBoxIn";
+        public const string EcTokenOutputs = "Outputs";
+        public const string EcTokenInputs = "Inputs";
+
+        public const string EcTokenDevSyncUnit = "Su";
+        public const string EcTokenSeparateSu = "SeparateSu";
+        public const string EcTokenSeparateFrame = "SeparateFrame";
     }
 }

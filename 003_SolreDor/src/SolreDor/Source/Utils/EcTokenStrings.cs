@@ -1,31 +1,15 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Source.Utils
 {
+    /// <summary>
+    /// Texts of the ESI parse errors of the sync manager and value descriptions.
+    /// </summary>
     internal static class EcTokenStrings
     {
-        public static object GcResSmalToBig { get; set; }
-        public static object GetCmdInvaStrVal { get; set; }
-        public static object GetCmdInvaSynPhyParent { get; set; }
+        /// <summary>Format: {0} is the attribute whose value is invalid or out of range.</summary>
+        public const string GcResSmalToBig = "Value of attribute '{0}' is invalid or out of range";
+
+        public const string GetCmdInvaStrVal = "String value must not be null";
+
+        public const string GetCmdInvaSynPhyParent = "Sync unit needs its slave";
     }
 }

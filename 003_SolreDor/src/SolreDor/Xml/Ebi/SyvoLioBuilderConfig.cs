@@ -19,6 +19,16 @@ namespace SolreDor.Xml.Ebi
     /// </summary>
     public class SyvoLioBuilderConfig
     {
+        /// <summary>
+        /// ENI file name a new builder configuration refers to.
+        /// </summary>
+        public const string DefEniFileName = "eni.xml";
+
+        /// <summary>
+        /// DC operation mode label of a slave whose sync times are set by the user.
+        /// </summary>
+        public const string CAttrInputSync = "InputSync";
+
         private XmlWriter _xmlWriter;
 
         #region Constructors
@@ -596,9 +606,9 @@ namespace SolreDor.Xml.Ebi
             }
 
             EcEbiSlave.HotConnectSettings hotConnectInfo = new EcEbiSlave.HotConnectSettings();
-            hotConnectInfo.Delay(groupPosition);
-            hotConnectInfo.GroupId(groupType);
-            hotConnectInfo.Port3((ushort)alias);
+            hotConnectInfo.Delay = groupPosition;
+            hotConnectInfo.GroupId = groupType;
+            hotConnectInfo.Port3 = (ushort)alias;
             slave.HotConnectInfo = hotConnectInfo;
 
             return true;
@@ -615,19 +625,19 @@ namespace SolreDor.Xml.Ebi
                     continue;
                 }
 
-                if (currSlave.HotConnectInfo.GroupId().HasValue &&
+                if (currSlave.HotConnectInfo.GroupId.HasValue &&
                     !currSlave.Settings.ContainsKey(StringTable.GetString1272()))
                 {
-                    currSlave.Settings[StringTable.GetString1272()] = currSlave.HotConnectInfo.GroupId().Value.ToString();
+                    currSlave.Settings[StringTable.GetString1272()] = currSlave.HotConnectInfo.GroupId.Value.ToString();
                 }
 
                 // now create the group of this slave
                 Dictionary<string, string> currGroup = new Dictionary<string, string>();
-                currGroup.Add(StringTable.GetString1276(), currSlave.HotConnectInfo.Port2().ToString());
+                currGroup.Add(StringTable.GetString1276(), currSlave.HotConnectInfo.Port2.ToString());
 
                 // find all group members...
                 List<EcEbiSlave> currGroupMembers = new List<EcEbiSlave>();
-                if (!AddGroupMember(currSlave, currSlave.HotConnectInfo.Delay(), currGroupMembers))
+                if (!AddGroupMember(currSlave, currSlave.HotConnectInfo.Delay, currGroupMembers))
                 {
                     LogNodeError(currSlave, StringTable.GetString1271(), false);
                     return false;
@@ -1975,7 +1985,7 @@ namespace SolreDor.Xml.Ebi
         public static SyvoLioSlaveSettings.CheckType ConvertCheckType(string checkTypeStr)
         {
             return SyvoLioSlaveSettings.ToEnum(EnumTextExtensions.FromDisplayName(
-                CheckTypeTable.None, checkTypeStr));
+                default(CheckTypeTable), checkTypeStr));
         }
 
         private void WriteList(

@@ -1,32 +1,15 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Eni
 {
+    /// <summary>
+    /// Messages and comments of the ENI document writer.
+    /// </summary>
     internal static class Strings
     {
-        public static object BaseXmlParser_ISerializationInfoObjectMustNotBeNull { get; set; }
-        public static object BaseXmlParser_XmlWriterToStreamMustNotBeNull { get; set; }
-        public static string SyvoLioFile_GenerateXml_CreateEngineVersionComment { get; set; }
-        public static string SyvoLioFile_GenerateXml_CreateEngineVersionCommentMinialInfo { get; set; }
-        public static object SyvoLioFile_Save_FilenameVarialbeIsInvalid { get; set; }
+        public const string BaseXmlParser_ISerializationInfoObjectMustNotBeNull = "The serialization info must not be null.";
+        public const string BaseXmlParser_XmlWriterToStreamMustNotBeNull = "The XML writer must not be null.";
+        // {0}: assembly version
+        public const string SyvoLioFile_GenerateXml_CreateEngineVersionComment = "Created by the ENI engine, version {0}";
+        public const string SyvoLioFile_GenerateXml_CreateEngineVersionCommentMinialInfo = "Created by the ENI engine";
+        public const string SyvoLioFile_Save_FilenameVarialbeIsInvalid = "The file name is invalid.";
     }
 }

@@ -14,7 +14,7 @@ namespace SolreDor.Xml.Eni
         /// <summary>
         /// List of all Ethercat Slaves.
         /// </summary>
-        public List<SyvoLioSlave> Slaves { get; set; }
+        public List<SyvoLioEniSlave> Slaves { get; set; }
 
         public List<SyvoLioCyclicTask> CyclicTasks { get; set; }
         public SyvoLioProcessImage ProcessImage { get; set; }
@@ -32,7 +32,7 @@ namespace SolreDor.Xml.Eni
         public SyvoLioFile()
         {
             Master = new SyvoLioMaster();
-            Slaves = new List<SyvoLioSlave>();
+            Slaves = new List<SyvoLioEniSlave>();
             CyclicTasks = new List<SyvoLioCyclicTask>();
             ProcessImage = new SyvoLioProcessImage();
         }
@@ -54,7 +54,7 @@ namespace SolreDor.Xml.Eni
             writer.WriteStartElement(SyvoLioFileStrings.XmlLabelConfig);
             Master.GenerateXml(writer, serInfo);
 
-            foreach (SyvoLioSlave slave in Slaves)
+            foreach (SyvoLioEniSlave slave in Slaves)
                 slave.GenerateXml(writer, serInfo);
 
             foreach (SyvoLioCyclicTask task in CyclicTasks)

@@ -334,17 +334,17 @@ namespace SolreDor.Xml.Eni
       // create all slaves
       foreach (SlaveInfo slave in eni.Slaves())
       { // create slave type
-        var engineSlave = SyvoLioSlave.CreateSlaveFromIdentity(_device, slave.ProductCode(), slave.RevisionNumber(), slave.SerialNumber(), null, false, null);
+        var engineSlave = SyvoLioSlave.CreateSlaveFromIdentity(_device, slave.ProductCode, slave.RevisionNumber, slave.SerialNumber, null, false, null);
         if (SolreDorDefaults.ActivateInspectorHandling ||
             HasFlag(EFlags.EAllowInvalidEsiInfo))
         { // info invalid, create by id
-          engineSlave.Port.SetPortContent(slave.Description());
-          engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(slave.Description());
-          if (slave.VendorId() == 0)
+          engineSlave.Port.SetPortContent(slave.Description);
+          engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(slave.Description);
+          if (slave.VendorId == 0)
           { // set as obsolete slave
             engineSlave.SlaveConfig.GetInitCommandBuilder().SetInvisible(true);
             engineSlave.SettingsData.Settings.Invisible = true;
-            if (slave.ProcessData() == null)
+            if (slave.ProcessData == null)
             { // set type
               engineSlave.Port.SetPortContent(StringTable.GetString1204());
               engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(StringTable.GetString1204());
@@ -362,18 +362,18 @@ namespace SolreDor.Xml.Eni
             HasFlag(EFlags.EAllowInvalidEsiInfo) == false)
         { // not valid unknown slave..abort
           _device.AppInstance.EniEngine.Notify(SolreDorCode.EErrNoEsiEntryFoundInCache, 
-            new object[] { slave.Name(), slave.ProductCode(), slave.RevisionNumber(), slave.SerialNumber() });
+            new object[] { slave.Name, slave.ProductCode, slave.RevisionNumber, slave.SerialNumber });
           return false;
         }
         var slaveConfig = engineSlave.SlaveConfig.GetInitCmdCollection();
         var mdpConfig = engineSlave.SlaveConfig.GetInitCommandBuilder();
-        slaveConfig.SetConfigAddress(slave.VendorId());
-        if (slave.ProcessData() != null &&
+        slaveConfig.SetConfigAddress(slave.VendorId);
+        if (slave.ProcessData != null &&
             eni.Slaves().Count > 1)
         { // set virtual ports
           slaveConfig.SetUseVirtualPorts(true);
-          slaveConfig.GetPorts().SetVirtualPort(slave.ProcessData().GetVirtualPort());
-          slaveConfig.GetPorts().SetPhysicalPort(slave.ProcessData().GetPhysicalPort());
+          slaveConfig.GetPorts().SetVirtualPort(slave.ProcessData.GetVirtualPort());
+          slaveConfig.GetPorts().SetPhysicalPort(slave.ProcessData.GetPhysicalPort());
         }
 
         // set wd usage as default
@@ -381,7 +381,7 @@ namespace SolreDor.Xml.Eni
         if (mdpConfig.IsInvisible() || 
             (HasFlag(EFlags.EMdpSlavesAsSafety) && mdpConfig.IsSafety()))
         { // use wd on mdp in safety-only slaves
-          slaveConfig.SetWatchdog((slave.Inputs().Count == 0 && slave.Outputs().Count == 0) 
+          slaveConfig.SetWatchdog((slave.Inputs.Count == 0 && slave.Outputs.Count == 0) 
                                ?  InitCmdCollection.EWatchdogState.EEnabledByStationAlias
                                :  InitCmdCollection.EWatchdogState.EEnabledByMdpSlave);
         }
@@ -422,17 +422,17 @@ namespace SolreDor.Xml.Eni
           // update complete structure
           _device.VerifyUpdateDependencies(true);
         }
-        else if (slave.Parameters() != null)
+        else if (slave.Parameters != null)
         { // obtain mdp
           var modularDp = engineSlave.Gateways.GetByType(SyvoLioGateway.EGatewayType.EMdp) as SyvoLioGatewayMdp;
           if (null != modularDp)
           {
-            foreach (SlaveInfo.ParameterEntry config in slave.Parameters())
+            foreach (SlaveInfo.ParameterEntry config in slave.Parameters)
             { // find slot
-              var slot = modularDp.FindSlot(config.Index());
+              var slot = modularDp.FindSlot(config.Index);
               if (null != slot)
               { // try find module
-                var module = modularDp.FindModuleEntry(config.Value());
+                var module = modularDp.FindModuleEntry(config.Value);
                 if (null != module)
                 { // apply
                   modularDp.ApplySlot(slot, module, null);
@@ -446,7 +446,7 @@ namespace SolreDor.Xml.Eni
           if (!SolreDorDefaults.ActivateInspectorHandling)
           { // inform user
             _device.AppInstance.EniEngine.Notify(SolreDorCode.EWrnEniImportCheckSettings, 
-              new object[] { StringTable.GetString1207(), slave.Name() });
+              new object[] { StringTable.GetString1207(), slave.Name });
           }
         }
         // CoE init commands
@@ -455,12 +455,12 @@ namespace SolreDor.Xml.Eni
         { // clean
           mdpConfig.GetMailboxInitCmds().Coe().UserCommands().Clear();
           // apply
-          foreach (CoeInitCommand initCmd in slave.CoeInitCommands())
+          foreach (CoeInitCommand initCmd in slave.CoeInitCommands)
           { // skip fixed commands already known from the device
-            if (false == initCmd.IsFixed() ||
+            if (false == initCmd.IsFixed ||
                 false == mdpConfig.GetMailboxInitCmds().Coe().EsiCommands()
-                           .Any(esiCmd => esiCmd.GetIndex() == initCmd.GetIndex()
-                                       && esiCmd.GetSubIndex() == initCmd.GetSubIndex()))
+                           .Any(esiCmd => esiCmd.Index == initCmd.Index
+                                       && esiCmd.SubIndex == initCmd.SubIndex))
             { // keep
               mdpConfig.GetMailboxInitCmds().Coe().UserCommands().Add(initCmd);
             }
@@ -472,7 +472,7 @@ namespace SolreDor.Xml.Eni
         { // clean
           ((EntryCollection)mdpConfig.GetMailboxInitCmds().Soe()).Items().Clear();
           // apply
-          foreach (Options2 initCmd in slave.SoeInitCommands())
+          foreach (Options2 initCmd in slave.SoeInitCommands)
           { // skip enabled commands already known from the device
             if (false == initCmd.GetEnabled() ||
                 false == mdpConfig.GetMailboxInitCmds().Soe().EsiEntries()
@@ -484,15 +484,15 @@ namespace SolreDor.Xml.Eni
           }
         }
         // apply mailbox kind
-        slaveConfig.SetMailboxExtRequest(slave.HasCoe());
-        ((App.Options.SlaveInfo)mdpConfig).SetSoe(slave.HasSoe());
-        ((App.Options.SlaveInfo)mdpConfig).SetKind(slave.Kind());
-        ((App.Options.SlaveInfo)mdpConfig).SetDistributedClock(slave.HasDistributedClock());
+        slaveConfig.SetMailboxExtRequest(slave.HasCoe);
+        ((App.Options.SlaveInfo)mdpConfig).SetSoe(slave.HasSoe);
+        ((App.Options.SlaveInfo)mdpConfig).SetKind(slave.Kind);
+        ((App.Options.SlaveInfo)mdpConfig).SetDistributedClock(slave.HasDistributedClock);
         // dc op modes
         if (mdpConfig.HasDcModes() &&
             false == SolreDorDefaults.ActivateInspectorHandling)
         {
-          if (slave.HasPdiConfig())
+          if (slave.HasPdiConfig)
           { // select default mode
             var demand = ((DcConfiguration)mdpConfig.GetDcConfiguration()).OpModes()
                            .FirstOrDefault(d => d.IsDefault() || d.IsPreferred());
@@ -511,10 +511,10 @@ namespace SolreDor.Xml.Eni
             }
           }
           // lookup for configured mode
-          if (null != slave.ImagePath())
+          if (null != slave.ImagePath)
           { // found
             var demand = ((DcConfiguration)mdpConfig.GetDcConfiguration()).OpModes()
-                           .FirstOrDefault(d => d.GetName().Equals(slave.ImagePath()));
+                           .FirstOrDefault(d => d.GetName().Equals(slave.ImagePath));
             if (null != demand)
             { // activate
               mdpConfig.GetDcConfiguration().SetActiveOpMode(demand);
@@ -523,17 +523,17 @@ namespace SolreDor.Xml.Eni
           else
           { // not found
             _device.AppInstance.EniEngine.Notify(SolreDorCode.EWrnEniImportCheckSettings, 
-              new object[] { StringTable.GetString1208(), slave.Name() });
+              new object[] { StringTable.GetString1208(), slave.Name });
           }
         }
         // init cmds peripherie
-        if (null != slave.Profile())
+        if (null != slave.Profile)
         { // patch value
           var slavePeripheral = slaveConfig.GetPeripheralDeviceInterface();
           // enable
-          slavePeripheral.Set(slave.Profile().GetAddressOffset());
+          slavePeripheral.Set(slave.Profile.GetAddressOffset());
           // patch offset number
-          int offsetCount = (int)slave.Profile().GetTotalAddressOffset();
+          int offsetCount = (int)slave.Profile.GetTotalAddressOffset();
           int slaveIdx = eni.Slaves().IndexOf(slave);
           if (slaveIdx != -1)
           {
@@ -547,7 +547,7 @@ namespace SolreDor.Xml.Eni
               {
                 continue;
               }
-              if (count >= slave.Profile().GetTotalAddressOffset())
+              if (count >= slave.Profile.GetTotalAddressOffset())
               {
                 break;
               }
@@ -558,20 +558,20 @@ namespace SolreDor.Xml.Eni
           slavePeripheral.SetRange(new SyncEntryBuilder(slaveConfig.GetPeripheralDeviceInterface()));
           slavePeripheral.SetCount((uint)offsetCount);
           // set comment
-          slavePeripheral.Comment().SetText(slave.Profile().GetComment());
-          ((App.Options.SlaveInfo)mdpConfig).SetPeripheralComment(slave.Profile().GetDescription());
+          slavePeripheral.Comment().SetText(slave.Profile.GetComment());
+          ((App.Options.SlaveInfo)mdpConfig).SetPeripheralComment(slave.Profile.GetDescription());
         }
-        slaveConfig.SetConfigurationName(slave.Name());
+        slaveConfig.SetConfigurationName(slave.Name);
         // iterate links
-        foreach (SlaveInfo.SlaveLink link in slave.Links())
+        foreach (SlaveInfo.SlaveLink link in slave.Links)
         {
-          if (null != link.Other())
+          if (null != link.Other)
           { // manage channel info
             var channelInfo = new CopyLinkEntry(engineSlave.SlaveConfig);
-            channelInfo.SetSlaveAddress(link.Slave().GetAddress());
-            channelInfo.SetTargetAddress(link.Other().GetAddress());
-            channelInfo.SetTargetOffset(link.Other().GetOffset());
-            channelInfo.SetSize(link.Other().GetSize());
+            channelInfo.SetSlaveAddress(link.Slave.GetAddress());
+            channelInfo.SetTargetAddress(link.Other.GetAddress());
+            channelInfo.SetTargetOffset(link.Other.GetOffset());
+            channelInfo.SetSize(link.Other.GetSize());
             // link to list
             slaveConfig.ChannelInfos().Add(channelInfo);
             // set used addresses
@@ -579,18 +579,18 @@ namespace SolreDor.Xml.Eni
             { // collect
               refreshedSlaves.Add(engineSlave.Address);
             }
-            if (refreshedSlaves.All(otherPort => otherPort != link.Slave().GetAddress()))
+            if (refreshedSlaves.All(otherPort => otherPort != link.Slave.GetAddress()))
             { // collect
-              refreshedSlaves.Add(link.Slave().GetAddress());
+              refreshedSlaves.Add(link.Slave.GetAddress());
             }
           }
         }
         // overwrite partially deserialized properties
-        if (slave.AliasAddress().HasValue)
+        if (slave.AliasAddress.HasValue)
         {
           ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensation(true);
-          mdpConfig.SetCycleTimeCompensationValue(slave.AliasAddress().Value);
-          ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensationComment(slave.ProfileNo());
+          mdpConfig.SetCycleTimeCompensationValue(slave.AliasAddress.Value);
+          ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensationComment(slave.ProfileNo);
         }
       }
 
@@ -642,13 +642,13 @@ namespace SolreDor.Xml.Eni
       {
         slaveList = builder.ReceiveList();
         otherList = collection.ReceivePdos();
-        portList = slaveConfig.Inputs();
+        portList = slaveConfig.Inputs;
       }
       else
       {
         slaveList = builder.SendList();
         otherList = collection.SendPdos();
-        portList = slaveConfig.Outputs();
+        portList = slaveConfig.Outputs;
       }
       var missingPdos = new List<Pdo2>();
       foreach (Pdo2 pdoEntry in portList)

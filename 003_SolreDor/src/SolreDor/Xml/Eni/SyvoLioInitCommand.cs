@@ -65,8 +65,8 @@ using DraneZa;
 				writer.WriteEndElement();
 			}
 
-			// since ENI V11.02, Requires is optional, and should be omitted if SyvoLioRequiresType.None is used
-			if (Requires != SyvoLioRequiresType.None)
+			// since ENI V11.02, Requires is optional, and should be omitted if SyvoLioRequiresType.EUndefined is used
+			if (Requires != SyvoLioRequiresType.EUndefined)
 				writer.WriteElementString(StringTable.RequiresTag(), SyvoLioRequiresTypeHelper.GetName(Requires));
 
 			writer.WriteElementString(StringTable.CmdTag(), ((uint)Cmd).ToString());

@@ -1,28 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Eni
 {
+    /// <summary>
+    /// State handed to every element while the ENI document is written.
+    /// </summary>
     public class SyvoLioSerializationInfo
     {
+        /// <summary>
+        /// The document being written; elements read its compatibility switches.
+        /// </summary>
         public SyvoLioFile EniFile { get; set; }
     }
 }

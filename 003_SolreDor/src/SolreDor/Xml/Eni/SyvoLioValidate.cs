@@ -31,7 +31,7 @@ using DraneZa;
 			}
 
 			writer.WriteStartElement(StringTable.ValidateTag());
-			if (Type != SyvoLioValidateType.None)
+			if (Type != SyvoLioValidateType.EUndefined)
 				EcXmlUtility.WriteOptionalStringAttr(writer, StringTable.GetString915(), SyvoLioValidateTypeHelper.GetName(Type));
 			EcXmlUtility.WriteOptionalBoolAttr2(writer, StringTable.SignedAttr(), Signed);
 			writer.WriteElementString(StringTable.DataTag(), EcXmlUtility.ToHexBinary(Data));

@@ -1,68 +1,59 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// Element and attribute names of the ESI format read and written by the PDO and profile
+    /// descriptions, and the texts of their argument checks.
+    /// </summary>
     internal static class Constants
     {
-        public static string EMPTY_STRING { get; set; }
-        public static string SF_DependOnSlot { get; set; }
-        public static string SF_DependOnSlotGroup { get; set; }
-        public static string SF_Fixed { get; set; }
-        public static string SF_Mandatory { get; set; }
-        public static string SF_OsFac { get; set; }
-        public static string SF_OsIndexInc { get; set; }
-        public static string SF_OverwrittenByModule { get; set; }
-        public static string SF_SafetyConnNumber { get; set; }
-        public static string SF_SafetyPdoType { get; set; }
-        public static string SF_Sm { get; set; }
-        public static string SF_SraParameter { get; set; }
-        public static string SF_Su { get; set; }
-        public static string SF_Virtual { get; set; }
-        public static string SN_Addinfo { get; set; }
-        public static string SN_ChannelCount { get; set; }
-        public static string SN_ChannelInfo { get; set; }
-        public static string SN_DiagFile { get; set; }
-        public static string SN_DiagMessage { get; set; }
-        public static string SN_DiagMessages { get; set; }
-        public static string SN_DiagNumber { get; set; }
-        public static string SN_Dictionary { get; set; }
-        public static string SN_DisplayName { get; set; }
-        public static string SN_Entry { get; set; }
-        public static string SN_Exclude { get; set; }
-        public static string SN_ExcludedSm { get; set; }
-        public static string SN_Index { get; set; }
-        public static string SN_Name { get; set; }
-        public static string SN_Objects { get; set; }
-        public static string SN_Profile { get; set; }
-        public static string SN_Profileno { get; set; }
-        public static string SN_RxMappedObject { get; set; }
-        public static string SN_RxSafetyParaObject { get; set; }
-        public static string SN_TextId { get; set; }
-        public static string SN_TxMappedObject { get; set; }
-        public static string strErrInvalidSm { get; set; }
-        public static string strErrInvalidSu { get; set; }
-        public static object strErrMissingNode { get; set; }
-        public static object strErrMissingOutputForXmlSerialization { get; set; }
-        public static object strErrMissingSerializationInfo { get; set; }
-        public static string XML_xmlLang { get; set; }
+        public const string EMPTY_STRING = "";
+
+        // attributes of RxPdo/TxPdo and their Index element
+        public const string SF_Fixed = "Fixed";
+        public const string SF_Mandatory = "Mandatory";
+        public const string SF_Virtual = "Virtual";
+        public const string SF_Sm = "Sm";
+        public const string SF_Su = "Su";
+        public const string SF_OsFac = "OSFac";
+        public const string SF_OsIndexInc = "OSIndexInc";
+        public const string SF_OverwrittenByModule = "OverwrittenByModule";
+        public const string SF_SraParameter = "SRA-Parameter";
+        public const string SF_SafetyPdoType = "SafetyPdoType";
+        public const string SF_SafetyConnNumber = "SafetyConnNumber";
+        public const string SF_DependOnSlot = "DependOnSlot";
+        public const string SF_DependOnSlotGroup = "DependOnSlotGroup";
+
+        // elements of RxPdo/TxPdo
+        public const string SN_RxMappedObject = "RxPdo";
+        public const string SN_TxMappedObject = "TxPdo";
+        public const string SN_RxSafetyParaObject = "SafetyParaMapping";
+        public const string SN_Index = "Index";
+        public const string SN_Name = "Name";
+        public const string SN_Exclude = "Exclude";
+        public const string SN_Entry = "Entry";
+        public const string SN_ExcludedSm = "ExcludedSm";
+
+        // elements of Profile
+        public const string SN_Profile = "Profile";
+        public const string SN_Profileno = "ProfileNo";
+        public const string SN_Addinfo = "AddInfo";
+        public const string SN_ChannelCount = "ChannelCount";
+        public const string SN_ChannelInfo = "ChannelInfo";
+        public const string SN_DisplayName = "DisplayName";
+        public const string SN_Dictionary = "Dictionary";
+        public const string SN_Objects = "DictionaryFile";
+        public const string SN_DiagMessages = "DiagMessages";
+        public const string SN_DiagFile = "DiagFile";
+        public const string SN_DiagMessage = "DiagMessage";
+        public const string SN_DiagNumber = "TextId";
+        public const string SN_TextId = "MessageText";
+        public const string XML_xmlLang = "LcId";
+
+        // argument checks and parse errors
+        public const string strErrMissingSerializationInfo = "Serialization info missing";
+        public const string strErrMissingNode = "XML node missing";
+        public const string strErrMissingOutputForXmlSerialization = "XML writer missing";
+        public const string strErrInvalidSm = "Invalid Sm attribute";
+        public const string strErrInvalidSu = "Invalid Su attribute";
     }
 }

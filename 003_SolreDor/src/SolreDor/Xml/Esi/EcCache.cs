@@ -1,46 +1,78 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// Cache of a bounded number of entries, the most recently used first. An entry decides itself
+    /// whether it matches a key; when the cache is full, adding drops the least recently used
+    /// entry.
+    /// </summary>
     internal class EcCache
     {
-        public EcCache(int p0)
-        {
-            throw new NotImplementedException();
-        }
-        public void Add(object p0)
-        {
-            throw new NotImplementedException();
-        }
-        public void Clear()
-        {
-            throw new NotImplementedException();
-        }
-        public IEntry Find(object p0)
-        {
-            throw new NotImplementedException();
-        }
+        /// <summary>An entry of the cache.</summary>
         public interface IEntry
         {
+            /// <summary>True if the entry belongs to the key.</summary>
+            bool IsMatch(object key);
+        }
+
+        private readonly int capacity;
+        private readonly LinkedList<IEntry> entries = new LinkedList<IEntry>();
+
+        /// <param name="capacity">maximum number of entries (at least one)</param>
+        public EcCache(int capacity)
+        {
+            this.capacity = capacity < 1 ? 1 : capacity;
+        }
+
+        /// <summary>Adds an entry as the most recently used one.</summary>
+        public void Add(IEntry entry)
+        {
+            if (entry == null)
+            {
+                return;
+            }
+            lock (entries)
+            {
+                entries.Remove(entry);
+                entries.AddFirst(entry);
+                while (entries.Count > capacity)
+                {
+                    entries.RemoveLast();
+                }
+            }
+        }
+
+        public void Clear()
+        {
+            lock (entries)
+            {
+                entries.Clear();
+            }
+        }
+
+        /// <summary>
+        /// The most recently used entry matching the key, which then becomes the most recently
+        /// used one; null if no entry matches.
+        /// </summary>
+        public IEntry Find(object key)
+        {
+            lock (entries)
+            {
+                for (LinkedListNode<IEntry> node = entries.First; node != null; node = node.Next)
+                {
+                    if (node.Value.IsMatch(key))
+                    {
+                        if (node != entries.First)
+                        {
+                            entries.Remove(node);
+                            entries.AddFirst(node);
+                        }
+                        return node.Value;
+                    }
+                }
+            }
+            return null;
         }
     }
 }

@@ -1,31 +1,22 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Esi
 {
     internal static class EcEsiCoeOdAccessFlagsHelper
     {
-        public static string GetName(EcEsiCoeOdAccessFlags p0)
+        /// <summary>
+        /// Access name as the ESI object dictionary writes it (see <see cref="EcEsiOdAccessFlagsHelper"/>).
+        /// </summary>
+        public static string GetName(EcEsiCoeOdAccessFlags flags)
         {
-            throw new NotImplementedException();
+            switch (flags)
+            {
+                case EcEsiCoeOdAccessFlags.EReadOnly:
+                    return EcEsiOdAccessFlags.EReadOnly.GetName();
+                case EcEsiCoeOdAccessFlags.EWriteOnly:
+                    return EcEsiOdAccessFlags.EWriteOnly.GetName();
+                case EcEsiCoeOdAccessFlags.EReadWrite:
+                    return EcEsiOdAccessFlags.EReadWrite.GetName();
+            }
+            return default(EcEsiOdAccessFlags).GetName();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {
@@ -15,6 +16,23 @@ namespace SolreDor.Xml.Esi
         /// The slave which is used
         /// </summary>
         private readonly EcEsiConfigSlave _slave;
+
+        /// <summary>
+        /// Name of the sub-item 0 (number of entries), as the ESI object dictionary creator
+        /// names it.
+        /// </summary>
+        private static string SubIdx000Name
+        {
+            get { return App.Strings.StringTable.GetString947(); }
+        }
+
+        /// <summary>
+        /// Format of the sub-item name looked up in the object info, {0} is the sub index.
+        /// </summary>
+        private static string SubIdxFormat
+        {
+            get { return App.Strings.StringTable.GetString946(); }
+        }
 
         #endregion
 
@@ -90,7 +108,7 @@ namespace SolreDor.Xml.Esi
                     var objE = new EcEsiCoeOdObject(result)
                     {
                         Index = esiInfoOdObject.Key,
-                        Name = esiObjInfo.Name,
+                        Name = EcEsiText.Get(esiObjInfo.Name),
                         DependOnSlot = esiObjInfo.DependOnSlot,
                         BitSize = esiObjInfo.BitSize
                     };
@@ -161,14 +179,14 @@ namespace SolreDor.Xml.Esi
             // Result
             var rw = ((esiAccessAttributes.AccessFlags == EcEsiInfoOdAccessFlags.ERw)
                    || (esiAccessAttributes.AccessFlags == EcEsiInfoOdAccessFlags.ERo));
-            if (esiAccessAttributes.ReadRestrictions != EcEsiInfoOdAccessRestrictions.ENone)
+            if (esiAccessAttributes.ReadRestrictions != EcEsiInfoOdAccessRestrictions.ENoRestrictions)
             {
                 rw = (rw && r);
             }
 
             var ww = ((esiAccessAttributes.AccessFlags == EcEsiInfoOdAccessFlags.ERw)
                    || (esiAccessAttributes.AccessFlags == EcEsiInfoOdAccessFlags.EWo));
-            if (esiAccessAttributes.WriteRestrictions != EcEsiInfoOdAccessRestrictions.ENone)
+            if (esiAccessAttributes.WriteRestrictions != EcEsiInfoOdAccessRestrictions.ENoRestrictions)
             {
                 ww = (ww && w);
             }
@@ -377,7 +395,7 @@ namespace SolreDor.Xml.Esi
                 entry.CoeOdEnumDescription = new EcEsiCoeOdEnumDtor();
                 foreach (var esiDtorValue in esiDtor.Constants)
                 {
-                    var enumConstant = new EcEsiCoeOdEnumConstant { Name = esiDtorValue.Text, Value = esiDtorValue.Enum };
+                    var enumConstant = new EcEsiCoeOdEnumConstant { Name = EcEsiText.Get(esiDtorValue.Text), Value = esiDtorValue.Enum };
                     entry.CoeOdEnumDescription.Constants.Add(enumConstant);
                 }
             }
@@ -416,7 +434,7 @@ namespace SolreDor.Xml.Esi
                 {
                     Flags =  eesc.Flags,
                     Index = (int)(esiSubItem.SubIndex ?? 1),
-                    Name =  esiObject.Name
+                    Name =  EcEsiText.Get(esiObject.Name)
                 };
 
                 if (!esiObject.Parent.DataTypes.TryGetValue(esiSubItem.TypeName, out esiDataType))
@@ -633,7 +651,7 @@ namespace SolreDor.Xml.Esi
                 Flags = esiObject.Flags,
                 Info = esiObject.Info,
                 Index = 0,
-                Name = esiObject.Name,
+                Name = EcEsiText.Get(esiObject.Name),
                 DataType = esiDataType
             };
 

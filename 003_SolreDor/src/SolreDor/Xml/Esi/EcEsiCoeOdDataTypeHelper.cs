@@ -1,27 +1,26 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor.Xml.Esi
 {
-    internal class EcEsiCoeOdDataTypeHelper
+    /// <summary>
+    /// Data type names of the CoE object dictionary. The names are those of the ESI object
+    /// dictionary (<see cref="EcEsiOdDataTypeHelper"/>); both enums name their types alike.
+    /// </summary>
+    internal static class EcEsiCoeOdDataTypeHelper
     {
+        /// <summary>
+        /// The data type of an ESI data type name; EUnknown if the name is unknown or the type has
+        /// no CoE counterpart.
+        /// </summary>
+        public static EcEsiCoeOdDataType Parse(this EcEsiCoeOdDataType input, string dtString)
+        {
+            EcEsiOdDataType odType = default(EcEsiOdDataType).Parse(dtString);
+            EcEsiCoeOdDataType coeType;
+            if (Enum.TryParse(odType.ToString(), false, out coeType) && Enum.IsDefined(typeof(EcEsiCoeOdDataType), coeType))
+            {
+                return coeType;
+            }
+            return EcEsiCoeOdDataType.EUnknown;
+        }
     }
 }

@@ -1,26 +1,8 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// A value of a CoE object dictionary entry: its data type and its bytes (little endian).
+    /// </summary>
     public class EcEsiCoeOdValue
     {
         public byte[] RawValue { get; set; }

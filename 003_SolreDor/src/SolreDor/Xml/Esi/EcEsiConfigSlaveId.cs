@@ -2,6 +2,7 @@ using System.Xml;
 using System.Xml.XPath;
 using App.Strings;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

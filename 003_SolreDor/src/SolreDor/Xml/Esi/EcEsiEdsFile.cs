@@ -23,7 +23,7 @@ namespace SolreDor.Xml.Esi {
 
             try {
                 EdsParser parser = new EdsParser(EdsReader.FromStream(new MemoryStream(bytes)));
-                edsContent = parser.Parse();
+                edsContent = parser.Build();
                 return true;
             } catch (Exception ex) {
                 DraneZa.Logger.LogManager.GlobalLogger.LogException("Could not parse EDS file", ex);

@@ -405,7 +405,7 @@ namespace SolreDor.Xml.Esi
                     {
                         xmlWriter.WriteStartElement(StringTable.GetString254());
                         xmlWriter.WriteStartElement(StringTable.GetString971());
-                        slave.WriteEsi(xmlWriter);
+                        slave.SaveXml(xmlWriter);
                         xmlWriter.WriteEndElement();
                         xmlWriter.WriteEndElement();
                     }
@@ -778,7 +778,7 @@ namespace SolreDor.Xml.Esi
                 {
                     XPathNavigator lrmRefNav;
 #pragma warning disable 415
-                    lrmRefNav = LoadModuleReferenceA(engine, referenceList[uniqueId], uniqueId, SchemaRegistry.SchemaKind.Base, StringTable.GetString928());
+                    lrmRefNav = LoadModuleReferenceB(engine, referenceList[uniqueId], uniqueId, SchemaRegistry.SchemaKind.Base, StringTable.GetString928());
                     if (lrmRefNav == null)
                     {
                         return null;
@@ -896,7 +896,7 @@ namespace SolreDor.Xml.Esi
 
                 if (referenceList != null && referenceList.ContainsKey(uniqueId))
                 {
-                    return LoadModuleReferenceA(engine, referenceList[uniqueId], esiFilename, SchemaRegistry.SchemaKind.Module, StringTable.GetObjectDictionaryRoot());
+                    return LoadModuleReferenceB(engine, referenceList[uniqueId], esiFilename, SchemaRegistry.SchemaKind.Module, StringTable.GetObjectDictionaryRoot());
                 }
 
                 OdCacheEntry lrmMatch = GetUseCache() ? s_entryData.OdCache.Find(uniqueId) as OdCacheEntry : null;
@@ -1007,7 +1007,7 @@ namespace SolreDor.Xml.Esi
 
                 if (referenceList != null && referenceList.ContainsKey(uniqueId))
                 {
-                    return LoadModuleReferenceA(engine, referenceList[uniqueId], esiFilename, SchemaRegistry.SchemaKind.Config, StringTable.GetDiagnosticsRoot());
+                    return LoadModuleReferenceB(engine, referenceList[uniqueId], esiFilename, SchemaRegistry.SchemaKind.Config, StringTable.GetDiagnosticsRoot());
                 }
 
                 NavigatorCacheEntry lrmMatch = GetUseCache() ? s_entryData.DiagCache.Find(uniqueId) as NavigatorCacheEntry : null;

@@ -5,6 +5,7 @@ namespace SolreDor.Xml.Esi
     using System.Xml.XPath;
     using App.Strings;
     using DraneZa;
+    using Logger = DraneZa.Logger;
 
     /// <summary>
     /// Child element of document element "Mailbox"

@@ -1,6 +1,7 @@
 using System.Xml;
 using System.Xml.XPath;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

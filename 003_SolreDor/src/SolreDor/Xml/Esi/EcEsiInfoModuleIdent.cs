@@ -11,6 +11,7 @@ using System.Xml.Xsl;
 using System.Xml.Schema;
 using System.Xml;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

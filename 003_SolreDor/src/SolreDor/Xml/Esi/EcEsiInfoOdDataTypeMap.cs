@@ -1,45 +1,79 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// The data types of an object dictionary, looked up by their name. The entries keep the
+    /// order they were added in, which is the order they are written back.
+    /// </summary>
     public class EcEsiInfoOdDataTypeMap
     {
-        public void Add(object p0)
+        private readonly List<EcEsiInfoOdDataType> entries = new List<EcEsiInfoOdDataType>();
+        private readonly Dictionary<string, EcEsiInfoOdDataType> byName = new Dictionary<string, EcEsiInfoOdDataType>(StringComparer.Ordinal);
+
+        /// <summary>A new map holding the same data types as source (the data types are shared).</summary>
+        public static EcEsiInfoOdDataTypeMap Create(EcEsiInfoOdDataTypeMap source)
         {
-            throw new NotImplementedException();
+            var map = new EcEsiInfoOdDataTypeMap();
+            if (source != null)
+            {
+                foreach (EcEsiInfoOdDataType dataType in source.entries)
+                {
+                    map.Add(dataType);
+                }
+            }
+            return map;
         }
-        public bool ContainsKey(string p0)
+
+        public int Count
         {
-            throw new NotImplementedException();
+            get { return entries.Count; }
         }
-        public int Count { get; set; }
-        public IEnumerable<EcEsiInfoOdDataType> Entries { get; set; }
-        public void Remove(EcEsiInfoOdDataType p0)
+
+        /// <summary>The data types in the order they were added.</summary>
+        public IEnumerable<EcEsiInfoOdDataType> Entries
         {
-            throw new NotImplementedException();
+            get { return entries; }
         }
-        public bool TryGetValue(string p0, out EcEsiInfoOdDataType p1)
+
+        /// <summary>Adds a data type; a data type of the same name must not be in the map.</summary>
+        public void Add(EcEsiInfoOdDataType dataType)
         {
-            throw new NotImplementedException();
+            if (dataType == null)
+            {
+                throw new ArgumentNullException("dataType");
+            }
+            byName.Add(KeyOf(dataType.Name), dataType);
+            entries.Add(dataType);
+        }
+
+        public bool ContainsKey(string name)
+        {
+            return byName.ContainsKey(KeyOf(name));
+        }
+
+        public bool TryGetValue(string name, out EcEsiInfoOdDataType dataType)
+        {
+            return byName.TryGetValue(KeyOf(name), out dataType);
+        }
+
+        public void Remove(EcEsiInfoOdDataType dataType)
+        {
+            if (dataType == null || !entries.Remove(dataType))
+            {
+                return;
+            }
+            EcEsiInfoOdDataType stored;
+            if (byName.TryGetValue(KeyOf(dataType.Name), out stored) && ReferenceEquals(stored, dataType))
+            {
+                byName.Remove(KeyOf(dataType.Name));
+            }
+        }
+
+        private static string KeyOf(string name)
+        {
+            return name ?? String.Empty;
         }
     }
 }

@@ -363,10 +363,10 @@ namespace SolreDor.Xml.Esi
             switch (this.Type)
             {
                 case EcEsiPdoType.EInput:
-                    nodeName = Constants.SN_RxMappedObject;
+                    nodeName = Constants.SN_TxMappedObject;
                     break;
                 case EcEsiPdoType.EOutput:
-                    nodeName = Constants.SN_TxMappedObject;
+                    nodeName = Constants.SN_RxMappedObject;
                     break;
                 case EcEsiPdoType.ESafetyParaMapping:
                     nodeName = Constants.SN_RxSafetyParaObject;

@@ -11,6 +11,7 @@ using System.IO;
 using App.Strings;
 using DraneZa;
 using EniExport;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

@@ -15,6 +15,7 @@ using System.Xml.Xsl;
 using System.Xml.Schema;
 using DraneZa;
 using EniExport;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

@@ -260,13 +260,13 @@ namespace SolreDor.Xml.Esi
             // in PreOp but read-only in SafeOp and Op, because the SafeOp and Op write sets are
             // both false.
             var sdoRead  = access.AccessFlags == EcEsiInfoOdAccessFlags.ERw || access.AccessFlags == EcEsiInfoOdAccessFlags.ERo;
-            if (access.ReadRestrictions != EcEsiInfoOdAccessRestrictions.ENone)
+            if (access.ReadRestrictions != EcEsiInfoOdAccessRestrictions.ENoRestrictions)
             {
                 sdoRead &= readStateRestrictionsMet;   
             }
 
             var sdoWrite = (access.AccessFlags == EcEsiInfoOdAccessFlags.ERw || access.AccessFlags == EcEsiInfoOdAccessFlags.EWo);
-            if (access.WriteRestrictions != EcEsiInfoOdAccessRestrictions.ENone)
+            if (access.WriteRestrictions != EcEsiInfoOdAccessRestrictions.ENoRestrictions)
             {
                 sdoWrite &= writeStateRestrictionsMet;   
             }

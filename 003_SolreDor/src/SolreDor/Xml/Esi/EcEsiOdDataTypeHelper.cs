@@ -1,5 +1,6 @@
 using App.Strings;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi;
 

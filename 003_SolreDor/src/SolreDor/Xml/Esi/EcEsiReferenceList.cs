@@ -95,7 +95,7 @@ namespace SolreDor.Xml.Esi {
         /// </summary>
         /// <param name="infoReferences">The info references.</param>
         /// <returns></returns>
-        public static EcEsiReferenceList Convert(SolreDor.EcEsiReferenceList infoReferences) {
+        public static EcEsiReferenceList Convert(EcEsiReferenceList infoReferences) {
             EcEsiReferenceList result = null;
             if (infoReferences != null) {
                 result = new EcEsiReferenceList();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 namespace SolreDor.Xml.Esi
 {

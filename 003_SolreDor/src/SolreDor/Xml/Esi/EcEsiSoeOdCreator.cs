@@ -69,7 +69,7 @@ namespace SolreDor.Xml.Esi
 
                     // Index, name and bit size are copied straight from the source; the type and
                     // default value are filled in by CreateOdObject.
-                    EcEsiSoeOdObject soeOdObject = new EcEsiSoeOdObject(outOd){Index = objectKeyValuePair.Key, Name = esiInfoOdObject.Name, BitSize=esiInfoOdObject.BitSize};
+                    EcEsiSoeOdObject soeOdObject = new EcEsiSoeOdObject(outOd){Index = objectKeyValuePair.Key, Name = EcEsiText.Get(esiInfoOdObject.Name), BitSize=esiInfoOdObject.BitSize};
 
                     // 2. Create all subitems for objects
                     CreateOdObject(soeOdObject, esiInfoOdObject);
@@ -104,7 +104,7 @@ namespace SolreDor.Xml.Esi
             {
                 InfoObjectIndex = esiInfoOdObject.Index,
                 InfoObjectInfo = esiInfoOdObject.Info,
-                Name = esiInfoOdObject.Name
+                Name = EcEsiText.Get(esiInfoOdObject.Name)
             };
 
             // Types are found by name in the source dictionary's DataTypes. A miss is reported
@@ -215,7 +215,7 @@ namespace SolreDor.Xml.Esi
                 {
                     EcEsiSoeOdEnumConstant soeOdEnumConstant = new EcEsiSoeOdEnumConstant
                     {
-                        Name = constant.Text,
+                        Name = EcEsiText.Get(constant.Text),
                         Value = constant.Enum
                     };
                     soeOdObject.SoeOdEnumDescription.Constants.Add(soeOdEnumConstant);

@@ -1,28 +1,16 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// Texts of the SoE object dictionary values.
+    /// </summary>
     internal static class Properties
     {
-        public static object Resources { get; set; }
+        internal static class Resources
+        {
+            /// <summary>Shown for a value that has no data.</summary>
+            public const string SID_LABEL__NIL = "nil";
+
+            public const string SID_VALIDATE__INPUT_VALUE_IS_NULL = "Input value is null";
+        }
     }
 }

@@ -1,31 +1,45 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
+using System.Globalization;
 using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor.Xml.Esi
 {
+    /// <summary>
+    /// Swap kind of a PDO entry as the engine's own files write it: the number of the kind, or
+    /// its name with or without the leading 'E' (e.g. "2", "SwapHwLw", "ESwapHwLw").
+    /// </summary>
     internal static class SyvoLioPdoEntrySwapDataTypeHelper
     {
-        public static object Parse(string p0)
+        /// <returns>the swap kind; ENoSwap for a text that names none</returns>
+        public static SyvoLioPdoEntrySwapDataType Parse(string value)
         {
-            throw new NotImplementedException();
+            if (String.IsNullOrEmpty(value))
+            {
+                return SyvoLioPdoEntrySwapDataType.ENoSwap;
+            }
+            value = value.Trim();
+
+            int number;
+            bool isNumber = value.StartsWith("#x", StringComparison.OrdinalIgnoreCase)
+                ? Int32.TryParse(value.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out number)
+                : Int32.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number);
+            if (isNumber)
+            {
+                return Enum.IsDefined(typeof(SyvoLioPdoEntrySwapDataType), number)
+                    ? (SyvoLioPdoEntrySwapDataType)number
+                    : SyvoLioPdoEntrySwapDataType.ENoSwap;
+            }
+
+            foreach (SyvoLioPdoEntrySwapDataType kind in Enum.GetValues(typeof(SyvoLioPdoEntrySwapDataType)))
+            {
+                string name = kind.ToString();
+                if (String.Equals(value, name, StringComparison.OrdinalIgnoreCase)
+                    || String.Equals(value, name.Substring(1), StringComparison.OrdinalIgnoreCase))
+                {
+                    return kind;
+                }
+            }
+            return SyvoLioPdoEntrySwapDataType.ENoSwap;
         }
     }
 }

@@ -151,7 +151,7 @@ namespace SolreDor.Xml.Esi
         {
             string dt;
 
-            if (!DraneZa.Logger.InternalError.Assert(!String.IsNullOrEmpty(dtString), DraneZa.Resource.INT_PAR_NULL))
+            if (DraneZa.Logger.InternalError.Assert(!String.IsNullOrEmpty(dtString), DraneZa.Resource.INT_PAR_NULL))
                 return EcEsiSoeOdDataType.EUnknown;
 
             dt = dtString.Trim().ToUpper();

@@ -283,7 +283,7 @@ namespace SolreDor.Xsd.Esi
                             var port = new InfoTypePort
                                        {
                                            Type = ParsePortType(portItem.Type),
-                                           Connector = CreateMailbox(portItem.Connectors),
+                                           Connector = ToInfoPortConnectors(portItem.Connectors),
                                            Label = portItem.Label,
                                            EtherCATp = PortToEtherCatp(portItem),
                                        };
@@ -454,7 +454,7 @@ namespace SolreDor.Xsd.Esi
                                                       GenerateOwnNetId = configSlave.Information.Mailbox.Aoe.GenerateOwnNetId,
                                                       InitializeOwnNetIdSpecified = configSlave.Information.Mailbox.Aoe.InitializeOwnNetId,
                                                       InitializeOwnNetId = configSlave.Information.Mailbox.Aoe.InitializeOwnNetId,
-                                                      InitCmd = CreateMailbox(configSlave.Information.Mailbox.Aoe.AoEInitCommands),
+                                                      InitCmd = ExportAoeInitCommands(configSlave.Information.Mailbox.Aoe.AoEInitCommands),
                                                   };
                     }
 
@@ -465,7 +465,7 @@ namespace SolreDor.Xsd.Esi
                                                       IP = configSlave.Information.Mailbox.Eoe.IpAddressAssigned,
                                                       MAC = configSlave.Information.Mailbox.Eoe.VirtualMacAddressAssigned,
                                                       TimeStamp = configSlave.Information.Mailbox.Eoe.TimeStampSupported,
-                                                      InitCmd = CreateMailbox(configSlave.Information.Mailbox.Eoe.EoEInitCommands),
+                                                      InitCmd = ExportEoeInitCommands(configSlave.Information.Mailbox.Eoe.EoEInitCommands),
                                                   };
                     }
 
@@ -500,7 +500,7 @@ namespace SolreDor.Xsd.Esi
                                                   {
                                                       ChannelCountSpecified = configSlave.Information.Mailbox.Soe.ChannelCount != 0,
                                                       ChannelCount = (Int32)configSlave.Information.Mailbox.Soe.ChannelCount,
-                                                      InitCmd = CreateMailbox(configSlave.Information.Mailbox.Soe.SoEInitCommands),
+                                                      InitCmd = ExportSoeInitCommands(configSlave.Information.Mailbox.Soe.SoEInitCommands),
                                                   };
                     }
 
@@ -535,8 +535,8 @@ namespace SolreDor.Xsd.Esi
                                             DownloadModuleAddressListSpecified = configSlave.Information.Slots.DownloadModuleAddressList != null,
                                             DownloadModuleListTransition = TransitionTypeToString(configSlave.Information.Slots.DownloadModuleListTransition),
                                             Slot = ConvertSlotTypes(configSlave.Information.Slots),
-                                            SlotGroupData = CreateMailbox(configSlave.Information.Slots.SlotGroupDataList),
-                                            ModulePdoGroup = CreateMailbox(configSlave.Information.Slots.ModulePdoGroupList),
+                                            SlotGroupData = ToSlotGroupDataArray(configSlave.Information.Slots.SlotGroupDataList),
+                                            ModulePdoGroup = ToModulePdoGroupArray(configSlave.Information.Slots.ModulePdoGroupList),
                                         };
                 }
 
@@ -601,7 +601,7 @@ namespace SolreDor.Xsd.Esi
                                          Unknown64Bit = configSlave.Information.Dc.Unknown64Bit,
                                          UnknownFRMWSpecified = configSlave.Information.Dc.UnknownFrmw,
                                          UnknownFRMW = configSlave.Information.Dc.UnknownFrmw,
-                                         OpMode = CreateMailbox(configSlave.Information.Dc.OpModes),
+                                         OpMode = DcOpModesToXml(configSlave.Information.Dc.OpModes),
                                      };
                 }
 

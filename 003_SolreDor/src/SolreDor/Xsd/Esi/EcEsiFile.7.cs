@@ -180,8 +180,8 @@ namespace SolreDor.Xsd.Esi {
 			if (flagData.Access != null) {
 				result.Access = new EcEsiInfoOdAccess() {
 					AccessFlags = StringToAccessFlags(flagData.Access.Value),
-					ReadRestrictions = flagData.Access.ReadRestrictionsSpecified ? ReadRestrictionsToEsi(flagData.Access.ReadRestrictions) : EcEsiInfoOdAccessRestrictions.None,
-					WriteRestrictions = flagData.Access.WriteRestrictionsSpecified ? WriteRestrictionsToEsi(flagData.Access.WriteRestrictions) : EcEsiInfoOdAccessRestrictions.None,
+					ReadRestrictions = flagData.Access.ReadRestrictionsSpecified ? ReadRestrictionsToEsi(flagData.Access.ReadRestrictions) : EcEsiInfoOdAccessRestrictions.ENoRestrictions,
+					WriteRestrictions = flagData.Access.WriteRestrictionsSpecified ? WriteRestrictionsToEsi(flagData.Access.WriteRestrictions) : EcEsiInfoOdAccessRestrictions.ENoRestrictions,
 				};
 			}
 			return result;
@@ -202,8 +202,8 @@ namespace SolreDor.Xsd.Esi {
 			if (flagData.Access != null) {
 				result.Access = new EcEsiInfoOdAccess() {
 					AccessFlags = StringToAccessFlags(flagData.Access.Value),
-					ReadRestrictions = flagData.Access.ReadRestrictionsSpecified ? ReadRestrictionsToEsi(flagData.Access.ReadRestrictions) : EcEsiInfoOdAccessRestrictions.None,
-					WriteRestrictions = flagData.Access.WriteRestrictionsSpecified ? WriteRestrictionsToEsi(flagData.Access.WriteRestrictions) : EcEsiInfoOdAccessRestrictions.None,
+					ReadRestrictions = flagData.Access.ReadRestrictionsSpecified ? ReadRestrictionsToEsi(flagData.Access.ReadRestrictions) : EcEsiInfoOdAccessRestrictions.ENoRestrictions,
+					WriteRestrictions = flagData.Access.WriteRestrictionsSpecified ? WriteRestrictionsToEsi(flagData.Access.WriteRestrictions) : EcEsiInfoOdAccessRestrictions.ENoRestrictions,
 				};
 			}
 			return result;

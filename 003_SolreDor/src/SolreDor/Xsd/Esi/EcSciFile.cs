@@ -254,7 +254,7 @@ namespace SolreDor.Xsd.Esi
 						{
 							var xmlPort = new InfoTypePort {
 								Type = EcEsiFile.ParsePortType(port.Type),
-								Connector = EcEsiFile.ToPortConnectors(port.Connectors),
+								Connector = EcEsiFile.ToInfoPortConnectors(port.Connectors),
 								Label = port.Label,
 								EtherCATp = EcEsiFile.PortToEtherCatp(port)
 							};
@@ -807,7 +807,7 @@ namespace SolreDor.Xsd.Esi
 				{
 					xmlEntry.DataType = new EntryTypeDataType {
 						Value = entry.Datatype,
-						SwapDataSpecified = (int)entry.SwapData != (int)SyvoLioSlavePdo.ESwapDataType.ESwapNone,
+						SwapDataSpecified = (int)entry.SwapData != (int)SyvoLioSlavePdo.ESwapDataType.ENoSwap,
 						SwapData = Convert(entry.SwapData)
 					};
 				}
