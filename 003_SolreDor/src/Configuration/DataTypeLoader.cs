@@ -1,31 +1,32 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
 using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
 using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace Configuration
 {
+    /// <summary>
+    /// Loads the part every object dictionary data type shares: the name, the bit size (kept in
+    /// Index) and the properties of the description.
+    /// </summary>
     internal static class DataTypeLoader
     {
-        public static void Load(EcSerializationInfo p0, object p1, EcEsiInfoOdDataType p2)
+        public static void Load(EcSerializationInfo info, DataTypeBase dataType, EcEsiInfoOdDataType odDataType)
         {
-            throw new NotImplementedException();
+            dataType.Name = odDataType.Name;
+            dataType.Index = odDataType.BitSize;
+            dataType.Items.Clear();
+            if (odDataType.Properties == null)
+            {
+                return;
+            }
+
+            foreach (EcEsiInfoOdProperty property in odDataType.Properties)
+            {
+                DataTypeItem item = new DataTypeItem();
+                item.Name = property.Name;
+                item.Value = property.Value;
+                dataType.Items.Add(item);
+            }
         }
     }
 }

@@ -107,6 +107,20 @@ namespace Configuration
             return DcEnabled;
         }
 
+        public bool IsEnabled()
+        {
+            return DcEnabled;
+        }
+
+        /// <summary>
+        /// SYNC0 cycle time in ns: the one the active operation mode gives (0 when it takes the
+        /// cycle from the bus cycle); DcSlaveSync gives the computed one.
+        /// </summary>
+        public virtual uint GetCycleTime()
+        {
+            return opMode != null ? opMode.c() : 0u;
+        }
+
         /// <summary>True when the active operation mode generates the SYNC0 signal.</summary>
         public bool Sync0Enabled
         {

@@ -67,6 +67,13 @@ namespace Configuration
             InputEntries = new List<Pdo2>();
             OutputEntries = new List<Pdo2>();
         }
+        /// <summary>
+        /// SYNC0 cycle time in ns as computed by ApplyCycleSettings (written to register 0x09A0).
+        /// </summary>
+        public override UInt32 GetCycleTime()
+        {
+            return SendCycleTime;
+        }
         public bool ReadReferenceFlag()
         {
             if (ReferenceClock.HasValue)
@@ -254,14 +261,14 @@ namespace Configuration
                 List<Pdo2> remaining = source.Where(
                     reference => reference.Mandatory.HasValue
                         && reference.Mandatory.Value
-                        && reference.SyncManager.HasValue
+                        && reference.SyncManagerIndex.HasValue
                         && matchedSlaves.All(t => t.PdoIndex != reference.PdoIndex)).ToList();
                 if (remaining.Count > 0)
                 {
                     foreach (Pdo2 pdo in remaining)
                     {
                         Pdo2 copy = pdo.DeepCopy();
-                        copy.SyncManager = null;
+                        copy.SyncManagerIndex = null;
                         matchedSlaves.Add(copy);
                     }
                 }

@@ -66,6 +66,30 @@ namespace Configuration
             return base.A().b().D().e();
         }
 
+        /// <summary>The generated init commands (InitCommands).</summary>
+        public List<InitCmdData> GetInitCommands()
+        {
+            return InitCommands();
+        }
+
+        /// <summary>The process data layout of the slave: its PDOs and input and output slots.</summary>
+        public PdoPlanner GetLayout()
+        {
+            return SlaveSettings();
+        }
+
+        /// <summary>Size in bits of the slave's process data: the input and output slots together.</summary>
+        public uint GetSize()
+        {
+            uint size = 0u;
+            foreach (OffsetPair slot in SlaveSettings().InputSlots.Concat(SlaveSettings().OutputSlots))
+            {
+                size += slot.BitLength;
+            }
+
+            return size;
+        }
+
         private SlaveLayoutBuilder processDataSettings;
 
         public SlaveLayoutBuilder ProcessDataSettings()
@@ -137,6 +161,14 @@ namespace Configuration
         public new RelocationPass GetModulePdoGroup()
         {
             return diagnosticSettings;
+        }
+
+        /// <summary>
+        /// The distributed clock settings of this slave; null when it has no distributed clock.
+        /// </summary>
+        public DcSlaveSync DcSync
+        {
+            get { return ad(); }
         }
 
         private V commandSet;
@@ -403,7 +435,8 @@ namespace Configuration
                 cmd.b(groupId);
                 command = cmd;
                 InitCommands().Add(command);
-                uint identityValue = ((SlaveInfo)base.A().daz()).D();
+                // The serial number of the description, which LoadIdentification keeps in CheckSerialNo.
+                uint identityValue = ((SlaveInfo)base.A().daz()).GetCheckSerialNo();
                 cmd = new InitCmdData();
                 cmd.A(new List<ResultCode> {ResultCode.Pending});
                 cmd.A(StringTable.sN());
@@ -1029,7 +1062,7 @@ namespace Configuration
             var length = ((uint)0);
             var startBit = ((uint)0);
             var endBit = ((uint)0);
-            SlotRange range = layoutPass.A(base.A().b().a(), syncManagerIndex);
+            SlotRange range = layoutPass.FindRuleFor(base.A().b().a(), syncManagerIndex);
             if (range != null)
             {
                 enable = 1;
@@ -1586,7 +1619,7 @@ namespace Configuration
                             .C()
                             .C()
                             .b()
-                            .A(base.A().b().a(), index);
+                            .FindRuleFor(base.A().b().a(), index);
                     if (range == null)
                     {
                         continue;

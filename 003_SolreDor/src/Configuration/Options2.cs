@@ -82,5 +82,33 @@ namespace Configuration
         {
             attribute = value;
         }
+
+        // Readers of the values the setters above store, for the ENI file: Disabled, Timeout,
+        // OpCode, Elements and Attribute of the SoE init command.
+
+        public bool GetVerbose()
+        {
+            return disabled;
+        }
+
+        public uint GetCapacity()
+        {
+            return timeout;
+        }
+
+        public ChannelKind GetPolicy()
+        {
+            return opCode;
+        }
+
+        public AccessFlags GetFilter()
+        {
+            return elements;
+        }
+
+        public uint GetSize()
+        {
+            return attribute;
+        }
     }
 }

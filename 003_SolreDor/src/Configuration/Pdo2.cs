@@ -28,6 +28,102 @@ namespace Configuration
 
     public uint? Index { get; set; }
 
+    /// <summary>
+    /// オーバーサンプリング係数（繰り返し数）。オーバーサンプリングなしの場合は null。
+    /// </summary>
+    public int? RepeatCount {
+      get { return this.d().HasValue ? (int?)this.d().Value : null; }
+    }
+
+    /// <summary>
+    /// 繰り返しごとのエントリインデックス増分。オーバーサンプリングなしの場合は null。
+    /// </summary>
+    public int? EntryOffsetStep {
+      get { return this.E(); }
+    }
+
+    /// <summary>
+    /// 必須 PDO か。記述に指定がない場合は null。
+    /// </summary>
+    public bool? Mandatory {
+      get { return this.b(); }
+      set { this.A(value); }
+    }
+
+    /// <summary>
+    /// 仮想 PDO か。記述に指定がない場合は null。
+    /// </summary>
+    public bool? Virtual {
+      get { return this.C(); }
+      set { this.a(value); }
+    }
+
+    /// <summary>
+    /// 割り当て先 SyncManager。未割り当ての場合は null。
+    /// </summary>
+    public uint? SmAssignedIndex {
+      get { return this.SyncManagerIndex; }
+    }
+
+    /// <summary>
+    /// EEPROM の PDO フラグ（任意、排他、動的）。EEPROM イメージから読んだ場合に設定される。
+    /// </summary>
+    public bool Optional { get; set; }
+
+    public bool Exclusive { get; set; }
+
+    public bool Dynamic { get; set; }
+
+    /// <summary>
+    /// 除外 PDO の代替インデックス。設定されていない場合は null。
+    /// </summary>
+    public uint? ExcludeAlternativeIndex { get; set; }
+
+    /// <summary>
+    /// PDO インデックス（数値比較用）。
+    /// </summary>
+    public int Category {
+      get { return (int)this.PdoIndex; }
+    }
+
+    public uint ObjectIndex()
+    {
+      return this.PdoIndex;
+    }
+
+    public uint GetPdoNumber()
+    {
+      return this.PdoIndex;
+    }
+
+    public List<PdoEntry2> GetEntries()
+    {
+      return this.Entries;
+    }
+
+    public void SetIndex(int index)
+    {
+      this.PdoIndex = (uint)index;
+    }
+
+    public void SetName(string name)
+    {
+      this.Name = name;
+    }
+
+    public void SetSm(uint syncManager)
+    {
+      this.SyncManagerIndex = syncManager;
+    }
+
+    /// <summary>
+    /// エントリのビットオフセットと PDO 長を再計算する。
+    /// </summary>
+    public void L()
+    {
+      this.RecalculateLength();
+    }
+
     public Pdo2(SortOrder direction) : base(direction)
     {
     }

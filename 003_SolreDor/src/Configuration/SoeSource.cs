@@ -60,12 +60,12 @@ namespace Configuration
                     entry.SetPolicy(ChannelKind.Bypass);
                     entry.SetFilter(AccessFlags.Share);
                     // Items at address 1 or 2 that are not fixed get the low 16 bits of the
-                    // project cycle time, low byte first.
+                    // slave's cycle time in µs, low byte first.
                     if (((IInitCmdData)item).Address == 1 || ((IInitCmdData)item).Address == 2)
                     {
                         if (!((IInitCmdData)item).IsFixed)
                         {
-                            UInt32 cycleTime = Slave.Project.CycleTime;
+                            UInt32 cycleTime = Slave.Project.GetCycleTime(Slave);
                             item.Data = new byte[] { (byte)cycleTime, (byte)(cycleTime >> 8) };
                         }
                     }
@@ -128,7 +128,7 @@ namespace Configuration
             command.SetEnabled(true);
 
             command.SetEnabled(true);
-            command.SetCapacity(Slave.Configuration.SelectedIndex);
+            command.SetCapacity(Slave.Configuration.SelectedIndex());
             command.SetPolicy(ChannelKind.Bypass);
             command.SetFilter(AccessFlags.Share);
             this.Entries.Add(command);
@@ -160,7 +160,7 @@ namespace Configuration
             command.SetEnabled(true);
 
             command.SetEnabled(true);
-            command.SetCapacity(Slave.Configuration.SelectedIndex);
+            command.SetCapacity(Slave.Configuration.SelectedIndex());
             command.SetPolicy(ChannelKind.Bypass);
             command.SetFilter(AccessFlags.Share);
             commands.Add(command);

@@ -1,35 +1,24 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using DraneZa;
-using DraneZa.Logger;
 using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace Configuration
 {
+    /// <summary>
+    /// Last step of the init command generation of a slave: applies the slave's init command
+    /// patches (added or removed commands of the configuration) to the generated commands and to
+    /// the mailbox protocol commands.
+    /// </summary>
     internal class V
     {
-        public V(InitCommandBuilder p0)
+        private readonly SlaveInitPatcher patcher;
+
+        public V(InitCommandBuilder builder)
         {
-            throw new NotImplementedException();
+            this.patcher = new SlaveInitPatcher(builder);
         }
+
         public void A()
         {
-            throw new NotImplementedException();
+            this.patcher.ApplyPatches();
         }
     }
 }

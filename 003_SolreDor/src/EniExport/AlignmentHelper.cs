@@ -12,14 +12,6 @@ namespace EniExport
 			return value + mask & ~mask;
 		}
 
-		/// <summary>
-		/// Short form of AlignUp used by the process image mapper.
-		/// </summary>
-		public static ulong A(ulong value, ulong mask)
-		{
-			return AlignmentHelper.AlignUp(value, mask);
-		}
-
 		public static uint AlignUpChecked(uint value, uint alignment)
 		{
 			if (alignment == 0U)

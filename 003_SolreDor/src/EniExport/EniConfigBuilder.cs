@@ -279,10 +279,10 @@ namespace EniExport
         private EcEbiSlave AddSlave(SyvoLioSlave eniSlave)
         {
             // dev
-            string name = eniSlave.SlaveConfig.SlaveInfo.GetNameOrInfo();
-            uint stationAddress = eniSlave.SlaveConfig.SlaveInfo.GetAssignedPhysicalAddress();
+            string name = eniSlave.SlaveConfig.GetInitCmdCollection().GetNameOrInfo();
+            uint stationAddress = eniSlave.SlaveConfig.GetInitCmdCollection().GetAssignedPhysicalAddress();
             string comment = EcGlobalStatements.CDevCommentAddr + stationAddress.ToString() + EcGlobalStatements.CDevCommentType +
-                eniSlave.SlaveConfig.GetEniSlaveData().TypeName + EcGlobalStatements.CDevCommentEnd;
+                eniSlave.SlaveConfig.GetEniSlaveData().GetDeviceType() + EcGlobalStatements.CDevCommentEnd;
 
             // base
             EcEbiSlave ebiSlave = new EcEbiSlave()
@@ -294,17 +294,17 @@ namespace EniExport
                 Name = name,
                 StationAddress = stationAddress,
                 Comment = comment,
-                VendorId = eniSlave.SlaveConfig.DeviceIdentity.UiVendorId,
+                VendorId = eniSlave.SlaveConfig.DeviceIdentity.VendorId,
                 ProductCode = eniSlave.SlaveConfig.GetEniSlaveData().ProductCode,
                 RevisionNo = eniSlave.SlaveConfig.GetEniSlaveData().RevisionNo.GetValueOrDefault()
             };
 
 
             // previous port
-            if (eniSlave.SlaveConfig.SlaveInfo.HasPreviousPort())
+            if (eniSlave.SlaveConfig.GetInitCmdCollection().HasPreviousPort())
             {
                 // create
-                PreviousPortInfo prevPort = eniSlave.SlaveConfig.SlaveInfo.GetPreviousPortInfo();
+                PreviousPortInfo prevPort = eniSlave.SlaveConfig.GetInitCmdCollection().GetPreviousPortInfo();
                 ebiSlave.PreviousPort = new EcEbiSlave.SlavePreviousPort() { PhysAddr = prevPort.GetNodeAddress(), Port = ModeExtensions.ToLabel(prevPort.GetPort()) };
             }
 
@@ -345,7 +345,7 @@ namespace EniExport
             // get slave info
             SyvoLioDevice deviceInfo = SyvoLioDevice.CreateDevice(eniSlave.Device.AppInstance);
             SyvoLioSlave infoSlave = SyvoLioSlave.CreateSlaveFromIdentity(deviceInfo,
-                eniSlave.SlaveConfig.DeviceIdentity.UiVendorId,
+                eniSlave.SlaveConfig.DeviceIdentity.VendorId,
                 eniSlave.SlaveConfig.GetEniSlaveData().ProductCode,
                 eniSlave.SlaveConfig.GetEniSlaveData().RevisionNo.GetValueOrDefault(),
                 null,
@@ -797,8 +797,8 @@ namespace EniExport
                 return;
 
             // modules
-            ModuleCollection modulesDev = eniSlave.SlaveConfig.SlaveInfo.GetModules();
-            ModuleCollection modulesInfo = infoSlave.SlaveConfig.SlaveInfo.GetModules();
+            ModuleCollection modulesDev = eniSlave.SlaveConfig.GetInitCmdCollection().GetModules();
+            ModuleCollection modulesInfo = infoSlave.SlaveConfig.GetInitCmdCollection().GetModules();
 
             // compare module
             List<ModuleEntry2> addedModules = new List<ModuleEntry2>();
@@ -1077,10 +1077,10 @@ namespace EniExport
 
             // read
             List<EcPdoBase> pdos = eniSlave.IsSupported(SyvoLioSlave.EFeature.EMdp)
-                ? CombinePdos(eniSlave.SlaveConfig.SlaveInfo.GetTxPdos(), eniSlave.SlaveConfig.SlaveInfo.GetRxPdos())
+                ? CombinePdos(eniSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), eniSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos())
                 : CombinePdos(eniSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), eniSlave.SlaveConfig.GetEniSlaveData().GetRxPdos());
             List<EcPdoBase> pdosInfo = eniSlave.IsSupported(SyvoLioSlave.EFeature.EMdp)
-                ? CombinePdos(infoSlave.SlaveConfig.SlaveInfo.GetTxPdos(), infoSlave.SlaveConfig.SlaveInfo.GetRxPdos())
+                ? CombinePdos(infoSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), infoSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos())
                 : CombinePdos(infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos());
 
             // compare
@@ -1159,10 +1159,10 @@ namespace EniExport
 
             // read
             List<EcPdoBase> pdos = eniSlave.IsSupported(SyvoLioSlave.EFeature.EMdp)
-                ? CombinePdos(eniSlave.SlaveConfig.SlaveInfo.GetTxPdos(), eniSlave.SlaveConfig.SlaveInfo.GetRxPdos())
+                ? CombinePdos(eniSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), eniSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos())
                 : CombinePdos(eniSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), eniSlave.SlaveConfig.GetEniSlaveData().GetRxPdos());
             List<EcPdoBase> pdosInfo = eniSlave.IsSupported(SyvoLioSlave.EFeature.EMdp)
-                ? CombinePdos(infoSlave.SlaveConfig.SlaveInfo.GetTxPdos(), infoSlave.SlaveConfig.SlaveInfo.GetRxPdos())
+                ? CombinePdos(infoSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), infoSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos())
                 : CombinePdos(infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos());
 
             // compare
@@ -1260,11 +1260,11 @@ namespace EniExport
                     v => v.PdoIndex == var.PdoIndex && v.PdoEntryIndex == var.PdoEntryIndex && v.PdoEntrySubIndex == var.PdoEntrySubIndex);
 
                 // build names
-                string nameEni = string.IsNullOrEmpty(eniSlave.SlaveConfig.SlaveInfo.GetNameOrInfo()) ?
-                    EcGlobalValues.CEmptyString : eniSlave.SlaveConfig.SlaveInfo.GetNameOrInfo() + EcGlobalValues.CSlash + var.Pdo.Name + EcGlobalValues.CSlash + var.PdoEntry.Name;
+                string nameEni = string.IsNullOrEmpty(eniSlave.SlaveConfig.GetInitCmdCollection().GetNameOrInfo()) ?
+                    EcGlobalValues.CEmptyString : eniSlave.SlaveConfig.GetInitCmdCollection().GetNameOrInfo() + EcGlobalValues.CSlash + var.Pdo.Name + EcGlobalValues.CSlash + var.PdoEntry.Name;
                 if (varInfo != null)
-                    nameEni = string.IsNullOrEmpty(eniSlave.SlaveConfig.SlaveInfo.GetNameOrInfo()) ?
-                    EcGlobalValues.CEmptyString : eniSlave.SlaveConfig.SlaveInfo.GetNameOrInfo() + EcGlobalValues.CSlash + varInfo.Pdo.Name + EcGlobalValues.CSlash + varInfo.PdoEntry.Name;
+                    nameEni = string.IsNullOrEmpty(eniSlave.SlaveConfig.GetInitCmdCollection().GetNameOrInfo()) ?
+                    EcGlobalValues.CEmptyString : eniSlave.SlaveConfig.GetInitCmdCollection().GetNameOrInfo() + EcGlobalValues.CSlash + varInfo.Pdo.Name + EcGlobalValues.CSlash + varInfo.PdoEntry.Name;
 
                 // identical name ? then nothing needed
                 if (nameEni == var.FullName)
@@ -1300,7 +1300,7 @@ namespace EniExport
                 return;
 
             // alias variables
-            foreach (AliasVariableSource var in eniSlave.SlaveConfig.SlaveInfo.GetAliasVariables())
+            foreach (AliasVariableSource var in eniSlave.SlaveConfig.GetInitCmdCollection().GetAliasVariables())
             {
                 // create
                 Dictionary<string, string> setting = new Dictionary<string, string>();
@@ -1326,7 +1326,7 @@ namespace EniExport
         /// <param name="eniSlave">Actual ENI slave</param>
         private void AddDevDefCopyLinks(EcEbiSlave ebiSlave, SyvoLioSlave eniSlave)
         {
-            foreach (CopyLinkEntry copyLink in eniSlave.SlaveConfig.SlaveInfo.GetCopyLinks())
+            foreach (CopyLinkEntry copyLink in eniSlave.SlaveConfig.GetInitCmdCollection().GetCopyLinks())
             {
                 // default
                 Dictionary<string, string> copyLinkDict = new Dictionary<string, string>() {
@@ -1420,13 +1420,13 @@ namespace EniExport
 
             // added pdos
             List<Pdo2> addedPdos = new List<Pdo2>();
-            ComparePdoExcludes(eniSlave.SlaveConfig.SlaveInfo.GetTxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), addedPdos, false);
-            ComparePdoExcludes(eniSlave.SlaveConfig.SlaveInfo.GetRxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos(), addedPdos, false);
+            ComparePdoExcludes(eniSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), addedPdos, false);
+            ComparePdoExcludes(eniSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos(), infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos(), addedPdos, false);
 
             // removed pdos
             List<Pdo2> removedPdos = new List<Pdo2>();
-            ComparePdoExcludes(infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), eniSlave.SlaveConfig.SlaveInfo.GetTxPdos(), removedPdos, true);
-            ComparePdoExcludes(infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos(), eniSlave.SlaveConfig.SlaveInfo.GetRxPdos(), removedPdos, true);
+            ComparePdoExcludes(infoSlave.SlaveConfig.GetEniSlaveData().GetTxPdos(), eniSlave.SlaveConfig.GetInitCmdCollection().GetTxPdos(), removedPdos, true);
+            ComparePdoExcludes(infoSlave.SlaveConfig.GetEniSlaveData().GetRxPdos(), eniSlave.SlaveConfig.GetInitCmdCollection().GetRxPdos(), removedPdos, true);
 
             // number of sync managers per direction
             int txSyncManagerCount = eniSlave.SlaveConfig.GetEniSlaveData().GetSyncManagers().Count(sm => sm.Direction == LogLevel.Fatal);
@@ -1497,10 +1497,10 @@ namespace EniExport
         /// <returns>Pdo index or 0</returns>
         private uint FindOwnerPdoIndex(LayoutItem eniConfig, LayoutItem infoConfig, TypeDescriptor pdoEntry)
         {
-            uint pdoIndex = FindPdoIndex(eniConfig.SlaveInfo.GetTxPdos(), pdoEntry);
+            uint pdoIndex = FindPdoIndex(eniConfig.GetInitCmdCollection().GetTxPdos(), pdoEntry);
             if (pdoIndex != 0)
                 return pdoIndex;
-            pdoIndex = FindPdoIndex(eniConfig.SlaveInfo.GetRxPdos(), pdoEntry);
+            pdoIndex = FindPdoIndex(eniConfig.GetInitCmdCollection().GetRxPdos(), pdoEntry);
             if (pdoIndex != 0)
                 return pdoIndex;
             pdoIndex = FindPdoIndex(eniConfig.GetEniSlaveData().GetTxPdos(), pdoEntry);
@@ -1509,10 +1509,10 @@ namespace EniExport
             pdoIndex = FindPdoIndex(eniConfig.GetEniSlaveData().GetRxPdos(), pdoEntry);
             if (pdoIndex != 0)
                 return pdoIndex;
-            pdoIndex = FindPdoIndex(infoConfig.SlaveInfo.GetTxPdos(), pdoEntry);
+            pdoIndex = FindPdoIndex(infoConfig.GetInitCmdCollection().GetTxPdos(), pdoEntry);
             if (pdoIndex != 0)
                 return pdoIndex;
-            pdoIndex = FindPdoIndex(infoConfig.SlaveInfo.GetRxPdos(), pdoEntry);
+            pdoIndex = FindPdoIndex(infoConfig.GetInitCmdCollection().GetRxPdos(), pdoEntry);
             if (pdoIndex != 0)
                 return pdoIndex;
             pdoIndex = FindPdoIndex(infoConfig.GetEniSlaveData().GetTxPdos(), pdoEntry);

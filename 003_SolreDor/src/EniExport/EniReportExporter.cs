@@ -202,9 +202,9 @@ namespace EniExport
 			stringBuilder.AppendLine(StringTable.GetString1297());
 			stringBuilder.AppendLine(StringTable.GetString1415());
 			stringBuilder.AppendLine(StringTable.GetString58());
-			foreach (SectionLayout section in context.GetPassHost().GetSections())
+			foreach (SectionLayout section in context.GetPassHost().GetProject().GetSections())
 			{
-				string text = (section.GetOwner() != null && section.GetOwner().GetName() != null) ? section.GetOwner().GetName() : StringTable.GetString22();
+				string text = (section.GetOwner() != null && section.GetOwner().Name != null) ? section.GetOwner().Name : StringTable.GetString22();
 				stringBuilder.AppendLine(string.Format(StringTable.GetString1448(), text));
 				foreach (CyclicFrameSource frame in section.GetFrameSources())
 				{
@@ -212,7 +212,7 @@ namespace EniExport
 					foreach (App.Configuration.SlaveInfo slave in frame.GetSlaves())
 					{
 						stringBuilder.AppendLine(string.Format(StringTable.GetString1450(), frame.GetSlaves().IndexOf(slave)));
-						TaskGroup task = context.GetPassHost().GetPass().GetSource().GetSchedule().GetTaskGroups().FirstOrDefault(group => group.GetEntries().Any(entry => ReferenceEquals(entry.GetSlave(), slave)));
+						TaskGroup task = context.GetPassHost().GetProject().GetPdoMappers().FirstOrDefault(group => group.GetEntries().Any(entry => ReferenceEquals(entry.GetSlave(), slave)));
 						if (task != null)
 						{
 							stringBuilder.AppendLine(string.Format(StringTable.GetString1451(), task.GetTask().GetName(), task.GetTask().GetId()));
@@ -240,13 +240,13 @@ namespace EniExport
 			}
 			stringBuilder.AppendLine(StringTable.GetString58());
 			stringBuilder.AppendLine(StringTable.GetString1415());
-			stringBuilder.AppendLine(string.Format(StringTable.GetString1464(), context.GetPassHost().GetPass().GetPrimaryLength()));
+			stringBuilder.AppendLine(string.Format(StringTable.GetString1464(), context.GetPassHost().GetPass().GetBaseValue()));
 			stringBuilder.AppendLine(StringTable.GetString1415());
 			stringBuilder.AppendLine(StringTable.GetString58());
 			this.AppendEntries(context.GetPassHost().GetPass(), SortOrder.Ascending, stringBuilder);
 			stringBuilder.AppendLine(StringTable.GetString58());
 			stringBuilder.AppendLine(StringTable.GetString1415());
-			stringBuilder.AppendLine(string.Format(StringTable.GetString1465(), context.GetPassHost().GetPass().GetSecondaryLength()));
+			stringBuilder.AppendLine(string.Format(StringTable.GetString1465(), context.GetPassHost().GetPass().GetBonus()));
 			stringBuilder.AppendLine(StringTable.GetString1415());
 			stringBuilder.AppendLine(StringTable.GetString58());
 			this.AppendEntries(context.GetPassHost().GetPass(), SortOrder.Descending, stringBuilder);

@@ -29,7 +29,7 @@ namespace EniExport
         /// </summary>
         public IEnumerable<LayoutItem> Tags
         {
-            get { return Links.Select(x => x.Parent.Owner).Distinct(); }
+            get { return Links.Select(x => x.get_Parent().GetSlaveConfiguration()).Distinct(); }
         }
 
         /// <summary>
@@ -39,16 +39,6 @@ namespace EniExport
         public uint? LookupKey(SortOrder direction)
         {
             return direction == SortOrder.Ascending ? Anchor.InputOffset : Anchor.OutputOffset;
-        }
-
-        public List<CategoryEntry> Entries()
-        {
-            return Records;
-        }
-
-        public DcConfig Owner()
-        {
-            return Anchor;
         }
     }
 }

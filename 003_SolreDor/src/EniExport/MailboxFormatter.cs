@@ -1,5 +1,5 @@
 using App.Configuration;
-using SolreDor.Xml.Eni;
+using App.Layout;
 
 namespace EniExport
 {
@@ -10,8 +10,7 @@ namespace EniExport
     {
         public static string Format(CodeSetFour command)
         {
-            // The command enum names carry an "E" in front of the mnemonic (ELrw -> LRW).
-            return ((SyvoLioCommandType)command).ToString().Substring(1).ToUpperInvariant();
+            return CodeSetNames.GetName(command);
         }
     }
 }

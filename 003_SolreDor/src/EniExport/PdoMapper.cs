@@ -78,6 +78,11 @@ namespace EniExport
       {
         return this.GetLinks();
       }
+      /// <summary>Bit sizes of the unit's input and output data, set when the unit is laid out.</summary>
+      public uint InBitSize { get; set; }
+      public uint OutBitSize { get; set; }
+      /// <summary>Logical offsets of the complete-access commands serving the unit.</summary>
+      public List<uint> CompleteAccessOffsets { get; } = new List<uint>();
       public uint GetVendorId()
       {
         return this.vendorId;
@@ -241,7 +246,7 @@ namespace EniExport
           {
             // Every Position is reset to 0 first, so an entry with no matching pair, unit or group
             // ends up in group 0.
-            pdo.Position = 0u;
+            pdo.set_Position(0u);
             // A pair matches an entry by the slave's b().a() and by the entry's index in that
             // slave's own list.
             SyncUnitPair2 p_VirtualPdos = SlavePdosList.FirstOrDefault(Pos => Pos.a() == slave.b().a() && Pos.B() == pdoList.IndexOf(pdo));
@@ -259,7 +264,7 @@ namespace EniExport
             {
               // Position becomes the group's index in the sorted list; a unit whose a() equals the
               // second group's Description gives Position 1.
-              pdo.Position = (uint)group.IndexOf(fType1);
+              pdo.set_Position((uint)group.IndexOf(fType1));
             }
           }
         }
@@ -836,12 +841,33 @@ namespace EniExport
       {
         return this.Slave().b().a();
       }
+      /// <summary>The slave of the binding (Slave()).</summary>
+      public LayoutItem GetDevice()
+      {
+        return this.Slave();
+      }
+      /// <summary>The sync manager of the bound PDO; null when no PDO matches or it is unassigned.</summary>
+      public uint? GetSyncManager()
+      {
+        Pdo2 pdo = this.MatchedPdo();
+        return pdo != null ? pdo.SyncManagerIndex : null;
+      }
+      /// <summary>The sync manager of the bound PDO (GetSyncManager()).</summary>
+      public uint? GetSyncManagerIndex()
+      {
+        return this.GetSyncManager();
+      }
+      /// <summary>The bit offset of the bound PDO or entry (EntryIndex()).</summary>
+      public uint GetBitOffset()
+      {
+        return this.EntryIndex();
+      }
       /// <summary>
       /// Returns the first Pdo2 of the slave whose H() equals Info().PdoIndex, or null.
       /// </summary>
       public Pdo2 MatchedPdo()
       {
-        return this.Slave().daz().a().B().FirstOrDefault(P => P.H() == this.Info().PdoIndex);
+        return this.Slave().Slave.SlaveSettings().Pdos.FirstOrDefault(P => P.H() == this.Info().PdoIndex);
       }
       /// <summary>
       /// Returns 0 both when no PDO matches and when its D() is null, so BoundPdo then uses the

@@ -127,7 +127,7 @@ namespace EniExport
                 // start.
                 for (int index = 0; index < context.GetItems().Count; index++)
                 {
-                    if (context.GetItems()[index].GetParent().GetId() == start.GetParent().GetId())
+                    if (context.GetItems()[index].GetInitCmdCollection().Metadata().InstanceId == start.GetInitCmdCollection().Metadata().InstanceId)
                     {
                         chain.Add(context.GetItems()[index]);
                         continue;
@@ -312,7 +312,7 @@ namespace EniExport
                 {
                     // The previous slave's outgoing port is chosen by the parent's priority as
                     // index 1, 2 or 3.
-                    switch (node.GetParent().GetSettings().GetPriority())
+                    switch (node.GetInitCmdCollection().Metadata().Port)
                     {
                         case PriorityLevel.Normal:
                             portResistance = previous.GetSlave().GetPorts()[1].GetResistanceUs();
@@ -487,7 +487,7 @@ namespace EniExport
                 if (previous != null)
                 {
                     // Same priority-to-port choice as the Us pass, reading Up resistances.
-                    switch (node.GetParent().GetSettings().GetPriority())
+                    switch (node.GetInitCmdCollection().Metadata().Port)
                     {
                         case PriorityLevel.Normal:
                             portResistance = previous.GetSlave().GetPorts()[1].GetResistanceUp();

@@ -267,7 +267,7 @@ namespace EniExport
             XPathNodeIterator soeNodes = navigator.Select(StringTable.GetString1157());
             List<EcEsiInfoSoeInitCommand> soeCommands = new List<EcEsiInfoSoeInitCommand>();
             EcEsiInfoSoeInitCommand.DeserializeList(info, soeCommands, soeNodes);
-            this.SoeInitCommands = soeCommands.Select(EntryCollection.Convert).ToList();
+            this.SoeInitCommands = soeCommands.Select(EntryCollection.CreateSoeInitCommand).ToList();
             List<InitCmdData> initCommands = new List<InitCmdData>();
             XPathNodeIterator initNodes = navigator.Select(StringTable.GetString1158());
 

@@ -102,30 +102,31 @@ namespace EniExport
 
                     // Patch fields are copied one to one; the enum-typed fields are plain casts of
                     // the patch values, with no range check made here.
-                    var cmnd = new InitCmdData {
-                        Label = p.Comment,
-                        Categories = _EnumTransition( p.Transition ),
-                        Mode = ( DisplayMode )p.RequiresType,
-                        ValidateKind = ( CodeSetFour )p.Cmd,
-                        AddressIndex = p.Adp,
-                        Priority = p.Ado,
-                        Payload = p.Data,
-                        Threshold = p.Retries,
-                        Limit = p.Cnt,
-                        IsEnabled = p.BeforeSlave,
-                        LogicalAddress = p.Addr,
-                        ProcessLength = p.DataLength,
-                        DelayUs = p.Timeout
-                    };
+                    // InitCmdData keeps the init command fields in ENI order (Adp, Ado, Addr,
+                    // DataLength ... under its own field names) behind get/set method pairs.
+                    var cmnd = new InitCmdData();
+                    cmnd.set_Label( p.Comment );
+                    cmnd.set_Categories( _EnumTransition( p.Transition ) );
+                    cmnd.set_Mode( ( DisplayMode )p.RequiresType );
+                    cmnd.set_ValidateKind( ( CodeSetFour )p.Cmd );
+                    cmnd.set_SyncOffset( p.Adp );
+                    cmnd.set_ProcessLength( p.Ado );
+                    cmnd.set_Payload( p.Data );
+                    cmnd.set_Threshold( p.Retries );
+                    cmnd.set_Limit( p.Cnt );
+                    cmnd.set_IsEnabled( p.BeforeSlave );
+                    cmnd.set_AddressIndex( p.Addr );
+                    cmnd.set_Priority( p.DataLength );
+                    cmnd.set_DelayUs( p.Timeout );
 
                     // Validation is set only when the patch supplies one; otherwise the command
                     // keeps its default.
                     if( p.Validate != null ) {
-                        cmnd.Validation = new CommandData {
-                            RequestBytes = p.Validate.Data,
-                            ResponseBytes = p.Validate.DataMask,
-                            Enabled = p.Validate.Timeout
-                        };
+                        var validation = new CommandData();
+                        validation.set_RequestBytes( p.Validate.Data );
+                        validation.set_ResponseBytes( p.Validate.DataMask );
+                        validation.set_Timeout( p.Validate.Timeout );
+                        cmnd.set_Validation( validation );
                     }
 
                     // The wrapper list is rebuilt for each patch, so the finder sees the result of
@@ -183,14 +184,14 @@ namespace EniExport
                 if( patch is SyvoLioSlavePatch.AddAoeSlaveInitCmd ) {
                     var p = patch as SyvoLioSlavePatch.AddAoeSlaveInitCmd;
 
-                    // DataLength comes from the slave device's GetRequiredDataLength, not from the
+                    // DataLength comes from the slave device's SelectedIndex, not from the
                     // patch.
                     var cmnd = new AoeCommandSource {
                         Transitions = _EnumTransition( p.Transition ),
                         Data = p.Data,
                         Comment = p.Comment,
                         Fixed = p.Fixed,
-                        DataLength = _builder.GetSlaveConfiguration().SlaveDevice.GetRequiredDataLength()
+                        DataLength = _builder.GetSlaveConfiguration().SlaveDevice.SelectedIndex()
                     };
 
                     // The wrappers line up index for index with Aoe.Commands, so a wrapper's
@@ -251,7 +252,7 @@ namespace EniExport
                     cmnd.Payload = p.Data;
                     cmnd.Label = p.Comment;
                     cmnd.IsConfigured = p.Fixed;
-                    cmnd.StationAddress = _builder.GetSlaveConfiguration().SlaveDevice.GetRequiredDataLength();
+                    cmnd.StationAddress = _builder.GetSlaveConfiguration().SlaveDevice.SelectedIndex();
 
                     // Built after the new command is created, so the search runs over the list as
                     // it stands before the insert.
@@ -305,8 +306,8 @@ namespace EniExport
                     cmnd.Payload = p.Data;
                     cmnd.Name = p.Comment;
                     cmnd.Active = p.Fixed;
-                    // Index is filled from GetRequiredDataLength rather than from the patch.
-                    cmnd.Index = _builder.GetSlaveConfiguration().SlaveDevice.GetRequiredDataLength();
+                    // Index is filled from the device's SelectedIndex rather than from the patch.
+                    cmnd.Index = _builder.GetSlaveConfiguration().SlaveDevice.SelectedIndex();
 
                     var patchList = ( ( EoeConfigWrapper )_builder.GetDistributedClock() ).Eoe.Commands.Select( PatchFactory.CreatePatch ).ToList();
 
@@ -362,9 +363,9 @@ namespace EniExport
                     cmnd.Address = p.Idn;
                     cmnd.Data = p.Data;
                     cmnd.Comment = p.Comment;
-                    // Capacity comes from the device's GetRequiredDataLength, the same value the
+                    // Capacity comes from the device's SelectedIndex, the same value the
                     // other passes use.
-                    cmnd.SetCapacity( _builder.GetSlaveConfiguration().SlaveDevice.GetRequiredDataLength() );
+                    cmnd.SetCapacity( _builder.GetSlaveConfiguration().SlaveDevice.SelectedIndex() );
                     cmnd.SetEnabled( p.Fixed );
                     cmnd.SetPolicy( ( ChannelKind )p.OpCode );
                     cmnd.SetFilter( ( AccessFlags )p.Elements );
@@ -458,8 +459,8 @@ namespace EniExport
             static public SyvoLioSlavePatch.IPatch CreatePatch( InitCmdData command )
             {
                 return new PatchRecord {
-                    Transition = _ListToString( command.Categories ),
-                    Comment = command.Label,
+                    Transition = _ListToString( command.get_Categories() ),
+                    Comment = command.get_Label(),
                     CustomData = null,
                     ObjectData = command
                 };

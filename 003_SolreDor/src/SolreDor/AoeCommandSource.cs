@@ -25,7 +25,7 @@ namespace SolreDor
     {
         public string Comment { get; set; }
         public byte[] Data { get; set; }
-        public object DataLength { get; set; }
+        public uint DataLength { get; set; }
         public bool Fixed { get; set; }
         public List<ResultCode> Transitions { get; set; } = new List<ResultCode>();
     }

@@ -62,6 +62,11 @@ namespace SolreDor
             return this.initCommands;
         }
 
+        public List<CoeInitCommand> InitCmds
+        {
+            get { return this.InitCommands(); }
+        }
+
         public bool a()
         {
             return this.SdoInfo;

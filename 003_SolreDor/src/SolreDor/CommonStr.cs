@@ -21,12 +21,16 @@ using SyvoLioInitDefinitions;
 
 namespace SolreDor
 {
+    /// <summary>
+    /// Assertion texts and formats of the MDP editor.
+    /// </summary>
     internal static class CommonStr
     {
-        public static string debugDataMissing { get; set; }
-        public static object debugSlaveMissing { get; set; }
-        public static object debugXmlNonEmpty { get; set; }
-        public static string empty { get; set; }
-        public static string listSlotModulePair { get; set; }
+        public const string debugDataMissing = "data missing";
+        public const string debugSlaveMissing = "slave missing";
+        public const string debugXmlNonEmpty = "value missing";
+        public const string empty = "";
+        /// <summary>Slot number and module ident of a slot/module pair.</summary>
+        public const string listSlotModulePair = "{0}:{1}";
     }
 }

@@ -208,7 +208,7 @@ namespace SolreDor
                                 + StringTable.Text552()
                                 + entry.Offset
                                 + StringTable.Text567()
-                                + entry.DataType()
+                                + entry.DataType
                                 + StringTable.Text568()
                                 + entry.Format
                                 + StringTable.Text569());
@@ -261,9 +261,9 @@ namespace SolreDor
         {
             string name = slave.SlaveConfig.Builder().Name;
             uint vendorId = slave.SlaveConfig.Identity.VendorId;
-            uint productCode = slave.SlaveConfig.Builder().ProductCode();
-            uint revisionNo = slave.SlaveConfig.Builder().RevisionNo() ?? 0;
-            string description = slave.SlaveConfig.Builder().Description();
+            uint productCode = slave.SlaveConfig.Builder().ProductCode;
+            uint revisionNo = slave.SlaveConfig.Builder().RevisionNo ?? 0;
+            string description = slave.SlaveConfig.Builder().Description;
 
             int eniFlags = 0;
             if (slave.SlaveConfig.Builder().HasDetails())
@@ -353,16 +353,16 @@ namespace SolreDor
 
             string layoutsListName = slaveID + StringTable.Text588();
             string layoutsList = StringTable.GetString58();
-            if (slave.SlaveConfig.Builder().Layouts().Count > 0)
+            if (slave.SlaveConfig.Builder().Fmmus.Count > 0)
             {
-                foreach (LayoutUtil layout in slave.SlaveConfig.Builder().Layouts())
+                foreach (LayoutUtil layout in slave.SlaveConfig.Builder().Fmmus)
                 {
                     string kind = StringTable.Text589();
-                    if (layout.Kind() == AttributeKind.Write)
+                    if (layout.Kind == AttributeKind.Write)
                         kind = StringTable.Text590();
-                    else if (layout.Kind() == AttributeKind.Read)
+                    else if (layout.Kind == AttributeKind.Read)
                         kind = StringTable.Text591();
-                    else if (layout.Kind() == AttributeKind.ReadWrite)
+                    else if (layout.Kind == AttributeKind.ReadWrite)
                         kind = StringTable.Text592();
 
                     if (layoutsList.Length > 0)
@@ -374,7 +374,7 @@ namespace SolreDor
             {
                 layoutsList += StringTable.Text589();
             }
-            layoutsList = StringTable.Text593() + layoutsListName + StringTable.GetString76() + ListCount(slave.SlaveConfig.Builder().Layouts())
+            layoutsList = StringTable.Text593() + layoutsListName + StringTable.GetString76() + ListCount(slave.SlaveConfig.Builder().Fmmus)
                 + StringTable.Text555() + layoutsList;
             layoutsList += StringTable.Text556();
             stream.WriteLine(layoutsList);
@@ -433,7 +433,7 @@ namespace SolreDor
                 + StringTable.Text601()
                 + layoutsListName
                 + StringTable.Text576()
-                + builder.Layouts().Count
+                + builder.Fmmus.Count
                 + StringTable.Text601()
                 + inputPdosID
                 + StringTable.Text602()

@@ -22,37 +22,54 @@ using SyvoLioInitDefinitions;
 namespace SolreDor
 {
     /// <summary>
-    /// A master sync unit as laid out in the process image: the configured entry it was made
-    /// from, the slave configurations whose sync units it carries, the bit sizes of its input and
-    /// output data and the complete-access commands (with their logical offsets) that serve it.
+    /// A master sync unit as laid out in the process image, seen through its mapping: the
+    /// configured entry it was made from, the slave configurations whose sync units it carries,
+    /// the bit sizes of its input and output data and the complete-access commands (with their
+    /// logical offsets) that serve it.
     /// </summary>
     internal class MasterSyncUnitEntry
     {
-        public MasterSyncUnitEntry(MasterSyncUnit2 config)
+        private readonly EniExport.PdoMapper mapper;
+
+        public MasterSyncUnitEntry(EniExport.PdoMapper mapper)
         {
-            this.Config = config;
-            this.Options = new SlaveSet();
-            this.CompleteAccessCmds = new List<CommandEntry>();
+            this.mapper = mapper;
+            this.Options = new SlaveSet(mapper);
         }
 
         /// <summary>The configured master sync unit.</summary>
-        public MasterSyncUnit2 Config { get; private set; }
+        public MasterSyncUnit2 Config { get { return mapper.GetSource(); } }
 
         /// <summary>The slaves whose sync units belong to this master sync unit.</summary>
         public SlaveSet Options { get; private set; }
 
-        public uint InBitSize { get; set; }
+        public uint InBitSize { get { return mapper.InBitSize; } }
 
-        public uint OutBitSize { get; set; }
+        public uint OutBitSize { get { return mapper.OutBitSize; } }
 
-        public List<CommandEntry> CompleteAccessCmds { get; private set; }
+        public List<CommandEntry> CompleteAccessCmds
+        {
+            get { return mapper.CompleteAccessOffsets.Select(offset => new CommandEntry(offset)).ToList(); }
+        }
 
         /// <summary>Slave configurations of a master sync unit.</summary>
         internal class SlaveSet
         {
-            private readonly List<LayoutItem> slaveConfigs = new List<LayoutItem>();
+            private readonly EniExport.PdoMapper mapper;
 
-            public List<LayoutItem> SlaveConfigs { get { return this.slaveConfigs; } }
+            public SlaveSet(EniExport.PdoMapper mapper)
+            {
+                this.mapper = mapper;
+            }
+
+            public List<LayoutItem> SlaveConfigs
+            {
+                get
+                {
+                    FrameGroup group = mapper.GetSyncUnitRef();
+                    return (group == null || group.Links == null) ? new List<LayoutItem>() : group.Tags.ToList();
+                }
+            }
         }
 
         /// <summary>A cyclic command serving the master sync unit.</summary>

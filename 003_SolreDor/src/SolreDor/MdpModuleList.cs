@@ -24,7 +24,6 @@ namespace SolreDor
 
             var moduleList = moduleTypes.ToList();
             var classes = new HashSet<string>();
-            var sort = 0;
             foreach (var module in moduleList)
             {
                 var moduleClass = module.ModuleClass ?? ModuleConfig.DefaultModuleClass;
@@ -39,7 +38,7 @@ namespace SolreDor
                 }
 
                 classes.Add(moduleClass);
-                _modules.Add(new ModuleConfig(module.ModuleClass, moduleList, slots, sort++));
+                _modules.Add(new ModuleConfig(module.ModuleClass, moduleList, slots));
             }
         }
 

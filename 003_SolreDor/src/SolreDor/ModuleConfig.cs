@@ -24,12 +24,10 @@ namespace SolreDor
         public string ModuleClass { get; private set; }
         public string Name { get; set; }
         public byte[] ImageData { get; set; }
-        public int Sort { get; private set; }
 
-        public ModuleConfig(string moduleClass, IEnumerable<ModuleInfo> modules, SyncManagerCollection slots, int sort)
+        public ModuleConfig(string moduleClass, IEnumerable<ModuleInfo> modules, SyncManagerCollection slots)
         {
             ModuleClass = moduleClass ?? DefaultModuleClass;
-            Sort = sort;
 
             // description of the class from the slots
             var classInfo = slots == null ? null : slots.SelectMany(s => s.ModuleClasses).FirstOrDefault(c => c.ClassName == moduleClass && !string.IsNullOrEmpty(moduleClass));

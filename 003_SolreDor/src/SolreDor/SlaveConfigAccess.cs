@@ -7,10 +7,12 @@
  * flag and ReadWriteAccessEnabled/BitDataTypeMapping the slot dependencies.
  */
 using System.Collections.Generic;
+using App.Configuration;
 using App.Layout;
 using App.Options;
 using Configuration;
 using Slaves;
+using SlaveInfo = App.Options.SlaveInfo;
 
 namespace SolreDor
 {
@@ -163,12 +165,6 @@ namespace SolreDor
             pdo.RecalculateLength();
         }
 
-        /// <summary>The register init commands generated for the slave.</summary>
-        public static List<InitCmdData> B(this SlaveInfo slave)
-        {
-            return ((InitCommandBuilder)slave).InitCommands();
-        }
-
         /// <summary>
         /// Sync manager number <paramref name="index"/> of the slave, null when the slave has
         /// fewer sync managers.
@@ -204,10 +200,63 @@ namespace SolreDor
             return config.SlaveConfiguration().daz().z();
         }
 
+        /// <summary>Group settings of the slave (ViewModel).</summary>
+        public static DcConfig BaseGroup(this InitCmdCollection config)
+        {
+            return config.ViewModel();
+        }
+
         /// <summary>The PDOs come from the modules (slots) of the slave.</summary>
         public static bool N(this InitCmdCollection config)
         {
             return config.SlaveConfiguration().daz().UsesModuleSettings();
+        }
+    }
+
+    /// <summary>
+    /// Accessors of a SoE init command as the SoE editor calls them: Index is the channel (drive
+    /// number), Address the IDN, IsFixed the manual-value flag.
+    /// </summary>
+    internal static class SoeInitCmdAccess
+    {
+        public static byte[] GetData(this IInitCmdData cmd)
+        {
+            return cmd.Data;
+        }
+
+        public static string GetComment(this IInitCmdData cmd)
+        {
+            return cmd.Comment;
+        }
+
+        public static uint GetIdn(this IInitCmdData cmd)
+        {
+            return cmd.Address;
+        }
+
+        public static void SetIdn(this IInitCmdData cmd, uint idn)
+        {
+            cmd.Address = idn;
+        }
+
+        public static uint GetChannel(this IInitCmdData cmd)
+        {
+            return cmd.Index;
+        }
+
+        public static void SetChannel(this IInitCmdData cmd, uint channel)
+        {
+            cmd.Index = channel;
+        }
+
+        public static bool GetManualValue(this IInitCmdData cmd)
+        {
+            return cmd.IsFixed;
+        }
+
+        public static void SetManualValue(this IInitCmdData cmd, bool manualValue)
+        {
+            cmd.IsFixed = manualValue;
         }
     }
 }

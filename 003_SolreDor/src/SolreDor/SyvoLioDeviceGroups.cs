@@ -57,7 +57,7 @@ namespace SolreDor
         {
             Groups.Clear();
             var itemBundles = _device.ConfigDevice.GetItems()
-                .Cast<LayoutItem>().GroupBy(i => i.GroupLink().GroupId()).Select(g => new { Members = g, Items = g.FirstOrDefault() })
+                .Cast<LayoutItem>().GroupBy(i => GroupKeyOf(i)).Select(g => new { Members = g, Items = g.FirstOrDefault() })
                 .Where(c => c.Items != null).Select(b => new { BaseGroup = b.Items.Group().BaseGroup(), Data = b.Members.ToList() }).ToList();
 
             foreach (var s in _device.Slaves)
@@ -108,6 +108,32 @@ namespace SolreDor
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Position of the head of the group the item belongs to: a head (group count above 0)
+        /// takes itself and the next count - 1 items of the configuration; any other item forms
+        /// its own group.
+        /// </summary>
+        private int GroupKeyOf(LayoutItem item)
+        {
+            List<LayoutItem> items = _device.ConfigDevice.GetItems();
+            int head = -1;
+            uint remaining = 0;
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (remaining == 0)
+                {
+                    head = i;
+                    remaining = Math.Max(items[i].Group().BaseGroup().Count(), 1u);
+                }
+                if (items[i] == item)
+                {
+                    return head;
+                }
+                remaining--;
+            }
+            return -1;
         }
 
         public bool Add(Group group, bool updateMsus = true, bool skipUpdateDependencies = false)

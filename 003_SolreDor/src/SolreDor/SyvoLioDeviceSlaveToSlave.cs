@@ -245,7 +245,7 @@ namespace SolreDor
                             // Source
                             Src = new CopyLinkEntry()
                             {
-                                PhysAddress = l.SrcIdentification.EcSlave.Address,
+                                PhysAddress = l.A().ProcessingInformation.Address,
                                 BitOffset = l.SrcBitOffset,
                                 PdoInfo = (l.Pdo == null) ? null : new PdoInfo()
                                 {

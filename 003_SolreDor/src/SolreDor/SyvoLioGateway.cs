@@ -388,7 +388,7 @@ namespace SolreDor
         }
 
         // Returns the devices below a device of the gateway tree, depth first and in port order.
-        protected List<SyvoLioGatewaySlave> GetSubDevices(SyvoLioTreeDevice parent)
+        internal List<SyvoLioGatewaySlave> GetSubDevices(SyvoLioTreeDevice parent)
         {
             var result = new List<SyvoLioGatewaySlave>();
             foreach (var entry in Tree.Entries.Where(e => e.Dst == parent).OrderBy(e => e.TypeDataAsUint))

@@ -344,9 +344,8 @@ namespace SolreDor
         {
             uint inputIdx = 0;
             uint outputIdx = 0;
-            foreach (var pdoEntry in gateway.Tree.SortedEntries.Where(e => e.Src is SyvoLioGatewayEl6751Pdo))
+            foreach (var canPdo in gateway.GetSubDevices(gateway).OfType<SyvoLioGatewayEl6751Pdo>())
             {
-                var canPdo = (SyvoLioGatewayEl6751Pdo)pdoEntry.Src;
                 var isOutput = IsRxCobId(canPdo.Settings.CobId) != slaveTerminal;
                 var idx = isOutput ? outputIdx++ : inputIdx++;
 

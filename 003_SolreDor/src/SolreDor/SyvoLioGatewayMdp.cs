@@ -547,10 +547,10 @@ namespace SolreDor
             List<ModuleCollection.MappingSlot> mappingSlots = this.Slave.SlaveConfig.PdoConfig.SlotModuleList.BuildMappingSlots();
             foreach (ModuleEntry2 ecPair in this.Slave.SlaveConfig.PdoConfig.SlotModuleList)
             {
-                Slot slot = FindSlot(ecPair.Id);
+                Slot slot = FindSlot(ecPair.Id());
                 if (slot != null)
                 {
-                    ModuleEntry moduleEntry = FindModuleEntry(ecPair.ModuleType.Ident);
+                    ModuleEntry moduleEntry = FindModuleEntry(ecPair.ModuleType().Ident);
                     if (moduleEntry != null)
                     {
                         SlotModule pair = new SlotModule
@@ -558,7 +558,7 @@ namespace SolreDor
                             EcSlotModulePair = ecPair,
                             Slot = slot,
                             ModuleEntry = moduleEntry,
-                            Name = ecPair.Name,
+                            Name = ecPair.Name(),
                             RelatedOdEntries = GetRelatedOdEntries(mappingSlots, ecPair, slot.Nr),
                         };
                         pairs.Add(pair);
@@ -620,17 +620,17 @@ namespace SolreDor
         {
             List<uint> result = new List<uint>();
 
-            EcEsiInfoProfile profile = pair.Profile.Catalog.OdProfile;
+            EcEsiInfoProfile profile = pair.Profile().OdProfile;
 
             if (profile == null || profile.ObjectDictionary == null) return result;
             ModuleCollection.MappingSlot mappingSlot;
             foreach (var item in profile.ObjectDictionary.Objects.ToList())
             {
-                mappingSlot = mappingSlots.FirstOrDefault(x => x.Index == slotNr && x.Direction == (item.Value.DependOnSlot ? ModuleCollection.MappingDirection.Slot : ModuleCollection.MappingDirection.SlotGroup));
+                mappingSlot = mappingSlots.FirstOrDefault(x => x.Index() == slotNr && x.Direction() == (item.Value.DependOnSlot ? ModuleCollection.MappingSlot.PortDirection.Input : ModuleCollection.MappingSlot.PortDirection.Output));
 
                 if (mappingSlot != null)
                 {
-                    uint index = item.Value.Index + mappingSlot.Offset;
+                    uint index = item.Value.Index + mappingSlot.Offset();
                     result.Add(index);
                 }
             }
@@ -877,18 +877,18 @@ namespace SolreDor
 
             foreach (ModuleEntry2 pair in srcModules)
             {
-                if (pair.Id != src.Nr)
+                if (pair.Id() != src.Nr)
                     continue;
 
-                EcEsiInfoProfile profile = pair.Profile.OdProfile;
+                EcEsiInfoProfile profile = pair.Profile().OdProfile;
                 if (profile == null || profile.ObjectDictionary == null)
                     return;
 
                 foreach (KeyValuePair<uint, EcEsiInfoOdObject> item in profile.ObjectDictionary.Objects.ToList())
                 {
-                    ModuleCollection.MappingDirection direction = item.Value.DependOnSlot ? ModuleCollection.MappingDirection.Slot : ModuleCollection.MappingDirection.SlotGroup;
-                    ModuleCollection.MappingSlot srcSlot = srcMappingSlots.FirstOrDefault(x => x.Index == src.Nr && x.Direction == direction);
-                    ModuleCollection.MappingSlot dstSlot = dstMappingSlots.FirstOrDefault(x => x.Index == dst.Nr && x.Direction == direction);
+                    ModuleCollection.MappingSlot.PortDirection direction = item.Value.DependOnSlot ? ModuleCollection.MappingSlot.PortDirection.Input : ModuleCollection.MappingSlot.PortDirection.Output;
+                    ModuleCollection.MappingSlot srcSlot = srcMappingSlots.FirstOrDefault(x => x.Index() == src.Nr && x.Direction() == direction);
+                    ModuleCollection.MappingSlot dstSlot = dstMappingSlots.FirstOrDefault(x => x.Index() == dst.Nr && x.Direction() == direction);
                     if (srcSlot == null || dstSlot == null)
                         continue;
 
@@ -906,8 +906,8 @@ namespace SolreDor
                         foreach (ResultCode transition in cmd.Transitions)
                             copy.Transitions.Add(transition);
 
-                        copy.Index = copy.Index - srcSlot.Offset;
-                        copy.Index = copy.Index + dstSlot.Offset;
+                        copy.Index = copy.Index - srcSlot.Offset();
+                        copy.Index = copy.Index + dstSlot.Offset();
                         dst.Parent.Slave.SlaveConfig.SupportsMdp().StartupConfig.Coe.UserCommands.Add(copy);
                     }
                 }
@@ -1048,9 +1048,9 @@ namespace SolreDor
             uint slotIdx = slot.EcSlot.SlotNr - 1;
             uint slotSlave = slot.EcSlot.BaseConfiguration.SlaveNr;
 
-            if (pdoEntry.IsSlotIndex)
+            if (pdoEntry.DependOnSlot)
                 return pdoEntry.Width + (uint)(slotIdx * slot.EcSlot.BaseConfiguration.SlotIndexIncrement);
-            else if (pdoEntry.IsSlaveIndex)
+            else if (pdoEntry.DependOnSlotGroup)
                 return pdoEntry.Width + (uint)(slotSlave * slot.EcSlot.BaseConfiguration.SlaveIndexIncrement);
             else
                 return pdoEntry.Width;
@@ -1124,7 +1124,7 @@ namespace SolreDor
             return ComputeInitCmdIndex(slot, initCmd);
         }
 
-        internal static uint ComputeInitCmdIndex(Slot slot, CoeCommandFlags initCmd)
+        internal static uint ComputeInitCmdIndex(Slot slot, CoeInitCommand initCmd)
         {
             uint slotIdx = slot.EcSlot.SlotNr - 1;
             uint slotSlave = slot.EcSlot.BaseConfiguration.SlaveNr;
@@ -1151,12 +1151,12 @@ namespace SolreDor
         {
             foreach (SlotModule pair in this.SlotModulePairs)
             {
-                foreach (Pdo2 pdo in isInput ? pair.EcSlotModulePair.Profile.RxPdoList : pair.EcSlotModulePair.Profile.TxPdoList)
+                foreach (Pdo2 pdo in isInput ? pair.EcSlotModulePair.Profile().RxPdoList : pair.EcSlotModulePair.Profile().TxPdoList)
                 {
                     if (pdo != null && pdoIndex == pdo.PdoIndex)
                     {
                         if (skipDependOn || pdo.IsSlaveIndex || pdo.IsSlotIndex)
-                            return pair.EcSlotModulePair.Id;
+                            return pair.EcSlotModulePair.Id();
                     }
                 }
             }
@@ -1191,12 +1191,12 @@ namespace SolreDor
         {
             foreach (SlotModule pair in this.SlotModulePairs)
             {
-                EcEsiInfoProfile profile = pair.EcSlotModulePair.Profile.OdProfile;
+                EcEsiInfoProfile profile = pair.EcSlotModulePair.Profile().OdProfile;
                 if (profile != null && profile.ObjectDictionary != null && profile.ObjectDictionary.Objects != null && profile.ObjectDictionary.Objects.ContainsKey(coeObjectIndex))
                 {
                     EcEsiInfoOdObject coeObject = profile.ObjectDictionary.Objects[coeObjectIndex];
                     if (skipDependOn || coeObject.DependOnSlot || coeObject.DependOnSlotGroup)
-                        return pair.EcSlotModulePair.Id;
+                        return pair.EcSlotModulePair.Id();
                 }
             }
             return null;
@@ -1227,7 +1227,7 @@ namespace SolreDor
             SlotModule pair = this.SlotModulePairs.FirstOrDefault(x => x.Slot.Nr == slotNr);
             if (pair == null)
                 return null;
-            return pair.EcSlotModulePair.ModuleType.Ident;
+            return pair.EcSlotModulePair.ModuleType().Ident;
         }
 
         /// <summary>
@@ -1240,7 +1240,7 @@ namespace SolreDor
         {
             LayoutItem config = this.Slave.SlaveConfig;
 
-            Pdo2 pdo = isInput ? config.PdoConfig.InputPdoList.FirstOrDefault(x => x.PdoIndex == pdoIndex) : config.PdoConfig.OutputPdoList.FirstOrDefault(x => x.PdoIndex == pdoIndex);
+            Pdo2 pdo = isInput ? config.Description.GetInputPdos().FirstOrDefault(x => x.PdoIndex == pdoIndex) : config.Description.GetOutputPdos().FirstOrDefault(x => x.PdoIndex == pdoIndex);
             if (pdo == null)
                 return null;
 
@@ -1251,20 +1251,20 @@ namespace SolreDor
                 uint slot = 1;
                 foreach (SlaveDevice entry in config.SupportsMdp().MDP_Configuration)
                 {
-                    if (slot + entry.Nr > slotNb)
+                    if (slot + entry.MaxInstances > slotNb)
                     {
                         if (pdo.IsSlotIndex)
                         {
-                            increment = entry.AdditionSlotPdoIndex;
+                            increment = entry.PdoIncrement;
                             break;
                         }
                         else if (pdo.IsSlaveIndex)
                         {
-                            increment = entry.AdditionSlavePdoIndex;
+                            increment = entry.SlotGroupPdoIncrement;
                             break;
                         }
                     }
-                    slot += entry.Nr;
+                    slot += entry.MaxInstances;
                 }
                 return increment;
             }
@@ -1303,10 +1303,10 @@ namespace SolreDor
         public uint? GetCoeIndexIncrement(uint coeIndex, ushort slotNb)
         {
             LayoutItem config = this.Slave.SlaveConfig;
-            if (config == null || config.PdoConfig == null || config.PdoConfig.GetObjectList() == null || config.SupportsMdp() == null || config.SupportsMdp().MDP_Configuration == null)
+            if (config == null || config.Description == null || config.Description.ObjectDictionary == null || config.SupportsMdp() == null || config.SupportsMdp().MDP_Configuration == null)
                 return null;
 
-            OdMap catalogObjDict = config.PdoConfig.GetObjectList().GetDictionary();
+            OdMap catalogObjDict = config.Description.ObjectDictionary.Map;
             if (catalogObjDict == null || !catalogObjDict.Objects.ContainsKey(coeIndex))
                 return null;
 
@@ -1323,8 +1323,8 @@ namespace SolreDor
             List<EcPdoBase> pdos = new List<EcPdoBase>();
             foreach (ModuleEntry2 pair in this.Slave.SlaveConfig.PdoConfig.SlotModuleList)
             {
-                pdos.AddRange(pair.Profile.RxPdoList);
-                pdos.AddRange(pair.Profile.TxPdoList);
+                pdos.AddRange(pair.Profile().RxPdoList);
+                pdos.AddRange(pair.Profile().TxPdoList);
             }
             bool found = pdos.Any(x => x.PdoIndex == coeIndex);
 
@@ -1332,20 +1332,20 @@ namespace SolreDor
             uint slot = 1;
             foreach (SlaveDevice entry in config.SupportsMdp().MDP_Configuration)
             {
-                if (slot + entry.Nr > slotNb)
+                if (slot + entry.MaxInstances > slotNb)
                 {
                     if (obj.DependOnSlot)
                     {
-                        result = found ? entry.AdditionSlotPdoIndex : entry.AdditionSlotIndex;
+                        result = found ? entry.PdoIncrement : entry.SlotIndexIncrement;
                         break;
                     }
                     else if (obj.DependOnSlotGroup)
                     {
-                        result = found ? entry.AdditionSlavePdoIndex : entry.AdditionSlaveIndex;
+                        result = found ? entry.SlotGroupPdoIncrement : entry.SlotGroupIndexIncrement;
                         break;
                     }
                 }
-                slot += entry.Nr;
+                slot += entry.MaxInstances;
             }
 
             return result;
@@ -1380,7 +1380,7 @@ namespace SolreDor
 
             if (slotModule.EcSlotModulePair != null)
             {
-                List<CoeInitCommand> ecInitCmds = slotModule.EcSlotModulePair.Profile.CoeInitCmd;
+                List<CoeInitCommand> ecInitCmds = slotModule.EcSlotModulePair.Profile().CoeInitCmd;
                 if (ecInitCmds != null)
                 {
                     initCommands.AddRange(ecInitCmds.Select(x => ToInitCmd(x)));

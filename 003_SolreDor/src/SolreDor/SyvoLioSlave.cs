@@ -106,7 +106,7 @@ namespace SolreDor
 
         public uint RevisionNo { get { return SlaveConfig.CurrentDeviceCategory.RevisionNoUInt ?? 0; } }
 
-        public uint SerialNo { get { return SlaveConfig.CurrentDeviceCategory.SerialNo; } set { SlaveConfig.CurrentDeviceCategory.SetSerialNo(value); } }
+        public uint SerialNo { get { return SlaveConfig.CurrentDeviceCategory.SerialNo; } set { SlaveConfig.CurrentDeviceCategory.SetSerialNo((ushort)value); } }
 
         public ushort IdentificationValueRegister { get { return SlaveConfig.CurrentDeviceCategory.IdentificationValue; } }
 
@@ -293,7 +293,7 @@ namespace SolreDor
             if (SlaveConfig.CurrentDeviceCategory.MailboxSupport != null)
             {
                 Features.Add(EFeature.EMailBox);
-                if (SlaveConfig.CurrentDeviceCategory.MailboxSupport.Checked)
+                if (SlaveConfig.CurrentDeviceCategory.MailboxSupport.StateSupported)
                 {
                     Features.Add(EFeature.EMailBoxState);
                 }
@@ -353,13 +353,13 @@ namespace SolreDor
             AoeData = SyvoLioSlaveAoe.Create(this);
             PdosData = SyvoLioSlavePdo.Create(this);
             VariablesData = SyvoLioSlaveVariables.Create(this);
-            if ((SlaveConfig.CurrentDeviceCategory.MailboxSupport != null) && (SlaveConfig.CurrentDeviceCategory.MailboxSupport.Mdp != null))
+            if ((SlaveConfig.CurrentDeviceCategory.MailboxSupport != null) && (SlaveConfig.CurrentDeviceCategory.MailboxSupport.VoE != null))
             {
                 Features.Add(EFeature.EVoe);
             }
             if (SlaveConfig.CurrentDeviceCategory != null)
             {
-                if ((SlaveConfig.CurrentDeviceCategory.Bootstrap != null) && (SlaveConfig.CurrentDeviceCategory.Bootstrap.Mailbox != null))
+                if ((SlaveConfig.CurrentDeviceCategory.Bootstrap != null) && (SlaveConfig.CurrentDeviceCategory.Bootstrap.BootStrap != null))
                 {
                     Features.Add(EFeature.EBootstrap);
                 }
@@ -374,7 +374,7 @@ namespace SolreDor
 
         public bool UpdateDependency()
         {
-            if ((SlaveConfig.CurrentDeviceCategory == null) || (SlaveConfig.ConfigDevice.EsiData.EsiFileRecord == null))
+            if ((SlaveConfig.CurrentDeviceCategory == null) || (SlaveConfig.EsiInfo == null))
             {
                 return false;
             }
@@ -798,17 +798,17 @@ namespace SolreDor
             {
                 return null;
             }
-            List<SlaveInfo.PortConnector> portConnectors = SlaveConfig.CurrentDeviceCategory.PortConnectors;
-            if (portConnectors != null && portConnectors.Count > connectorBaseIdx && portConnectors[connectorBaseIdx].Connectors != null && portConnectors[connectorBaseIdx].Connectors.Count > 0)
+            List<SlaveInfo.PortInfo> portConnectors = SlaveConfig.CurrentDeviceCategory.PortConnectors;
+            if (portConnectors != null && portConnectors.Count > connectorBaseIdx && portConnectors[connectorBaseIdx].GetConnectors() != null && portConnectors[connectorBaseIdx].GetConnectors().Count > 0)
             {
                 List<SlavePort.Connector> connectors = new List<SlavePort.Connector>();
-                foreach (SlaveInfo.Connector econnector in portConnectors[connectorBaseIdx].Connectors)
+                foreach (SlaveInfo.PortConnector econnector in portConnectors[connectorBaseIdx].GetConnectors())
                 {
                     SlavePort.Connector connector = new SlavePort.Connector
                     {
-                        Name = econnector.Type,
+                        Name = econnector.GetName(),
                         VendorId =
-                        econnector.VendorId
+                        econnector.GetVendorId()
                     };
                     connectors.Add(connector);
                 }
@@ -988,8 +988,8 @@ namespace SolreDor
             {
                 return false;
             }
-            physAddr = SlaveConfig.ProcessingInformation.BackupInformation.Address;
-            string portStr = ModeExtensions.ToLabel(SlaveConfig.ProcessingInformation.BackupInformation.ConnectedTo);
+            physAddr = SlaveConfig.ProcessingInformation.BackupInformation.GetNodeAddress();
+            string portStr = ModeExtensions.ToLabel(SlaveConfig.ProcessingInformation.BackupInformation.GetPort());
             portName = SlavePort.ParseShortName(portStr);
             return true;
         }
@@ -1681,10 +1681,10 @@ namespace SolreDor
                 {
                     return null;
                 }
-                List<SlaveInfo.PortConnector> portConnectors = slave.SlaveConfig.CurrentDeviceCategory.PortConnectors;
+                List<SlaveInfo.PortInfo> portConnectors = slave.SlaveConfig.CurrentDeviceCategory.PortConnectors;
                 if (portConnectors != null && portConnectors.Count > idx)
                 {
-                    return portConnectors[idx].Label;
+                    return portConnectors[idx].GetLabel();
                 }
                 return GetPortShortName(port.Name);
             }

@@ -1006,6 +1006,14 @@ namespace SolreDor
 			return entries;
 		}
 
+		/// <summary>
+		/// Editor form of a CoE init command of the configuration (see ConvertInitCmd).
+		/// </summary>
+		internal static InitCmd CreateInitCmd(CoeInitCmd cmd)
+		{
+			return ConvertInitCmd(cmd);
+		}
+
 		internal static InitCmd ConvertInitCmd(CoeInitCmd cmd)
 		{
 			var initCmd = new InitCmd()

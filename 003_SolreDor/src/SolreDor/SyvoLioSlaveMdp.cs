@@ -439,7 +439,7 @@ namespace SolreDor
       return SyvoLioGatewayMdp.RelocateInitCmdIndex(slot.EcSlot, module.SyvoLioModuleEntry, initCmdIndex);
     }
 
-    internal static uint RelocateConfigItem(Slot slot, CoeCommandFlags initCmd)
+    internal static uint RelocateConfigItem(Slot slot, CoeInitCommand initCmd)
     {
       return SyvoLioGatewayMdp.ComputeInitCmdIndex(slot.EcSlot, initCmd);
     }
@@ -448,14 +448,14 @@ namespace SolreDor
     {
       foreach (var slotModule in SlotModulePairs)
       {
-        var pdos = isInput ? slotModule.EcSlotModulePair.EcSlotModulePair.Profile.InputPdos : slotModule.EcSlotModulePair.EcSlotModulePair.Profile.OutputPdos;
+        var pdos = isInput ? slotModule.EcSlotModulePair.EcSlotModulePair.Profile().InputPdos : slotModule.EcSlotModulePair.EcSlotModulePair.Profile().OutputPdos;
         foreach (var pdo in pdos)
         {
           if (pdo != null && pdoIndex == pdo.PdoIndex)
           {
             if (skipDependOn || pdo.DependOnSlot || pdo.DependOnSlotGroup)
             {
-              return slotModule.EcSlotModulePair.EcSlotModulePair.Id;
+              return slotModule.EcSlotModulePair.EcSlotModulePair.Id();
             }
           }
         }
@@ -475,13 +475,13 @@ namespace SolreDor
     {
       foreach(var slotModule in SlotModulePairs)
       {
-        var deviceDescription = slotModule.EcSlotModulePair.EcSlotModulePair.Profile.EsiInfo;
+        var deviceDescription = slotModule.EcSlotModulePair.EcSlotModulePair.Profile().EsiInfo;
         if(deviceDescription != null && deviceDescription.ObjectDictionary != null && deviceDescription.ObjectDictionary.Objects != null && deviceDescription.ObjectDictionary.Objects.ContainsKey(coeObjectIndex))
         {
           var obj = deviceDescription.ObjectDictionary.Objects[coeObjectIndex];
           if (skipDependOn || obj.DependOnSlot || obj.DependOnSlotGroup)
           {
-            return slotModule.EcSlotModulePair.EcSlotModulePair.Id;
+            return slotModule.EcSlotModulePair.EcSlotModulePair.Id();
           }
         }
       }
@@ -501,7 +501,7 @@ namespace SolreDor
       var slotModule = SlotModulePairs.FirstOrDefault(pair => pair.Slot.Nr == slotNr);
       if (slotModule == null)
         return null;
-      return slotModule.EcSlotModulePair.EcSlotModulePair.ModuleType.ModuleIdent;
+      return slotModule.EcSlotModulePair.EcSlotModulePair.ModuleType().Ident;
     }
 
     public uint? GetPdoIndexIncrement(uint pdoIndex, UInt16 slotNb, bool isInput)
@@ -584,8 +584,8 @@ namespace SolreDor
       List<EcPdoBase> rxPdos = new List<EcPdoBase>();
       foreach (ModuleEntry2 device in Slave.SlaveConfig.Description.Modules)
       {
-        rxPdos.AddRange(device.Profile.InputPdos);
-        rxPdos.AddRange(device.Profile.OutputPdos);
+        rxPdos.AddRange(device.Profile().InputPdos);
+        rxPdos.AddRange(device.Profile().OutputPdos);
       }
 
       bool hasDefaultRxPdoAssignment = rxPdos.Any(pdo => pdo.PdoIndex == coeIndex);
@@ -637,7 +637,7 @@ namespace SolreDor
       var initCmds = new List<SyvoLioSlaveCoe.InitCmd>();
       if (slotModule.EcSlotModulePair != null)
       {
-        List<CoeInitCommand> cmds = slotModule.EcSlotModulePair.EcSlotModulePair.Profile.InitCmds;
+        List<CoeInitCommand> cmds = slotModule.EcSlotModulePair.EcSlotModulePair.Profile().InitCmds;
         if (cmds != null)
         {
           initCmds.AddRange(cmds.Select(cmd => RemoveEcInitCmdImpl(cmd)));

@@ -1014,6 +1014,30 @@ namespace SolreDor
         }
 
         /// <summary>
+        /// Editor form of a configuration PDO; see ToEniPdo.
+        /// </summary>
+        internal static Pdo CreatePdo(Pdo2 ecPdo, bool isOutput)
+        {
+            return ToEniPdo(ecPdo, isOutput);
+        }
+
+        /// <summary>
+        /// Editor form of a PDO read from a description or a gateway master; see ToEniPdo.
+        /// </summary>
+        internal static Pdo FromEcMaster(EcPdoBase ecPdo, bool isOutput)
+        {
+            return ToEniPdo(ecPdo, isOutput);
+        }
+
+        /// <summary>
+        /// Editor form of a PDO; a null direction takes the direction of the PDO itself.
+        /// </summary>
+        internal static Pdo From(EcPdoBase ecPdo, bool? isOutput)
+        {
+            return ToEniPdo(ecPdo, isOutput);
+        }
+
+        /// <summary>
         /// Converts to ENI PDO.
         /// </summary>
         /// <param name="ecPdo">The eco PDO.</param>
@@ -1095,9 +1119,9 @@ namespace SolreDor
             // Returns null when daz() is null or no labelled item exists for idx.
             if (Slave.SlaveConfig.daz() == null) return null;
 
-            // Takes the first item in daz().B() whose Label starts with the StringTable format
+            // Takes the first init command of the slave whose Label starts with the StringTable format
             // text filled in with idx; items without a label are skipped.
-            var ecFmmuInfo = Slave.SlaveConfig.daz().B().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1700(), idx))).FirstOrDefault();
+            var ecFmmuInfo = Slave.SlaveConfig.Slave.InitCommands().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1700(), idx))).FirstOrDefault();
             if (ecFmmuInfo == null) return null;
 
             var fmmuInfo = new FmmuInfo();
@@ -1126,7 +1150,7 @@ namespace SolreDor
             if (Slave.SlaveConfig.daz() == null) return null;
 
             // Same label lookup as GetFmmuInfo, with another format text.
-            var ecSmInfo = Slave.SlaveConfig.daz().B().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1701(), idx))).FirstOrDefault();
+            var ecSmInfo = Slave.SlaveConfig.Slave.InitCommands().Where(i => i.get_Label() != null && i.get_Label().StartsWith(string.Format(StringTable.GetString1701(), idx))).FirstOrDefault();
             // Without a labelled item the values come from position idx of daz().aB(), so idx must
             // be a valid position there or the indexer throws. StatusRegister and PdiControl stay
             // 0, Length is 0 when DefaultSize is null, and Activate is 1 only for an explicit

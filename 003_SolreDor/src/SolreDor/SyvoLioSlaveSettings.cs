@@ -71,6 +71,13 @@ namespace SolreDor
             public uint? WatchdogMultiplier { get; set; }
             public uint? PdiWatchdog { get; set; }
             public uint? SmWatchdog { get; set; }
+            /// <summary>Not read from the configuration: the vendor id is checked unless set otherwise.</summary>
+            public bool CheckVendorId { get; set; }
+            public ushort IdentificationAdo { get; set; }
+            /// <summary>Timeout of the mailbox init commands of the slave.</summary>
+            public uint MailboxAccessTimout { get; set; }
+            public uint? MailBoxOutputSize { get; set; }
+            public uint? MailBoxInputSize { get; set; }
         }
 
         public SlaveSettings Settings { get; private set; }
@@ -79,6 +86,7 @@ namespace SolreDor
         {
             _slave = slave;
             Settings = new SlaveSettings();
+            Settings.CheckVendorId = true;
         }
 
         public static SyvoLioSlaveSettings Create(SyvoLioSlave slave)
@@ -111,6 +119,11 @@ namespace SolreDor
             Settings.BackToInitTimeout = info.GetBackToInitTimeout();
             Settings.BackToSafeopTimeout = info.GetBackToSafeopTimeout();
             Settings.PdiWatchdog = info.GetPdiWatchdog();
+            Settings.IdentificationAdo = info.GetIdentificationAdo();
+            App.Layout.InitCmdCollection config = _slave.SlaveConfig.GetInitCmdCollection();
+            Settings.MailboxAccessTimout = config.SelectedIndex();
+            Settings.MailBoxOutputSize = config.g();
+            Settings.MailBoxInputSize = config.G();
 
             EcEsiInfoSlave esi = (_slave.EsiSlave != null) ? _slave.EsiSlave.Information : null;
             if (esi != null && esi.Esc != null)

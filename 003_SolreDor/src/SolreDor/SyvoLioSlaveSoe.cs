@@ -268,19 +268,19 @@ namespace SolreDor
             // used to create a pseudo OD (which may fail but that's up to the user)
             SyvoLioSlaveSoe newInstance = new SyvoLioSlaveSoe(slave);
 
-            if (slave.SlaveConfig.GetEsiSlave().GetMailbox() == null)
+            if (slave.SlaveConfig.daz().Mailbox == null)
             {
                 return newInstance;
             }
-            if (slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols() == null)
+            if (slave.SlaveConfig.daz().Mailbox.Soe == null)
             {
                 return newInstance;
             }
             slave.Features.Add(SyvoLioSlave.EFeature.ESoe);
 
-            if (slave.SlaveConfig.GetEsiSlave().GetProfile() != null &&
-                slave.SlaveConfig.GetEsiSlave().GetProfile().GetSoEParameterObject() != null &&
-                slave.SlaveConfig.GetEsiSlave().GetProfile().GetSoEParameterObject().GetSoEParameterEntries().Count > 0)
+            if (slave.SlaveConfig.GetEsiSlave().Information.FirstProfile != null &&
+                slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary != null &&
+                slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary.Objects.Count > 0)
             {
                 slave.Features.Add(SyvoLioSlave.EFeature.ESoeOfflineOd);
             }
@@ -322,10 +322,10 @@ namespace SolreDor
         /// </c>
         public void Read()
         {
-            if (Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols().GetInitCmds() != null)
+            if (Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands != null)
             {
                 System.Collections.Generic.List<InitCmd> newList = new System.Collections.Generic.List<InitCmd>();
-                foreach (Options2 initCmd in Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols().GetInitCmds())
+                foreach (Options2 initCmd in Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands)
                 {
                     InitCmd newInitCmd = new InitCmd();
                     newInitCmd.Fixed = initCmd.GetEnabled();
@@ -361,9 +361,9 @@ namespace SolreDor
                 return newList;
             }
 
-            if (Slave.SlaveConfig.GetInitCmdCollection().GetProfile() != null &&
-                Slave.SlaveConfig.GetInitCmdCollection().GetProfile().GetSoEParameterObject() != null &&
-                Slave.SlaveConfig.GetInitCmdCollection().GetProfile().GetSoEParameterObject().GetSoEParameterEntries().Count > 0)
+            if (Slave.SlaveConfig.GetEsiSlave().Information.FirstProfile != null &&
+                Slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary != null &&
+                Slave.SlaveConfig.GetEsiSlave().Information.FirstProfile.ObjectDictionary.Objects.Count > 0)
             {
                 SyvoLioOdCreator ecOdCreator = new SyvoLioOdCreator(Slave);
                 SyvoLioOd newOd = ecOdCreator.CreateOd(false);
@@ -407,7 +407,7 @@ namespace SolreDor
         /// </c>
         public bool AddInitCmd(InitCmd initCmd)
         {
-            System.Collections.Generic.List<Options2> ecInitCmds = ((EntryCollection)Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols()).GetInitCmdList();
+            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands;
             if (ecInitCmds == null)
             {
                 return false;
@@ -462,7 +462,7 @@ namespace SolreDor
         /// </c>
         public bool CanMoveInitCmd(InitCmd initCmd, int step)
         {
-            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols().GetInitCmds();
+            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands;
             if (ecInitCmds == null)
             {
                 return false;
@@ -488,7 +488,7 @@ namespace SolreDor
         /// </c>
         public bool MoveInitCmds(System.Collections.Generic.IEnumerable<InitCmd> initCmds)
         {
-            System.Collections.Generic.List<Options2> ecInitCmds = ((EntryCollection)Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols()).GetInitCmdList();
+            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands;
             System.Collections.Generic.List<Options2> ecList = new System.Collections.Generic.List<Options2>();
 
             foreach (InitCmd initCmd in initCmds)
@@ -502,8 +502,8 @@ namespace SolreDor
                 }
             }
 
-            ((EntryCollection)Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols()).GetInitCmdList().Clear();
-            ((EntryCollection)Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols()).GetInitCmdList().AddRange(ecList);
+            Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands.Clear();
+            Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands.AddRange(ecList);
             Slave.SlaveConfig.Refresh();
             Slave.Device.UpdateDependencies();
 
@@ -516,7 +516,7 @@ namespace SolreDor
         /// </c>
         public bool MoveInitCmd(InitCmd initCmd, int step)
         {
-            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.GetEsiSlave().GetMailbox().GetMailboxProtocols().GetInitCmds();
+            System.Collections.Generic.List<Options2> ecInitCmds = Slave.SlaveConfig.daz().Mailbox.Soe.InitCommands;
             if (ecInitCmds == null)
             {
                 return false;
@@ -560,7 +560,7 @@ namespace SolreDor
                 return false;
             }
 
-            if (ecMbProt.RemoveInitCmd(ecInitCmd))
+            if (ecMbProt.RemoveSupplementalItem(ecInitCmd))
             {
                 Slave.Device.UpdateDependencies();
                 return true;

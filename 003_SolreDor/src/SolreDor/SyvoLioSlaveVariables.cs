@@ -64,7 +64,7 @@ namespace SolreDor
         {
             // Clearing first makes Read repeatable without duplicating variables.
             this.Variables.Clear();
-            List<Pdo2> words = this.Slave.SlaveConfig.daz().a().B();
+            List<Pdo2> words = this.Slave.SlaveConfig.daz().ActivePatches();
 
             if (words == null)
                 return true;
@@ -103,12 +103,12 @@ namespace SolreDor
                     // L(), a backslash, the word's i() value and another backslash, so FullName
                     // gives L()\i()\Name. Entries whose Format() is null are flagged as alignment
                     // entries, and a null MaxSize() becomes subindex 0.
-                    v = new Variable(this) { Path = (string.IsNullOrEmpty(this.Slave.SlaveConfig.b().L())) ? "" : this.Slave.SlaveConfig.b().L() + @"\" + word.i() + @"\", Name = entry.b(), CustomName = entry.C(), Comment = entry.Unit, Offset = entry.BitOffset, Size = entry.Offset, DataType = entry.Format, IsInput = word.dnw() == SortOrder.Input, EnabledForExport = entry.IsDefault, IsAlignmentEntry = entry.Format == null, IsInWatchlist = entry.IsReserved, PdoIndex = (uint)word.H(), PdoEntryIndex = entry.Width, PdoEntrySubIndex = entry.MaxSize ?? 0 };
+                    v = new Variable(this) { Path = (string.IsNullOrEmpty(this.Slave.SlaveConfig.b().L())) ? "" : this.Slave.SlaveConfig.b().L() + @"\" + word.i() + @"\", Name = entry.b(), CustomName = entry.C(), Comment = entry.Unit, Offset = entry.BitOffset, Size = entry.Offset, DataType = entry.Format, IsInput = word.dnw() == SortOrder.Ascending, EnabledForExport = entry.IsDefault, IsAlignmentEntry = entry.Format == null, IsInWatchlist = entry.IsReserved, PdoIndex = (uint)word.H(), PdoEntryIndex = entry.Width, PdoEntrySubIndex = entry.MaxSize ?? 0 };
                     // Pdo and PdoEntry are resolved through PdosData using the word's direction.
                     // When PdoEntry comes back null, WriteName, WriteComment and WriteEnabled do
                     // nothing for this variable.
-                    v.Pdo = this.Slave.PdosData.LoadPdos(word, word.dnw() == SortOrder.Output);
-                    v.PdoEntry = this.Slave.PdosData.FindPdoEntryByConfig(word, entry, word.dnw() == SortOrder.Output);
+                    v.Pdo = this.Slave.PdosData.FindPdo(word, word.dnw() == SortOrder.Descending);
+                    v.PdoEntry = this.Slave.PdosData.FindPdoEntry(word, entry, word.dnw() == SortOrder.Descending);
                     // Only new variables are added. A continuation whose Category() equals the
                     // current PdoEntry's RootVarName only grows v.Size, and a continuation that
                     // matches neither case is dropped.
@@ -125,7 +125,7 @@ namespace SolreDor
             // configuration.
             this.AliasList.Clear();
 
-            foreach (SlotCandidate bitInfo in this.Slave.SlaveConfig.daz().b())// 获取对应的比特信息
+            foreach (SlotCandidate bitInfo in this.Slave.SlaveConfig.Slave.PdoEntries())// 获取对应的比特信息
             {
                 // AbsoluteOffset comes from C() when E() is true, and E() is also kept as
                 // IsRelativeOffset; otherwise it comes from the candidate's own B().
@@ -422,7 +422,7 @@ namespace SolreDor
             newBitInfo.C(dataTypeBitLen);
             newBitInfo.A(isOutput);
             newBitInfo.a(true);
-            this.Slave.SlaveConfig.b().M().Add(newBitInfo);
+            this.Slave.SlaveConfig.b().Records().Add(newBitInfo);
             if (!skipUpdateDependencies)
             {
                 this.Slave.Device.UpdateDependencies();
@@ -437,7 +437,7 @@ namespace SolreDor
         public bool EditAlias(uint pdoIndex, uint pdoEntryIndex, uint pdoEntrySubIndex, bool isOutput, uint offset, string newname, bool skipUpdateDependencies = false)
         {
             // Vergleich welches Register bearbeitet werden soll
-            AliasVariableSource oldBitInfo = Slave.SlaveConfig.b().M().FirstOrDefault(bitReg => bitReg.A() == pdoIndex && bitReg.a() == pdoEntryIndex && bitReg.B() == pdoEntrySubIndex
+            AliasVariableSource oldBitInfo = Slave.SlaveConfig.b().Records().FirstOrDefault(bitReg => bitReg.A() == pdoIndex && bitReg.a() == pdoEntryIndex && bitReg.B() == pdoEntrySubIndex
                                                                                         && bitReg.d() == isOutput && bitReg.C() == offset);    
             if (oldBitInfo == null)
             {
@@ -459,7 +459,7 @@ namespace SolreDor
         public bool DeleteAlias(uint pdoIndex, uint pdoEntryIndex, uint pdoEntrySubIndex, bool isOutput, uint offset, bool skipUpdateDependencies = false)
         {
             // Vergleich welches Register bearbeitet werden soll
-            AliasVariableSource oldBitInfo = Slave.SlaveConfig.b().M().FirstOrDefault(bitReg => bitReg.A() == pdoIndex && bitReg.a() == pdoEntryIndex && bitReg.B() == pdoEntrySubIndex
+            AliasVariableSource oldBitInfo = Slave.SlaveConfig.b().Records().FirstOrDefault(bitReg => bitReg.A() == pdoIndex && bitReg.a() == pdoEntryIndex && bitReg.B() == pdoEntrySubIndex
                                                                                         && bitReg.d() == isOutput && bitReg.C() == offset);
             if (oldBitInfo == null)
             {
@@ -467,7 +467,7 @@ namespace SolreDor
             }
 
             // Löschen des Registers aus Liste
-            Slave.SlaveConfig.b().M().Remove(oldBitInfo);
+            Slave.SlaveConfig.b().Records().Remove(oldBitInfo);
             if (!skipUpdateDependencies)
             {
                 this.Slave.Device.UpdateDependencies();

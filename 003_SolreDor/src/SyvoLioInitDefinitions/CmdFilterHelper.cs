@@ -45,6 +45,41 @@ namespace SyvoLioInitDefinitions
         public CmdFilterHelper(LayoutItem slave) : base(slave)
         {
             this.Commands = new List<CoeInitCommand>();
+
+            // The CoE features and init commands the description announces; without a CoE part
+            // every feature stays off and the command list stays empty.
+            EcEsiInfoMailboxCoe esiCoe = EsiCoe();
+            if (esiCoe != null)
+            {
+                this.SdoInfo = esiCoe.SdoInfo == true;
+                this.AssignPdos = esiCoe.PdoAssign == true;
+                this.MapPdos = esiCoe.PdoConfig == true;
+                this.UploadPdos = esiCoe.PdoUpload == true;
+                this.UseCompleteAccess = esiCoe.CompleteAccess == true;
+                this.DiagHistory = esiCoe.DiagHistory == true;
+                this.InitCommands().AddRange(this.EsiCommands());
+            }
+        }
+
+        /// <summary>
+        /// The CoE init commands as the slave's description gives them, converted anew on each
+        /// call; an empty list when the description has no CoE part.
+        /// </summary>
+        public List<CoeInitCommand> EsiCommands()
+        {
+            EcEsiInfoMailboxCoe esiCoe = EsiCoe();
+            if (esiCoe == null || esiCoe.CoEInitCommands == null)
+            {
+                return new List<CoeInitCommand>();
+            }
+            return esiCoe.CoEInitCommands.Select(CoeConverter.Convert).ToList();
+        }
+
+        /// <summary>The CoE part of the slave's description, null without one.</summary>
+        private EcEsiInfoMailboxCoe EsiCoe()
+        {
+            EcEsiInfoSlave esi = this.Slave != null ? this.Slave.B() : null;
+            return (esi != null && esi.Mailbox != null) ? esi.Mailbox.Coe : null;
         }
 
         public void BuildCommands()

@@ -279,6 +279,27 @@ namespace SyvoLioInitDefinitions
             return syncUnitPairs;
         }
 
+        /// <summary>
+        /// The owner's laid-out process image, null while no layout pass has completed; the
+        /// generated sync units below come from it.
+        /// </summary>
+        public ModuleLayout Config
+        {
+            get { return (Owner != null && Owner.Result.Strategy != null) ? Owner.Result : null; }
+        }
+
+        /// <summary>Master sync units of the last layout (generated and user defined).</summary>
+        public IEnumerable<MasterSyncUnitEntry> MasterSyncUnits
+        {
+            get { return Config != null ? Config.E().Select(m => new MasterSyncUnitEntry(m)) : new List<MasterSyncUnitEntry>(); }
+        }
+
+        /// <summary>Slave sync unit assignments of the last layout.</summary>
+        public IEnumerable<SyncUnitPair2> SlaveSyncUnits
+        {
+            get { return Config != null ? Config.F() : new List<SyncUnitPair2>(); }
+        }
+
         #endregion
 
         #region Trace variables

@@ -226,7 +226,7 @@ namespace SyvoLioInitDefinitions
 			ErrorCode targetPort = port;
 			foreach (SyvoLioSlave slave in slaves) {
 				TreeNode<SyvoLioSlave> parent = slave.PhysicalTreeNode.GetParent();
-				if (parent != null && parent.GetContent() != null && slaves.Contains(parent.GetContent())) {
+				if (parent != null && parent.GetChildren().Contains(slave.PhysicalTreeNode) && parent.GetContent() != null && slaves.Contains(parent.GetContent())) {
 					continue;
 				}
 				if (!target.LinkSlave(slave, targetPort)) {

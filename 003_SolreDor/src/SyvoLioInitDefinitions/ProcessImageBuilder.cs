@@ -155,7 +155,7 @@ namespace SyvoLioInitDefinitions
                 AssignChainIndex(_slave);
                 // Invisible slaves get no configured address and do not use up a number.
                 if (!_slave.GetSlaveConfiguration().Slave.IsInvisible())
-                    _slave.ConfiguredAddress = _address--;
+                    _slave.ConfiguredAddress(_address--);
                 _slave.RefreshComponents();
                 if (_slave.GetSlaveConfiguration().Slave.HasDistributedClock())
                 {
@@ -341,7 +341,7 @@ namespace SyvoLioInitDefinitions
             }
             foreach (InitCommandBuilder _slave in Character.Result.Slaves)
             {
-                foreach (SlotCandidate _candidate in _slave.PdoEntries)
+                foreach (SlotCandidate _candidate in _slave.PdoEntries())
                 {
                     bool _secondary = direction == SortOrder.Descending;
                     // A candidate is listed when its IsSecondary flag agrees with the requested
@@ -969,15 +969,15 @@ namespace SyvoLioInitDefinitions
                 {
                     foreach (LayoutItem _item in _group.Tags)
                     {
-                        List<Pdo2> _pdos = _item.Slave.SlaveSettings.Pdos;
+                        List<Pdo2> _pdos = _item.Slave.SlaveSettings().Pdos;
                         if (HasBothDirections(_item.Info.LrwEnabled,
                             _pdos.Count(x => x.Direction == SortOrder.Descending && x.SyncManagerIndex.HasValue),
                             _pdos.Count(x => x.Direction == SortOrder.Ascending && x.SyncManagerIndex.HasValue)))
                         {
                             string _groupName = string.Format(StringTable.GetString27(), _group.Key);
-                            if (_group.Anchor != null && !string.IsNullOrEmpty(_group.Anchor.Name))
+                            if (_group.Anchor != null && !string.IsNullOrEmpty(_group.Anchor.Name()))
                             {
-                                _groupName = _group.Anchor.Name;
+                                _groupName = _group.Anchor.Name();
                             }
                             Character.Log.Notify(SolreDorCode.EErrLrwActivatedForSlaveOfGroup, _item.Info.DisplayName, _groupName);
                         }
@@ -1175,9 +1175,9 @@ namespace SyvoLioInitDefinitions
             bool _hasLocked = false;
             foreach (EntryRef _ref in group.Links)
             {
-                LayoutItem _item = _ref.Parent.Owner;
+                LayoutItem _item = _ref.get_Parent().Item;
                 int _index = _item.Slave.GetMailboxes().IndexOf(_ref);
-                _item.Slave.MailboxSettings = group;
+                _item.Slave.MailboxSettings(group);
                 bool _combine = _item.Info.LrwEnabled;
                 // In grouped layout, a locked slave never has its directions combined, and its
                 // presence stops the priority rewrite below.
@@ -1249,8 +1249,8 @@ namespace SyvoLioInitDefinitions
             // slaves first within each priority.
             IOrderedEnumerable<CategoryEntry> _sorted = _entries.Cast<CategoryEntry>()
                 .OrderBy(x => x.Priority)
-                .ThenByDescending(x => x.Item.Slave.ConfiguredAddress);
-            group.Links = _sorted.ToList();
+                .ThenByDescending(x => x.Item.Slave.ConfiguredAddress());
+            group.Records = _sorted.ToList();
             Character.Result.Categories.AddRange(group.Records);
         }
 
@@ -1404,7 +1404,7 @@ namespace SyvoLioInitDefinitions
                 m_chainIndex++;
                 m_chainRemaining = _length;
             }
-            slave.ExpectedWorkCounter = m_chainRemaining == 0u ? 0u : m_chainIndex;
+            slave.ExpectedWorkCounter(m_chainRemaining == 0u ? 0u : m_chainIndex);
             if (m_chainRemaining > 0u)
             {
                 m_chainRemaining--;

@@ -38,7 +38,7 @@ namespace SyvoLioInitDefinitions {
 
 				// invisible devices get no position address, the others 0, -1, -2 ...
 				if (!builder.GetSlaveConfiguration().Slave.IsInvisible()) {
-					builder.ConfiguredAddress = missingAddress--;
+					builder.ConfiguredAddress(missingAddress--);
 				}
 				builder.RefreshComponents();
 
@@ -109,7 +109,7 @@ namespace SyvoLioInitDefinitions {
 			}
 
 			foreach (var slave in Character.Result.Slaves) {
-				foreach (var candidate in slave.PdoEntries) {
+				foreach (var candidate in slave.PdoEntries()) {
 					bool isDescending = direction == SortOrder.Descending;
 					if (isDescending && candidate.Definition.IsSecondary || !isDescending && !candidate.Definition.IsSecondary) {
 						entries.Add(new LayoutEntry {

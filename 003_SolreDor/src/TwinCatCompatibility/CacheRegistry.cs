@@ -1,32 +1,43 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
 using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
 using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace TwinCatCompatibility
 {
+    /// <summary>
+    /// The object dictionary models built from the profiles of the device descriptions, one per
+    /// profile. Cleared when the description cache is built again, because the profiles are then
+    /// read anew.
+    /// </summary>
     internal static class CacheRegistry
     {
+        private static readonly Dictionary<EcEsiInfoProfile, OdMap> Maps = new Dictionary<EcEsiInfoProfile, OdMap>();
+
+        private static readonly object Lock = new object();
+
+        public static OdMap Find(EcEsiInfoProfile profile)
+        {
+            lock (Lock)
+            {
+                OdMap map;
+                return Maps.TryGetValue(profile, out map) ? map : null;
+            }
+        }
+
+        public static void Add(EcEsiInfoProfile profile, OdMap map)
+        {
+            lock (Lock)
+            {
+                Maps[profile] = map;
+            }
+        }
+
         public static void ClearCache()
         {
-            throw new NotImplementedException();
+            lock (Lock)
+            {
+                Maps.Clear();
+            }
         }
     }
 }

@@ -1,71 +1,104 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
+/*
+ * One copy info of a cyclic command: BitSize bits of the frame data at SrcBitOffs are copied to
+ * DstBitOffs, for the copy link they were made for. The destination offset starts relative to the
+ * destination slave's data and becomes absolute once resolved. The short names are the ones the
+ * PDO mapper uses: A, a and dbi set the source offset, the destination offset and the size; a(),
+ * dbi() and b() read the source offset, the destination offset and the size.
+ */
 using App.Layout;
-using App.Options;
 using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Configuration
 {
     internal class ConfigBase
     {
+        private CopyLinkEntry link;
+        private uint srcBitOffs;
+        private uint dstBitOffs;
+        private uint bitSize;
+        private bool resolved;
+
+        /// <summary>The copy link the info was made for.</summary>
         public CopyLinkEntry A()
         {
-            throw new NotImplementedException();
+            return this.link;
         }
-        public void A(object p0)
+
+        public void A(CopyLinkEntry value)
         {
-            throw new NotImplementedException();
+            this.link = value;
         }
-        public int a()
+
+        /// <summary>Sets the source bit offset.</summary>
+        public void A(uint value)
         {
-            throw new NotImplementedException();
+            this.srcBitOffs = value;
         }
-        public void a(uint p0)
+
+        /// <summary>Marks the offsets as resolved to absolute frame offsets.</summary>
+        public void A(bool value)
         {
-            throw new NotImplementedException();
+            this.resolved = value;
         }
-        public int b()
+
+        /// <summary>The source bit offset.</summary>
+        public uint a()
         {
-            throw new NotImplementedException();
+            return this.srcBitOffs;
         }
+
+        /// <summary>Sets the destination bit offset.</summary>
+        public void a(uint value)
+        {
+            this.dstBitOffs = value;
+        }
+
+        /// <summary>The number of bits copied.</summary>
+        public uint b()
+        {
+            return this.bitSize;
+        }
+
+        /// <summary>True once the offsets were resolved.</summary>
         public bool C()
         {
-            throw new NotImplementedException();
+            return this.resolved;
         }
-        public int dbi()
+
+        /// <summary>The destination bit offset.</summary>
+        public uint dbi()
         {
-            throw new NotImplementedException();
+            return this.dstBitOffs;
         }
-        public void dbi(object p0)
+
+        /// <summary>Sets the number of bits copied.</summary>
+        public void dbi(uint value)
         {
-            throw new NotImplementedException();
+            this.bitSize = value;
         }
-        public object GetAddress()
+
+        /// <summary>The source bit offset, as the report lists it.</summary>
+        public uint GetAddress()
         {
-            throw new NotImplementedException();
+            return this.srcBitOffs;
         }
-        public object GetLength()
+
+        /// <summary>The number of bits copied, as the report lists it.</summary>
+        public uint GetLength()
         {
-            throw new NotImplementedException();
+            return this.bitSize;
         }
-        public object GetValue()
+
+        /// <summary>The destination bit offset, as the report lists it.</summary>
+        public uint GetValue()
         {
-            throw new NotImplementedException();
+            return this.dstBitOffs;
+        }
+
+        /// <summary>The three values; equal copy infos give the same text.</summary>
+        public override string ToString()
+        {
+            return string.Format(StringTable.GetString1463(), this.srcBitOffs, this.bitSize, this.dstBitOffs);
         }
     }
 }

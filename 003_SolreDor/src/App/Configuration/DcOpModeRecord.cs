@@ -296,6 +296,51 @@ namespace App.Configuration
             set { shiftTimeSync1 = value; }
         }
 
+        public int? CycleTimeSync0Factor
+        {
+            get { return factorCycleTimeSync0; }
+        }
+
+        public uint CycleTimeSync1
+        {
+            get { return cycleTimeSync1; }
+        }
+
+        public int? CycleTimeSync1Factor
+        {
+            get { return factorCycleTimeSync1; }
+        }
+
+        /// <summary>The mode uses SYNC0 (h()).</summary>
+        public bool UseSync0
+        {
+            get { return h(); }
+        }
+
+        /// <summary>The mode uses SYNC1 (I()).</summary>
+        public bool UseSync1
+        {
+            get { return I(); }
+        }
+
+        // The batch configuration names the operation mode by its name: Id of a listed mode,
+        // OpModeId and OperMode of the active one.
+
+        public string Id
+        {
+            get { return name; }
+        }
+
+        public string OpModeId
+        {
+            get { return name; }
+        }
+
+        public string OperMode
+        {
+            get { return name; }
+        }
+
         // The names of the cycle time computation (DcSlaveSync): the bus cycle factor and time
         // of SYNC0, the SYNC0 shift, and the cycle and shift of SYNC1.
 
@@ -355,6 +400,24 @@ namespace App.Configuration
         public bool IsSmSync
         {
             get { return !IsDcSync && !IsFreeRun; }
+        }
+
+        /// <summary>The mode is the plain distributed clock mode of the description (named DC, as in dfm()).</summary>
+        public bool IsDefault()
+        {
+            return name != null && name.Equals("DC");
+        }
+
+        /// <summary>The mode is preferred where the distributed clock is configured: it runs on the SYNC signals.</summary>
+        public bool IsPreferred()
+        {
+            return IsDcSync;
+        }
+
+        /// <summary>The mode has no name, so it cannot be offered or found by name.</summary>
+        public bool IsHidden()
+        {
+            return string.IsNullOrEmpty(name);
         }
 
         #endregion

@@ -90,6 +90,16 @@ namespace App.Configuration {
     public SlaveInfo() {
       this.Registers = new List<global::App.Configuration.ConfigBase>();
     }
+
+    /// <summary>The command code of the cyclic command (Mailbox).</summary>
+    public global::App.Configuration.CodeSetFour GetCode() {
+      return this.Mailbox;
+    }
+
+    /// <summary>The data length of the cyclic command in bytes (ConfiguredAddress).</summary>
+    public uint GetLength() {
+      return this.ConfiguredAddress;
+    }
   }
 }
 

@@ -65,14 +65,14 @@ namespace App.Configuration
                 // example, level 5 adds 5 to Level and 100 to Capacity on top of the defaults.
                 this.Stats.ResetDefaults();
                 Settings2 stats = this.Stats;
-                stats.Level = stats.Level + level;
+                stats.Level(stats.Level() + level);
                 Settings2 stats2 = this.Stats;
-                stats2.Capacity = stats2.Capacity + (20 * level);
+                stats2.Capacity(stats2.Capacity() + (20 * level));
                 // Threshold is only set from 100 upward, for example level 120 gives 121; below
                 // that it keeps its default.
                 if (level >= 100)
                 {
-                    this.Stats.Threshold = level + 1;
+                    this.Stats.Threshold(level + 1);
                 }
             }
             else
@@ -172,6 +172,18 @@ namespace App.Configuration
         public uint OutputByteSize
         {
             get { return GetBonus(); }
+        }
+
+        /// <summary>Size of the input image (InputByteSize).</summary>
+        public uint GetPrimaryLength()
+        {
+            return GetBaseValue();
+        }
+
+        /// <summary>Size of the output image (OutputByteSize).</summary>
+        public uint GetSecondaryLength()
+        {
+            return GetBonus();
         }
 
         /// <summary>The device configuration the pass works on.</summary>

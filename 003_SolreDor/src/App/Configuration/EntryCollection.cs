@@ -39,6 +39,12 @@ namespace App.Configuration
             set { this.initCommands = value; }
         }
 
+        /// <summary>The init command list as the patch pass names it.</summary>
+        public List<Options2> Commands
+        {
+            get { return this.initCommands; }
+        }
+
         protected EntryCollection(LayoutItem slave)
         {
             this.Slave = slave;
@@ -55,6 +61,20 @@ namespace App.Configuration
 
         /// <summary>Builds the SoE init commands from the channels and the PDO settings.</summary>
         public abstract void BuildCommands();
+
+        /// <summary>
+        /// The SoE init commands as the slave's description gives them, converted anew on each
+        /// call; an empty list when the description has no SoE part.
+        /// </summary>
+        public List<Options2> EsiEntries()
+        {
+            EcEsiInfoSlave esi = this.Slave != null ? this.Slave.GetEsiDevice() : null;
+            if (esi == null || esi.Mailbox == null || esi.Mailbox.Soe == null || esi.Mailbox.Soe.SoEInitCommands == null)
+            {
+                return new List<Options2>();
+            }
+            return esi.Mailbox.Soe.SoEInitCommands.Select(CreateSoeInitCommand).ToList();
+        }
 
         public static SoeSource CreateSoeConfig(EcSerializationInfo info)
         {

@@ -16,6 +16,22 @@ namespace App.Configuration
         public EoeConfigWrapper(LayoutItem slave)
         {
             this.slave = slave;
+            this.StateInfo = new MailboxStateInfo(this);
+        }
+
+        /// <summary>How the master learns of a full input mailbox, with the slave's state bit.</summary>
+        public MailboxStateInfo StateInfo { get; private set; }
+
+        /// <summary>The mailbox state settings (StateInfo).</summary>
+        public MailboxStateInfo Settings
+        {
+            get { return StateInfo; }
+        }
+
+        /// <summary>The mailbox state settings (StateInfo).</summary>
+        public MailboxStateInfo a()
+        {
+            return StateInfo;
         }
 
         /// <summary>The slave configuration the mailbox belongs to.</summary>
@@ -83,10 +99,13 @@ namespace App.Configuration
         /// <summary>The slave can report its mailbox state.</summary>
         public bool StateSupported { get; set; }
 
-        /// <summary>True when the mailbox state cannot be read from the slave.</summary>
+        /// <summary>
+        /// True when the slave can report its mailbox state, so the master reads the state field
+        /// instead of polling the mailbox.
+        /// </summary>
         public bool B()
         {
-            return !StateSupported;
+            return StateSupported;
         }
 
         /// <summary>The EoE part.</summary>

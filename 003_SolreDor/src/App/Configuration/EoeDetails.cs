@@ -125,6 +125,12 @@ namespace App.Configuration
             set { this.initCommands = value; }
         }
 
+        /// <summary>The init command list as the patch pass names it.</summary>
+        public List<global::SyvoLioInitDefinitions.EoeCommandSource> Commands
+        {
+            get { return this.initCommands; }
+        }
+
         /// <summary>
         /// HasDnsServer starts as true. The MAC buffer starts as six bytes and the command list
         /// starts empty, so CreateEoeConfig can add to it directly.

@@ -28,6 +28,9 @@ namespace App.Configuration
 
         private ModuleLayout processData = new ModuleLayout();
 
+        /// <summary>Process data devices of the slaves in the current layout.</summary>
+        private readonly Dictionary<LayoutItem, LayoutDevice> devices = new Dictionary<LayoutItem, LayoutDevice>();
+
         /// <summary>The pass that lays out the process image; ProcessImageBuilder unless replaced.</summary>
         private LayoutPassBase pass;
 
@@ -221,6 +224,12 @@ namespace App.Configuration
             get { return settings.GetAllTasks(); }
         }
 
+        /// <summary>Retries of the generated init commands.</summary>
+        public uint Retries
+        {
+            get { return settings.InitCmdRetries; }
+        }
+
         public Bitness DcSettings
         {
             get { return settings.GetDcInfo(); }
@@ -370,9 +379,31 @@ namespace App.Configuration
         }
 
         /// <summary>Drops the laid-out process image; it has no strategy until the next rebuild.</summary>
+        /// <summary>The sections of the laid-out process image.</summary>
+        public List<SectionLayout> GetSections()
+        {
+            return processData.Sections;
+        }
+
         public void ResetLayout()
         {
             processData = new ModuleLayout();
+            devices.Clear();
+        }
+
+        /// <summary>
+        /// The process data device of a slave in the current layout, created on first use; the
+        /// devices are dropped with the layout.
+        /// </summary>
+        public LayoutDevice GetDevice(LayoutItem item)
+        {
+            LayoutDevice device;
+            if (!devices.TryGetValue(item, out device))
+            {
+                device = new LayoutDevice(item);
+                devices.Add(item, device);
+            }
+            return device;
         }
 
         /// <summary>

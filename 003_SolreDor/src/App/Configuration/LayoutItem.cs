@@ -59,6 +59,11 @@ namespace App.Configuration
             return context;
         }
 
+        public LayoutContext Context
+        {
+            get { return context; }
+        }
+
         public LayoutContext ConfigDevice
         {
             get { return context; }
@@ -135,14 +140,16 @@ namespace App.Configuration
             return esiSlave;
         }
 
-        public EcEsiConfigSlave GetEniSlaveData()
+        /// <summary>The slave settings as the builder configuration export reads them.</summary>
+        public global::App.Options.SlaveInfo GetEniSlaveData()
         {
-            return esiSlave;
+            return slave;
         }
 
-        public EcEsiConfigSlave GetDescription()
+        /// <summary>The slave settings with the slave's PDOs and register init commands.</summary>
+        public InitCommandBuilder GetDescription()
         {
-            return esiSlave;
+            return slave;
         }
 
         /// <summary>The device part of the ESI description, null without a description.</summary>
@@ -400,10 +407,19 @@ namespace App.Configuration
             return slave;
         }
 
-        /// <summary>The process data settings (PDO layout) of the slave.</summary>
-        public SlaveLayoutBuilder GetProcessImage()
+        /// <summary>
+        /// The slave settings in the role of the slave's process image: its sync units, PDOs and
+        /// register init commands.
+        /// </summary>
+        public InitCommandBuilder GetProcessImage()
         {
-            return slave.ProcessDataSettings();
+            return slave;
+        }
+
+        /// <summary>The process data device of the slave in the current layout.</summary>
+        public LayoutDevice GetDevice()
+        {
+            return context.GetDevice(this);
         }
 
         /// <summary>Compacts the slot numbers of modular slaves when their modules are laid out.</summary>
@@ -468,9 +484,12 @@ namespace App.Configuration
             return initCmds;
         }
 
-        public InitCmdCollection SupportsMdp()
+        private SolreDor.MdpSupport mdpSupport;
+
+        /// <summary>MDP data of the slave (slots, modules and their init commands).</summary>
+        public SolreDor.MdpSupport SupportsMdp()
         {
-            return initCmds;
+            return mdpSupport ?? (mdpSupport = new SolreDor.MdpSupport(this));
         }
 
         public InitCmdCollection EcCopyLinks

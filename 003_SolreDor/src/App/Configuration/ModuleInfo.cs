@@ -130,6 +130,15 @@ namespace App.Configuration
             this.CoeInitCommands = new List<CoeInitCommand>();
         }
 
+        /// <summary>The output PDOs (RxPdos) of the module.</summary>
+        public List<Pdo2> GetRxPdos() { return this.RxPdos; }
+
+        /// <summary>The input PDOs (TxPdos) of the module.</summary>
+        public List<Pdo2> GetTxPdos() { return this.TxPdos; }
+
+        /// <summary>The CoE init commands of the module.</summary>
+        public List<CoeInitCommand> GetInitCmds() { return this.CoeInitCommands; }
+
         public override string ToString()
         {
             // Returns Name, which is null until LoadFromModuleType has run.

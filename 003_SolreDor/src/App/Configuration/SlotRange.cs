@@ -1,84 +1,191 @@
-using System;
-using System.Collections;
+/*
+ * The PDOs of one sync unit of one slave that travel in one direction and are either mapped by an
+ * FMMU of the slave (referenced: read and written with logical commands) or not (read and written
+ * with the station address). The layout pass places a range as part of a CategoryEntry; the
+ * range then knows its bit offset in the process image. The FMMU init commands ask a range where
+ * the data of one sync manager starts in it and how long it is.
+ */
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Layout;
 using App.Options;
-using App.Strings;
 using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
 using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-using LogLevel = App.Options.LogLevel;
 
 namespace App.Configuration
 {
     internal class SlotRange
     {
-        public SlotRange(LayoutItem p0, int p1)
+        public SlotRange(LayoutItem item, int syncUnit)
         {
-            throw new NotImplementedException();
+            this.Item = item;
+            this.SyncUnit = syncUnit;
+            this.Pdos = new List<Pdo2>();
+            this.Settings = new SyncUnitSettings(this);
         }
-        public object A()
+
+        /// <summary>The slave the PDOs belong to.</summary>
+        public LayoutItem Item { get; private set; }
+
+        /// <summary>The sync unit of the PDOs: a position in the slave's sync unit list.</summary>
+        public int SyncUnit { get; private set; }
+
+        /// <summary>The PDOs, ordered by sync manager.</summary>
+        public List<Pdo2> Pdos { get; set; }
+
+        /// <summary>The PDOs are mapped by an FMMU of the slave.</summary>
+        public bool IsReferenced { get; set; }
+
+        /// <summary>The entry the range was placed with; null until it is added to one.</summary>
+        public CategoryEntry Owner { get; set; }
+
+        /// <summary>The bit offset of the range in the process image.</summary>
+        public uint BitOffset { get; set; }
+
+        /// <summary>The settings of the sync unit the range belongs to.</summary>
+        public SyncUnitSettings Settings { get; private set; }
+
+        /// <summary>Input (Ascending) or output (Descending), taken from the PDOs.</summary>
+        public SortOrder Direction
         {
-            throw new NotImplementedException();
+            get
+            {
+                Pdo2 first = this.Pdos.FirstOrDefault();
+                return first != null ? first.Direction : SortOrder.Ascending;
+            }
         }
-        public uint A(object p0)
+
+        /// <summary>Bits of all PDOs of the range.</summary>
+        public uint BitLength
         {
-            throw new NotImplementedException();
+            get { return (uint)this.Pdos.Sum(pdo => (long)pdo.BitLength); }
         }
-        public uint A(LogLevel p0, int p1)
+
+        /// <summary>
+        /// The longest entry of the range; 1 when the range holds only single bits, which can be
+        /// packed without alignment.
+        /// </summary>
+        public uint EntryBitLength
         {
-            throw new NotImplementedException();
+            get
+            {
+                List<PdoEntry2> entries = this.Pdos.SelectMany(pdo => pdo.Entries).ToList();
+                return entries.Count == 0 ? 0u : entries.Max(entry => entry.Offset);
+            }
         }
+
+        /// <summary>The sync unit entry of the slave the range belongs to.</summary>
+        public EntryRef A()
+        {
+            List<EntryRef> syncUnits = this.Item.Slave.GetMailboxes();
+            return syncUnits != null && this.SyncUnit >= 0 && this.SyncUnit < syncUnits.Count ? syncUnits[this.SyncUnit] : null;
+        }
+
+        /// <summary>Bits the PDOs of the given sync managers take up in the range.</summary>
+        public uint A(List<int> syncManagerIndices)
+        {
+            return (uint)this.Pdos
+                .Where(pdo => pdo.SyncManagerIndex.HasValue && syncManagerIndices.Contains((int)pdo.SyncManagerIndex.Value))
+                .Sum(pdo => (long)pdo.BitLength);
+        }
+
+        /// <summary>Bits the PDOs of one sync manager take up in the range.</summary>
+        public uint A(int syncManagerIndex)
+        {
+            return this.A(new List<int> { syncManagerIndex });
+        }
+
+        /// <summary>
+        /// Bit offset in the range where the data of the given sync manager starts: the bits of
+        /// the PDOs before it whose sync manager has the given type. E.g. PDOs of 16 bits on sync
+        /// manager 2 and 8 bits on sync manager 3, both inputs, put sync manager 3 at bit 16.
+        /// </summary>
+        public uint A(LogLevel syncManagerType, int syncManagerIndex)
+        {
+            List<CyclicTaskInfo> syncManagers = this.Item.Slave.GetDataTypes();
+            uint offset = 0u;
+            foreach (Pdo2 pdo in this.Pdos)
+            {
+                if (!pdo.SyncManagerIndex.HasValue || pdo.SyncManagerIndex.Value >= syncManagerIndex)
+                {
+                    continue;
+                }
+                if (pdo.SyncManagerIndex.Value < syncManagers.Count && ((IDirectional)syncManagers[(int)pdo.SyncManagerIndex.Value]).Type == syncManagerType)
+                {
+                    offset += pdo.BitLength;
+                }
+            }
+            return offset;
+        }
+
+        /// <summary>The PDOs of the range.</summary>
         public IEnumerable<Pdo2> a()
         {
-            throw new NotImplementedException();
+            return this.Pdos;
         }
-        public bool a(int p0)
+
+        /// <summary>True when the range holds PDOs of the given sync manager.</summary>
+        public bool a(int syncManagerIndex)
         {
-            throw new NotImplementedException();
+            return this.Pdos.Any(pdo => pdo.SyncManagerIndex.HasValue && pdo.SyncManagerIndex.Value == syncManagerIndex);
         }
-        public object B()
+
+        /// <summary>The slave the PDOs belong to.</summary>
+        public LayoutItem B()
         {
-            throw new NotImplementedException();
+            return this.Item;
         }
-        public object b()
+
+        /// <summary>The entry the range was placed with.</summary>
+        public CategoryEntry b()
         {
-            throw new NotImplementedException();
+            return this.Owner;
         }
-        public uint BitLength { get; set; }
-        public uint BitOffset { get; set; }
-        public object C()
+
+        /// <summary>The direction of the range.</summary>
+        public SortOrder C()
         {
-            throw new NotImplementedException();
+            return this.Direction;
         }
-        public uint c()
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>The bit offset of the range in the process image.</summary>
         public uint D()
         {
-            throw new NotImplementedException();
+            return this.BitOffset;
         }
-        public object Direction { get; set; }
-        public uint e()
+
+        /// <summary>The sync manager the PDOs of the range are assigned to first, null without one.</summary>
+        public uint? GetSyncManager()
         {
-            throw new NotImplementedException();
+            Pdo2 first = this.Pdos.FirstOrDefault(pdo => pdo.SyncManagerIndex.HasValue);
+            return first != null ? first.SyncManagerIndex : null;
         }
-        public uint EntryBitLength { get; set; }
-        public bool IsReferenced { get; set; }
-        public object Item { get; set; }
-        public List<Pdo2> Pdos { get; set; }
-        public object Settings { get; set; }
+
+        /// <summary>The frame settings of the sync unit a range belongs to.</summary>
+        internal class SyncUnitSettings
+        {
+            private readonly SlotRange range;
+
+            public SyncUnitSettings(SlotRange range)
+            {
+                this.range = range;
+            }
+
+            /// <summary>The sync unit wants a frame of its own; null when the description does not say.</summary>
+            public bool? SeparateFrame
+            {
+                get
+                {
+                    EntryRef syncUnit = this.range.A();
+                    return syncUnit != null ? syncUnit.get_SeparateFrame() : null;
+                }
+            }
+
+            /// <summary>The section a group starting with this sync unit opens: the sync unit number.</summary>
+            public uint SectionIndex
+            {
+                get { return (uint)this.range.SyncUnit; }
+            }
+        }
     }
 }

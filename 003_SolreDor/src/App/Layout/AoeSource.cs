@@ -52,6 +52,12 @@ namespace App.Layout
             get { return this.InitCommands(); }
         }
 
+        /// <summary>The init command list as the patch pass names it.</summary>
+        public List<AoeCommandSource> Commands
+        {
+            get { return this.InitCommands(); }
+        }
+
         /// <summary>
         /// Completes the AoE settings once the mailbox of the slave is configured: when the
         /// description lets the master generate the slave's net id and the user gave none, the

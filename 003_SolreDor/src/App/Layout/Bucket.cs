@@ -1,84 +1,60 @@
-using System;
-using System.Collections;
+/*
+ * Grouped (FMMU-mapped) category entries that are sent together in one logical cyclic command.
+ * The layout pass opens a bucket with the kind and working counter of its first entry, adds the
+ * entries and the bits they take (padding included), and turns the bucket into a command of the
+ * frame when the next frame is opened.
+ */
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
     internal class Bucket
     {
-        public Bucket(Delegate p0, object p1)
+        public Bucket(CodeSetTwo priority, int groupLength)
         {
-            throw new NotImplementedException();
+            this.Priority = priority;
+            this.GroupLength = groupLength;
+            this.Entries = new List<CategoryEntry>();
         }
-        public uint A()
-        {
-            throw new NotImplementedException();
-        }
-        public void A(uint p0)
-        {
-            throw new NotImplementedException();
-        }
-        public object a()
-        {
-            throw new NotImplementedException();
-        }
-        public void a(int p0)
-        {
-            throw new NotImplementedException();
-        }
-        public int B()
-        {
-            throw new NotImplementedException();
-        }
-        public uint b()
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>The kind of command: Value1 read-write, Value2 write, Value3 read.</summary>
+        public CodeSetTwo Priority { get; private set; }
+
+        /// <summary>The working counter the command expects from the slaves in it.</summary>
+        public int GroupLength { get; set; }
+
+        /// <summary>Bits of the command data, padding included.</summary>
         public uint BitSize { get; set; }
+
+        /// <summary>The entries in the order they were added.</summary>
+        public List<CategoryEntry> Entries { get; private set; }
+
+        /// <summary>The bit offset of the first entry in the process image; 0 for an empty bucket.</summary>
+        public uint Offset
+        {
+            get
+            {
+                CategoryEntry first = this.Entries.FirstOrDefault();
+                return first != null ? first.Offset : 0u;
+            }
+        }
+
+        /// <summary>The position of the first entry in the logical address space, in bits.</summary>
+        public ulong LogicalStart
+        {
+            get
+            {
+                CategoryEntry first = this.Entries.FirstOrDefault();
+                return first != null ? first.Marker.A() : 0ul;
+            }
+        }
+
+        /// <summary>The entries of the bucket.</summary>
         public List<CategoryEntry> c()
         {
-            throw new NotImplementedException();
-        }
-        public object Category()
-        {
-            throw new NotImplementedException();
-        }
-        public object Entries { get; set; }
-        public int GroupLength { get; set; }
-        public uint Offset { get; set; }
-        public object Priority { get; set; }
-        public void SetLength(uint p0)
-        {
-            throw new NotImplementedException();
-        }
-        public void SetSize(object p0)
-        {
-            throw new NotImplementedException();
-        }
-        public int Size()
-        {
-            throw new NotImplementedException();
-        }
-        public uint StartOffset()
-        {
-            throw new NotImplementedException();
+            return this.Entries;
         }
     }
 }

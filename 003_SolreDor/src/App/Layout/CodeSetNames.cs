@@ -1,27 +1,18 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
+/*
+ * Names of the EtherCAT commands of cyclic commands, as the frame comments show them.
+ */
 using App.Configuration;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
 using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
-    internal class CodeSetNames
+    internal static class CodeSetNames
     {
+        /// <summary>The mnemonic of the command, e.g. LRW for code 12.</summary>
+        public static string GetName(CodeSetFour command)
+        {
+            // The command type names are the mnemonics with an "E" in front (ELrw -> LRW).
+            return ((SyvoLioCommandType)command).ToString().Substring(1).ToUpperInvariant();
+        }
     }
 }

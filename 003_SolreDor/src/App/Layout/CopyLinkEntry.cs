@@ -1,103 +1,174 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
+/*
+ * One slave-to-slave copy link: process data of the source slave (the layout item the link is
+ * created for) copied into the slave at DstAddress in every cycle. The link is given either by
+ * bit offsets relative to the two slaves' process data, or by PDO information (PDO index and
+ * optionally an entry and an alias offset) on both sides. Links of the root slave are kept by the
+ * layout context, all others by the source slave's configuration. The short names are the ones
+ * the PDO mappers use.
+ */
 using App.Configuration;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
     internal class CopyLinkEntry
     {
-        public CopyLinkEntry(LayoutItem p0)
+        private readonly LayoutItem source;
+
+        public CopyLinkEntry(LayoutItem source)
         {
-            throw new NotImplementedException();
+            this.source = source;
         }
+
+        /// <summary>The station address of the destination slave.</summary>
+        public uint DstAddress { get; set; }
+
+        /// <summary>The station address of the destination slave, the same as DstAddress.</summary>
+        public uint Address
+        {
+            get { return this.DstAddress; }
+            set { this.DstAddress = value; }
+        }
+
+        /// <summary>The station address of the source slave as an imported link names it.</summary>
+        public uint SrcAddress { get; set; }
+
+        /// <summary>Bit offset of the copied data in the source slave's process data.</summary>
+        public uint SrcBitOffset { get; set; }
+
+        /// <summary>Bit offset the data is copied to in the destination slave's process data.</summary>
+        public uint DstBitOffset { get; set; }
+
+        /// <summary>Number of bits copied.</summary>
+        public uint BitSize { get; set; }
+
+        /// <summary>The PDO (and entry) the data is copied from; null for a link by offsets.</summary>
+        public SyvoLioDeviceSlaveToSlave.PdoInfo Pdo { get; set; }
+
+        /// <summary>The PDO (and entry) the data is copied to; null for a link by offsets.</summary>
+        public SyvoLioDeviceSlaveToSlave.PdoInfo DstPdo { get; set; }
+
+        /// <summary>The copy is done inside the cyclic frame instead of by the master.</summary>
+        public bool InCycle { get; set; }
+
+        /// <summary>The destination is only read, the link writes nothing back.</summary>
+        public bool ReadOnly { get; set; }
+
+        /// <summary>The data is copied bit by bit instead of byte-wise.</summary>
+        public bool IsBitwise { get; set; }
+
+        /// <summary>The cyclic task the copy belongs to.</summary>
+        public uint Offset { get; set; }
+
+        public SyvoLioDeviceSlaveToSlave.PdoInfo Source
+        {
+            get { return this.Pdo; }
+        }
+
+        public SyvoLioDeviceSlaveToSlave.PdoInfo Destination
+        {
+            get { return this.DstPdo; }
+        }
+
+        public uint SourceOffset
+        {
+            get { return this.SrcBitOffset; }
+        }
+
+        public uint DestinationOffset
+        {
+            get { return this.DstBitOffset; }
+        }
+
+        public uint Length
+        {
+            get { return this.BitSize; }
+        }
+
+        /// <summary>The source slave.</summary>
         public LayoutItem A()
         {
-            throw new NotImplementedException();
+            return this.source;
         }
-        public int a()
+
+        /// <summary>The station address of the destination slave.</summary>
+        public uint a()
         {
-            throw new NotImplementedException();
+            return this.DstAddress;
         }
-        public uint Address { get; set; }
-        public int B()
+
+        /// <summary>The source bit offset.</summary>
+        public uint B()
         {
-            throw new NotImplementedException();
+            return this.SrcBitOffset;
         }
-        public object b()
+
+        /// <summary>The destination bit offset.</summary>
+        public uint b()
         {
-            throw new NotImplementedException();
+            return this.DstBitOffset;
         }
-        public uint BitSize { get; set; }
+
+        /// <summary>The source PDO information.</summary>
         public SyvoLioDeviceSlaveToSlave.PdoInfo C()
         {
-            throw new NotImplementedException();
+            return this.Pdo;
         }
+
+        /// <summary>The destination PDO information.</summary>
         public SyvoLioDeviceSlaveToSlave.PdoInfo c()
         {
-            throw new NotImplementedException();
+            return this.DstPdo;
         }
+
+        /// <summary>The number of bits copied.</summary>
         public uint D()
         {
-            throw new NotImplementedException();
+            return this.BitSize;
         }
-        public object Destination { get; set; }
-        public object DestinationOffset { get; set; }
-        public uint DstAddress { get; set; }
-        public uint DstBitOffset { get; set; }
-        public SyvoLioDeviceSlaveToSlave.PdoInfo DstPdo { get; set; }
+
+        /// <summary>True when the copy is done inside the cyclic frame.</summary>
         public bool E()
         {
-            throw new NotImplementedException();
+            return this.InCycle;
         }
-        public object GetEntryRef()
+
+        /// <summary>The station address of the slave whose PDO the link points at (the destination).</summary>
+        public uint GetSlaveId()
         {
-            throw new NotImplementedException();
+            return this.DstAddress;
         }
-        public object GetSlaveId()
+
+        /// <summary>The PDO the link points at in the destination slave.</summary>
+        public SyvoLioDeviceSlaveToSlave.PdoInfo GetPdoRef()
         {
-            throw new NotImplementedException();
+            return this.DstPdo;
         }
-        public bool InCycle { get; set; }
-        public bool IsBitwise { get; set; }
-        public object Length { get; set; }
-        public object Offset { get; set; }
-        public SyvoLioDeviceSlaveToSlave.PdoInfo Pdo { get; set; }
-        public bool ReadOnly { get; set; }
-        public void SetSize(object p0)
+
+        /// <summary>The PDO entry the link points at in the destination slave.</summary>
+        public SyvoLioDeviceSlaveToSlave.PdoInfo GetEntryRef()
         {
-            throw new NotImplementedException();
+            return this.DstPdo;
         }
-        public void SetSlaveAddress(object p0)
+
+        public void SetSlaveAddress(uint address)
         {
-            throw new NotImplementedException();
+            this.SrcAddress = address;
         }
-        public void SetTargetAddress(object p0)
+
+        public void SetTargetAddress(uint address)
         {
-            throw new NotImplementedException();
+            this.DstAddress = address;
         }
-        public void SetTargetOffset(object p0)
+
+        public void SetTargetOffset(uint bitOffset)
         {
-            throw new NotImplementedException();
+            this.DstBitOffset = bitOffset;
         }
-        public object Source { get; set; }
-        public object SourceOffset { get; set; }
-        public uint SrcBitOffset { get; set; }
+
+        public void SetSize(uint bitSize)
+        {
+            this.BitSize = bitSize;
+        }
     }
 }

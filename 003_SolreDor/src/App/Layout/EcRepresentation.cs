@@ -20,6 +20,14 @@ namespace App.Layout
 		Tertiary = 4, 
 		TertiaryAlt = 5,
 		Quaternary = 6,
+		// The same levels under the short names the display texts use.
+		A = Primary,
+		a = PrimaryAlt,
+		B = Secondary,
+		b = SecondaryAlt,
+		C = Tertiary,
+		c = TertiaryAlt,
+		D = Quaternary,
 		}
 
 	/// <summary>

@@ -84,7 +84,7 @@ namespace App.Layout
         private uint stationAddress;
         private bool isUnlocked;
         private ToggleState mailboxStateMode;
-        private bool mailboxStateUnsupported;
+        private bool mailboxStateSupported;
         private uint mailboxPollingTime;
         private uint? outMailboxSize;
         private uint? inMailboxSize;
@@ -132,28 +132,83 @@ namespace App.Layout
             set { DisplayName(value); }
         }
 
-        ///<summary>Sets how the mailbox state is read (On: by polling).</summary>
+        ///<summary>Sets how the mailbox state is read (On: by polling, Off: from the state field).</summary>
         public void A(ToggleState value)
         {
             mailboxStateMode = value;
         }
 
-        ///<summary>Returns how the mailbox state is read (On: by polling).</summary>
+        ///<summary>Returns how the mailbox state is read (On: by polling, Off: from the state field).</summary>
         public ToggleState e()
         {
             return mailboxStateMode;
         }
 
-        ///<summary>Sets whether the mailbox state cannot be read from the slave.</summary>
+        ///<summary>Sets whether the slave can report its mailbox state.</summary>
         public void b(bool value)
         {
-            mailboxStateUnsupported = value;
+            mailboxStateSupported = value;
         }
 
-        ///<summary>Returns whether the mailbox state cannot be read from the slave.</summary>
+        ///<summary>Returns whether the slave can report its mailbox state.</summary>
         public bool B()
         {
-            return mailboxStateUnsupported;
+            return mailboxStateSupported;
+        }
+
+        ///<summary>How the mailbox state is read as a number: 0 from the state field, 1 by polling.</summary>
+        public int StateChange
+        {
+            get { return (int)mailboxStateMode; }
+        }
+
+        ///<summary>The slave can report its mailbox state.</summary>
+        public bool SupportsStateChange
+        {
+            get { return mailboxStateSupported; }
+        }
+
+        ///<summary>The group the slave heads; its Length is the number of slaves in it.</summary>
+        public DcConfig Chain
+        {
+            get { return ViewModel(); }
+        }
+
+        ///<summary>
+        /// The input (transmit) PDOs of the slave as configured: the lists the PDO editor and the
+        /// sync manager sizes work on.</summary>
+        public List<global::Configuration.Pdo2> I()
+        {
+            return SlaveConfiguration().daz().GetInputPdos();
+        }
+
+        ///<summary>The output (receive) PDOs of the slave as configured.</summary>
+        public List<global::Configuration.Pdo2> h()
+        {
+            return SlaveConfiguration().daz().GetOutputPdos();
+        }
+
+        ///<summary>
+        /// True when the slave has no slots, so no module layout is made for it.</summary>
+        public bool n()
+        {
+            return SlaveConfiguration().daz().aE() == null;
+        }
+
+        ///<summary>
+        /// True when the vendor id is checked at start-up (EEPROM word 0x0008); on for a new slave,
+        /// a configuration file may switch it off (SetMailboxExtRequest).</summary>
+        public bool d()
+        {
+            return checkVendorId;
+        }
+
+        ///<summary>
+        /// True when the slave can be driven with separate read and write commands instead of a
+        /// combined one, as in-cycle copies need.</summary>
+        public bool C()
+        {
+            return !SlaveConfiguration().daz().LrwEnabled;
         }
 
         ///<summary>Polling time of the mailbox state, used while e() is On.</summary>
@@ -189,6 +244,35 @@ namespace App.Layout
             inMailboxSize = value;
         }
 
+        private bool checkVendorId = true;
+        private EWatchdogState watchdogState;
+
+        ///<summary>Sets whether the vendor id is checked at start-up, as a configuration file gives it.</summary>
+        public void SetMailboxExtRequest(bool value)
+        {
+            checkVendorId = value;
+        }
+
+        ///<summary>Sets how the watchdog of the slave is enabled (EWatchdogState).</summary>
+        public void SetWatchdog(EWatchdogState value)
+        {
+            watchdogState = value;
+        }
+
+        ///<summary>True when the PDO configuration is read back from the slave (CoE PDO upload).</summary>
+        public bool IsRead()
+        {
+            SyvoLioInitDefinitions.CmdFilterHelper coe = this.SlaveConfiguration().EsiSlave().CoeDetails;
+            return coe != null && coe.UploadPdos;
+        }
+
+        ///<summary>True when the PDO assignment or mapping is written to the slave at start-up (CoE PDO assign or config).</summary>
+        public bool IsReadWrite()
+        {
+            SyvoLioInitDefinitions.CmdFilterHelper coe = this.SlaveConfiguration().EsiSlave().CoeDetails;
+            return coe != null && (coe.AssignPdos || coe.MapPdos);
+        }
+
         ///<summary>True when the settings were imported from a configuration file.</summary>
         public bool IsImported()
         {
@@ -199,6 +283,30 @@ namespace App.Layout
         public ModuleCollection SlotModuleList
         {
             get { return Loader(); }
+        }
+
+        ///<summary>True for a safety slave whose settings were imported (IsImported).</summary>
+        public bool IsImportedSafetySlave
+        {
+            get { return IsImported(); }
+        }
+
+        ///<summary>The module assignment of a modular slave, the same as Loader().</summary>
+        public ModuleCollection MdpSettings
+        {
+            get { return Loader(); }
+        }
+
+        ///<summary>The copy links of the slave, the same as PendingItems().</summary>
+        public List<CopyLinkEntry> CopyLinks
+        {
+            get { return PendingItems(); }
+        }
+
+        ///<summary>The port of the previous slave the slave is connected to, the same as Metadata().</summary>
+        public PreviousPortInfo BackupInformation
+        {
+            get { return Metadata(); }
         }
 
         #endregion
@@ -272,6 +380,12 @@ namespace App.Layout
         }
 
         ///<summary>Returns the view model.</summary>
+        /// <summary>The group configuration of the slave (ViewModel).</summary>
+        public DcConfig D()
+        {
+            return ViewModel();
+        }
+
         public DcConfig ViewModel()
         {
             return this.viewModel;
@@ -563,6 +677,12 @@ namespace App.Layout
             return serializer;
         }
 
+        /// <summary>The serializer of the slave's object dictionary (BuildSerializer).</summary>
+        internal global::TwinCatCompatibility.EsiSerializer k()
+        {
+            return BuildSerializer();
+        }
+
         ///<summary>Returns the display name</summary>
         public string DisplayName()
         {
@@ -578,6 +698,21 @@ namespace App.Layout
         public List<CopyLinkEntry> PendingItems()
         {
             return pendingItems;
+        }
+        ///<summary>The copy links of the slave, the same list as PendingItems().</summary>
+        public List<CopyLinkEntry> l()
+        {
+            return pendingItems;
+        }
+        ///<summary>The copy links of the slave, the same list as PendingItems().</summary>
+        public List<CopyLinkEntry> ChannelInfos()
+        {
+            return pendingItems;
+        }
+        ///<summary>The station address of the slave as a 16-bit register value.</summary>
+        public ushort GetAddress()
+        {
+            return (ushort)stationAddress;
         }
         ///<summary>Set the list of pending items</summary>
         private void PendingItems(List<CopyLinkEntry> value)
@@ -759,6 +894,16 @@ namespace App.Layout
             Default = 0,
             Custom = 1,
             Imported = 2
+        }
+        /// <summary>
+        /// How the watchdog of the slave is enabled: not at all, by the station alias, or by the
+        /// modular (MDP) slave it belongs to.
+        /// </summary>
+        public enum EWatchdogState
+        {
+            EDisabled,
+            EEnabledByStationAlias,
+            EEnabledByMdpSlave
         }
     }
 

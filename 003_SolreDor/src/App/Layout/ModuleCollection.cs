@@ -4,6 +4,7 @@ using App.Configuration;
 using App.Options;
 using App.Strings;
 using Configuration;
+using SolreDor;
 using SolreDor.Xml.Esi;
 using SyvoLioInitDefinitions;
 using t;
@@ -381,11 +382,11 @@ namespace App.Layout
 				if ((from_ != null) && (from != null))
 				{
 					foreach (var subinfos_pdo in Project().daz().aD().c().A().
-                        Where(cmd => !cmd.A() && cmd.b() == dictionary_entry.Value.Index &&
+                        Where(cmd => !cmd.IsFixed && cmd.Index == dictionary_entry.Value.Index &&
 											  !updatedCommands.Contains((CoeCommandFlags)cmd)))
 					{
-						subinfos_pdo.a(subinfos_pdo.b() - from_.Offset());
-						subinfos_pdo.a(subinfos_pdo.b() + from.Offset());
+						subinfos_pdo.Index = subinfos_pdo.Index - from_.Offset();
+						subinfos_pdo.Index = subinfos_pdo.Index + from.Offset();
 						updatedCommands.Add((CoeCommandFlags)subinfos_pdo);
 					}
 				}
@@ -431,7 +432,7 @@ namespace App.Layout
 				{
 					var entriesForDeletion = new List<CoeInitCommand>();
 					foreach (var pd in Project().daz().aD().c().A().
-                        Where(cmd => !cmd.A() && cmd.b() == current.Value.Index))
+                        Where(cmd => !cmd.IsFixed && cmd.Index == current.Value.Index))
 					{
 						entriesForDeletion.Add(pd);
 					}

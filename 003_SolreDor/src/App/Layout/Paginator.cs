@@ -2,6 +2,7 @@ namespace App.Layout
 {
     using App.Configuration;
     using EniExport;
+    using SlaveInfo = App.Configuration.SlaveInfo;
     using System.Collections.Generic;
 
     internal class Paginator
@@ -121,13 +122,13 @@ namespace App.Layout
                 head.VendorId = leading.VendorId;
                 head.ProductCode = leading.ProductCode;
                 head.Mailbox = leading.Mailbox;
-                head.EepromData = leading.PdoMappings;
+                head.PdoMappings = leading.PdoMappings;
                 head.Name = leading.Name;
                 head.SyncManagerControl = leading.SyncManagerControl;
                 head.ConfiguredAddress = freeSpace;
                 head.Dc = leading.Dc;
                 head.SyncManagerLength = leading.SyncManagerLength;
-                head.ProcessDataOffset = leading.SyncManagerStart;
+                head.ProcessDataOffset = leading.ProcessDataOffset;
                 section.Frames[frameIndex].Slaves.Add(head);
                 leading.ConfiguredAddress -= freeSpace;
                 leading.SyncManagerControl += freeSpace;
@@ -151,12 +152,12 @@ namespace App.Layout
             SlaveInfo tail = new SlaveInfo();
             tail.MailboxProtocols = leading.MailboxProtocols;
             tail.Mailbox = leading.Mailbox;
-            tail.EepromData = leading.PdoMappings;
+            tail.PdoMappings = leading.PdoMappings;
             tail.Name = leading.Name;
             tail.SyncManagerControl = leading.SyncManagerControl + leading.ConfiguredAddress;
             tail.ConfiguredAddress = remainder;
             tail.SyncManagerLength = leading.SyncManagerLength;
-            tail.ProcessDataOffset = leading.SyncManagerStart;
+            tail.ProcessDataOffset = leading.ProcessDataOffset;
             tail.Dc = leading.Dc;
             tail.VendorId = leading.VendorId + leading.ConfiguredAddress;
             tail.ProductCode = leading.ProductCode + leading.ConfiguredAddress;
@@ -177,12 +178,12 @@ namespace App.Layout
             SlaveInfo tail = new SlaveInfo();
             tail.MailboxProtocols = leading.MailboxProtocols;
             tail.Mailbox = leading.Mailbox;
-            tail.EepromData = leading.PdoMappings;
+            tail.PdoMappings = leading.PdoMappings;
             tail.Name = leading.Name;
             tail.SyncManagerControl = leading.SyncManagerControl + leading.ConfiguredAddress;
             tail.ConfiguredAddress = remainder;
             tail.SyncManagerLength = leading.SyncManagerLength;
-            tail.ProcessDataOffset = leading.SyncManagerStart;
+            tail.ProcessDataOffset = leading.ProcessDataOffset;
             tail.Dc = leading.Dc;
             tail.VendorId = leading.VendorId + leading.ConfiguredAddress;
             tail.ProductCode = leading.ProductCode + leading.ConfiguredAddress;

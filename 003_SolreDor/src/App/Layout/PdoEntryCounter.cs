@@ -2,6 +2,7 @@ using App.Configuration;
 using SlaveInfo = App.Configuration.SlaveInfo;
 using App.Options;
 using EniExport;
+using SolreDor;
 
 namespace App.Layout
 {
@@ -45,7 +46,7 @@ namespace App.Layout
 			int num = 0;
 			foreach (LayoutItem item in context.b())
 			{
-				foreach (InitCmdData cmd in item.daz().B())
+				foreach (InitCmdData cmd in item.GetSlave().InitCommands())
 				{
 					if (cmd.C() == CodeSetFour.Value5)
 					{

@@ -4,6 +4,7 @@ using System.Linq;
 
 using App.Configuration;
 using SlaveInfo = App.Configuration.SlaveInfo;
+using SlaveDevice = App.Layout.LayoutDevice;
 using App.Options;
 using Configuration;
 using EniExport;
@@ -32,7 +33,7 @@ namespace App.Layout
 
         public static void AccumulateSizes(LayoutContext context)
         {
-            foreach (Section section in context.GetLayout().GetSections())
+            foreach (SectionLayout section in context.GetLayout().GetSections())
             {
                 foreach (CyclicFrameSource source in section.GetFrameSources())
                 {
@@ -47,18 +48,18 @@ namespace App.Layout
             {
                 foreach (SlaveDevice.FrameMapping mapping in device.GetMappings())
                 {
-                    if (mapping.GetSource().GetCode() == CodeSetFour.Value10 || mapping.GetSource().GetCode() == CodeSetFour.Value4)
+                    if (mapping.GetSlave().GetCode() == CodeSetFour.Value10 || mapping.GetSlave().GetCode() == CodeSetFour.Value4)
                     {
-                        device.SetOutputLength(device.GetOutputLength() + mapping.GetSource().GetLength());
+                        device.SetOutputLength(device.GetOutputLength() + mapping.GetSlave().GetLength());
                     }
-                    else if (mapping.GetSource().GetCode() == CodeSetFour.Value11 || mapping.GetSource().GetCode() == CodeSetFour.Value5)
+                    else if (mapping.GetSlave().GetCode() == CodeSetFour.Value11 || mapping.GetSlave().GetCode() == CodeSetFour.Value5)
                     {
-                        device.SetInputLength(device.GetInputLength() + mapping.GetSource().GetLength());
+                        device.SetInputLength(device.GetInputLength() + mapping.GetSlave().GetLength());
                     }
-                    else if (mapping.GetSource().GetCode() == CodeSetFour.Value12 || mapping.GetSource().GetCode() == CodeSetFour.Value6)
+                    else if (mapping.GetSlave().GetCode() == CodeSetFour.Value12 || mapping.GetSlave().GetCode() == CodeSetFour.Value6)
                     {
-                        device.SetOutputLength(device.GetOutputLength() + mapping.GetSource().GetLength());
-                        device.SetInputLength(device.GetInputLength() + mapping.GetSource().GetLength());
+                        device.SetOutputLength(device.GetOutputLength() + mapping.GetSlave().GetLength());
+                        device.SetInputLength(device.GetInputLength() + mapping.GetSlave().GetLength());
                     }
                 }
             }

@@ -44,7 +44,7 @@ namespace App.Layout
 				{
 					foreach (SlaveInfo slave in frame.A())
 					{
-						slave.MailboxProtocols = slave.Registers.OrderBy(entry => (int)entry.a()).ToList();
+						slave.Registers = slave.Registers.OrderBy(entry => (int)entry.a()).ToList();
 						for (int i = 0; i < slave.Registers.Count; i++)
 						{
 							if (i + 1 < slave.Registers.Count)
@@ -108,33 +108,33 @@ namespace App.Layout
 							LayoutItem target = context.b().FirstOrDefault(item => item.b().a() == link.a());
 							if (target != null && link.C() != null && link.c() != null)
 							{
-								Pdo2 sourcePdo = link.A().daz().a().B().FirstOrDefault(pdo => pdo.H() == link.C().PdoIndex);
-								Pdo2 targetPdo = target.daz().a().B().FirstOrDefault(pdo => pdo.H() == link.c().PdoIndex);
+								Pdo2 sourcePdo = link.A().daz().GetProcessData().B().FirstOrDefault(pdo => pdo.H() == link.C().PdoIndex);
+								Pdo2 targetPdo = target.daz().GetProcessData().B().FirstOrDefault(pdo => pdo.H() == link.c().PdoIndex);
 								if (sourcePdo != null && targetPdo != null)
 								{
-									uint num = sourcePdo.StartBit();
+									uint num = sourcePdo.StartBit;
 									if (link.C().PdoEntryIndex.HasValue)
 									{
 										PdoEntry2 sourceEntry = ((EcPdoBase)sourcePdo).A().FirstOrDefault(pdoEntry => pdoEntry.d() == link.C().PdoEntryIndex.Value && pdoEntry.E() == link.C().PdoEntrySubIndex);
 										if (sourceEntry != null)
 										{
-											num = sourceEntry.BitOffset();
+											num = sourceEntry.BitOffset;
 											if (link.C().AliasOffset.HasValue)
 											{
-												num = sourceEntry.BitOffset() + link.C().AliasOffset.Value;
+												num = sourceEntry.BitOffset + link.C().AliasOffset.Value;
 											}
 										}
 									}
-									uint num2 = targetPdo.StartBit();
+									uint num2 = targetPdo.StartBit;
 									if (link.c().PdoEntryIndex.HasValue)
 									{
 										PdoEntry2 targetEntry = ((EcPdoBase)targetPdo).A().FirstOrDefault(pdoEntry => pdoEntry.d() == link.c().PdoEntryIndex.Value && pdoEntry.E() == link.c().PdoEntrySubIndex);
 										if (targetEntry != null)
 										{
-											num2 = targetEntry.BitOffset();
+											num2 = targetEntry.BitOffset;
 											if (link.c().AliasOffset.HasValue)
 											{
-												num2 = targetEntry.BitOffset() + link.c().AliasOffset.Value;
+												num2 = targetEntry.BitOffset + link.c().AliasOffset.Value;
 											}
 										}
 									}

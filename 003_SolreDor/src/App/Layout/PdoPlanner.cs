@@ -31,6 +31,16 @@ namespace App.Layout
     /// </summary>
     public List<OffsetPair> OutputSlots { get; set; }
 
+    public List<OffsetPair> GetInputs()
+    {
+      return this.InputSlots;
+    }
+
+    public List<OffsetPair> GetOutputs()
+    {
+      return this.OutputSlots;
+    }
+
     /// <summary>
     /// コンストラクタ。
     /// </summary>

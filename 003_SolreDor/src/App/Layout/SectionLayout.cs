@@ -1,49 +1,60 @@
-using System;
-using System.Collections;
+/*
+ * One section of the cyclic process data: the frames the layout pass opened for it, in order,
+ * and the identity (master) the section belongs to, null when the configuration has none for it.
+ */
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Layout
 {
     internal class SectionLayout
     {
-        public SectionLayout(LayoutContext p0, SlaveIdentity p1)
+        private readonly SlaveIdentity owner;
+
+        public SectionLayout(LayoutContext context, SlaveIdentity owner)
         {
-            throw new NotImplementedException();
+            this.owner = owner;
+            this.Frames = new List<CyclicFrameSource>();
         }
+
+        /// <summary>The frames of the section in the order they were opened.</summary>
+        public List<CyclicFrameSource> Frames { get; private set; }
+
         public List<CyclicFrameSource> B()
         {
-            throw new NotImplementedException();
+            return this.Frames;
         }
-        public List<CyclicFrameSource> Frames { get; set; }
-        public object FrameSources()
-        {
-            throw new NotImplementedException();
-        }
+
         public List<CyclicFrameSource> GetFrameSources()
         {
-            throw new NotImplementedException();
+            return this.Frames;
         }
-        public object GetOwner()
+
+        /// <summary>
+        /// Bytes the section's frames carry: per frame the 2-byte EtherCAT header, and per
+        /// command its 10-byte header, its data and the 2-byte working counter.
+        /// </summary>
+        public uint Size
         {
-            throw new NotImplementedException();
+            get
+            {
+                uint size = 0u;
+                foreach (CyclicFrameSource frame in this.Frames)
+                {
+                    size += 2u;
+                    foreach (App.Configuration.SlaveInfo command in frame.Slaves)
+                    {
+                        size += 10u + command.ConfiguredAddress + 2u;
+                    }
+                }
+                return size;
+            }
         }
-        public uint Size { get; set; }
+
+        /// <summary>The identity the section belongs to, null when there is none for it.</summary>
+        public SlaveIdentity GetOwner()
+        {
+            return this.owner;
+        }
     }
 }

@@ -28,6 +28,12 @@ namespace App.Layout
     /// </summary>
     public string Description { get; set; }
 
+    /// <summary>The name of the identity.</summary>
+    public string GetName()
+    {
+      return this.Name;
+    }
+
     public override string ToString()
     {
       return string.Format(StringTable.IdentityFormat(), this.Description, this.Name, this.VendorId.GetValueOrDefault());

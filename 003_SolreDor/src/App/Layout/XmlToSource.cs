@@ -16,6 +16,7 @@ using App.Options;
 using App.Strings;
 using Configuration;
 using EniExport;
+using SlaveInfo = App.Configuration.SlaveInfo;
 using SolreDor;
 
 namespace App.Layout
@@ -24,7 +25,7 @@ namespace App.Layout
     {
         /// <summary>
         /// Decoded form of the first eight payload bytes of an init command; Length comes from
-        /// SyncOffset, not the payload, and WriteHeader never stores it.
+        /// Adp, not the payload, and WriteHeader never stores it.
         /// </summary>
         private class HeaderInfo
         {
@@ -245,19 +246,19 @@ namespace App.Layout
         private static HeaderInfo ReadHeader(InitCmdData command)
         {
             HeaderInfo header = new HeaderInfo();
-            header.Length = (uint)(command.SyncOffset ?? 0);
+            header.Length = (uint)(command.Adp ?? 0);
             header.Value = 0;
-            header.Value = (ulong)(header.Value | ((ulong)command.Payload[3] << 24));
-            header.Value = (ulong)(header.Value | ((ulong)command.Payload[2] << 16));
-            header.Value = (ulong)(header.Value | ((ulong)command.Payload[1] << 8));
-            header.Value = (ulong)(header.Value | (ulong)command.Payload[0]);
+            header.Value = (ulong)(header.Value | ((ulong)command.Data[3] << 24));
+            header.Value = (ulong)(header.Value | ((ulong)command.Data[2] << 16));
+            header.Value = (ulong)(header.Value | ((ulong)command.Data[1] << 8));
+            header.Value = (ulong)(header.Value | (ulong)command.Data[0]);
 
             header.Offset = 0;
-            header.Offset = (uint)(header.Offset | ((uint)command.Payload[5] << 8));
-            header.Offset = (uint)(header.Offset | (uint)command.Payload[4]);
+            header.Offset = (uint)(header.Offset | ((uint)command.Data[5] << 8));
+            header.Offset = (uint)(header.Offset | (uint)command.Data[4]);
 
-            header.BitOffset = command.Payload[6];
-            header.BitLength = (byte)((command.Payload[7] - header.BitOffset + 1));
+            header.BitOffset = command.Data[6];
+            header.BitLength = (byte)((command.Data[7] - header.BitOffset + 1));
             return header;
         }
 
@@ -267,16 +268,16 @@ namespace App.Layout
         /// </summary>
         private static void WriteHeader(InitCmdData command, HeaderInfo header)
         {
-            command.Payload[0] = ((byte)header.Value);
-            command.Payload[1] = ((byte)(header.Value >> 8));
-            command.Payload[2] = ((byte)(header.Value >> 16));
-            command.Payload[3] = ((byte)(header.Value >> 24));
+            command.Data[0] = ((byte)header.Value);
+            command.Data[1] = ((byte)(header.Value >> 8));
+            command.Data[2] = ((byte)(header.Value >> 16));
+            command.Data[3] = ((byte)(header.Value >> 24));
 
-            command.Payload[4] = ((byte)header.Offset);
-            command.Payload[5] = ((byte)(header.Offset >> 8));
+            command.Data[4] = ((byte)header.Offset);
+            command.Data[5] = ((byte)(header.Offset >> 8));
 
-            command.Payload[6] = header.BitOffset;
-            command.Payload[7] = ((byte)(header.BitOffset + header.BitLength - 1));
+            command.Data[6] = header.BitOffset;
+            command.Data[7] = ((byte)(header.BitOffset + header.BitLength - 1));
         }
 
         /// <summary>
@@ -297,17 +298,17 @@ namespace App.Layout
                 // The input device's init command is the first whose label starts with the text
                 // formatted from the input sync manager index.
                 string t = string.Format(StringTable.GetString1467(), i.Input().GetSyncManagerIndex());
-                InitCmdData n0 = i.Input().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Label != null && o.Label.StartsWith(t));
-                if (n0 != null && n0.Payload != null && n0.Payload.Length >= 4)
+                InitCmdData n0 = i.Input().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Comment != null && o.Comment.StartsWith(t));
+                if (n0 != null && n0.Data != null && n0.Data.Length >= 4)
                 {
                     //if managed index appears first
-                    if (n0.Payload.Length >= 16 && n0.Payload[12] == 0)
+                    if (n0.Data.Length >= 16 && n0.Data[12] == 0)
                     {
                         // The lookup is redone with index 1 in place of the sync manager index,
                         // and the pair is skipped if that command is missing or too short.
                         t = string.Format(StringTable.GetString1467(), 1);
-                        n0 = i.Input().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Label != null && o.Label.StartsWith(t));
-                        if (n0 == null || n0.Payload == null || n0.Payload.Length < 4)
+                        n0 = i.Input().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Comment != null && o.Comment.StartsWith(t));
+                        if (n0 == null || n0.Data == null || n0.Data.Length < 4)
                         {
                             continue;
                         }
@@ -316,8 +317,8 @@ namespace App.Layout
                     string t1 = string.Format(StringTable.GetString1467(), i.Output().GetSyncManagerIndex());
                     // The output command is found the same way from the output side's sync manager
                     // index.
-                    InitCmdData n1 = i.Output().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Label != null && o.Label.StartsWith(t1));
-                    if (n1 != null && n1.Payload != null && n1.Payload.Length >= 4)
+                    InitCmdData n1 = i.Output().GetDevice().GetDescription().GetInitCommands().FirstOrDefault(o => o.Comment != null && o.Comment.StartsWith(t1));
+                    if (n1 != null && n1.Data != null && n1.Data.Length >= 4)
                     {
                         HeaderInfo ww = ReadHeader(n0);
                         HeaderInfo ww1 = ReadHeader(n1);

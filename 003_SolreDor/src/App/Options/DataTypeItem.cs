@@ -1,27 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace App.Options
 {
+    /// <summary>
+    /// One property (name and value) of an object dictionary data type of the description.
+    /// </summary>
     internal class DataTypeItem
     {
+        public string Name { get; set; }
+
+        public string Value { get; set; }
     }
 }

@@ -60,6 +60,11 @@ namespace App.Options
             return PdoIndex;
         }
 
+        public uint GetPdoNumber()
+        {
+            return PdoIndex;
+        }
+
         public void A(uint index)
         {
             PdoIndex = index;
@@ -104,6 +109,11 @@ namespace App.Options
         }
 
         public List<PdoEntry2> A()
+        {
+            return entries;
+        }
+
+        public List<PdoEntry2> GetEntries()
         {
             return entries;
         }
@@ -190,6 +200,12 @@ namespace App.Options
 
         /// <summary>The sync unit of the PDO, null for the default one.</summary>
         public uint? SyncUnitIndex { get; set; }
+
+        /// <summary>The sync unit of the PDO as a position in the slave's sync units, null for the default one.</summary>
+        public int? GetEntryIndex()
+        {
+            return SyncUnitIndex.HasValue ? (int?)SyncUnitIndex.Value : null;
+        }
 
         public uint? D()
         {

@@ -88,10 +88,31 @@ namespace App.Options
         {
             return this.isDefault;
         }
+        /// <summary>Default entry (get_IsDefault).</summary>
+        public bool IsExcluded
+        {
+            get { return this.get_IsDefault(); }
+        }
+        /// <summary>SeparateSu of the sync unit.</summary>
+        public bool? IsInputExcluded
+        {
+            get { return this.get_SeparateSu(); }
+        }
+        /// <summary>SeparateFrame of the sync unit.</summary>
+        public bool? IsOutputExcluded
+        {
+            get { return this.get_SeparateFrame(); }
+        }
 
         protected void set_IsDefault(bool value)
         {
             this.isDefault = value;
+        }
+
+        /// <summary>The slave settings the sync unit belongs to (the parent).</summary>
+        internal SlaveInfo GetProcessImage()
+        {
+            return this.get_Parent();
         }
 
         internal EntryRef(SlaveInfo parent)

@@ -86,6 +86,78 @@ namespace App.Options
 			return DefaultSize;
 		}
 
+		/// <summary>Kind of the sync manager (Type).</summary>
+		public LogLevel A()
+		{
+			return Type;
+		}
+
+		/// <summary>Minimum length, null when the description gives none.</summary>
+		public uint? a()
+		{
+			return MinSize;
+		}
+
+		/// <summary>Maximum length, null when the description gives none.</summary>
+		public uint? B()
+		{
+			return MaxSize;
+		}
+
+		/// <summary>Control byte of the description.</summary>
+		public byte c()
+		{
+			return ControlByte;
+		}
+
+		/// <summary>Enable flag of the description, null when it leaves it open.</summary>
+		public bool? D()
+		{
+			return Enable;
+		}
+
+		/// <summary>The sync manager is virtual and gets no configuration.</summary>
+		public bool? d()
+		{
+			return VirtualFlag;
+		}
+
+		/// <summary>The sync manager is activated in Op only.</summary>
+		public bool E()
+		{
+			return OpOnly;
+		}
+
+		// The configured enable flag and control byte: the init command builder computes them
+		// (enabled when PDOs are assigned; control byte after ComputeControlByte) and stores them
+		// in AuxiliaryFlag and ExtraByte.
+
+		public bool? e()
+		{
+			return AuxiliaryFlag;
+		}
+
+		public void B(bool? value)
+		{
+			AuxiliaryFlag = value;
+		}
+
+		public byte? F()
+		{
+			return ExtraByte;
+		}
+
+		public void A(byte? value)
+		{
+			ExtraByte = value;
+		}
+
+		/// <summary>The control byte for the slave's sync manager mode (ComputeControlByte).</summary>
+		public static byte A(LayoutItem layout, IDirectional syncManager)
+		{
+			return ComputeControlByte(layout, syncManager);
+		}
+
 		public override string ToString()
 		{
 			return this.Type + StringTable.GetString1556() + this.Enable;

@@ -173,6 +173,25 @@ namespace App.Options
             set { this.label = value; }
         }
 
+        /// <summary>The comment under the name the ENI import record uses.</summary>
+        public string Name
+        {
+            get { return this.label; }
+            set { this.label = value; }
+        }
+
+        /// <summary>The comment, as the process data report reads it.</summary>
+        public string GetComment()
+        {
+            return this.label;
+        }
+
+        /// <summary>The data bytes, as the process data report reads them.</summary>
+        public byte[] GetData()
+        {
+            return this.payload;
+        }
+
         public CodeSetFour Command
         {
             get { return this.validateKind; }
@@ -288,6 +307,18 @@ namespace App.Options
         public void C(uint? value)
         {
             this.delayUs = value;
+        }
+
+        /// <summary>The command (Cmd) of the init command.</summary>
+        public CodeSetFour C()
+        {
+            return this.validateKind;
+        }
+
+        /// <summary>The register address (Ado) of the init command, 0 when it has none.</summary>
+        public uint D()
+        {
+            return this.processLength ?? 0u;
         }
 
         public byte[] E()

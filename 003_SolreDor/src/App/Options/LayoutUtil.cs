@@ -1,61 +1,77 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Strings;
 using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
 using SolreDor;
 using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace App.Options
 {
+    /// <summary>
+    /// One FMMU of a slave's description: its use (outputs, inputs, mailbox state) and the sync
+    /// manager and sync unit it is tied to. SlaveInfo keeps the list in description order; the
+    /// position in that list is the FMMU number.
+    /// </summary>
     internal class LayoutUtil
     {
-        public SyvoLioSlavePdo.EFmmuType A()
+        /// <summary>Use of the FMMU.</summary>
+        public AttributeKind Type { get; set; }
+
+        public AttributeKind Kind
         {
-            throw new NotImplementedException();
+            get { return Type; }
         }
-        public int A(object p0, AttributeKind p1)
+
+        /// <summary>The sync manager the FMMU maps, null when the description leaves it open.</summary>
+        public uint? SyncManager { get; set; }
+
+        /// <summary>The sync unit the FMMU maps, null for the default one.</summary>
+        public uint? SyncUnitIndex { get; set; }
+
+        public AttributeKind A()
         {
-            throw new NotImplementedException();
+            return Type;
         }
-        public static List<LayoutUtil> A(EcSerializationInfo p0)
-        {
-            throw new NotImplementedException();
-        }
+
         public uint? a()
         {
-            throw new NotImplementedException();
+            return SyncManager;
         }
+
         public uint? B()
         {
-            throw new NotImplementedException();
+            return SyncUnitIndex;
         }
-        public static int FindIndex(List<LayoutUtil> p0, AttributeKind p1)
+
+        /// <summary>The FMMUs of the slave in the info, in description order; empty without any.</summary>
+        public static List<LayoutUtil> A(EcSerializationInfo info)
         {
-            throw new NotImplementedException();
+            List<LayoutUtil> list = new List<LayoutUtil>();
+            if (info == null || info.SlaveConfiguration == null || info.SlaveConfiguration.B() == null
+                || info.SlaveConfiguration.B().Fmmus == null)
+            {
+                return list;
+            }
+
+            foreach (EcEsiInfoFmmu esiFmmu in info.SlaveConfiguration.B().Fmmus)
+            {
+                LayoutUtil fmmu = new LayoutUtil();
+                fmmu.Type = (AttributeKind)esiFmmu.Type;
+                fmmu.SyncManager = esiFmmu.Sm;
+                fmmu.SyncUnitIndex = esiFmmu.Su;
+                list.Add(fmmu);
+            }
+
+            return list;
         }
-        public static int IndexOf(object p0, object p1)
+
+        /// <summary>Position of the first FMMU of the given use, -1 for none or a null list.</summary>
+        public static int FindIndex(List<LayoutUtil> fmmus, AttributeKind kind)
         {
-            throw new NotImplementedException();
+            if (fmmus == null)
+            {
+                return -1;
+            }
+
+            return fmmus.FindIndex(fmmu => fmmu != null && fmmu.Type == kind);
         }
-        public object Kind()
-        {
-            throw new NotImplementedException();
-        }
-        public uint? SyncUnitIndex { get; set; }
-        public object Type { get; set; }
     }
 }

@@ -96,5 +96,11 @@ namespace App.Options
         {
             dictionary = value;
         }
+
+        /// <summary>Object dictionary model of the profile (A).</summary>
+        public OdMap Map
+        {
+            get { return dictionary; }
+        }
     }
 }

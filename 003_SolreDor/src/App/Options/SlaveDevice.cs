@@ -176,6 +176,18 @@ namespace App.Options
 		/// The parent is kept for the increment fallbacks; if it is null and an increment was never
 		/// set, reading that increment throws.
 		/// </summary>
+		// Names the MDP editor (SyvoLioSlaveMdp) uses.
+		/// <summary>Number of slots this entry describes (MaxInstances).</summary>
+		public uint Slots { get { return this.MaxInstances; } }
+		/// <summary>Index increment of PDOs per slot (PdoIncrement).</summary>
+		public uint IndexIncrement { get { return this.PdoIncrement; } }
+		/// <summary>Index increment per slot for objects that are not assigned PDOs (SlotIndexIncrement).</summary>
+		public uint IndexIncrementNoDefAssign { get { return this.SlotIndexIncrement; } }
+		/// <summary>Index increment of PDOs per slot group (SlotGroupPdoIncrement).</summary>
+		public uint SgIndexIncrement { get { return this.SlotGroupPdoIncrement; } }
+		/// <summary>Index increment per slot group for objects that are not assigned PDOs (SlotGroupIndexIncrement).</summary>
+		public uint SgIndexIncrementNoDefAssign { get { return this.SlotGroupIndexIncrement; } }
+
 		public SlaveDevice(SyncManagerCollection parent)
 		{
 			this.Parent = parent;

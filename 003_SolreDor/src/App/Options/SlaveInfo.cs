@@ -845,6 +845,24 @@ namespace App.Options
             identificationReg134 = value;
         }
 
+        // Identification as a configuration file gives it: whether the slave is identified by the
+        // value at its identification register (GetIdentificationAdo), and that value.
+        private bool identificationChecked;
+
+        private ushort identificationValue;
+
+        /// <summary>Sets whether the slave is identified by the value at its identification register.</summary>
+        public void SetCycleTimeCompensation(bool value)
+        {
+            identificationChecked = value;
+        }
+
+        /// <summary>Sets the value the slave is expected to hold at its identification register.</summary>
+        public void SetCycleTimeCompensationComment(ushort value)
+        {
+            identificationValue = value;
+        }
+
         /// <summary>
         /// Returns the live list; LoadInfo appends to it and nothing clears it, so loading twice
         /// leaves the ports of both loads in it.
@@ -1183,6 +1201,68 @@ namespace App.Options
             get { return GetMailboxConfig(); }
         }
 
+        /// <summary>The slave configuration the settings belong to (GetSlaveConfiguration).</summary>
+        public LayoutItem Item
+        {
+            get { return GetSlaveConfiguration(); }
+        }
+
+        /// <summary>True when the description offers distributed clock operation modes.</summary>
+        public bool DcSupported
+        {
+            get { return GetEsiInfo() != null && GetEsiInfo().DcSupported; }
+        }
+
+        public bool SupportsDc
+        {
+            get { return DcSupported; }
+        }
+
+        /// <summary>True when the description's distributed clock supports oversampling (ag()).</summary>
+        public bool OversamplingSupported
+        {
+            get { return ag(); }
+        }
+
+        /// <summary>True when a PDO of the slave is oversampled (factor above 1).</summary>
+        public bool UsesOversampling
+        {
+            get
+            {
+                return (GetInputPdos() != null && GetInputPdos().Any(pdo => pdo.d() > 1u))
+                    || (GetOutputPdos() != null && GetOutputPdos().Any(pdo => pdo.d() > 1u));
+            }
+        }
+
+        /// <summary>The register that identifies the slave (GetEffectiveIdentification).</summary>
+        public ushort IdentificationAdo
+        {
+            get { return GetEffectiveIdentification(); }
+        }
+
+        /// <summary>The station address of the slave.</summary>
+        public uint PhysicalAddress
+        {
+            get { return GetSlaveConfiguration().b().a(); }
+        }
+
+        public uint Address
+        {
+            get { return PhysicalAddress; }
+        }
+
+        /// <summary>The distributed clock settings (GetMailboxConfig); null without distributed clock.</summary>
+        public DcConfiguration GetDcConfiguration()
+        {
+            return GetMailboxConfig();
+        }
+
+        /// <summary>True when the description lists distributed clock operation modes (HasMailboxTypes).</summary>
+        public bool HasDcModes()
+        {
+            return HasMailboxTypes();
+        }
+
         /// <summary>True when the slave has distributed clock settings.</summary>
         public bool aI()
         {
@@ -1273,6 +1353,48 @@ namespace App.Options
             return GetRules();
         }
 
+        /// <summary>The process data of the slave: its PDOs, sync units and layout categories.</summary>
+        public SlaveProcessData GetProcessData()
+        {
+            return new SlaveProcessData(this);
+        }
+
+        /// <summary>The process data of the slave (GetProcessData).</summary>
+        public SlaveProcessData GetPdoTable()
+        {
+            return GetProcessData();
+        }
+
+        /// <summary>The output PDOs (RxPdo) of the slave.</summary>
+        public List<Pdo2> GetRxPdos()
+        {
+            return GetOutputPdos() ?? new List<Pdo2>();
+        }
+
+        /// <summary>The input PDOs (TxPdo) of the slave.</summary>
+        public List<Pdo2> GetTxPdos()
+        {
+            return GetInputPdos() ?? new List<Pdo2>();
+        }
+
+        /// <summary>The sync units of the slave (GetMailboxes).</summary>
+        public List<EntryRef> GetEntries()
+        {
+            return GetMailboxes();
+        }
+
+        /// <summary>The name the slave is shown with (the display name of its ENI data).</summary>
+        public string DisplayName
+        {
+            get { return GetSlaveConfiguration().b().DisplayName(); }
+        }
+
+        /// <summary>The station address of the slave, which identifies it in the layout.</summary>
+        public uint GetId()
+        {
+            return GetSlaveConfiguration().b().a();
+        }
+
         /// <summary>The slots of a modular device with their shared settings (GetRules).</summary>
         public SyncManagerCollection Slots
         {
@@ -1327,14 +1449,99 @@ namespace App.Options
             return GetEffectiveIdentification();
         }
 
+        // The identification checks and state machine values as the init command builder reads
+        // them. LoadIdentification stores the description's CheckProductCode through
+        // SetUseLrdLwr, its CheckSerialNo through SetModulePdoGroup and its SerialNo through
+        // SetCheckSerialNo, so those getters give these values.
+
+        /// <summary>The product code (GetProductCode).</summary>
+        public uint a()
+        {
+            return GetProductCode();
+        }
+
+        /// <summary>The revision number (GetRevisionNo).</summary>
+        public uint? B()
+        {
+            return GetRevisionNo();
+        }
+
+        /// <summary>True when the product code is checked at start-up.</summary>
+        public bool d()
+        {
+            return GetUseLrdLwr();
+        }
+
+        /// <summary>True when the serial number is checked at start-up.</summary>
+        public bool e()
+        {
+            return GetModulePdoGroup();
+        }
+
+        /// <summary>How the revision number is checked (GetCheckRevisionNo).</summary>
+        public CheckTypeTable E()
+        {
+            return GetCheckRevisionNo();
+        }
+
+        /// <summary>Timeout in ms of the transition to PreOp and Bootstrap (GetPreopTimeout).</summary>
+        public uint u()
+        {
+            return GetPreopTimeout();
+        }
+
+        /// <summary>Timeout in ms of the transitions back to Init (GetBackToInitTimeout).</summary>
+        public uint v()
+        {
+            return GetBackToInitTimeout();
+        }
+
+        /// <summary>Timeout in ms of the transitions to SafeOp and Op (GetSafeopTimeout).</summary>
+        public uint V()
+        {
+            return GetSafeopTimeout();
+        }
+
+        /// <summary>Timeout in ms of the transition back to SafeOp (GetBackToSafeopTimeout).</summary>
+        public uint W()
+        {
+            return GetBackToSafeopTimeout();
+        }
+
+        /// <summary>Watchdog divider of the description (register 0x0400), null when not given.</summary>
+        public uint? Y()
+        {
+            return GetCycleTimeMin();
+        }
+
+        /// <summary>PDI watchdog of the description (register 0x0410), null when not given.</summary>
+        public uint? y()
+        {
+            return GetCycleTimeMax();
+        }
+
+        /// <summary>Process data watchdog of the description (register 0x0420), null when not given.</summary>
+        public uint? Z()
+        {
+            return GetCycleTimeDefault();
+        }
+
+        /// <summary>True when the slave has a mailbox (GetDistributedClock).</summary>
+        public bool ai()
+        {
+            return GetDistributedClock() != null;
+        }
+
         public string Name
         {
             get { return GetName(); }
+            set { SetName(value); }
         }
 
         public string Type
         {
             get { return GetDeviceType(); }
+            set { SetDeviceType(value); }
         }
 
         public int EbusCurrent
@@ -1351,6 +1558,186 @@ namespace App.Options
         public SolreDor.Xml.Esi.EcEsiInfoEeprom Eeprom
         {
             get { return GetEsiInfo() != null ? GetEsiInfo().Eeprom : null; }
+        }
+
+        // Property names the slave object model (SyvoLioSlave) uses.
+
+        /// <summary>The long name of the device (GetName).</summary>
+        public string Description
+        {
+            get { return GetName(); }
+        }
+
+        public uint ProductCode
+        {
+            get { return GetProductCode(); }
+            set { SetProductCode(value); }
+        }
+
+        public uint ProductCodeUInt
+        {
+            get { return GetProductCode(); }
+        }
+
+        public uint? RevisionNo
+        {
+            get { return GetRevisionNo(); }
+            set { SetRevisionNo(value); }
+        }
+
+        public uint? RevisionNoUInt
+        {
+            get { return GetRevisionNo(); }
+        }
+
+        public uint SerialNo
+        {
+            get { return GetSerialNo() ?? 0; }
+        }
+
+        /// <summary>The identification value in use (GetEffectiveIdentification).</summary>
+        public ushort IdentificationValue
+        {
+            get { return GetEffectiveIdentification(); }
+        }
+
+        /// <summary>VendorSpecific element of the device description, null without one.</summary>
+        public XmlDocument VendorSpecific
+        {
+            get { return GetEsiInfo() != null ? GetEsiInfo().VendorSpecific : null; }
+        }
+
+        /// <summary>VendorSpecific element of the Info section of the description, null without one.</summary>
+        public XmlDocument InfoVendorSpecific
+        {
+            get { return (GetEsiInfo() != null && GetEsiInfo().Info != null) ? GetEsiInfo().Info.VendorSpecific : null; }
+        }
+
+        private string physics;
+
+        /// <summary>Port physics letters; the description's value unless one was set.</summary>
+        public string Physics
+        {
+            get { return physics ?? (GetEsiInfo() != null ? GetEsiInfo().Physics : null); }
+            set { physics = value; }
+        }
+
+        /// <summary>The mailbox (GetDistributedClock), null without one.</summary>
+        public MailboxConfigurator MailboxSupport
+        {
+            get { return GetDistributedClock(); }
+        }
+
+        /// <summary>The EEPROM section, whose BootStrap holds the bootstrap mailbox.</summary>
+        public SolreDor.Xml.Esi.EcEsiInfoEeprom Bootstrap
+        {
+            get { return Eeprom; }
+        }
+
+        /// <summary>The slave is a modular device with module types and slots.</summary>
+        public bool HasMdpConfigData
+        {
+            get { return GetModuleList() != null && GetModuleList().Count > 0 && GetRules() != null; }
+        }
+
+        public ModuleListing MdpModules
+        {
+            get { return GetModuleList(); }
+        }
+
+        public SyncManagerCollection MdpSlots
+        {
+            get { return GetRules(); }
+        }
+
+        /// <summary>How modules may be combined with slots.</summary>
+        public enum EMdpFuncType
+        {
+            DEFAULT,
+            ANY_WITH_ANY
+        }
+
+        /// <summary>ANY_WITH_ANY when no slot of the description restricts its modules.</summary>
+        public EMdpFuncType MdpFuncType
+        {
+            get
+            {
+                SolreDor.Xml.Esi.EcEsiInfoSlotList slots = GetEsiInfo() != null ? GetEsiInfo().Slots : null;
+                if (slots != null && slots.Count > 0 && slots.All(slot => (slot.ModuleIdents == null || slot.ModuleIdents.Count == 0) && (slot.ModuleClasses == null || slot.ModuleClasses.Count == 0)))
+                {
+                    return EMdpFuncType.ANY_WITH_ANY;
+                }
+                return EMdpFuncType.DEFAULT;
+            }
+        }
+
+        /// <summary>Module types of the slave map safety parameters.</summary>
+        public bool IsBITA2
+        {
+            get { return GetModuleList() != null && GetModuleList().Any(module => module.SafetyPdos.Count > 0); }
+        }
+
+        /// <summary>The ports of the device with their connectors (GetPorts).</summary>
+        public List<SlaveInfo.PortInfo> PortConnectors
+        {
+            get { return GetPorts(); }
+        }
+
+        // Property names the EEPROM and MDP code (EcEsiToEeprom, SyvoLioSlaveMdp) uses.
+
+        /// <summary>The slots of a modular device (GetRules).</summary>
+        public SyncManagerCollection Pdos
+        {
+            get { return GetRules(); }
+        }
+
+        /// <summary>The device profile with its object dictionary model (z).</summary>
+        public ProfileInfo ObjectDictionary
+        {
+            get { return z(); }
+        }
+
+        /// <summary>The CoE part of the mailbox, null without CoE.</summary>
+        public SyvoLioInitDefinitions.CmdFilterHelper CoeDetails
+        {
+            get { return GetDistributedClock() != null ? GetDistributedClock().Coe : null; }
+        }
+
+        /// <summary>Identification address of the slave; 18 (the default) when the description gives none.</summary>
+        public ushort SupportLevel
+        {
+            get { return GetIdentificationAdo(); }
+        }
+
+        public List<Pdo2> EepromPdoInputs
+        {
+            get { return GetInputPdos(); }
+        }
+
+        public List<Pdo2> EepromPdoOutputs
+        {
+            get { return GetOutputPdos(); }
+        }
+
+        /// <summary>The description defines distributed clock operation modes.</summary>
+        public bool IsDcCategoryAllowed
+        {
+            get { return GetEsiInfo() != null && GetEsiInfo().Dc != null && GetEsiInfo().Dc.OpModes != null && GetEsiInfo().Dc.OpModes.Count > 0; }
+        }
+
+        public bool IsDcSupported
+        {
+            get { return GetEsiInfo() != null && GetEsiInfo().DcSupported; }
+        }
+
+        /// <summary>The description has safety (FSoE) process data.</summary>
+        public bool SafetyEnabled
+        {
+            get
+            {
+                SolreDor.Xml.Esi.EcEsiInfoSlave esi = GetEsiInfo();
+                return esi != null && esi.InputPdos.Concat(esi.OutputPdos).Any(pdo => pdo.SafetyPdoType != SolreDor.Xml.Esi.EcEsiSafetyPdoType.EFSoeNone);
+            }
         }
 
         #endregion

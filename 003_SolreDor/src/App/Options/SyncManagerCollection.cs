@@ -29,6 +29,14 @@ namespace App.Options
 
 		public uint? SlotPdoIncrement { get; set; }
 
+		// Names the MDP editor (SyvoLioSlaveMdp) uses.
+		/// <summary>PDO index increment of the slots, 0 when the description gives none.</summary>
+		public uint StartIndex { get { return this.SlotPdoIncrement ?? 0; } }
+		/// <summary>Object index increment of the slots (SlotIndexIncrement).</summary>
+		public uint CoeStartIndex { get { return this.SlotIndexIncrement; } }
+		/// <summary>Object index increment of the slot groups (SlotGroupIndexIncrement).</summary>
+		public uint CoeSgStartIndex { get { return this.SlotGroupIndexIncrement; } }
+
 		public uint? SlotGroupPdoIncrement { get; set; }
 
 		public uint MaxSlotCount

@@ -129,6 +129,26 @@ namespace App.Options
             set { _bitDataTypeMapping = value; }
         }
 
+        /// <summary>The object index of the entry (Width).</summary>
+        public uint d() {
+            return _width;
+        }
+
+        /// <summary>The subindex of the entry, null when it has none (MaxSize).</summary>
+        public uint? E() {
+            return _maxSize;
+        }
+
+        /// <summary>The object index of the entry (Width).</summary>
+        public uint GetEntryIndex() {
+            return _width;
+        }
+
+        /// <summary>The subindex of the entry, null when it has none (MaxSize).</summary>
+        public uint? GetSubIndex() {
+            return _maxSize;
+        }
+
         protected TypeDescriptor() {
         }
 

@@ -338,21 +338,21 @@ namespace SolreDor.Xml.Eni
         if (SolreDorDefaults.ActivateInspectorHandling ||
             HasFlag(EFlags.EAllowInvalidEsiInfo))
         { // info invalid, create by id
-          engineSlave.Port.SetPortContent(slave.Description);
-          engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(slave.Description);
+          engineSlave.Port.LoadFromCode(slave.Description);
+          engineSlave.SlaveConfig.GetInitCommandBuilder().Physics = slave.Description;
           if (slave.VendorId == 0)
           { // set as obsolete slave
             engineSlave.SlaveConfig.GetInitCommandBuilder().SetInvisible(true);
             engineSlave.SettingsData.Settings.Invisible = true;
             if (slave.ProcessData == null)
             { // set type
-              engineSlave.Port.SetPortContent(StringTable.GetString1204());
-              engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(StringTable.GetString1204());
+              engineSlave.Port.LoadFromCode(StringTable.GetString1204());
+              engineSlave.SlaveConfig.GetInitCommandBuilder().Physics = StringTable.GetString1204();
             }
             else
             { // set type
-              engineSlave.Port.SetPortContent(StringTable.GetString1205());
-              engineSlave.SlaveConfig.GetInitCommandBuilder().SetPortDescriptionById(StringTable.GetString1205());
+              engineSlave.Port.LoadFromCode(StringTable.GetString1205());
+              engineSlave.SlaveConfig.GetInitCommandBuilder().Physics = StringTable.GetString1205();
             }
           }
         }
@@ -367,19 +367,19 @@ namespace SolreDor.Xml.Eni
         }
         var slaveConfig = engineSlave.SlaveConfig.GetInitCmdCollection();
         var mdpConfig = engineSlave.SlaveConfig.GetInitCommandBuilder();
-        slaveConfig.SetConfigAddress(slave.VendorId);
+        slaveConfig.Address = slave.VendorId;
         if (slave.ProcessData != null &&
             eni.Slaves().Count > 1)
         { // set virtual ports
-          slaveConfig.SetUseVirtualPorts(true);
-          slaveConfig.GetPorts().SetVirtualPort(slave.ProcessData.GetVirtualPort());
-          slaveConfig.GetPorts().SetPhysicalPort(slave.ProcessData.GetPhysicalPort());
+          slaveConfig.IsInitialized(true);
+          slaveConfig.Metadata().Port = slave.ProcessData.Mode;
+          slaveConfig.Metadata().Value = slave.ProcessData.Value;
         }
 
         // set wd usage as default
         slaveConfig.SetWatchdog(InitCmdCollection.EWatchdogState.EDisabled);
         if (mdpConfig.IsInvisible() || 
-            (HasFlag(EFlags.EMdpSlavesAsSafety) && mdpConfig.IsSafety()))
+            (HasFlag(EFlags.EMdpSlavesAsSafety) && mdpConfig.SafetyEnabled))
         { // use wd on mdp in safety-only slaves
           slaveConfig.SetWatchdog((slave.Inputs.Count == 0 && slave.Outputs.Count == 0) 
                                ?  InitCmdCollection.EWatchdogState.EEnabledByStationAlias
@@ -412,7 +412,7 @@ namespace SolreDor.Xml.Eni
         { // read only configuration
           if (!slaveConfig.IsReadWrite())
           {
-            slaveConfig.Receive().Clear();
+            slaveConfig.I().Clear();
             // update complete structure
             _device.VerifyUpdateDependencies(true);
           }
@@ -450,74 +450,74 @@ namespace SolreDor.Xml.Eni
           }
         }
         // CoE init commands
-        if (mdpConfig.IsMailboxAvailable() &&
-            mdpConfig.GetMailboxInitCmds().Coe() != null)
+        if (mdpConfig.Mailbox != null &&
+            mdpConfig.Mailbox.Coe != null)
         { // clean
-          mdpConfig.GetMailboxInitCmds().Coe().UserCommands().Clear();
+          mdpConfig.Mailbox.Coe.InitCommands().Clear();
           // apply
           foreach (CoeInitCommand initCmd in slave.CoeInitCommands)
           { // skip fixed commands already known from the device
             if (false == initCmd.IsFixed ||
-                false == mdpConfig.GetMailboxInitCmds().Coe().EsiCommands()
+                false == mdpConfig.Mailbox.Coe.EsiCommands()
                            .Any(esiCmd => esiCmd.Index == initCmd.Index
                                        && esiCmd.SubIndex == initCmd.SubIndex))
             { // keep
-              mdpConfig.GetMailboxInitCmds().Coe().UserCommands().Add(initCmd);
+              mdpConfig.Mailbox.Coe.InitCommands().Add(initCmd);
             }
           }
         }
         // SoE init commands
-        if (mdpConfig.IsMailboxAvailable() &&
-            mdpConfig.GetMailboxInitCmds().Soe() != null)
+        if (mdpConfig.Mailbox != null &&
+            mdpConfig.Mailbox.Soe != null)
         { // clean
-          ((EntryCollection)mdpConfig.GetMailboxInitCmds().Soe()).Items().Clear();
+          ((EntryCollection)mdpConfig.Mailbox.Soe).InitCommands.Clear();
           // apply
           foreach (Options2 initCmd in slave.SoeInitCommands)
           { // skip enabled commands already known from the device
             if (false == initCmd.GetEnabled() ||
-                false == mdpConfig.GetMailboxInitCmds().Soe().EsiEntries()
+                false == mdpConfig.Mailbox.Soe.EsiEntries()
                            .Any(esiCmd => ((IInitCmdData)esiCmd).GetIdn() == ((IInitCmdData)initCmd).GetIdn()
                                        && ((IInitCmdData)esiCmd).GetChannel() == ((IInitCmdData)initCmd).GetChannel()))
             { // keep
-              ((EntryCollection)mdpConfig.GetMailboxInitCmds().Soe()).Items().Add(initCmd);
+              ((EntryCollection)mdpConfig.Mailbox.Soe).InitCommands.Add(initCmd);
             }
           }
         }
         // apply mailbox kind
         slaveConfig.SetMailboxExtRequest(slave.HasCoe);
-        ((App.Options.SlaveInfo)mdpConfig).SetSoe(slave.HasSoe);
-        ((App.Options.SlaveInfo)mdpConfig).SetKind(slave.Kind);
-        ((App.Options.SlaveInfo)mdpConfig).SetDistributedClock(slave.HasDistributedClock);
+        ((App.Options.SlaveInfo)mdpConfig).SetUseLrdLwr(slave.HasSoe);
+        ((App.Options.SlaveInfo)mdpConfig).SetCheckRevisionNo(slave.Kind);
+        ((App.Options.SlaveInfo)mdpConfig).SetModulePdoGroup(slave.HasDistributedClock);
         // dc op modes
-        if (mdpConfig.HasDcModes() &&
+        if (mdpConfig.Dc != null &&
             false == SolreDorDefaults.ActivateInspectorHandling)
         {
           if (slave.HasPdiConfig)
           { // select default mode
-            var demand = ((DcConfiguration)mdpConfig.GetDcConfiguration()).OpModes()
+            var demand = ((DcConfiguration)mdpConfig.Dc).OpModes
                            .FirstOrDefault(d => d.IsDefault() || d.IsPreferred());
             if (null != demand)
             { // activate
-              mdpConfig.GetDcConfiguration().SetActiveOpMode(demand);
+              mdpConfig.Dc.SetActiveOpMode(demand);
             }
           }
           else
           { // select first visible mode
-            var demand = ((DcConfiguration)mdpConfig.GetDcConfiguration()).OpModes()
+            var demand = ((DcConfiguration)mdpConfig.Dc).OpModes
                            .FirstOrDefault(d => !d.IsHidden());
             if (null != demand)
             { // activate
-              mdpConfig.GetDcConfiguration().SetActiveOpMode(demand);
+              mdpConfig.Dc.SetActiveOpMode(demand);
             }
           }
           // lookup for configured mode
           if (null != slave.ImagePath)
           { // found
-            var demand = ((DcConfiguration)mdpConfig.GetDcConfiguration()).OpModes()
+            var demand = ((DcConfiguration)mdpConfig.Dc).OpModes
                            .FirstOrDefault(d => d.GetName().Equals(slave.ImagePath));
             if (null != demand)
             { // activate
-              mdpConfig.GetDcConfiguration().SetActiveOpMode(demand);
+              mdpConfig.Dc.SetActiveOpMode(demand);
             }
           }
           else
@@ -529,7 +529,7 @@ namespace SolreDor.Xml.Eni
         // init cmds peripherie
         if (null != slave.Profile)
         { // patch value
-          var slavePeripheral = slaveConfig.GetPeripheralDeviceInterface();
+          var slavePeripheral = slaveConfig.ViewModel();
           // enable
           slavePeripheral.Set(slave.Profile.GetAddressOffset());
           // patch offset number
@@ -543,7 +543,7 @@ namespace SolreDor.Xml.Eni
                  ++offsetCount)
             {
               var peripheralObject = eni.Slaves()[slaveIdx + offsetCount];
-              if (((App.Options.SlaveInfo)slavesMapping[peripheralObject].SlaveConfig.GetInitCommandBuilder()).IsHidden())
+              if (((App.Options.SlaveInfo)slavesMapping[peripheralObject].SlaveConfig.GetInitCommandBuilder()).IsInvisible())
               {
                 continue;
               }
@@ -555,13 +555,13 @@ namespace SolreDor.Xml.Eni
             }
           }
           // set slave range
-          slavePeripheral.SetRange(new SyncEntryBuilder(slaveConfig.GetPeripheralDeviceInterface()));
+          slavePeripheral.SetRange(new SyncEntryBuilder(slaveConfig.ViewModel()));
           slavePeripheral.SetCount((uint)offsetCount);
           // set comment
           slavePeripheral.Comment().SetText(slave.Profile.GetComment());
-          ((App.Options.SlaveInfo)mdpConfig).SetPeripheralComment(slave.Profile.GetDescription());
+          ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensationComment(slave.Profile.GetDescription());
         }
-        slaveConfig.SetConfigurationName(slave.Name);
+        slaveConfig.Name = slave.Name;
         // iterate links
         foreach (SlaveInfo.SlaveLink link in slave.Links)
         {
@@ -589,7 +589,7 @@ namespace SolreDor.Xml.Eni
         if (slave.AliasAddress.HasValue)
         {
           ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensation(true);
-          mdpConfig.SetCycleTimeCompensationValue(slave.AliasAddress.Value);
+          mdpConfig.SetIdentificationAdo(slave.AliasAddress.Value);
           ((App.Options.SlaveInfo)mdpConfig).SetCycleTimeCompensationComment(slave.ProfileNo);
         }
       }
@@ -640,23 +640,23 @@ namespace SolreDor.Xml.Eni
       List<Pdo2> slaveList, otherList, portList;
       if (channels == App.Options.SortOrder.Ascending)
       {
-        slaveList = builder.ReceiveList();
-        otherList = collection.ReceivePdos();
+        slaveList = builder.GetInputPdos();
+        otherList = collection.I();
         portList = slaveConfig.Inputs;
       }
       else
       {
-        slaveList = builder.SendList();
-        otherList = collection.SendPdos();
+        slaveList = builder.GetOutputPdos();
+        otherList = collection.h();
         portList = slaveConfig.Outputs;
       }
       var missingPdos = new List<Pdo2>();
       foreach (Pdo2 pdoEntry in portList)
       { // skip entries already fixed on safety slaves
-        if (!builder.IsSafety() ||
-            otherList.FirstOrDefault(other => other.IsFixed() && other.GetName() == pdoEntry.GetName()) == null)
+        if (!builder.SafetyEnabled ||
+            otherList.FirstOrDefault(other => other.IsFixed && other.Name == pdoEntry.Name) == null)
         { // adopt changed values
-          pdoEntry.SetPdoContent(null);
+          pdoEntry.IsDirty = true;
           missingPdos.Add(pdoEntry);
         }
       }
