@@ -381,7 +381,7 @@ namespace SolreDor
 		public class NameType
 		{
 			[System.Xml.Serialization.XmlAttribute, System.ComponentModel.DefaultValue(0x409)]
-			public int LcId { get; set; }
+			public int LcId { get; set; } = 0x409;
 
 			[System.Xml.Serialization.XmlText]
 			public string Text { get; set; }

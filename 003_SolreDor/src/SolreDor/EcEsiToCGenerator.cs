@@ -266,36 +266,36 @@ namespace SolreDor
             string description = slave.SlaveConfig.Builder().Description;
 
             int eniFlags = 0;
-            if (slave.SlaveConfig.Builder().HasDetails())
+            if (slave.SlaveConfig.Builder().Mailbox != null)
             {
-                eniFlags |= slave.SlaveConfig.Builder().Details().StationAliaseOnly() == null ? 0 : 1;
-                eniFlags |= slave.SlaveConfig.Builder().Details().SdoInfo() != null ? 2 : 0;
-                eniFlags |= slave.SlaveConfig.Builder().Details().Features() != null ? 4 : 0;
-                eniFlags |= slave.SlaveConfig.Builder().Details().Variables() != null ? 8 : 0;
-                eniFlags |= slave.SlaveConfig.Builder().Details().VlanCycleAssignments() != null ? 16 : 0;
-                eniFlags |= slave.SlaveConfig.Builder().Details().Extensions() != null ? 32 : 0;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.AoE == null ? 0 : 1;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.Eoe != null ? 2 : 0;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.Coe != null ? 4 : 0;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.Foe != null ? 8 : 0;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.Soe != null ? 16 : 0;
+                eniFlags |= slave.SlaveConfig.Builder().Mailbox.VoE != null ? 32 : 0;
             }
             int generationReasonFlags = slave.SlaveConfig.Source().IsImported() ? 1 : 0;
 
             uint[] fmmuOrders = new uint[4];
-            if (slave.SlaveConfig.Builder().MasterCfg() != null && slave.SlaveConfig.Builder().MasterCfg().FmmuOrder() != null)
+            if (slave.SlaveConfig.Builder().GetModuleInfo() != null && slave.SlaveConfig.Builder().GetModuleInfo().C() != null)
             {
-                byte[] eniFmmuOrder = slave.SlaveConfig.Builder().MasterCfg().FmmuOrder();
+                byte[] eniFmmuOrder = slave.SlaveConfig.Builder().GetModuleInfo().C();
                 fmmuOrders[0] = ((uint)eniFmmuOrder[1]) << 8 | eniFmmuOrder[0];
                 fmmuOrders[1] = ((uint)eniFmmuOrder[3]) << 8 | eniFmmuOrder[2];
                 fmmuOrders[2] = ((uint)eniFmmuOrder[5]) << 8 | eniFmmuOrder[4];
                 fmmuOrders[3] = ((uint)eniFmmuOrder[7]) << 8 | eniFmmuOrder[6];
             }
-            int ecatStateOperational = (slave.SlaveConfig.Builder().MasterCfg() == null || ! slave.SlaveConfig.Builder().MasterCfg().OperationalAllowed() ? 0 : 1);
-            int ecatLoopOperational = (slave.SlaveConfig.Builder().MasterCfg() == null || ! slave.SlaveConfig.Builder().MasterCfg().LoopOperationalIsAllowed() ? 0 : 1);
-            int ecatStateInit = slave.SlaveConfig.Builder().InitAllowed() ? 1 : 0;
-            int tdmaScheduleInfo = slave.SlaveConfig.Builder().HasSchedule() ? 1 : 0;
+            int ecatStateOperational = (slave.SlaveConfig.Builder().GetModuleInfo() == null || ! slave.SlaveConfig.Builder().GetModuleInfo().d() ? 0 : 1);
+            int ecatLoopOperational = (slave.SlaveConfig.Builder().GetModuleInfo() == null || ! slave.SlaveConfig.Builder().GetModuleInfo().E() ? 0 : 1);
+            int ecatStateInit = slave.SlaveConfig.Builder().HasIdentificationReg134() ? 1 : 0;
+            int tdmaScheduleInfo = slave.SlaveConfig.Builder().DcSync != null ? 1 : 0;
             int tdmaScheduleReferenceClock = ReferenceEquals(slave.Device.SettingsData2.Settings.ReferenceClock, slave) ? 1 : 0;
-            uint tdmaFrameTimeNs = slave.SlaveConfig.Builder().HasSchedule() ? slave.SlaveConfig.Builder().Schedule().FrameTime() : 0u;
-            int tdmaMaxReceiveSlip = slave.SlaveConfig.Builder().HasSchedule() ? slave.SlaveConfig.Builder().Schedule().MaxReceiveSlip() : 0;
-            int schedMaxReceiveSlip = slave.SlaveConfig.Builder().HasSchedule() ? slave.SlaveConfig.Builder().Schedule().SchedulerMaxReceiveSlip() : 0;
-            int schedLogicalAddress = slave.SlaveConfig.Builder().HasSchedule()
-                ? slave.SlaveConfig.Builder().Schedule().SchedulerLogicalAddress().Offset() << 8 | slave.SlaveConfig.Builder().Schedule().SchedulerLogicalAddress().Size()
+            uint tdmaFrameTimeNs = slave.SlaveConfig.Builder().DcSync != null ? slave.SlaveConfig.Builder().DcSync.SendCycleTime : 0u;
+            int tdmaMaxReceiveSlip = slave.SlaveConfig.Builder().DcSync != null ? slave.SlaveConfig.Builder().DcSync.SystemTimeOffset : 0;
+            int schedMaxReceiveSlip = slave.SlaveConfig.Builder().DcSync != null ? slave.SlaveConfig.Builder().DcSync.DriftCorrection : 0;
+            int schedLogicalAddress = slave.SlaveConfig.Builder().DcSync != null
+                ? slave.SlaveConfig.Builder().DcSync.OpMode.RegSyncControl << 8 | slave.SlaveConfig.Builder().DcSync.OpMode.RegLatch
                 : 0;
             InitCommandBuilder builder = slave.SlaveConfig.Builder();
 

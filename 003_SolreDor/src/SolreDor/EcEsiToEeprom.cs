@@ -71,7 +71,7 @@ namespace SolreDor
         public static SyvoLioSlave CreateSlaveFromEeprom(SyvoLioDevice device, byte[] bytes)
         {
             EepromImage esi = EepromImage.ParseBytes(bytes);
-            if (!esi.IsValid) { return null; }
+            if (esi == null || !esi.IsValid) { return null; }
             var xmlSlave = SlaveConfigBuilder.BuildSlaveConfig(esi);
             return SyvoLioSlave.CreateFromEsiConfig(device, xmlSlave);
         }
@@ -79,7 +79,7 @@ namespace SolreDor
         public static bool CreateEsiFromBin(SyvoLioDevice device, string binFile, string esiFile)
         {
             EepromImage esiBin = EepromImage.LoadFile(binFile);
-            if (!esiBin.IsValid) { return false; }
+            if (esiBin == null || !esiBin.IsValid) { return false; }
             var xmlSlave = SlaveConfigBuilder.BuildSlaveConfig(esiBin);
             SolreDor.Xsd.Esi.EcEsiFile xmlEsiFile = new SolreDor.Xsd.Esi.EcEsiFile();
             return xmlEsiFile.Save(xmlSlave, esiFile, false, false);
@@ -1737,6 +1737,10 @@ namespace SolreDor
                             if (typePort == PortPhysics.HotConnect)
                             {
                                 bitsPortTypes.Add(false); bitsPortTypes.Add(false); bitsPortTypes.Add(true); bitsPortTypes.Add(false);
+                            }
+                            if (typePort == PortPhysics.None)
+                            {
+                                bitsPortTypes.Add(false); bitsPortTypes.Add(false); bitsPortTypes.Add(false); bitsPortTypes.Add(false);
                             }
                         }
                         var bytesPortTypes = EcByteArrayReader.WriteBits(bitsPortTypes.ToArray());

@@ -162,6 +162,11 @@ namespace SyvoLioInitDefinitions
         /// <summary>The image size is rounded up to a whole number of frames.</summary>
         public bool AlignImageSize { get; set; }
 
+        public bool UsesMailboxDefaults()
+        {
+            return AlignImageSize;
+        }
+
         /// <summary>Every sync unit starts on a byte boundary.</summary>
         public bool ForceByteAlignment { get; set; }
 

@@ -91,6 +91,12 @@ namespace SyvoLioInitDefinitions {
       
     }
 
+    /// <summary>The pass's context, in the method form this rendering calls.</summary>
+    private new LayoutContext Character()
+    {
+      return base.Character;
+    }
+
     /// <summary>
     /// Runs the full layout and returns false only when the group list from f() is null. Because it
     /// rebuilds everything from the reset fields, calling it again lays the image out anew instead

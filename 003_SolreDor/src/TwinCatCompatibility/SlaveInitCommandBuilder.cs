@@ -1,121 +1,350 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Layout;
 using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
 using EniExport;
-using Slaves;
-using SolreDor;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
 using SyvoLioInitDefinitions;
 
 namespace TwinCatCompatibility
 {
-    internal class SlaveInitCommandBuilder
+    /// <summary>
+    /// The process image pass under the names a compatibility pass refines. Every hook of
+    /// ProcessImageBuilder is passed on to a virtual member of its own: Prepare runs the layout,
+    /// InsertDcStartupCommands and ApplyDcCommands add the fixed commands before and after the
+    /// groups, the Set*Flags members move an entry's offset tracker (RegisterSettings) when a frame,
+    /// bucket or unpacked entry starts, and the PDO members carry offsets between the two cursors
+    /// (SlaveSettings). The base versions do what ProcessImageBuilder does.
+    /// </summary>
+    internal class SlaveInitCommandBuilder : ProcessImageBuilder
     {
-        public SlaveInitCommandBuilder(LayoutContext p0)
+        public SlaveInitCommandBuilder(LayoutContext a_Project)
+            : base(a_Project)
         {
-            throw new NotImplementedException();
         }
-        protected virtual uint AdjustMailboxFlags(uint p0)
+
+        /// <summary>
+        /// The context the pass lays out; its configuration holds the layout options.
+        /// </summary>
+        public LayoutContext GetSlave()
         {
-            throw new NotImplementedException();
+            return Character;
         }
-        protected virtual void ApplyDcCommands()
+
+        public sealed override bool IsReady()
         {
-            throw new NotImplementedException();
+            return Prepare();
         }
-        protected virtual void ApplyPdoSettings(SortOrder p0, SlaveInitCommandBuilder.SlaveSettings p1, SlaveInitCommandBuilder.RegisterSettings p2)
-        {
-            throw new NotImplementedException();
-        }
-        protected virtual void ApplyPdoTransferSettings(SortOrder p0, SlaveInitCommandBuilder.SlaveSettings p1, SlaveInitCommandBuilder.RegisterSettings p2)
-        {
-            throw new NotImplementedException();
-        }
-        public virtual uint ComputeDataLength(uint p0)
-        {
-            throw new NotImplementedException();
-        }
-        protected virtual uint ComputeSlaveSize(SlaveInitCommandBuilder.SlaveSettings p0, uint p1)
-        {
-            throw new NotImplementedException();
-        }
-        protected virtual void FilterMappedItems(List<FrameGroup> p0)
-        {
-            throw new NotImplementedException();
-        }
-        public virtual object GetSlave()
-        {
-            throw new NotImplementedException();
-        }
-        protected virtual void InsertDcStartupCommands()
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>
+        /// Runs the whole layout; true when the image was built.
+        /// </summary>
         public virtual bool Prepare()
         {
-            throw new NotImplementedException();
+            return base.IsReady();
         }
-        protected virtual void SetControlRegisterFlags(SlaveInitCommandBuilder.RegisterSettings p0)
+
+        protected sealed override void LayOutOutputs()
         {
-            throw new NotImplementedException();
+            InsertDcStartupCommands();
         }
-        protected virtual void SetMailboxControl(SlaveInitCommandBuilder.SlaveSettings p0)
+
+        /// <summary>
+        /// Adds the fixed commands that come before the groups.
+        /// </summary>
+        protected virtual void InsertDcStartupCommands()
         {
-            throw new NotImplementedException();
+            base.LayOutOutputs();
         }
-        protected virtual void SetStatusFlags(SlaveInitCommandBuilder.RegisterSettings p0, bool p1)
+
+        protected sealed override void LayOutInputs()
         {
-            throw new NotImplementedException();
+            ApplyDcCommands();
         }
-        protected virtual void SetSyncFlags(SlaveInitCommandBuilder.RegisterSettings p0)
+
+        /// <summary>
+        /// Reserves the fixed fields after the groups.
+        /// </summary>
+        protected virtual void ApplyDcCommands()
         {
-            throw new NotImplementedException();
+            base.LayOutInputs();
         }
+
+        /// <summary>
+        /// Status commands (the address and status fields).
+        /// </summary>
+        protected void AddDcControlCommands()
+        {
+            PlaceStateFields();
+        }
+
+        /// <summary>
+        /// Reserves the fields of the status commands.
+        /// </summary>
+        protected void AddDcSystemTimeCommands()
+        {
+            PlaceStatusOffsets();
+        }
+
+        /// <summary>
+        /// The command with one bit per attribute slave.
+        /// </summary>
+        protected void AddDcCycleTimeCommands()
+        {
+            PlaceTrailingPadding();
+        }
+
+        /// <summary>
+        /// Reserves the field of the attribute slave command.
+        /// </summary>
+        protected void AddDcActivationCommands()
+        {
+            PlaceFrameOffset();
+        }
+
+        /// <summary>
+        /// The working counter command.
+        /// </summary>
+        protected void AddSyncManagerCommands()
+        {
+            AlignSegment();
+        }
+
+        /// <summary>
+        /// Reserves the working counter field.
+        /// </summary>
+        protected void AddFmmuCommands()
+        {
+            PlaceWorkingCounterOffset();
+        }
+
+        /// <summary>
+        /// The slave count command.
+        /// </summary>
+        protected void AddProcessDataCommands()
+        {
+            PlaceSlaveCount();
+        }
+
+        /// <summary>
+        /// Reserves the 2-byte state field.
+        /// </summary>
+        protected void AddStateCommands()
+        {
+            PlaceStateOffset();
+        }
+
+        public sealed override uint AlignToFrame(uint bits)
+        {
+            return ComputeDataLength(bits);
+        }
+
+        /// <summary>
+        /// Byte offset of a bit offset as written into the commands.
+        /// </summary>
+        public virtual uint ComputeDataLength(uint bits)
+        {
+            return base.AlignToFrame(bits);
+        }
+
+        protected sealed override uint ReserveCursor(CursorSet cursors, uint bytes)
+        {
+            return ComputeSlaveSize(new SlaveSettings(cursors), bytes);
+        }
+
+        /// <summary>
+        /// Reserves a field of the given byte size and returns its start bit.
+        /// </summary>
+        protected virtual uint ComputeSlaveSize(SlaveInitCommandBuilder.SlaveSettings slave, uint bytes)
+        {
+            return base.ReserveCursor(slave.Cursors, bytes);
+        }
+
+        protected sealed override void OnSegmentOpened(OffsetTracker tracker)
+        {
+            SetControlRegisterFlags(new RegisterSettings(tracker));
+        }
+
+        /// <summary>
+        /// Called with the tracker a new frame starts on, after it was aligned.
+        /// </summary>
+        protected virtual void SetControlRegisterFlags(SlaveInitCommandBuilder.RegisterSettings settings)
+        {
+            base.OnSegmentOpened(settings.Tracker);
+        }
+
+        protected sealed override void OnSegmentPadded(OffsetTracker tracker, bool padded)
+        {
+            SetStatusFlags(new RegisterSettings(tracker), padded);
+        }
+
+        /// <summary>
+        /// Called when a bucket opens; extended when it follows another bucket in the same frame.
+        /// </summary>
+        protected virtual void SetStatusFlags(SlaveInitCommandBuilder.RegisterSettings settings, bool extended)
+        {
+            base.OnSegmentPadded(settings.Tracker, extended);
+        }
+
+        protected sealed override void OnSegmentClosed(OffsetTracker tracker)
+        {
+            SetSyncFlags(new RegisterSettings(tracker));
+        }
+
+        /// <summary>
+        /// Called for an entry placed without a bucket.
+        /// </summary>
+        protected virtual void SetSyncFlags(SlaveInitCommandBuilder.RegisterSettings settings)
+        {
+            base.OnSegmentClosed(settings.Tracker);
+        }
+
+        protected sealed override void OnCursorsReset(CursorSet cursors)
+        {
+            SetMailboxControl(new SlaveSettings(cursors));
+        }
+
+        /// <summary>
+        /// Called after the second group pass placed grouped entries and aligned both cursors.
+        /// </summary>
+        protected virtual void SetMailboxControl(SlaveInitCommandBuilder.SlaveSettings slave)
+        {
+            base.OnCursorsReset(slave.Cursors);
+        }
+
+        protected sealed override void ApplyCursorArea(SortOrder direction, CursorSet cursors, OffsetTracker tracker)
+        {
+            ApplyPdoSettings(direction, new SlaveSettings(cursors), new RegisterSettings(tracker));
+        }
+
+        /// <summary>
+        /// Loads an entry's tracker from the cursor of its direction.
+        /// </summary>
+        protected virtual void ApplyPdoSettings(SortOrder order, SlaveInitCommandBuilder.SlaveSettings slave, SlaveInitCommandBuilder.RegisterSettings settings)
+        {
+            base.ApplyCursorArea(order, slave.Cursors, settings.Tracker);
+        }
+
+        protected sealed override void RestoreCursorArea(SortOrder direction, CursorSet cursors, OffsetTracker tracker)
+        {
+            ApplyPdoTransferSettings(direction, new SlaveSettings(cursors), new RegisterSettings(tracker));
+        }
+
+        /// <summary>
+        /// Writes an entry's tracker back to the cursors of its direction.
+        /// </summary>
+        protected virtual void ApplyPdoTransferSettings(SortOrder order, SlaveInitCommandBuilder.SlaveSettings slave, SlaveInitCommandBuilder.RegisterSettings settings)
+        {
+            base.RestoreCursorArea(order, slave.Cursors, settings.Tracker);
+        }
+
+        protected sealed override uint AdjustAlignment(uint bytes)
+        {
+            return AdjustMailboxFlags(bytes);
+        }
+
+        /// <summary>
+        /// The image size in bytes, rounded as the options ask.
+        /// </summary>
+        protected virtual uint AdjustMailboxFlags(uint bytes)
+        {
+            return base.AdjustAlignment(bytes);
+        }
+
+        protected sealed override void PlaceInputGroups(List<FrameGroup> groups)
+        {
+            FilterMappedItems(groups);
+        }
+
+        /// <summary>
+        /// Places the groups whose anchor gives fixed offsets.
+        /// </summary>
+        protected virtual void FilterMappedItems(List<FrameGroup> groups)
+        {
+            base.PlaceInputGroups(groups);
+        }
+
+        /// <summary>
+        /// The offset tracker of one entry or frame start; the flags are its bit offset.
+        /// </summary>
         public class RegisterSettings
         {
-            public void AddFlags(uint p0)
+            private readonly OffsetTracker m_tracker;
+
+            public RegisterSettings(OffsetTracker tracker)
             {
-                throw new NotImplementedException();
+                m_tracker = tracker;
             }
+
+            public OffsetTracker Tracker
+            {
+                get { return m_tracker; }
+            }
+
             public uint GetFlags()
             {
-                throw new NotImplementedException();
+                return m_tracker.GetOffset();
             }
-            public void SetFlags(uint p0)
+
+            public void SetFlags(uint value)
             {
-                throw new NotImplementedException();
+                m_tracker.SetOffset(value);
+            }
+
+            public void AddFlags(uint value)
+            {
+                m_tracker.Advance(value);
+            }
+
+            /// <summary>
+            /// Reserves a field of the given byte size and returns its start bit; framed adds the
+            /// frame overhead around it.
+            /// </summary>
+            public uint ComputeSize(uint bytes, bool framed)
+            {
+                return m_tracker.Reserve(bytes, framed);
             }
         }
+
+        /// <summary>
+        /// The two cursors of the pass, one per direction of data.
+        /// </summary>
         public class SlaveSettings
         {
-            public void AddControlFlags(uint p0)
+            private readonly CursorSet m_cursors;
+
+            public SlaveSettings(CursorSet cursors)
             {
-                throw new NotImplementedException();
+                m_cursors = cursors;
             }
-            public void ApplyPdoSettings(SortOrder p0, SlaveInitCommandBuilder.RegisterSettings p1)
+
+            public CursorSet Cursors
             {
-                throw new NotImplementedException();
+                get { return m_cursors; }
             }
-            public void ApplyPdoTransferSettings(SortOrder p0, SlaveInitCommandBuilder.RegisterSettings p1)
+
+            /// <summary>
+            /// Moves both cursors on by the given number of bits.
+            /// </summary>
+            public void AddControlFlags(uint bits)
             {
-                throw new NotImplementedException();
+                m_cursors.AdvanceAll(bits);
             }
-            public object GetSizeCalculator()
+
+            public void ApplyPdoSettings(SortOrder order, SlaveInitCommandBuilder.RegisterSettings settings)
             {
-                throw new NotImplementedException();
+                m_cursors.ApplyArea(order, settings.Tracker);
+            }
+
+            public void ApplyPdoTransferSettings(SortOrder order, SlaveInitCommandBuilder.RegisterSettings settings)
+            {
+                m_cursors.RestoreArea(order, settings.Tracker);
+            }
+
+            /// <summary>
+            /// Fixed fields are reserved on the Primary cursor.
+            /// </summary>
+            public SlaveInitCommandBuilder.RegisterSettings GetSizeCalculator()
+            {
+                return new RegisterSettings(m_cursors.Primary);
             }
         }
     }

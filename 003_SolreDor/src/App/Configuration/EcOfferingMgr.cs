@@ -304,11 +304,11 @@ namespace App.Configuration
                 set { Text = value; }
             }
 
-            /// <summary>The data type name, the same as Label.</summary>
+            /// <summary>The data type name, the same as Source (BuildEntries puts the entry name in Label).</summary>
             public string DataType
             {
-                get { return Label; }
-                set { Label = value; }
+                get { return Source; }
+                set { Source = value; }
             }
 
             /// <summary>Size in bits, the same as Amount.</summary>

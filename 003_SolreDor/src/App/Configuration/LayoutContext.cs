@@ -172,6 +172,11 @@ namespace App.Configuration
             return settings;
         }
 
+        public DeviceConfigData GetConfigData()
+        {
+            return settings;
+        }
+
         public DeviceConfigData Config
         {
             get { return settings; }
@@ -253,7 +258,7 @@ namespace App.Configuration
                 return 0u;
             }
 
-            MasterSyncUnit2 unit = settings.GetAllSmuConfigs().FirstOrDefault(m => object.Equals(m.Id, pair.MasterSyncUnitId));
+            MasterSyncUnit2 unit = settings.GetAllSmuConfigs().FirstOrDefault(m => m.Su == pair.Su);
             uint id;
             if (unit == null || !uint.TryParse(unit.TaskId, out id))
             {

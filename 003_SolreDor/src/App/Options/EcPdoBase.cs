@@ -339,10 +339,13 @@ namespace App.Options
 
         #region Sizes
 
-        /// <summary>Bit length of the PDOs assigned to the given sync manager.</summary>
+        /// <summary>
+        /// Length in bytes of the sync manager that carries the PDOs assigned to it: their bits
+        /// rounded up to whole bytes (the value of the sync manager's length register).
+        /// </summary>
         public static uint A(List<Pdo2> pdos, uint syncManagerIndex)
         {
-            return (uint)pdos.Where(pdo => pdo.SyncManagerIndex == syncManagerIndex).Sum(pdo => (long)pdo.BitLength);
+            return (uint)((pdos.Where(pdo => pdo.SyncManagerIndex == syncManagerIndex).Sum(pdo => (long)pdo.BitLength) + 7) / 8);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace SolreDor.Xml.Esi
             // sort 0 and B sort 1.
             int moduleSort = 0;
             // Process all the modules types that are available on this slave.
-            foreach (EcEsiInfoModuleType moduleType in moduleTypes)
+            foreach (EcEsiInfoModuleType moduleType in moduleTypes.Items)
             {               
                 // Skip modules that already has been added.
                 if (moduleType.ModuleClass != null &&
@@ -207,15 +207,15 @@ namespace SolreDor.Xml.Esi
             ImageData = slot.ImageData16X14;
 
 
-            string defaultSlotName = !string.IsNullOrEmpty(slot.Name) ? slot.Name : Properties.Resources.SID_LABEL__UNKNOWN_NAME;
+            string defaultSlotName = !string.IsNullOrEmpty(EcEsiText.Get(slot.Name)) ? EcEsiText.Get(slot.Name) : Properties.Resources.SID_LABEL__UNKNOWN_NAME;
             // Get the name and image data from slot group if it's available
             var foundSlotGroupData = 
                 slot.SlotList.SlotGroupDataList.FirstOrDefault(d => d.SlotGroup == slot.SlotGroup);
             if (foundSlotGroupData != null)
             {
-                if (!string.IsNullOrEmpty(foundSlotGroupData.Name))
+                if (!string.IsNullOrEmpty(EcEsiText.Get(foundSlotGroupData.Name)))
                 {
-                    defaultSlotName = foundSlotGroupData.Name;
+                    defaultSlotName = EcEsiText.Get(foundSlotGroupData.Name);
                 }
                 if (foundSlotGroupData.ImageData != null)
                 {
