@@ -1,26 +1,8 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
+    /// <summary>
+    /// Direction of a PDO of a slave description XML: Input is a TxPDO (0x1Axx), Output an RxPDO (0x16xx).
+    /// </summary>
     internal enum EcPdoDirection
     {
         Input, Output

@@ -1,30 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
+    /// <summary>
+    /// Names one entry of one PDO: the PDO index and the entry's index and sub index.
+    /// </summary>
     internal class EcPdoEntryAssignment
     {
-        public object EntryIndex { get; set; }
-        public object EntrySubIndex { get; set; }
-        public object PdoIndex { get; set; }
+        public uint PdoIndex { get; set; }
+        public uint EntryIndex { get; set; }
+        public uint EntrySubIndex { get; set; }
     }
 }

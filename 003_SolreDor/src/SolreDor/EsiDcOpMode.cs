@@ -1,35 +1,33 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
 using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
 
 namespace SolreDor
 {
-    internal class EsiDcOpMode
+    /// <summary>
+    /// A distributed clock operation mode that the program adds to the modes of a slave's
+    /// description, such as the free-run mode of <see cref="SyvoLioSlaveDcV1"/>. It belongs to the
+    /// distributed clock settings it was created for.
+    /// </summary>
+    internal class EsiDcOpMode : DcOpModeRecord
     {
-        public EsiDcOpMode(object p0)
+        /// <summary>
+        /// The distributed clock settings the mode belongs to.
+        /// </summary>
+        public DcConfiguration Dc { get; private set; }
+
+        public EsiDcOpMode(DcConfiguration dc)
         {
-            throw new NotImplementedException();
+            Dc = dc;
         }
-        public void SetDescription(object p0)
+
+        public void SetName(string name)
         {
-            throw new NotImplementedException();
+            A(name);
+        }
+
+        public void SetDescription(string description)
+        {
+            a(description);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace SolreDor
         /// </summary>
         public class DeviceSettings
         {
-            public double CycleTimeUs { get; set; }
+            public uint CycleTimeUs { get; set; }
             public SyvoLioDevice.SettingsCyclicFrameLayoutMode CyclicFrameLayout { get; set; }
             public SyvoLioDevice.SettingsProcessImageLayout ProcessImageLayout { get; set; }
             public SyvoLioSlave ReferenceClock { get; set; }

@@ -41,6 +41,8 @@ namespace SolreDor
 
         internal ISlaveSequence PhysicalTreeNode { get; set; }
         public SyvoLioDevice Device { get; set; }
+        /// <summary>The bus the slave sits on, i.e. its <see cref="Device"/> (name used by SyvoLioSlaveDcV1).</summary>
+        public SyvoLioDevice ParentBus { get { return Device; } }
         internal PortPhysicsDescriptor Port { get; set; }
         public string PortPhysics { get { return Port.SortedValue; } }
         public byte[] IconAsBytes { get; set; }
@@ -78,6 +80,9 @@ namespace SolreDor
         public SyvoLioSlaveVariables VariablesData { get; private set; }
         public List<InitCmd> InitCmds { get; private set; }
         public SyvoLioSlavePatch PatchData { get; private set; }
+        private SyvoLioSlaveXml _xmlSlaveData;
+        /// <summary>The data of the slave description XML that describes the slave, made on first use (IsSupported is false when none does).</summary>
+        public SyvoLioSlaveXml XmlSlaveData { get { return _xmlSlaveData ?? (_xmlSlaveData = SyvoLioSlaveXml.Create(this)); } }
         public SyvoLioGatewayList Gateways { get; private set; }
 
         public SyvoLioSlave Parent { get { var port = Ports.FirstOrDefault(p => p.Name == SlavePort.PortName.EPortA); if (port == null) { return null; } return port.ConnectedSlave; } }

@@ -80,6 +80,8 @@ namespace SolreDor
 			{
 				Settings.OpMode = CreateOpMode(_slave.SlaveConfig.daz().ad().E());
 			}
+
+			Settings.DcActive = DcActive;
 		}
 
 		public bool Write(DcSettings settings, bool skipUpdateDependencies = false)
@@ -482,6 +484,8 @@ namespace SolreDor
 		public class DcSettings
 		{
 			public OpModeEntry OpMode { get; set; }
+			// whether the active operation mode activates a DC unit, as read by Read
+			public bool DcActive { get; set; }
 		}
 	}
 }

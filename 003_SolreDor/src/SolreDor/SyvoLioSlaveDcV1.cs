@@ -40,16 +40,16 @@ namespace SolreDor
             OpModes = new List<OpModeEntry>().AsReadOnly();
             Settings = new DcSettings();
 
-            if (this.m_Slave.ParentBus.EsiFile.Device.Dc.RequireDcConfigUpload)
+            if (this.m_Slave.SlaveConfig.daz().aI())
             {
-                var listDcOpModes = this.m_Slave.ParentBus.EsiFile.Device.Dc.OpModes;
+                var listDcOpModes = this.m_Slave.SlaveConfig.daz().Dc.OpModes;
 
                 // Description files that require a DC upload always get a free-run mode. It is
                 // added once to the shared list, so creating a second instance does not duplicate
                 // it.
                 if (listDcOpModes.FirstOrDefault(o => o.GetName().Equals(DraneZa.DefaultDcModeFreerun)) == null)
                 {
-                    var emFreerun = new EsiDcOpMode(this.m_Slave.ParentBus.EsiFile.Device.Dc);
+                    var emFreerun = new EsiDcOpMode(this.m_Slave.SlaveConfig.daz().Dc);
                     emFreerun.SetName(DraneZa.DefaultDcModeFreerun);
                     emFreerun.SetDescription(DraneZa.DefaultDcModeFreerunDescription);
                     listDcOpModes.Add(emFreerun);
@@ -65,18 +65,18 @@ namespace SolreDor
         public static SyvoLioSlaveDcV1 Create(SyvoLioSlave slave)
         {
             // AssertArgument returns true when the check fails, so a null slave yields null.
-            if (DraneZa.Logger.InternalError.AssertArgument(slave != null, DraneZa.ILLEGAL_APPLICATION_STATE))
+            if (global::DraneZa.Logger.InternalError.AssertArgument(slave != null, DraneZa.ILLEGAL_APPLICATION_STATE))
             {
                 return null;
             }
 
             var result = new SyvoLioSlaveDcV1(slave);
 
-            if (slave.ParentBus.EsiFile.Device.Dc.RequireDcConfigUpload)
+            if (slave.SlaveConfig.daz().aI())
             {
                 slave.Features.Add(SyvoLioSlave.EFeature.EDc);
             }
-            if (slave.ParentBus.EsiFile.Device.Dc.SupportsOversampling)
+            if (slave.SlaveConfig.daz().ag())
             {
                 slave.Features.Add(SyvoLioSlave.EFeature.EDcWithOversampling);
             }
@@ -115,17 +115,17 @@ namespace SolreDor
             // Mode taken from the ESI file
             if (!settings.OpMode.IsUserDefined)
             {
-                var listDcOpModes = this.m_Slave.ParentBus.EsiFile.Device.Dc.OpModes;
+                var listDcOpModes = this.m_Slave.SlaveConfig.daz().Dc.OpModes;
                 // Modes from the description file are matched by search key, which is the name and
                 // the description. An unknown key leaves the device unchanged and returns false.
-                var opMode = listDcOpModes.FirstOrDefault(o => o.GetSearchKey().Equals(settings.OpMode.SearchKey));
+                var opMode = listDcOpModes.FirstOrDefault(o => o.dfm().Equals(settings.OpMode.SearchKey));
                 if (opMode == null)
                 {
                     return false;
                 }
 
                 // If the new dc opmode is valid we can write the sync units to ESI file
-                this.m_Slave.ParentBus.EsiFile.Device.Dc.SetActiveOpMode(opMode);
+                this.m_Slave.SlaveConfig.daz().Dc.SetActiveOpMode(opMode);
                 // This writes to the device description, so the device dependencies are always
                 // updated and skipUpdateDependencies has no effect here.
                 this.m_Slave.Device.UpdateDependencies();
@@ -541,7 +541,7 @@ namespace SolreDor
                 get
                 {
                     // A null name makes the key null, and this is logged as an internal error.
-                    if (DraneZa.Logger.InternalError.AssertArgument(Name != null, DraneZa.ILLEGAL_APPLICATION_STATE))
+                    if (global::DraneZa.Logger.InternalError.AssertArgument(Name != null, DraneZa.ILLEGAL_APPLICATION_STATE))
                     {
                         return null;
                     }
@@ -593,6 +593,17 @@ namespace SolreDor
             /// Holds wether the DC feature is active in operational state.
             /// </summary>
             public bool DcActive { get; set; }
+        }
+
+        /// <summary>
+        /// The texts this class shares with <see cref="SyvoLioSlaveDc"/>: name and description of
+        /// the free-run mode it adds and the message of a failed argument check.
+        /// </summary>
+        private static class DraneZa
+        {
+            public static string DefaultDcModeFreerun { get { return global::App.Strings.StringTable.Text667(); } }
+            public static string DefaultDcModeFreerunDescription { get { return global::App.Strings.StringTable.Text668(); } }
+            public static string ILLEGAL_APPLICATION_STATE { get { return global::App.Strings.StringTable.Text669(); } }
         }
     }
 }

@@ -6,6 +6,7 @@ namespace SolreDor {
     using System.Linq;
     using System.Xml;
     using System.Xml.XPath;
+    using DraneZa = global::DraneZa.SlaveXmlTexts;
 
     public class SyvoLioSlaveXml {
         internal class SyvoLioSlaveXmlImpl
@@ -88,6 +89,12 @@ namespace SolreDor {
         internal XmlRepository.XmlItem XmlDataItemOrg { get; set; }
         internal XmlRepository.XmlItem XmlDataItem { get; set; }
 
+        /// <summary>
+        /// The fixed PDOs of the slave, built from the values of the settings entries
+        /// (UpdateFromXmlDataItem); the slave configuration has no list of its own for them.
+        /// </summary>
+        internal List<EcFixedPdo> FixedPdos { get; private set; }
+
         public XmlSlotMod SlotModData {
             get
             {
@@ -118,6 +125,7 @@ namespace SolreDor {
 
         protected SyvoLioSlaveXml(SyvoLioSlave slave) {
             Features = new List<EFeature>();
+            FixedPdos = new List<EcFixedPdo>();
             _slave = slave;
             Values = new Dictionary<string, string>();
             XmlDataItemOrg = XmlRepository.GetXmlDataItem(_slave);
@@ -137,7 +145,7 @@ namespace SolreDor {
         }
 
         public static SyvoLioSlaveXml Create(SyvoLioSlave slave) {
-            if (DraneZa.Logger.InternalError.AssertArgument(slave != null, DraneZa.ECErrorSlaveIsNull))
+            if (global::DraneZa.Logger.InternalError.AssertArgument(slave != null, DraneZa.ECErrorSlaveIsNull))
             {
                 return null;
             }
@@ -466,10 +474,10 @@ namespace SolreDor {
         internal void UpdateFixedPdosInStatusBits(XmlRepository.XmlItem xmlDataItem)
         {
             foreach (var pdofixed in xmlDataItem.FixedPdos){
-                foreach (var existingPdo in _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items){
+                foreach (var existingPdo in FixedPdos){
                     if (existingPdo.Index == pdofixed.Index && existingPdo.SubIndex == pdofixed.SubIndex)
                     {
-                        _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items.Remove(existingPdo);
+                        FixedPdos.Remove(existingPdo);
                         break;
                     }
                 }
@@ -478,10 +486,10 @@ namespace SolreDor {
 
         internal void RemoveFixedPdoInStatusBits(uint index, uint subIndex)
         {
-            foreach (var existingPdo in _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items){
+            foreach (var existingPdo in FixedPdos){
                 if (existingPdo.Index == index && existingPdo.SubIndex == subIndex)
                 {
-                    _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items.Remove(existingPdo);
+                    FixedPdos.Remove(existingPdo);
                     break;
                 }
             }
@@ -489,12 +497,12 @@ namespace SolreDor {
 
         internal void ClearFixedPdosInStatusBits()
         {
-            _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items.Clear();
+            FixedPdos.Clear();
         }
 
         internal void SetPdosInDictionary(List<EcFixedPdo> pdos)
         {
-            _slave.SlaveConfig.Active.ProcessData.FixedPdos.Items.AddRange(pdos);
+            FixedPdos.AddRange(pdos);
         }
 
         internal void UpdatePdoConfiguration(XmlRepository.XmlItem xmlDataItem, List<EcFixedPdo> pdos)
@@ -730,16 +738,48 @@ namespace SolreDor {
 
             foreach (var pdo in pdos)
             {
-                var configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.Standard.TxPdos : _slave.SlaveConfig.Standard.RxPdos;
+                var configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.b().I() : _slave.SlaveConfig.b().h();
                 if (_slave.IsSupported(SyvoLioSlave.EFeature.EMdp))
                 {
-                    configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.Active.TxPdos : _slave.SlaveConfig.Active.RxPdos;
+                    configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.daz().ac() : _slave.SlaveConfig.daz().aC();
                 }
-                if (!configPdos.Any(p => p.Index == pdo.Index))
+                if (!configPdos.Any(p => p.PdoIndex == pdo.Index))
                 {
-                    configPdos.Add(pdo);
+                    configPdos.Add(pdo.ToPdo2());
                 }
             }
+        }
+
+        /// <summary>
+        /// True when a PDO of the XML is not yet in the PDO list of the slave configuration that
+        /// UpdatePdos and AddPdos add it to.
+        /// </summary>
+        internal bool HasMissingPdos(XmlRepository.XmlItem xmlDataItem)
+        {
+            foreach (var xmlPdo in xmlDataItem.Pdos)
+            {
+                var configPdos = xmlPdo.IsInput ? _slave.SlaveConfig.b().I() : _slave.SlaveConfig.b().h();
+                if (_slave.IsSupported(SyvoLioSlave.EFeature.EMdp))
+                {
+                    configPdos = xmlPdo.IsInput ? _slave.SlaveConfig.daz().ac() : _slave.SlaveConfig.daz().aC();
+                }
+                if (!configPdos.Any(p => p.PdoIndex == xmlPdo.Index))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when the fixed PDOs built from the current values of the settings differ from the
+        /// fixed PDOs of the slave (UpdateFromXmlDataItem has not applied them yet).
+        /// </summary>
+        internal bool FixedPdosChanged(XmlRepository.XmlItem xmlDataItem)
+        {
+            var pdos = new List<EcFixedPdo>();
+            UpdatePdoConfiguration(xmlDataItem, pdos);
+            return !Equals(pdos, FixedPdos);
         }
 
         internal static void MergePdoEntries(List<EcPdo> sourcePdos, List<EcPdo> targetPdos,
@@ -780,14 +820,14 @@ namespace SolreDor {
         {
             foreach (var pdo in pdos)
             {
-                var configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.Standard.TxPdos : _slave.SlaveConfig.Standard.RxPdos;
+                var configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.b().I() : _slave.SlaveConfig.b().h();
                 if (_slave.IsSupported(SyvoLioSlave.EFeature.EMdp))
                 {
-                    configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.Active.TxPdos : _slave.SlaveConfig.Active.RxPdos;
+                    configPdos = pdo.Direction == EcPdoDirection.Input ? _slave.SlaveConfig.daz().ac() : _slave.SlaveConfig.daz().aC();
                 }
-                if (!configPdos.Any(p => p.Index == pdo.Index))
+                if (!configPdos.Any(p => p.PdoIndex == pdo.Index))
                 {
-                    configPdos.Add(pdo);
+                    configPdos.Add(pdo.ToPdo2());
                 }
             }
         }
@@ -825,13 +865,13 @@ namespace SolreDor {
                             pdo.IsVirtual = null;
                     }
 
-                    var syncManagers = _slave.SlaveConfig.Active.SyncManagers;
+                    var syncManagers = _slave.SlaveConfig.daz().SyncManagers;
                     var syncManagerIndex = EcSyncManager.FindIndex(syncManagers,
                         xmlPdo.IsInput ? EcSyncManagerType.ProcessDataInput : EcSyncManagerType.ProcessDataOutput);
                     if (syncManagerIndex > 0)
                     {
                         pdo.SyncManager = (uint)syncManagerIndex;
-                        var syncUnit = _slave.SlaveConfig.Active.GetSyncUnit(pdo.SyncManager.Value);
+                        var syncUnit = EcSyncManager.GetSyncUnit(_slave.SlaveConfig.daz().Fmmus, pdo.SyncManager.Value);
                         if (syncUnit.HasValue)
                         {
                             pdo.SyncUnit = syncUnit;
@@ -1091,7 +1131,7 @@ namespace SolreDor {
 
             public XmlItem Load(string type)
             {
-                var stream = DraneZa.DraneZaHelper.GetEmbeddedResourceStream(DraneZa.ECXmlResourceLocation, type + DraneZa.ECXmlResourceExtension);
+                var stream = global::DraneZa.DraneZaHelper.GetEmbeddedResourceStream(DraneZa.ECXmlResourceLocation, type + DraneZa.ECXmlResourceExtension);
                 if (stream == null)
                     return null;
 
@@ -1146,7 +1186,7 @@ namespace SolreDor {
                 }
                 catch (Exception ex)
                 {
-                    DraneZa.Logger.InternalError.Assert(false, ex.Message);
+                    global::DraneZa.Logger.InternalError.Assert(false, ex.Message);
                 }
                 return item;
             }

@@ -1,31 +1,23 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
-    internal class SyvoLioSlaveXmlEtherCatGateway : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
+    /// <summary>
+    /// Slave description XML of an EtherCAT gateway: as an EtherCAT slave; the variables passed
+    /// through the gateway are assigned by the user from the data types of the XML (GetDataTypes).
+    /// </summary>
+    internal class SyvoLioSlaveXmlEtherCatGateway : SyvoLioSlaveXmlEtherCat
     {
-        public SyvoLioSlaveXmlEtherCatGateway(SyvoLioSlaveXml p0)
+        public SyvoLioSlaveXmlEtherCatGateway(SyvoLioSlaveXml xml) : base(xml)
         {
-            throw new NotImplementedException();
+        }
+
+        public override bool Read()
+        {
+            base.Read();
+            if (Xml.XmlDataItem.Datatypes.Count > 0)
+            {
+                Xml.Features.Add(SyvoLioSlaveXml.EFeature.ECustomAssignment);
+            }
+            return true;
         }
     }
 }

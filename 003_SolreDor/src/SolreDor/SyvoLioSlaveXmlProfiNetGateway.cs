@@ -1,31 +1,13 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
-using App.Configuration;
-using App.Layout;
-using App.Options;
-using App.Strings;
-using Configuration;
-using DraneZa;
-using DraneZa.Logger;
-using EniExport;
-using Slaves;
-using SolreDor.Xml.Esi;
-using SolreDor.Xml.Eni;
-using SyvoLioInitDefinitions;
-
 namespace SolreDor
 {
-    internal class SyvoLioSlaveXmlProfiNetGateway : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
+    /// <summary>
+    /// Slave description XML of a PROFINET gateway: as a PROFINET slave, with the input and
+    /// output PDO areas swapped (an input module of the PROFINET side is an output of the gateway).
+    /// </summary>
+    internal class SyvoLioSlaveXmlProfiNetGateway : SyvoLioSlaveXmlProfiNet
     {
-        public SyvoLioSlaveXmlProfiNetGateway(SyvoLioSlaveXml p0)
+        public SyvoLioSlaveXmlProfiNetGateway(SyvoLioSlaveXml xml) : base(xml, true)
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -38,6 +38,10 @@ namespace SyvoLioInitDefinitions
             DcSyncMode1 = 0x20,
             /// <summary>Frames are sent as UDP datagrams.</summary>
             UseUdp = 0x40,
+            /// <summary>Pagination splits oversized frames instead of shifting commands (ProcessImageMapper).</summary>
+            SplitOversized = 0x80,
+            /// <summary>Simple networks may be laid out by OptimizedLayoutPass.</summary>
+            OptimizedLayout = 0x100,
             SkipPagination = NoPagination,
             Option1 = LinkedCopyLink,
             Option2 = NoPagination,
@@ -195,6 +199,14 @@ namespace SyvoLioInitDefinitions
         public bool IsSet(SyvoLioDevice.EProtocols protocol)
         {
             return (UnsupportedProtocols & protocol) != 0;
+        }
+
+        /// <summary>Features of the process image layout (protocol headers, VLAN tag, ...).</summary>
+        public SyvoLioDevice.SettingsProcessImageLayout ProcessImageLayout { get; set; }
+
+        public bool IsSet(SyvoLioDevice.SettingsProcessImageLayout feature)
+        {
+            return (ProcessImageLayout & feature) != 0;
         }
 
         #endregion

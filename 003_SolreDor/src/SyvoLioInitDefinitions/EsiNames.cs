@@ -23,6 +23,7 @@ namespace SyvoLioInitDefinitions
 {
     internal static class EsiNames
     {
-        public static object StringTable { get; set; }
+        /// <summary>The string table of the library (App.Strings.StringTable) under this name.</summary>
+        internal class StringTable : App.Strings.StringTable { }
     }
 }

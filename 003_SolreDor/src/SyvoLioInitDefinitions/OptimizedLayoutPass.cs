@@ -21,7 +21,7 @@ namespace SyvoLioInitDefinitions {
 
 		private uint AddressSize {
 			get {
-				if (!GetData().config().Bitness().Is64Bit()) {
+				if (!GetData().Config.Width.IsWide) {
 					return 4u;
 				}
 				return 8u;
@@ -31,57 +31,57 @@ namespace SyvoLioInitDefinitions {
 		//-------------------------------
 		public OptimizedLayoutPass(LayoutContext data)
 			: base(data) {
-			fallbackPass = new DefaultLayoutPass(data);
+			fallbackPass = new ProcessImageBuilder(data);
 		}
 
 		public override bool Run() {
 			usesFallback = false;
 			if (!CanOptimize()) {
 				usesFallback = true;
-				return fallbackPass.Run();
+				return fallbackPass.IsReady();
 			}
 
-			var layout = GetData().Layout();
-			layout.Counters().Reset();
+			var layout = GetData().Layout;
+			layout.Statistics.Reset();
 
 			int missingAddress = 0;
 			uint sequence = 0u, statusSlaveCount = 0u, eoeSlaveCount = 0u;
 
-			foreach (var item in GetData().Items()) {
+			foreach (var item in GetData().Items) {
 				var builder = item.Builder();
 
-				if (LayoutUtil.IndexOf(item.Builder().Attributes(), AttributeKind.StatusMonitoring) != -1) {
+				if (LayoutUtil.FindIndex(item.Builder().GetModules(), AttributeKind.StatusMonitoring) != -1) {
 					++statusSlaveCount;
 				}
 
-				if (item.Builder().IsEnabled()
-					&& ((EoeConfigWrapper)item.Builder().DeviceSettings()).Eoe() != null
-					&& ((EoeConfigWrapper)item.Builder().DeviceSettings()).Eoe().IsEnabled()) {
+				if (item.Builder().HasDistributedClock()
+					&& ((EoeConfigWrapper)item.Builder().GetDistributedClock()).Settings != null
+					&& ((EoeConfigWrapper)item.Builder().GetDistributedClock()).Settings.IsEnabled) {
 					++eoeSlaveCount;
 				}
 
 				// devices without a fixed address get negative placeholder addresses
-				if (!((SlaveInfo)((SlaveInfo)builder).Item().Builder()).IsFixed()) {
+				if (!builder.IsInvisible()) {
 					builder.ConfiguredAddress(missingAddress--);
 				}
 				builder.RefreshComponents();
 
-				var owner = ((SlaveInfo)builder).Item();
-				if (owner.Builder().IsEnabled()) {
-					if (owner.Slave().InitState() == 0) {
-						if (owner.Slave().SupportsStateChange()) {
-							owner.Builder().DeviceSettings().Sequence().Set(sequence++);
+				var owner = builder.Item;
+				if (owner.Builder().HasDistributedClock()) {
+					if (owner.Settings.StateChange == 0) {
+						if (owner.Settings.SupportsStateChange) {
+							owner.Builder().GetDistributedClock().StateInfo.Index = sequence++;
 						}
 						else {
-							owner.Builder().DeviceSettings().Sequence().Set(null);
-							GetData().GetDelegateAccess().Notify(SolreDor.SolreDorCode.EWrnMboxStateChangeIsNotSupported, new object[] { item.Slave().Address() });
+							owner.Builder().GetDistributedClock().StateInfo.Index = null;
+							GetData().Log.Notify(SolreDor.SolreDorCode.EWrnMboxStateChangeIsNotSupported, new object[] { item.Info.Address });
 						}
 					}
 					else {
-						owner.Builder().DeviceSettings().Sequence().Set(null);
+						owner.Builder().GetDistributedClock().StateInfo.Index = null;
 					}
 				}
-				GetData().Layout().Slaves().Add(builder);
+				GetData().Layout.Slaves.Add(builder);
 			}
 
 			DcSlaveSync.ConfigureDcMaster(GetData());
@@ -92,8 +92,8 @@ namespace SyvoLioInitDefinitions {
 			uint bitOffset = 0u;
 			uint logicalAddress = 0x80000000u;
 			foreach (var group in frameGroups) {
-				if (group.Entries().Count != 0) {
-					if (group.Owner() != null && group.Owner().StartsNewSection()) {
+				if (group.Records.Count != 0) {
+					if (group.Anchor != null && group.Anchor.ForceNewFrame) {
 						++sectionIndex;
 					}
 					LayoutFrameGroup(sectionIndex, group, ref bitOffset, ref logicalAddress);
@@ -104,70 +104,70 @@ namespace SyvoLioInitDefinitions {
 			PlaceRemainingCommands(bitOffset);
 
 			Paginator.Rebalance(GetData());
-			if (!GetData().config().HasOption(DeviceConfigData.OptionFlag.SkipPagination)) {
+			if (!GetData().Config.HasOption(DeviceConfigData.OptionFlag.SkipPagination)) {
 				Paginator.Paginate(GetData(), false);
 			}
 
 			PdoLinker.AccumulateSizes(GetData());
 			RelocationPass.Apply(GetData());
 
-			foreach (var slave in GetData().Layout().Slaves()) {
+			foreach (var slave in GetData().Layout.Slaves) {
 				slave.Generate();
 			}
 
 			PdoEntryCounter.UpdateEntryCounts(GetData());
-			PdoMapper.ResolvePdoOffsets(GetData());
-			PdoMapper.RemoveDuplicateEntries(GetData());
-			PdoMapper.MergeContiguousEntries(GetData());
-			PatchWriter.Apply(GetData());
+			App.Layout.PdoMapper.ResolvePdoOffsets(GetData());
+			App.Layout.PdoMapper.RemoveDuplicateEntries(GetData());
+			App.Layout.PdoMapper.MergeContiguousEntries(GetData());
+			PatchWriter.ApplyPdoOffsets(GetData());
 			PdoLinker.LinkPdoEntries(GetData());
 
-			layout.Counters().SetStatusSlaveCount(statusSlaveCount);
-			layout.Counters().SetEoeSlaveCount(eoeSlaveCount);
+			layout.Statistics.SetAttributeSlaveCount(statusSlaveCount);
+			layout.Statistics.SetMailboxStateSlaveCount(eoeSlaveCount);
 			return true;
 		}
 
 		//------------------------------
 		public override List<LayoutEntry> CollectEntries(SortOrder direction) {
 			if (usesFallback) {
-				return fallbackPass.CollectEntries(direction);
+				return fallbackPass.GetEntries(direction);
 			}
 
 			var entries = new List<LayoutEntry>();
 
-			foreach (var category in GetData().Layout().CategoryEntries()) {
-				if (category.PrimaryGroup() != null && category.PrimaryGroup().Direction() == direction) {
-					foreach (var pdo in category.PrimaryGroup().Pdos()) {
-						AddPdoEntry(category.Item(), pdo, entries);
+			foreach (var category in GetData().Layout.Categories) {
+				if (category.Range != null && category.Range.Direction == direction) {
+					foreach (var pdo in category.Range.Pdos) {
+						AddPdoEntry(category.Item, pdo, entries);
 					}
 				}
-				if (category.SecondaryGroup() != null && category.SecondaryGroup().Direction() == direction) {
-					foreach (var pdo in category.SecondaryGroup().Pdos()) {
-						AddPdoEntry(category.Item(), pdo, entries);
+				if (category.SecondRange != null && category.SecondRange.Direction == direction) {
+					foreach (var pdo in category.SecondRange.Pdos) {
+						AddPdoEntry(category.Item, pdo, entries);
 					}
 				}
 			}
 
 			if (direction == SortOrder.Descending) {
-				foreach (var reference in GetData().Layout().ExternalRefs()) {
+				foreach (var reference in GetData().Layout.ExternalRefs) {
 					entries.Add(new LayoutEntry {
-						Name = reference.Variable().Name(),
-						DataType = reference.Variable().DataType(),
-						BitSize = reference.Variable().BitSize(),
-						BitOffset = reference.BitOffset()
+						Name = reference.Info.ProductName,
+						DataType = reference.Info.Channel,
+						BitSize = reference.Info.BuildNumber,
+						BitOffset = reference.Offset
 					});
 				}
 			}
 
-			foreach (var slave in GetData().Layout().Slaves()) {
+			foreach (var slave in GetData().Layout.Slaves) {
 				foreach (var candidate in slave.PdoEntries()) {
 					bool isDescending = direction == SortOrder.Descending;
-					if (isDescending && candidate.Variable().IsInput() || !isDescending && !candidate.Variable().IsInput()) {
+					if (isDescending && candidate.Definition.IsSecondary || !isDescending && !candidate.Definition.IsSecondary) {
 						entries.Add(new LayoutEntry {
-							Name = candidate.Name(),
-							DataType = candidate.Variable().DataType(),
-							BitSize = candidate.Variable().BitSize(),
-							BitOffset = candidate.BitOffset()
+							Name = candidate.Name,
+							DataType = candidate.Definition.Comment,
+							BitSize = candidate.Definition.BitLength,
+							BitOffset = candidate.Offset
 						});
 					}
 				}
@@ -177,106 +177,106 @@ namespace SyvoLioInitDefinitions {
 
 		public override uint CodeSize() {
 			if (usesFallback) {
-				return fallbackPass.CodeSize();
+				return fallbackPass.GetBaseValue();
 			}
 			return codeSize;
 		}
 
 		public override uint DataSize() {
 			if (usesFallback) {
-				return fallbackPass.DataSize();
+				return fallbackPass.GetBonus();
 			}
 			return dataSize;
 		}
 
 		//------------------------------
 		private void BuildLayout() {
-			FrameGroupBuilder.Build(GetData());
+			EniExport.PdoMapper.BuildMappings(GetData());
 
-			foreach (var group in GetData().Layout().FrameGroups()) {
+			foreach (var group in GetData().Layout.Groups) {
 				bool hasExcluded = false;
 				var entries = new List<CategoryEntry>();
 
-				foreach (var entryRef in group.EntryRefs()) {
-					var item = entryRef.Source().Item();
-					int index = item.Builder().EntryRefs().IndexOf(entryRef);
-					item.Builder().SetFrameGroup(group);
+				foreach (var entryRef in group.Links) {
+					var item = entryRef.get_Parent().Item;
+					int index = item.Builder().GetMailboxes().IndexOf(entryRef);
+					item.Builder().MailboxSettings(group);
 
-					bool combine = item.Slave().IsCyclic();
-					if (GetData().config().Mode() == DeviceConfigData.LayoutMode.Combined) {
-						combine = !((SlaveInfo)item.Builder()).IsExcluded() && item.Slave().IsCyclic();
-						if (((SlaveInfo)item.Builder()).IsExcluded()) {
+					bool combine = item.Info.LrwEnabled;
+					if (GetData().Config.Layout == DeviceConfigData.LayoutMode.Combined) {
+						combine = !item.Builder().IsLocked() && item.Info.LrwEnabled;
+						if (item.Builder().IsLocked()) {
 							hasExcluded = true;
 						}
 					}
 
-					var outputs = DefaultLayoutPass.CreateSlotRange(item, item.Slave().OutputPdos(), true, index);
-					var inputs = DefaultLayoutPass.CreateSlotRange(item, item.Slave().InputPdos(), true, index);
-					DefaultLayoutPass.AddEntries(entries, outputs, inputs, combine && outputs != null && inputs != null);
+					var outputs = ProcessImageBuilder.CreateBitRange(item, item.Info.OutputPdos, true, index);
+					var inputs = ProcessImageBuilder.CreateBitRange(item, item.Info.InputPdos, true, index);
+					ProcessImageBuilder.AddEntryPair(entries, outputs, inputs, combine && outputs != null && inputs != null);
 
-					outputs = DefaultLayoutPass.CreateSlotRange(item, item.Slave().OutputPdos(), false, index);
-					inputs = DefaultLayoutPass.CreateSlotRange(item, item.Slave().InputPdos(), false, index);
-					DefaultLayoutPass.AddEntries(entries, outputs, inputs, false);
+					outputs = ProcessImageBuilder.CreateBitRange(item, item.Info.OutputPdos, false, index);
+					inputs = ProcessImageBuilder.CreateBitRange(item, item.Info.InputPdos, false, index);
+					ProcessImageBuilder.AddEntryPair(entries, outputs, inputs, false);
 				}
 
-				if (!hasExcluded && GetData().config().Mode() == DeviceConfigData.LayoutMode.Combined) {
+				if (!hasExcluded && GetData().Config.Layout == DeviceConfigData.LayoutMode.Combined) {
 					int mixedCount = 0;
 					int ascendingCount = 0;
 					int descendingCount = 0;
 					foreach (var entry in entries) {
-						if (entry.IsCyclic()) {
-							if (entry.SecondaryGroup() != null) {
+						if (entry.IsGrouped) {
+							if (entry.SecondRange != null) {
 								++mixedCount;
 							}
-							else if (entry.PrimaryGroup().Direction() == SortOrder.Ascending) {
+							else if (entry.Range.Direction == SortOrder.Ascending) {
 								++ascendingCount;
 							}
-							else if (entry.PrimaryGroup().Direction() == SortOrder.Descending) {
+							else if (entry.Range.Direction == SortOrder.Descending) {
 								++descendingCount;
 							}
 						}
 					}
 
 					foreach (var entry in entries) {
-						if (entry.IsCyclic()) {
+						if (entry.IsGrouped) {
 							if (ascendingCount > 0 && descendingCount > 0 || mixedCount > 0) {
-								entry.SetCategory(CodeSetTwo.Value1);
+								entry.Priority = CodeSetTwo.Value1;
 							}
 							else if (ascendingCount > 0) {
-								entry.SetCategory(CodeSetTwo.Value3);
+								entry.Priority = CodeSetTwo.Value3;
 							}
 							else if (descendingCount > 0) {
-								entry.SetCategory(CodeSetTwo.Value2);
+								entry.Priority = CodeSetTwo.Value2;
 							}
 						}
 					}
 				}
 
 				var sorted = entries
-					.OrderBy(x => x.Category())
-					.ThenByDescending(x => x.Item().Builder().ConfiguredAddress());
-				group.SetEntries(sorted.ToList());
-				GetData().Layout().CategoryEntries().AddRange(group.Entries());
+					.OrderBy(x => x.Priority)
+					.ThenByDescending(x => x.Item.Builder().ConfiguredAddress());
+				group.Records = sorted.ToList();
+				GetData().Layout.Categories.AddRange(group.Records);
 			}
 
-			var unpinnedGroups = GetData().Layout().FrameGroups().Where(x => !x.Owner().IsPinned()).ToList();
+			var unpinnedGroups = GetData().Layout.Groups.Where(x => !x.Anchor.IsLogical).ToList();
 
 			uint ascendingBits = 0u;
 			uint descendingBits = 0u;
 			foreach (var group in unpinnedGroups) {
-				foreach (var entry in group.Entries()) {
-					if (entry.PrimaryGroup() != null) {
-						var direction = entry.PrimaryGroup().Direction();
+				foreach (var entry in group.Records) {
+					if (entry.Range != null) {
+						var direction = entry.Range.Direction;
 						uint current = direction == SortOrder.Ascending ? ascendingBits : descendingBits;
-						uint alignment = DefaultLayoutPass.GetAlignment(GetData(), group, direction, entry);
+						uint alignment = ProcessImageBuilder.ComputeEntryFlags(GetData(), group, direction, entry);
 						uint padding = AlignmentHelper.AlignUp(current, alignment) - current;
 						if (direction == SortOrder.Ascending) {
-							entry.SetBitOffset(ascendingBits + padding);
-							ascendingBits += entry.BitLength() + padding;
+							entry.SetOffset(ascendingBits + padding);
+							ascendingBits += entry.Size + padding;
 						}
 						else {
-							entry.SetBitOffset(descendingBits + padding);
-							descendingBits += entry.BitLength() + padding;
+							entry.SetOffset(descendingBits + padding);
+							descendingBits += entry.Size + padding;
 						}
 					}
 				}
@@ -292,62 +292,62 @@ namespace SyvoLioInitDefinitions {
 
 		private void LayoutFrameGroup(uint sectionIndex, FrameGroup group, ref uint bitOffset, ref uint logicalAddress) {
 			SlaveIdentity identity = null;
-			var identities = GetData().config().Identities().OrderBy(x => x.Description()).ToList();
+			var identities = GetData().Config.Identities.OrderBy(x => x.Description).ToList();
 			if (sectionIndex < identities.Count) {
 				identity = identities[(int)sectionIndex];
 			}
 
 			var section = new SectionLayout(GetData(), identity);
-			GetData().Layout().Sections().Add(section);
+			GetData().Layout.Sections.Add(section);
 
 			var source = new CyclicFrameSource();
-			section.FrameSources().Add(source);
+			section.Frames.Add(source);
 			if (sectionIndex == 0u) {
 				AddMasterCommands(source);
 			}
 
 			Bucket bucket = null;
 			var buckets = new List<Bucket>();
-			var firstAddress = group.Entries()[0].Item().Slave().Address();
+			var firstAddress = group.Records[0].Item.Info.Address;
 
-			foreach (var entry in group.Entries()) {
-				if (entry.PrimaryGroup() != null && entry.IsCyclic()) {
+			foreach (var entry in group.Records) {
+				if (entry.Range != null && entry.IsGrouped) {
 					bool isNewBucket = bucket == null
-						|| entry.Category() != bucket.Category()
-						|| entry.PrimaryGroup().Options().StartsNewBucket() == true;
+						|| entry.Priority != bucket.Priority
+						|| entry.Range.Settings.SeparateFrame == true;
 
 					if (isNewBucket) {
-						bucket = new Bucket(entry.Category(), entry.Size());
+						bucket = new Bucket(entry.Priority, entry.GroupLength);
 						buckets.Add(bucket);
 					}
-					bucket.Entries().Add(entry);
+					bucket.Entries.Add(entry);
 
-					if (firstAddress != entry.Item().Slave().Address() && !isNewBucket) {
-						bucket.SetSize(bucket.Size() + entry.Size());
+					if (firstAddress != entry.Item.Info.Address && !isNewBucket) {
+						bucket.GroupLength = bucket.GroupLength + entry.GroupLength;
 					}
 				}
 			}
 
 			foreach (var current in buckets) {
-				if (current.Entries().Count != 0) {
-					var last = current.Entries()[current.Entries().Count - 1];
-					uint length = last.BitOffset() + last.BitLength();
-					current.SetLength(length);
+				if (current.Entries.Count != 0) {
+					var last = current.Entries[current.Entries.Count - 1];
+					uint length = last.Offset + last.Size;
+					current.BitSize = length;
 
-					foreach (var entry in current.Entries()) {
-						entry.SlotOffset().Value = logicalAddress;
+					foreach (var entry in current.Entries) {
+						entry.Marker.SetPosition(logicalAddress);
 					}
 
-					var frame = source.AddBucket(current);
-					foreach (var entry in current.Entries()) {
-						entry.SlotOffset().Value += entry.BitOffset();
+					var frame = source.AddFromSnapshot(current);
+					foreach (var entry in current.Entries) {
+						entry.Marker.SetPosition(entry.Marker.A() + entry.Offset);
 					}
-					PdoMapper.AddMappedEntries(GetData(), current, frame);
+					App.Layout.PdoMapper.AddMappedEntries(GetData(), current, frame);
 
 					logicalAddress = logicalAddress + length;
 					logicalAddress = AlignmentHelper.AlignUp(logicalAddress, 16383u);
 
-					bitOffset = current.StartOffset();
+					bitOffset = current.Offset;
 					frame.VendorId = AlignmentHelper.TruncateTo8(bitOffset) / 8u;
 					frame.ProductCode = frame.VendorId;
 					bitOffset = bitOffset + length;
@@ -356,44 +356,44 @@ namespace SyvoLioInitDefinitions {
 		}
 
 		private void AddMasterCommands(CyclicFrameSource source) {
-			var layout = GetData().Layout();
-			int unfixedCount = layout.Slaves().Count(x => !((SlaveInfo)((SlaveInfo)x).Item().Builder()).IsFixed());
-			source.SetSlaveCount(unfixedCount);
+			var layout = GetData().Layout;
+			int unfixedCount = layout.Slaves.Count(x => !x.IsInvisible());
+			source.AddCounted(unfixedCount);
 
-			if (layout.Master() != null) {
-				bool isDual = GetData().config().Bitness().Mode() == Bitness.BitnessMode.Dual;
-				bool isDualWithClock = GetData().config().Bitness().Mode() == Bitness.BitnessMode.DualWithClock;
+			if (layout.StatusInfo != null) {
+				bool isDual = GetData().Config.Width.Mode == Bitness.BitnessMode.Double;
+				bool isDualWithClock = GetData().Config.Width.Mode == Bitness.BitnessMode.Split;
 
-				source.Reset();
-				source.AddMasterCommand((ushort)layout.Master().Address(), AddressSize);
+				source.AddStandard();
+				source.AddRanged((ushort)layout.StatusInfo.Address, AddressSize);
 				if (isDual) {
-					source.AddMirrorCommand((ushort)layout.Master().Address(), AddressSize);
+					source.AddSpecial((ushort)layout.StatusInfo.Address, AddressSize);
 				}
 				if (isDualWithClock) {
-					source.AddMirrorCommand((ushort)layout.Master().Address(), AddressSize);
-					source.SetReferenceAddress((ushort)(layout.ReferenceClock() != null ? layout.ReferenceClock().Address() : 0));
+					source.AddSpecial((ushort)layout.StatusInfo.Address, AddressSize);
+					source.AddQuick((ushort)(layout.ControlInfo != null ? layout.ControlInfo.Address : 0));
 				}
 			}
 
 			uint statusSlaveCount = 0u;
-			foreach (var item in GetData().Items()) {
-				if (LayoutUtil.IndexOf(item.Builder().Attributes(), AttributeKind.StatusMonitoring) != -1) {
+			foreach (var item in GetData().Items) {
+				if (LayoutUtil.FindIndex(item.Builder().GetModules(), AttributeKind.StatusMonitoring) != -1) {
 					++statusSlaveCount;
 				}
 			}
 
 			if (statusSlaveCount > 0u) {
-				uint statusBytes = (GetData().config().UseWordAlignment()
+				uint statusBytes = (GetData().Config.UseWordAlignment
 					? AlignmentHelper.AlignTo16(statusSlaveCount)
 					: AlignmentHelper.AlignTo8(statusSlaveCount)) / 8u;
-				source.SetStatusLength(statusBytes);
+				source.AddTimed(statusBytes);
 			}
 		}
 
 		private void PlaceRemainingCommands(uint bitOffset) {
-			foreach (var section in GetData().Layout().Sections()) {
-				foreach (var source in section.FrameSources()) {
-					foreach (var command in source.Commands()) {
+			foreach (var section in GetData().Layout.Sections) {
+				foreach (var source in section.Frames) {
+					foreach (var command in source.Entries) {
 						if (command.Dc != CodeSetOne.Value1) {
 							uint bits = command.ConfiguredAddress * 8u;
 							command.VendorId = AlignmentHelper.TruncateTo8(bitOffset) / 8u;
@@ -408,39 +408,39 @@ namespace SyvoLioInitDefinitions {
 		}
 
 		private bool CanOptimize() {
-			if (!GetData().AllowsOptimizedLayout()) {
+			if (!GetData().Config.HasOption(DeviceConfigData.OptionFlag.OptimizedLayout)) {
 				return false;
 			}
-			if (GetData().config().ProcessImageMode() != 0) {
+			if (GetData().Config.ProcessImageLayout != 0) {
 				return false;
 			}
-			if (GetData().config().Identities().Count > 1) {
+			if (GetData().Config.Identities.Count > 1) {
 				return false;
 			}
-			if (GetData().Modules().Count > 0) {
+			if (GetData().Items.Any(x => x.Info.Modules.Count > 0)) {
 				return false;
 			}
-			if (GetData().config().Tasks().Count > 1) {
+			if (GetData().Config.TaskEntries.Count > 1) {
 				return false;
 			}
-			if (GetData().Items().Any(x => x.Slave().Labels().Count > 0)) {
+			if (GetData().Items.Any(x => x.Settings.Records().Count > 0)) {
 				return false;
 			}
-			if (GetData().Items().Any(x => x.Slave().Alignment().Value() != 0u)) {
+			if (GetData().Items.Any(x => x.Settings.Chain.Offset != 0u)) {
 				return false;
 			}
 
 			uint inputBits = 0u;
 			uint outputBits = 0u;
-			foreach (var item in GetData().Items()) {
-				foreach (var pdo in item.Slave().InputPdos()) {
-					if (pdo.AssignedSyncManager().HasValue) {
-						inputBits += pdo.BitLength();
+			foreach (var item in GetData().Items) {
+				foreach (var pdo in item.Info.InputPdos) {
+					if (pdo.SyncManagerIndex.HasValue) {
+						inputBits += pdo.BitLength;
 					}
 				}
-				foreach (var pdo in item.Slave().OutputPdos()) {
-					if (pdo.AssignedSyncManager().HasValue) {
-						outputBits += pdo.BitLength();
+				foreach (var pdo in item.Info.OutputPdos) {
+					if (pdo.SyncManagerIndex.HasValue) {
+						outputBits += pdo.BitLength;
 					}
 				}
 			}

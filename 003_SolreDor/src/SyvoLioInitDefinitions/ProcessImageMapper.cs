@@ -66,7 +66,7 @@ namespace SyvoLioInitDefinitions {
     {
       get
       {
-        if (!this.Character().c().B().C())
+        if (!this.Character().c().Width.IsWide)
         {
           return 4u;
         }
@@ -104,7 +104,7 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     public override bool IsReady()
     {
-      this.Character().C().a().C();
+      this.Character().C().Statistics.Reset();
       this.groupSlavesLeft = 0;
       this.groupIndex = 0;
       this.frameBudget.Reset();
@@ -136,7 +136,7 @@ namespace SyvoLioInitDefinitions {
       uint num3 = this.CountDiagnosticSlaves();
       foreach (LayoutItem a in this.Character().b())
       {
-        InitCommandBuilder u = a.daz();
+        InitCommandBuilder u = a.Slave;
         this.AssignGroupIndex(u);
         if (!u.GetSlaveConfiguration().daz().IsInvisible())
         {
@@ -150,7 +150,7 @@ namespace SyvoLioInitDefinitions {
         {
           if (u.GetSlaveConfiguration().b().e() == 0u)
           {
-            if (u.GetSlaveConfiguration().b().F())
+            if (u.GetSlaveConfiguration().b().SupportsStateChange)
             {
               u.GetSlaveConfiguration().daz().GetDistributedClock().a().a(new uint?(num++));
             }
@@ -170,14 +170,14 @@ namespace SyvoLioInitDefinitions {
         }
         // Each prepared builder is added to the list that later gets Generate, PDO-entry
         // collection and the slave count.
-        this.Character().C().B().Add(u);
+        this.Character().C().Slaves.Add(u);
       }
       DcSlaveSync.ConfigureDcMaster(this.Character());
       this.diagnosticSlaveCount = num3;
       // Segmented frames are used when either option flag a or B is set; this one choice switches
       // block alignment in the cursors, the extra frame alignment in StartFrame, the 10-byte shift
       // in ComputeAlignedSize and the header/trailer split.
-      this.useSegmentedFrames = this.Character().c().a(DeviceConfigData.OptionFlag.a | DeviceConfigData.OptionFlag.B);
+      this.useSegmentedFrames = this.Character().c().IsSet(SolreDor.SyvoLioDevice.SettingsProcessImageLayout.EWithProtocolHeaders | SolreDor.SyvoLioDevice.SettingsProcessImageLayout.EWithVlanTag);
       this.cursors.SetSharedMode(this.useSegmentedFrames);
       // Must run before the mappings and BuildGroupEntries, which look up mailbox entries by index
       // and need every referenced index to exist.
@@ -187,16 +187,16 @@ namespace SyvoLioInitDefinitions {
 
       // Groups whose anchor has B() are placed first, at fixed offsets, by PlaceLinkedGroups; all
       // others go to PlaceRemainingGroups afterwards.
-      List<FrameGroup> list = this.Character().C().f().Cast<FrameGroup>().Where((FrameGroup k) => k.Anchor().B()).ToList<FrameGroup>();
-      List<FrameGroup> source = this.Character().C().f().Cast<FrameGroup>().Where((FrameGroup k) => !k.Anchor().B()).ToList<FrameGroup>();
+      List<FrameGroup> list = this.Character().C().Groups.Cast<FrameGroup>().Where((FrameGroup k) => k.Anchor.B()).ToList<FrameGroup>();
+      List<FrameGroup> source = this.Character().C().Groups.Cast<FrameGroup>().Where((FrameGroup k) => !k.Anchor.B()).ToList<FrameGroup>();
       this.CheckLrwGroups(list);
 
-      foreach (FrameGroup a2 in this.Character().C().f())
+      foreach (FrameGroup a2 in this.Character().C().Groups)
       {
         this.BuildGroupEntries(a2);
       }
       bool result;
-      if (this.Character().C().f() == null)
+      if (this.Character().C().Groups == null)
       {
         result = false;
       }
@@ -230,7 +230,7 @@ namespace SyvoLioInitDefinitions {
         }
         // Cursors count bits, so an input offset of 800 gives an image size of 100 bytes.
         this.imageSize = this.cursors.InputCursor.GetOffset() / 8u;
-        if (this.Character().c().c() || this.useSegmentedFrames)
+        if (this.Character().c().AlignImageSize || this.useSegmentedFrames)
         {
           this.imageSize = AlignmentHelper.AlignUpChecked(this.imageSize, 1536u);
         }
@@ -240,33 +240,33 @@ namespace SyvoLioInitDefinitions {
         this.ApplyCommandOffsets();
         this.CheckOverlaps();
         PatchWriter.PackSignals(this.Character());
-        Paginator.Paginate(this.Character(), this.Character().c().a(DeviceConfigData.OptionFlag.d));
+        Paginator.Paginate(this.Character(), this.Character().c().HasFlag(DeviceConfigData.OptionFlag.SplitOversized));
         PdoLinker.AccumulateSizes(this.Character());
         RelocationPass.Distribute(this.Character());
 
-        foreach (InitCommandBuilder u2 in this.Character().C().B())
+        foreach (InitCommandBuilder u2 in this.Character().C().Slaves)
         {
           u2.Generate();
         }
         // After the bit-field repair, and only for the non-segmented layout with c().c() false,
         // the image grows by the lowest start offset found in any slave's two offset-pair lists,
         // in bytes.
-        if (PatchWriter.RepairBitFields(this.Character(), this.currentSection) && !this.Character().c().c() && !this.useSegmentedFrames)
+        if (PatchWriter.RepairBitFields(this.Character(), this.currentSection) && !this.Character().c().AlignImageSize && !this.useSegmentedFrames)
         {
           List<uint> list2 = new List<uint>();
           foreach (LayoutItem a3 in this.Character().b())
           {
-            if (a3.daz().SlaveSettings().b().Count > 0)
+            if (a3.Slave.SlaveSettings().InputSlots.Count > 0)
             {
               list2.AddRange(from OffsetPair k
-                             in a3.daz().SlaveSettings().b()
-                             select k.StartOffset());
+                             in a3.Slave.SlaveSettings().InputSlots
+                             select k.StartOffset);
             }
-            if (a3.daz().SlaveSettings().C().Count > 0)
+            if (a3.Slave.SlaveSettings().OutputSlots.Count > 0)
             {
               list2.AddRange(from OffsetPair k
-                             in a3.daz().SlaveSettings().C()
-                             select k.StartOffset());
+                             in a3.Slave.SlaveSettings().OutputSlots
+                             select k.StartOffset);
             }
           }
           // With no offset pairs at all the minimum is 0 and the image size stays as it is.
@@ -284,9 +284,9 @@ namespace SyvoLioInitDefinitions {
         PdoLinker.LinkPdoEntries(this.Character());
         // Stores the diagnostic-slave count and the count of DC slaves whose clock wrapper reports
         // C().C().
-        this.Character().C().a().A(num3);
+        this.Character().C().Statistics.SetAttributeSlaveCount(num3);
         uint num6 = this.CountDcSlaves();
-        this.Character().C().a().a(num6);
+        this.Character().C().Statistics.SetMailboxStateSlaveCount(num6);
         result = true;
       }
       return result;
@@ -319,17 +319,17 @@ namespace SyvoLioInitDefinitions {
       }
       if (k == SortOrder.Descending)
       {
-        foreach (ExternalRef x in this.Character().C().D())
+        foreach (ExternalRef x in this.Character().C().ExternalRefs)
         {
           LayoutPassBase.LayoutEntry item = new LayoutPassBase.LayoutEntry();
-          item.Text(x.A().ProductName());
-          item.Label(x.A().Channel());
-          item.Amount(x.A().BuildNumber());
-          item.Weight(x.a());
+          item.Text = x.Info.ProductName;
+          item.Label = x.Info.Channel;
+          item.Amount = x.Info.BuildNumber;
+          item.Weight = x.Offset;
           list.Add(item);
         }
       }
-      foreach (InitCommandBuilder u in this.Character().C().B())
+      foreach (InitCommandBuilder u in this.Character().C().Slaves)
       {
         foreach (SlotCandidate x2 in u.PdoEntries())
         {
@@ -337,10 +337,10 @@ namespace SyvoLioInitDefinitions {
           if ((flag && x2.A().d()) || (!flag && !x2.A().d()))
           {
             LayoutPassBase.LayoutEntry item2 = new LayoutPassBase.LayoutEntry();
-            item2.Text(x2.a());
-            item2.Label(x2.A().b());
-            item2.Amount(x2.A().c());
-            item2.Weight(x2.B());
+            item2.Text = x2.a();
+            item2.Label = x2.A().b();
+            item2.Amount = x2.A().c();
+            item2.Weight = x2.B();
             list.Add(item2);
           }
         }
@@ -384,7 +384,7 @@ namespace SyvoLioInitDefinitions {
       else
       {
         // Option D moves the slave-count command from the header to the trailer.
-        if (!this.Character().c().a(DeviceConfigData.OptionFlag.D))
+        if (!this.Character().c().HasFlag(DeviceConfigData.OptionFlag.SlaveCountInInputs))
         {
           this.AddSlaveCountCommand();
         }
@@ -418,7 +418,7 @@ namespace SyvoLioInitDefinitions {
         this.ReserveSlaveCountArea();
         return;
       }
-      if (this.Character().c().a(DeviceConfigData.OptionFlag.D))
+      if (this.Character().c().HasFlag(DeviceConfigData.OptionFlag.SlaveCountInInputs))
       {
         this.AddSlaveCountCommand();
       }
@@ -434,7 +434,7 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     private void AddFlagCommand()
     {
-      if (this.Character().C().C() == null || !this.Character().c().B().b())
+      if (this.Character().C().StatusInfo == null || !this.Character().c().Width.HasWorkingCounter)
       {
         return;
       }
@@ -444,7 +444,7 @@ namespace SyvoLioInitDefinitions {
       {
         this.StartFrame(this.cursors.InputCursor);
       }
-      if (this.Character().C().C() != null && this.Character().c().B().b())
+      if (this.Character().C().StatusInfo != null && this.Character().c().Width.HasWorkingCounter)
       {
         this.currentFrame.AddDefensive();
       }
@@ -460,7 +460,7 @@ namespace SyvoLioInitDefinitions {
       }
       // Only visible slaves are counted, matching the ones that received a configured address in
       // IsReady.
-      int num = this.Character().C().B().Count((InitCommandBuilder k) => !k.GetSlaveConfiguration().daz().IsInvisible());
+      int num = this.Character().C().Slaves.Count((InitCommandBuilder k) => !k.GetSlaveConfiguration().daz().IsInvisible());
       this.currentFrame.AddCounted(num);
       this.frameBudget.AddEntry(2u);
     }
@@ -475,7 +475,7 @@ namespace SyvoLioInitDefinitions {
       {
         return;
       }
-      uint num = ((this.Character().c().d() ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u);
+      uint num = ((this.Character().c().UseWordAlignment ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u);
       if (this.frameBudget.WouldExceedBudget(num * 8u, true))
       {
         this.StartFrame(this.cursors.InputCursor);
@@ -490,16 +490,16 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     private void AddAddressCommands()
     {
-      if (this.Character().C().C() == null)
+      if (this.Character().C().StatusInfo == null)
       {
         return;
       }
       uint num = this.AddressSize;
-      if (!this.Character().c().F())
+      if (!this.Character().c().SkipSlaveStatus)
       {
         num += 4u;
       }
-      if (this.Character().c().B().A() == Bitness.BitnessMode.B)
+      if (this.Character().c().Width.Mode == Bitness.BitnessMode.Double)
       {
         num += this.AddressSize;
       }
@@ -507,25 +507,25 @@ namespace SyvoLioInitDefinitions {
       {
         this.StartFrame(this.cursors.InputCursor);
       }
-      if (!this.Character().c().F())
+      if (!this.Character().c().SkipSlaveStatus)
       {
         this.currentFrame.AddStandard();
         this.frameBudget.AddEntry(4u);
       }
-      this.currentFrame.AddRanged((ushort)this.Character().C().C().A(), this.AddressSize);
+      this.currentFrame.AddRanged((ushort)this.Character().C().StatusInfo.Address, this.AddressSize);
       this.frameBudget.AddEntry(this.AddressSize);
-      if (this.Character().c().B().A() == Bitness.BitnessMode.B)
+      if (this.Character().c().Width.Mode == Bitness.BitnessMode.Double)
       {
-        this.currentFrame.AddSpecial((ushort)this.Character().C().C().A(), this.AddressSize);
+        this.currentFrame.AddSpecial((ushort)this.Character().C().StatusInfo.Address, this.AddressSize);
         this.frameBudget.AddEntry(this.AddressSize);
       }
       // BitnessMode.b adds a special command and a quick command, each charged AddressSize bytes;
       // the quick command uses c().A() of the C() object, or 0 when that is null.
-      if (this.Character().c().B().A() == Bitness.BitnessMode.b)
+      if (this.Character().c().Width.Mode == Bitness.BitnessMode.Split)
       {
-        this.currentFrame.AddSpecial((ushort)this.Character().C().C().A(), this.AddressSize);
+        this.currentFrame.AddSpecial((ushort)this.Character().C().StatusInfo.Address, this.AddressSize);
         this.frameBudget.AddEntry(this.AddressSize);
-        this.currentFrame.AddQuick((ushort)((this.Character().C().c() != null) ? this.Character().C().c().A() : 0));
+        this.currentFrame.AddQuick((ushort)((this.Character().C().ControlInfo != null) ? this.Character().C().ControlInfo.Address : 0));
         this.frameBudget.AddEntry(this.AddressSize);
       }
     }
@@ -562,7 +562,7 @@ namespace SyvoLioInitDefinitions {
       {
         return;
       }
-      uint num = ((this.Character().c().d() ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u);
+      uint num = ((this.Character().c().UseWordAlignment ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u);
       this.diagnosticOffset = this.cursors.InputCursor.Reserve(num);
       // Every Reserve* method moves the output cursor to the new input offset, so reserved areas
       // are shared by both directions and later areas follow them.
@@ -582,16 +582,16 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     private void ReserveAddressArea()
     {
-      if (this.Character().C().C() == null)
+      if (this.Character().C().StatusInfo == null)
       {
         return;
       }
-      if (!this.Character().c().F())
+      if (!this.Character().c().SkipSlaveStatus)
       {
         this.headerOffset = this.cursors.InputCursor.Reserve(4u);
       }
       this.primaryAddressOffset = this.cursors.InputCursor.Reserve(this.AddressSize);
-      if (this.Character().c().B().A() == Bitness.BitnessMode.B || this.Character().c().B().A() == Bitness.BitnessMode.b)
+      if (this.Character().c().Width.Mode == Bitness.BitnessMode.Double || this.Character().c().Width.Mode == Bitness.BitnessMode.Split)
       {
         this.secondaryAddressOffset = this.cursors.InputCursor.Reserve(this.AddressSize);
       }
@@ -600,7 +600,7 @@ namespace SyvoLioInitDefinitions {
 
     private void ReserveFlagArea()
     {
-      if (this.Character().C().C() == null || !this.Character().c().B().b())
+      if (this.Character().C().StatusInfo == null || !this.Character().c().Width.HasWorkingCounter)
       {
         return;
       }
@@ -625,7 +625,7 @@ namespace SyvoLioInitDefinitions {
       {
         foreach (CyclicFrameSource w2 in w.B())
         {
-          foreach (App.Configuration.SlaveInfo E in w2.Entries())
+          foreach (App.Configuration.SlaveInfo E in w2.Entries)
           {
             switch (E.Dc)
             {
@@ -645,7 +645,7 @@ namespace SyvoLioInitDefinitions {
                 break;
               case CodeSetOne.Value8:
                 E.VendorId = this.ComputeAlignedSize(this.diagnosticOffset);
-                E.ConfiguredAddress = (this.Character().c().d() ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u;
+                E.ConfiguredAddress = (this.Character().c().UseWordAlignment ? AlignmentHelper.AlignTo16(this.diagnosticSlaveCount) : AlignmentHelper.AlignTo8(this.diagnosticSlaveCount)) / 8u;
                 break;
               case CodeSetOne.Value7:
                 E.VendorId = this.ComputeAlignedSize(this.slaveCountOffset);
@@ -667,7 +667,7 @@ namespace SyvoLioInitDefinitions {
     private void StartSection(SegmentCursor k, uint l)
     {
       SlaveIdentity A2 = null;
-      List<SlaveIdentity> list = this.Character().c().G().OrderBy((SlaveIdentity k2) => k2.Description()).ToList<SlaveIdentity>();
+      List<SlaveIdentity> list = this.Character().c().G().OrderBy((SlaveIdentity k2) => k2.Description).ToList<SlaveIdentity>();
       if (l < (uint)list.Count)
       {
         A2 = list[(int)l];
@@ -686,15 +686,15 @@ namespace SyvoLioInitDefinitions {
       k.AlignOffset();
       if (this.useSegmentedFrames)
       {
-        if (!this.Character().c().a(DeviceConfigData.OptionFlag.b))
+        if (!this.Character().c().IsSet(SolreDor.SyvoLioDevice.SettingsProcessImageLayout.ENoFrameAlignment))
         {
           k.SetOffset(AlignmentHelper.AlignUpChecked(k.GetOffset(), 12288u));
         }
-        if (this.Character().c().a(DeviceConfigData.OptionFlag.a))
+        if (this.Character().c().IsSet(SolreDor.SyvoLioDevice.SettingsProcessImageLayout.EWithProtocolHeaders))
         {
           k.Advance(128u);
         }
-        if (this.Character().c().a(DeviceConfigData.OptionFlag.B))
+        if (this.Character().c().IsSet(SolreDor.SyvoLioDevice.SettingsProcessImageLayout.EWithVlanTag))
         {
           k.Advance(32u);
         }
@@ -716,7 +716,7 @@ namespace SyvoLioInitDefinitions {
       foreach (Bucket t in this.pendingBuckets)
       {
         App.Configuration.SlaveInfo ispa = this.currentFrame.AddFromSnapshot(t);
-        ispa.VendorId = this.ComputeAlignedSize(t.b());
+        ispa.VendorId = this.ComputeAlignedSize(t.Offset);
         ispa.ProductCode = ispa.VendorId;
         App.Layout.PdoMapper.AddMappedEntries(this.Character(), t, ispa);
       }
@@ -741,7 +741,7 @@ namespace SyvoLioInitDefinitions {
       {
         l.Advance(num);
       }
-      Bucket node = new Bucket(k.a(), k.B());
+      Bucket node = new Bucket(k.a(), k.GroupLength);
       this.pendingBuckets.Add(node);
       this.lastSlaveKey = k.A().b().a();
       return node;
@@ -784,25 +784,25 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     private void PlaceGroup(FrameGroup k)
     {
-      if (k.Records().Count == 0)
+      if (k.Records.Count == 0)
       {
         return;
       }
       bool flag = false;
       bool flag2 = false;
       bool flag3 = false;
-      if (k.Anchor().d())
+      if (k.Anchor.ForceNewFrame)
       {
         flag = true;
         flag2 = true;
         flag3 = true;
       }
-      if (k.Anchor().E() || this.currentBucket == null)
+      if (k.Anchor.Separate || this.currentBucket == null)
       {
         flag3 = true;
       }
-      uint num = k.Records()[0].A().b().a();
-      foreach (CategoryEntry K in k.Records())
+      uint num = k.Records[0].A().b().a();
+      foreach (CategoryEntry K in k.Records)
       {
         // A temporary cursor per record starts from the input cursor, the output cursor or the
         // larger of the two, depending on direction, and ReleaseCursor copies its final offset
@@ -811,7 +811,7 @@ namespace SyvoLioInitDefinitions {
         aha.SetBlockAlignment(this.useSegmentedFrames);
         SortOrder E = ProcessImageMapper.GetDirection(K);
         this.cursors.AssignCursor(E, aha);
-        uint num2 = K.c();
+        uint num2 = K.Size;
         if (num != K.A().b().a())
         {
           this.lastSlaveKey = num;
@@ -819,13 +819,13 @@ namespace SyvoLioInitDefinitions {
         }
         // A record needs its own bucket when its a() key differs from the current bucket's or its
         // first range's A().a() is true.
-        if ((this.currentBucket != null && K.a() != this.currentBucket.a()) || K.d().A().a().GetValueOrDefault())
+        if ((this.currentBucket != null && K.a() != this.currentBucket.Priority) || K.d().Settings.SeparateFrame.GetValueOrDefault())
         {
           flag3 = true;
         }
         if (flag)
         {
-          this.StartSection(aha, K.d().A().c());
+          this.StartSection(aha, K.d().Settings.SectionIndex);
         }
         // When the record does not fit, a new frame is opened, which also forces a new bucket and
         // suppresses the extra 16 bits in CreateBucket.
@@ -835,7 +835,7 @@ namespace SyvoLioInitDefinitions {
           flag2 = true;
           flag3 = true;
         }
-        bool flag5 = K.b();
+        bool flag5 = K.IsGrouped;
         if (flag5)
         {
           if (flag3)
@@ -847,7 +847,7 @@ namespace SyvoLioInitDefinitions {
           // grows by the record's B().
           if (num != this.lastSlaveKey && !flag3)
           {
-            this.currentBucket.a(this.currentBucket.B() + K.B());
+            this.currentBucket.GroupLength = this.currentBucket.GroupLength + K.GroupLength;
             this.lastSlaveKey = num;
           }
         }
@@ -866,22 +866,22 @@ namespace SyvoLioInitDefinitions {
         // The offset is recorded before padding; padding num5 is the distance to the next boundary
         // given by GetSyncType, and it is then added to the bucket, the address counter, the
         // cursor, the budget and the recorded offset, so the data starts on the boundary.
-        K.A(aha.GetOffset());
+        K.SetOffset(aha.GetOffset());
         uint num4 = ProcessImageMapper.GetSyncType(this.Character(), k, E, K);
         uint num5 = AlignmentHelper.AlignUp(aha.GetOffset(), num4) - aha.GetOffset();
         if (flag5)
         {
-          this.currentBucket.A(this.currentBucket.A() + num5);
+          this.currentBucket.BitSize = this.currentBucket.BitSize + num5;
           this.addressCounter.Advance(num5);
           // The logical address is taken after padding and before the data size is added, so it
           // points at the record's first bit.
-          K.e().A(this.addressCounter.GetPosition());
-          this.currentBucket.A(this.currentBucket.A() + num2);
+          K.e().SetPosition(this.addressCounter.GetPosition());
+          this.currentBucket.BitSize = this.currentBucket.BitSize + num2;
           this.addressCounter.Advance(num2);
         }
         aha.Advance(num5);
         this.frameBudget.Add2(num5);
-        K.A(K.D() + num5);
+        K.SetOffset(K.D() + num5);
         this.frameBudget.Add2(num2);
         aha.Advance(num2);
         if (!flag5)
@@ -898,7 +898,7 @@ namespace SyvoLioInitDefinitions {
             {
               List<CyclicTaskInfo> list = J.B().daz().GetDataTypes();
               CyclicTaskInfo d = list[(int)num6.Value];
-              this.currentFrame.AddStaged(J.C(), J.B().b().a(), d.StartAddress(), this.ComputeAlignedSize(J.D()), AlignmentHelper.AlignTo8(J.c()) / 8u, K);
+              this.currentFrame.AddStaged(J.C(), J.B().b().a(), d.StartAddress, this.ComputeAlignedSize(J.D()), AlignmentHelper.AlignTo8(J.BitLength) / 8u, K);
             }
           }
         }
@@ -918,7 +918,7 @@ namespace SyvoLioInitDefinitions {
       uint num = 0u;
       foreach (LayoutItem a in this.Character().b())
       {
-        if (a.daz().HasDistributedClock() && ((EoeConfigWrapper)a.daz().GetDistributedClock()).C() != null && ((EoeConfigWrapper)a.daz().GetDistributedClock()).C().C())
+        if (a.daz().HasDistributedClock() && ((EoeConfigWrapper)a.daz().GetDistributedClock()).Settings != null && ((EoeConfigWrapper)a.daz().GetDistributedClock()).Settings.IsEnabled)
         {
           num += 1u;
         }
@@ -935,7 +935,7 @@ namespace SyvoLioInitDefinitions {
       uint num = 0u;
       foreach (LayoutItem a in this.Character().b())
       {
-        if (LayoutUtil.A(a.daz().GetModules(), AttributeKind.b) != -1)
+        if (LayoutUtil.FindIndex(a.daz().GetModules(), AttributeKind.b) != -1)
         {
           num += 1u;
         }
@@ -981,7 +981,7 @@ namespace SyvoLioInitDefinitions {
 
     /// <summary>
     /// For every slave of a group whose anchor has b(), reports an error when IsLrwConflict holds,
-    /// that is when the slave's b().C() flag is set and it has at least one Descending and one
+    /// that is when the slave's LrwEnabled flag is set and it has at least one Descending and one
     /// Ascending PDO with a c() index. The anchor's G() text replaces the formatted group name when
     /// it is not empty.
     /// </summary>
@@ -989,17 +989,17 @@ namespace SyvoLioInitDefinitions {
     {
       foreach (FrameGroup w in k)
       {
-        if (w.Anchor().b())
+        if (w.Anchor.b())
         {
-          foreach (LayoutItem a in w.Tags())
+          foreach (LayoutItem a in w.Tags)
           {
-            List<Pdo2> list = a.daz().SlaveSettings().B();
-            if (this.IsLrwConflict(a.b().C(), list.Count((Pdo2 k2) => k2.dnw() == SortOrder.Descending && k2.c().HasValue), list.Count((Pdo2 k2) => k2.dnw() == SortOrder.Ascending && k2.c().HasValue)))
+            List<Pdo2> list = a.Slave.SlaveSettings().Pdos;
+            if (this.IsLrwConflict(a.Info.LrwEnabled, list.Count((Pdo2 k2) => k2.dnw() == SortOrder.Descending && k2.c().HasValue), list.Count((Pdo2 k2) => k2.dnw() == SortOrder.Ascending && k2.c().HasValue)))
             {
-              string str = string.Format(EsiNames.StringTable.GetString27(), w.Key());
-              if (w.Anchor() != null && !string.IsNullOrEmpty(w.Anchor().G()))
+              string str = string.Format(EsiNames.StringTable.GetString27(), w.Key);
+              if (w.Anchor != null && !string.IsNullOrEmpty(w.Anchor.G()))
               {
-                str = w.Anchor().G();
+                str = w.Anchor.G();
               }
               this.Character().daq().Notify(SolreDor.SolreDorCode.EErrLrwActivatedForSlaveOfGroup, new object[]
               {
@@ -1024,20 +1024,20 @@ namespace SyvoLioInitDefinitions {
       ulong num = this.addressCounter.GetPosition();
       foreach (FrameGroup w in k)
       {
-        if (w.Anchor().b())
+        if (w.Anchor.b())
         {
           if (w.LookupKey(SortOrder.Ascending).HasValue)
           {
-            this.cursors.InputCursor.SetOffset(w.Anchor().c().Value * 8u);
+            this.cursors.InputCursor.SetOffset(w.Anchor.c().Value * 8u);
           }
           if (w.LookupKey(SortOrder.Descending).HasValue)
           {
-            this.cursors.OutputCursor.SetOffset(w.Anchor().D().Value * 8u);
+            this.cursors.OutputCursor.SetOffset(w.Anchor.D().Value * 8u);
           }
         }
         else
         {
-          this.cursors.InputCursor.SetOffset(w.Anchor().C() * 8u);
+          this.cursors.InputCursor.SetOffset(w.Anchor.C() * 8u);
           this.cursors.SyncOutputToInput();
         }
         this.PlaceGroup(w);
@@ -1092,7 +1092,7 @@ namespace SyvoLioInitDefinitions {
     /// </summary>
     internal static uint GetSyncType(LayoutContext k, FrameGroup l, SortOrder m, CategoryEntry n)
     {
-      uint num = n.d().e();
+      uint num = n.d().EntryBitLength;
       if (num != 1u)
       {
         num = 8u;
@@ -1100,7 +1100,7 @@ namespace SyvoLioInitDefinitions {
       uint num2 = 0u;
       if (m == SortOrder.Natural)
       {
-        num2 = n.E().e();
+        num2 = n.E().EntryBitLength;
         if (num2 != 1u)
         {
           num2 = 8u;
@@ -1110,11 +1110,11 @@ namespace SyvoLioInitDefinitions {
       {
         return 7u;
       }
-      if (k.c().C())
+      if (k.c().ForceByteAlignment)
       {
         return 7u;
       }
-      if (l.Anchor().B() && !l.Anchor().E())
+      if (l.Anchor.B() && !l.Anchor.Separate)
       {
         return 7u;
       }
@@ -1134,7 +1134,7 @@ namespace SyvoLioInitDefinitions {
       {
         return false;
       }
-      AttributeKind n = (b.Type() == LogLevel.Fatal) ? AttributeKind.C : AttributeKind.B;
+      AttributeKind n = (b.Type == LogLevel.Fatal) ? AttributeKind.Output : AttributeKind.Input;
       bool flag = k.daz().GetModules().Any((LayoutUtil k2) => k2.B().GetValueOrDefault() == l.D().GetValueOrDefault() && k2.A() == n);
       if (m)
       {
@@ -1156,7 +1156,7 @@ namespace SyvoLioInitDefinitions {
         return null;
       }
       CyclicTaskInfo d = list[(int)num.Value];
-      if (((IDirectional)d).Type() != LogLevel.Fatal && ((IDirectional)d).Type() != LogLevel.Warning)
+      if (((IDirectional)d).Type != LogLevel.Fatal && ((IDirectional)d).Type != LogLevel.Warning)
       {
         return null;
       }
@@ -1179,8 +1179,8 @@ namespace SyvoLioInitDefinitions {
         return null;
       }
       SlotRange range = new SlotRange(k, n);
-      range.A(list);
-      range.A(m);
+      range.Pdos = list;
+      range.IsReferenced = m;
       return range;
     }
 
@@ -1191,7 +1191,7 @@ namespace SyvoLioInitDefinitions {
 
     /// <summary>
     /// Builds the category entries of group k from its links: for each link it makes one
-    /// directional pair and one pair for the other direction from the slave's h() and I() PDO
+    /// directional pair and one pair for the other direction from the slave's input and output PDO
     /// lists, combining the first pair only when allowed. Zero-size entries are dropped, codes are
     /// assigned in LayoutMode.a, and the entries are sorted and added to the shared list.
     /// </summary>
@@ -1199,32 +1199,32 @@ namespace SyvoLioInitDefinitions {
     {
       List<CategoryEntry> list = new List<CategoryEntry>();
       bool flag = false;
-      foreach (EntryRef p in k.Links())
+      foreach (EntryRef p in k.Links)
       {
-        LayoutItem a = p.Parent.A();
+        LayoutItem a = p.get_Parent().Item;
         // The link's position in the mailbox list is the index that CreateSegment matches against
         // each PDO's D().
         int index = a.daz().GetMailboxes().IndexOf(p);
-        a.daz().MailboxSettings(k);
-        bool flag2 = a.b().C();
+        a.Slave.MailboxSettings(k);
+        bool flag2 = a.Info.LrwEnabled;
         // In LayoutMode.a a locked slave is never combined, and one locked slave in the group
         // stops the code assignment below for the whole group.
-        if (this.Character().c().E() == DeviceConfigData.LayoutMode.a)
+        if (this.Character().c().Layout == DeviceConfigData.LayoutMode.Grouped)
         {
-          flag2 = (!a.daz().IsLocked() && a.b().C());
+          flag2 = (!a.daz().IsLocked() && a.Info.LrwEnabled);
           if (a.daz().IsLocked())
           {
             flag = true;
           }
         }
-        SlotRange j = ProcessImageMapper.CreateSegment(a, a.b().h(), true, index);
-        SlotRange j2 = ProcessImageMapper.CreateSegment(a, a.b().I(), true, index);
+        SlotRange j = ProcessImageMapper.CreateSegment(a, a.Info.InputPdos, true, index);
+        SlotRange j2 = ProcessImageMapper.CreateSegment(a, a.Info.OutputPdos, true, index);
         ProcessImageMapper.AddSegments(list, j, j2, flag2 && j != null && j2 != null);
-        j = ProcessImageMapper.CreateSegment(a, a.b().h(), false, index);
-        j2 = ProcessImageMapper.CreateSegment(a, a.b().I(), false, index);
+        j = ProcessImageMapper.CreateSegment(a, a.Info.InputPdos, false, index);
+        j2 = ProcessImageMapper.CreateSegment(a, a.Info.OutputPdos, false, index);
         ProcessImageMapper.AddSegments(list, j, j2, false);
       }
-      foreach (CategoryEntry K in list.Where((CategoryEntry k2) => k2.c() == 0u).ToList<CategoryEntry>())
+      foreach (CategoryEntry K in list.Where((CategoryEntry k2) => k2.Size == 0u).ToList<CategoryEntry>())
       {
         list.Remove(K);
       }
@@ -1232,14 +1232,14 @@ namespace SyvoLioInitDefinitions {
       // Ascending and Descending ones, gives Value1 to all of them; only Ascending gives Value3;
       // only Descending gives Value2. With one Ascending and one Descending entry, both get
       // Value1.
-      if (!flag && this.Character().c().E() == DeviceConfigData.LayoutMode.a)
+      if (!flag && this.Character().c().Layout == DeviceConfigData.LayoutMode.Grouped)
       {
         int num = 0;
         int num2 = 0;
         int num3 = 0;
         foreach (CategoryEntry K2 in list)
         {
-          if (K2.b())
+          if (K2.IsGrouped)
           {
             if (K2.E() != null)
             {
@@ -1257,19 +1257,19 @@ namespace SyvoLioInitDefinitions {
         }
         foreach (CategoryEntry K3 in list)
         {
-          if (K3.b())
+          if (K3.IsGrouped)
           {
             if ((num3 > 0 && num2 > 0) || num > 0)
             {
-              K3.A(CodeSetTwo.Value1);
+              K3.Priority = CodeSetTwo.Value1;
             }
             else if (num2 > 0)
             {
-              K3.A(CodeSetTwo.Value3);
+              K3.Priority = CodeSetTwo.Value3;
             }
             else if (num3 > 0)
             {
-              K3.A(CodeSetTwo.Value2);
+              K3.Priority = CodeSetTwo.Value2;
             }
           }
         }
@@ -1277,11 +1277,11 @@ namespace SyvoLioInitDefinitions {
       // descending applies only to the configured address; entries are sorted first by a()
       // ascending.
       IOrderedEnumerable<CategoryEntry> collection = from CategoryEntry k2 in list
-                                                     orderby k2.a(), k2.A().daz().ConfiguredAddress()
+                                                     orderby k2.a(), k2.A().Slave.ConfiguredAddress()
                                                      descending
                                                      select k2;
-      k.Links(collection.ToList<CategoryEntry>());
-      this.Character().C().dck().AddRange(k.Records());
+      k.Records = collection.ToList<CategoryEntry>();
+      this.Character().C().dck().AddRange(k.Records);
     }
 
     /// <summary>
@@ -1298,7 +1298,7 @@ namespace SyvoLioInitDefinitions {
       SlotRange j = (l == null) ? m : l;
       SlotRange j2 = (j == l) ? m : l;
       CategoryEntry item = new CategoryEntry(n);
-      item.A(j);
+      item.Add(j);
       k.Add(item);
       if (j2 == null)
       {
@@ -1306,11 +1306,11 @@ namespace SyvoLioInitDefinitions {
       }
       if (n)
       {
-        item.A(j2);
+        item.Add(j2);
         return;
       }
       item = new CategoryEntry(false);
-      item.A(j2);
+      item.Add(j2);
       k.Add(item);
     }
 
@@ -1367,7 +1367,7 @@ namespace SyvoLioInitDefinitions {
           });
           return K2;
         }
-        num = K2.D() + K2.c();
+        num = K2.D() + K2.Size;
         K = K2;
       }
       return null;
@@ -1382,7 +1382,7 @@ namespace SyvoLioInitDefinitions {
     private uint PlaceExternalRefs(uint k)
     {
       uint num = 0u;
-      this.Character().C().D().Clear();
+      this.Character().C().ExternalRefs.Clear();
       if (this.Character().c().h().Count > 0)
       {
         List<ExternalRef> list = new List<ExternalRef>();
@@ -1395,19 +1395,19 @@ namespace SyvoLioInitDefinitions {
           }
           else
           {
-            if (u.BuildNumber() >= 8u)
+            if (u.BuildNumber >= 8u)
             {
               k = AlignmentHelper.AlignTo8(k);
             }
-            x.A(k);
-            k += x.A().BuildNumber();
-            num += x.A().BuildNumber();
-            this.Character().C().D().Add(x);
+            x.Offset = k;
+            k += x.Info.BuildNumber;
+            num += x.Info.BuildNumber;
+            this.Character().C().ExternalRefs.Add(x);
           }
         }
         if (list.Count > 0)
         {
-          this.Character().C().D().AddRange(list);
+          this.Character().C().ExternalRefs.AddRange(list);
         }
         num = AlignmentHelper.AlignTo8(num);
       }
@@ -1525,12 +1525,12 @@ namespace SyvoLioInitDefinitions {
 
       public void AlignToWord()
       {
-        this.position = AlignmentHelper.A(this.position, 16383uL);
+        this.position = AlignmentHelper.AlignUp(this.position, 16383uL);
       }
 
       public void AlignToBlock()
       {
-        this.position = AlignmentHelper.A(this.position, 8388607uL);
+        this.position = AlignmentHelper.AlignUp(this.position, 8388607uL);
       }
     }
 
