@@ -60,7 +60,7 @@ namespace SyvoLioInitDefinitions {
 					++eoeSlaveCount;
 				}
 
-				// devices without a fixed address get negative placeholder addresses
+				// invisible devices get no position address, the others 0, -1, -2 ...
 				if (!builder.IsInvisible()) {
 					builder.ConfiguredAddress(missingAddress--);
 				}
