@@ -1,6 +1,5 @@
 using App.Configuration;
 using App.Layout;
-using App.Options;
 
 namespace Configuration
 {

@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using App.Layout;
 using App.Options;
 using Configuration;
 using Slaves;

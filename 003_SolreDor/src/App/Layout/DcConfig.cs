@@ -8,7 +8,6 @@
  * PDO mapper and the slave tree use.
  */
 using System;
-using App.Configuration;
 using Configuration;
 
 namespace App.Layout
