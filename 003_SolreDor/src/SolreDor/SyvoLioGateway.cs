@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using DraneZa.Logger;
 
 using App.Strings;
 
@@ -299,6 +300,50 @@ namespace SolreDor
             }
         }
 
+        #region Shared code of the gateways
+
+        // features of the gateways whose devices form a tree below the gateway (sub-bus slaves, modules...)
+        protected static readonly EGatewayFeature[] SubBusFeatures =
+        {
+            EGatewayFeature.EChildren, EGatewayFeature.ESubChildren, EGatewayFeature.EOdEntries,
+            EGatewayFeature.EOdActions, EGatewayFeature.EAppendMultipleDevices
+        };
+
+        // features of the gateways with numbered slots, one device in each
+        protected static readonly EGatewayFeature[] SlotFeatures =
+        {
+            EGatewayFeature.EChildren, EGatewayFeature.EOdEntries, EGatewayFeature.EOdActions,
+            EGatewayFeature.ESlotModuleData, EGatewayFeature.EModulesView, EGatewayFeature.EAppendMultipleDevices
+        };
+
+        // True if the gateway type is supported and the slave is the terminal of vendor 2 with the product code.
+        protected static bool IsGatewayTerminal(SyvoLioSlave slave, EGatewayType type, uint productCode)
+        {
+            if (InternalError.AssertArgument(slave != null))
+                return false;
+            if (!SolreDorDefaults.IsSupported(type))
+                return false;
+            return slave.VendorId == 0x00000002 && slave.ProductCode == productCode;
+        }
+
+        // revision 10 (low word) is the slave terminal of a fieldbus, which has no master
+        protected static bool IsSlaveTerminal(SyvoLioSlave slave)
+        {
+            return (slave.RevisionNo & 0x0000FFFF) == 0x0000000A;
+        }
+
+        // Index of the n-th (zero based) PDO of a gateway: RxPDO 0x1600 + n, TxPDO 0x1A00 + n.
+        protected static uint GatewayPdoIndex(bool isOutput, uint n)
+        {
+            return (isOutput ? 0x1600u : 0x1A00u) + n;
+        }
+
+        // Index of the entries of the n-th (zero based) PDO of a gateway: 0x7000 or 0x6000 + n * 0x10.
+        protected static uint GatewayEntryIndex(bool isOutput, uint n)
+        {
+            return (isOutput ? 0x7000u : 0x6000u) + n * 0x10;
+        }
+
         // Creates an empty gateway PDO; outputs are assigned to SM2 and inputs to SM3.
         internal static SyvoLioSlavePdo.Pdo CreateGatewayPdo(uint index, string name, bool isOutput)
         {
@@ -309,6 +354,19 @@ namespace SolreDor
                 IsOutput = isOutput,
                 Sm = isOutput ? 2u : 3u
             };
+        }
+
+        // Creates the n-th (zero based) gateway PDO of a direction with count entries of one data
+        // type (sub indexes 1 to count, named by entryName from the sub index).
+        protected static SyvoLioSlavePdo.Pdo CreateGatewayPdo(uint n, string name, bool isOutput, uint count, Func<uint, string> entryName, string dataType, uint bitLen)
+        {
+            var pdo = CreateGatewayPdo(GatewayPdoIndex(isOutput, n), name, isOutput);
+            for (uint i = 1; i <= count; i++)
+            {
+                pdo.PdoEntries.Add(CreateGatewayPdoEntry(GatewayEntryIndex(isOutput, n), i, entryName(i), dataType, bitLen));
+            }
+            pdo.CalcBitLen();
+            return pdo;
         }
 
         // Creates a PDO entry for a gateway variable.
@@ -324,47 +382,99 @@ namespace SolreDor
             };
         }
 
-        // Maps the PDOs of a sub-bus slave and of its modules into one TxPDO (0x1A00 + n, entries in
-        // 0x6000 + n * 0x10) and one RxPDO (0x1600 + n, entries in 0x7000 + n * 0x10) of the EtherCAT
-        // slave, n being the zero based position of the sub-bus slave.
-        protected void AddSlaveToProcessImage(ProcessImageData piData, SyvoLioGatewaySlave gwSlave, uint slaveIdx)
+        // Marks the process image activated; false if the gateway is not activated (no process image).
+        protected bool ActivateProcessImage(ProcessImageData piData)
         {
-            var inputPdo = CreateGatewayPdo(0x1A00 + slaveIdx, gwSlave.Name, false);
-            var outputPdo = CreateGatewayPdo(0x1600 + slaveIdx, gwSlave.Name, true);
-
-            var devices = new List<SyvoLioGatewaySlave> { gwSlave };
-            devices.AddRange(GetSubDevices(gwSlave));
-
-            foreach (var device in devices)
+            if (!GatewayIsActivated())
             {
-                device.ProcessImagePdos.Clear();
-                foreach (var pdo in device.Pdos)
-                {
-                    var target = pdo.IsOutput ? outputPdo : inputPdo;
-                    var entryIndex = (pdo.IsOutput ? 0x7000u : 0x6000u) + slaveIdx * 0x10;
-                    foreach (var pdoEntry in pdo.PdoEntries)
-                    {
-                        var newEntry = pdoEntry.Clone();
-                        newEntry.EcPdoEntryObject = null;
-                        if (pdoEntry.Index != 0)
-                        {
-                            // padding entries keep index 0
-                            newEntry.Index = entryIndex;
-                            newEntry.Subindex = (uint)(target.PdoEntries.Count(e => e.Index != 0) + 1);
-                        }
-                        target.PdoEntries.Add(newEntry);
-                    }
-                    device.ProcessImagePdos.Add(pdo);
-                }
+                return false;
             }
+            piData.Activated = true;
+            return true;
+        }
 
-            foreach (var pdo in new[] { inputPdo, outputPdo })
+        // Copies the PDO entries of a device into the input or the output PDO of the EtherCAT slave,
+        // as the direction of their PDO tells; placeEntry sets index and sub index of each copy in
+        // its target PDO before it is added. The device keeps its PDOs as process image PDOs.
+        protected static void MapDevicePdos(SyvoLioGatewaySlave device, SyvoLioSlavePdo.Pdo inputPdo, SyvoLioSlavePdo.Pdo outputPdo, Action<SyvoLioSlavePdo.PdoEntry, SyvoLioSlavePdo.Pdo> placeEntry)
+        {
+            device.ProcessImagePdos.Clear();
+            foreach (var pdo in device.Pdos)
+            {
+                var target = pdo.IsOutput ? outputPdo : inputPdo;
+                foreach (var pdoEntry in pdo.PdoEntries)
+                {
+                    var newEntry = pdoEntry.Clone();
+                    newEntry.EcPdoEntryObject = null;
+                    placeEntry(newEntry, target);
+                    target.PdoEntries.Add(newEntry);
+                }
+                device.ProcessImagePdos.Add(pdo);
+            }
+        }
+
+        // Adds the PDOs that got entries to the process image.
+        protected static void AddFilledPdos(ProcessImageData piData, params SyvoLioSlavePdo.Pdo[] pdos)
+        {
+            foreach (var pdo in pdos)
             {
                 if (pdo.PdoEntries.Count == 0) continue;
                 pdo.CalcBitLen();
                 piData.Pdos.Add(pdo);
             }
         }
+
+        // Maps every sub-bus slave of type T below the gateway, in port order, into the process image.
+        protected void AddSlavesToProcessImage<T>(ProcessImageData piData) where T : SyvoLioGatewaySlave
+        {
+            uint slaveIdx = 0;
+            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is T).OrderBy(e => e.TypeDataAsUint))
+            {
+                AddSlaveToProcessImage(piData, (SyvoLioGatewaySlave)entry.Src, slaveIdx++);
+            }
+        }
+
+        // Maps the PDOs of a sub-bus slave and of its modules into one TxPDO (0x1A00 + n, entries in
+        // 0x6000 + n * 0x10) and one RxPDO (0x1600 + n, entries in 0x7000 + n * 0x10) of the EtherCAT
+        // slave, n being the zero based position of the sub-bus slave.
+        private void AddSlaveToProcessImage(ProcessImageData piData, SyvoLioGatewaySlave gwSlave, uint slaveIdx)
+        {
+            var inputPdo = CreateGatewayPdo(GatewayPdoIndex(false, slaveIdx), gwSlave.Name, false);
+            var outputPdo = CreateGatewayPdo(GatewayPdoIndex(true, slaveIdx), gwSlave.Name, true);
+
+            var devices = new List<SyvoLioGatewaySlave> { gwSlave };
+            devices.AddRange(GetSubDevices(gwSlave));
+            foreach (var device in devices)
+            {
+                MapDevicePdos(device, inputPdo, outputPdo, (newEntry, target) =>
+                {
+                    if (newEntry.Index != 0)
+                    {
+                        // padding entries keep index 0
+                        newEntry.Index = GatewayEntryIndex(target.IsOutput, slaveIdx);
+                        newEntry.Subindex = (uint)(target.PdoEntries.Count(e => e.Index != 0) + 1);
+                    }
+                });
+            }
+            AddFilledPdos(piData, inputPdo, outputPdo);
+        }
+
+        // Returns the devices below a device of the gateway tree, depth first and in port order.
+        internal List<SyvoLioGatewaySlave> GetSubDevices(SyvoLioTreeDevice parent)
+        {
+            var result = new List<SyvoLioGatewaySlave>();
+            foreach (var entry in Tree.Entries.Where(e => e.Dst == parent).OrderBy(e => e.TypeDataAsUint))
+            {
+                var device = entry.Src as SyvoLioGatewaySlave;
+                if (device == null) continue;
+                result.Add(device);
+                result.AddRange(GetSubDevices(device));
+            }
+            return result;
+        }
+
+        // OD entries of a gateway activated by OD entry 1, sub index 0: built on first read, dropped when written
+        private List<OdEntry> _activationOdEntries;
 
         // settings object 1 with the activation as sub index 0
         internal static List<OdEntry> CreateActivationEntries(bool activated)
@@ -387,19 +497,173 @@ namespace SolreDor
             return new List<OdEntry> { od };
         }
 
-        // Returns the devices below a device of the gateway tree, depth first and in port order.
-        internal List<SyvoLioGatewaySlave> GetSubDevices(SyvoLioTreeDevice parent)
+        // Returns the OD entries of the gateway: the activation entries, to whose settings object
+        // addSubEntries adds the further settings; built once until the entries are written.
+        protected List<OdEntry> ReadActivationOdEntries(bool activated, Action<OdEntry> addSubEntries = null)
         {
-            var result = new List<SyvoLioGatewaySlave>();
-            foreach (var entry in Tree.Entries.Where(e => e.Dst == parent).OrderBy(e => e.TypeDataAsUint))
+            if (_activationOdEntries == null)
             {
-                var device = entry.Src as SyvoLioGatewaySlave;
-                if (device == null) continue;
-                result.Add(device);
-                result.AddRange(GetSubDevices(device));
+                var entries = CreateActivationEntries(activated);
+                if (addSubEntries != null) addSubEntries(entries[0]);
+                _activationOdEntries = entries;
             }
-            return result;
+            return _activationOdEntries;
         }
+
+        // the activation written to OD entry 1, sub index 0
+        protected static bool IsActivatedIn(List<OdEntry> entries)
+        {
+            return uint.Parse(GetOdValue(entries, 1, 0, DraneZa.GatewayTexts.ConstFalse)) == 1;
+        }
+
+        // Drops the OD entries read before and updates the dependencies once the entries are written.
+        protected bool OnActivationOdEntriesWritten(bool skipUpdateDependencies)
+        {
+            _activationOdEntries = null;
+            return UpdateGatewayDependencies(skipUpdateDependencies);
+        }
+
+        // the action that activates the gateway: OD entry 1, sub index 0
+        protected static OdAction[] CreateActivationActions()
+        {
+            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+        }
+
+        // Catalogue of a gateway, built on first use and kept until it is reset.
+        protected class CatalogCache
+        {
+            private readonly Action<List<CatalogDeviceGroup>, List<CatalogDevice>> _fill;
+            private CatalogDeviceGroup[] _groups;
+            private CatalogDevice[] _devices;
+
+            public CatalogCache(Action<List<CatalogDeviceGroup>, List<CatalogDevice>> fill)
+            {
+                _fill = fill;
+            }
+
+            public CatalogDeviceGroup[] Groups
+            {
+                get { Fill(); return _groups; }
+            }
+
+            public CatalogDevice[] Devices
+            {
+                get { Fill(); return _devices; }
+            }
+
+            public void Reset()
+            {
+                _groups = null;
+                _devices = null;
+            }
+
+            private void Fill()
+            {
+                if (_groups != null && _devices != null)
+                {
+                    return;
+                }
+                var groups = new List<CatalogDeviceGroup>();
+                var devices = new List<CatalogDevice>();
+                _fill(groups, devices);
+                _groups = groups.ToArray();
+                _devices = devices.ToArray();
+            }
+        }
+
+        // Slots 1 to count of a gateway with numbered slots. In such a gateway every slot holds one
+        // device directly below the gateway, the slot number being the type data of its tree entry.
+        protected static List<GatewaySlot> CreateSlots(uint count)
+        {
+            var slots = new List<GatewaySlot>();
+            for (uint i = 1; i <= count; i++)
+            {
+                slots.Add(new GatewaySlot { Index = i, Name = string.Format("Slot {0}", i) });
+            }
+            return slots;
+        }
+
+        // Slots and modules, with the module entry of each device of type T paired to its slot.
+        protected GatewaySlotModuleData CreateSlotModuleData<T>(List<GatewaySlot> slots, List<GatewayModule> modules, Func<T, GatewayModuleEntry> moduleEntryOf) where T : SyvoLioTreeDevice
+        {
+            var data = new GatewaySlotModuleData();
+            data.Slots.AddRange(slots);
+            data.Modules.AddRange(modules);
+            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is T))
+            {
+                var slot = slots.FirstOrDefault(s => s.Index == entry.TypeDataAsUint);
+                var moduleEntry = moduleEntryOf((T)entry.Src);
+                if (slot != null && moduleEntry != null)
+                {
+                    data.Pairs[slot] = moduleEntry;
+                }
+            }
+            return data;
+        }
+
+        // Puts a device into a slot that RemoveFromSlot emptied.
+        protected bool AddToSlot(GatewaySlot slot, SyvoLioGatewaySlave device, bool skipUpdateDependencies)
+        {
+            Children.Add(device);
+            ProcessImage.Update(device);
+            Tree.Add(this, device, slot.Index);
+            return UpdateGatewayDependencies(skipUpdateDependencies);
+        }
+
+        // Removes the device of a slot; false if the slot is empty.
+        protected bool RemoveFromSlot(uint slotNr)
+        {
+            var entry = Tree.Entries.FirstOrDefault(e => e.Dst == this && e.TypeDataAsUint == slotNr);
+            if (entry == null)
+            {
+                return false;
+            }
+            Tree.Remove(entry);
+            Children.Remove(entry.Src);
+            return true;
+        }
+
+        // Empties a slot; false if it is empty already.
+        protected bool ClearGatewaySlot(GatewaySlot slot, bool skipUpdateDependencies)
+        {
+            if (slot == null || !RemoveFromSlot(slot.Index))
+            {
+                return false;
+            }
+            return UpdateGatewayDependencies(skipUpdateDependencies);
+        }
+
+        // A device can be appended to an activated gateway while one of its slots is free.
+        protected bool CanAppendToSlots(bool subModule, uint slotCount)
+        {
+            return GatewayIsActivated() && !subModule && Tree.Entries.Count(e => e.Dst == this) < slotCount;
+        }
+
+        // Puts the catalogue devices (of type T) into the first free slots behind the selected device.
+        protected bool AppendToSlots<T>(SyvoLioTreeDevice selected, CatalogDevice[] devices, List<GatewaySlot> slots, Func<T, GatewayModuleEntry> moduleEntryOf, bool skipUpdateDependencies) where T : CatalogDevice
+        {
+            if (devices == null || devices.Length == 0) return false;
+
+            uint slotNr = 1;
+            var selectedEntry = Tree.Entries.FirstOrDefault(e => e.Src == selected);
+            if (selectedEntry != null)
+                slotNr = selectedEntry.TypeDataAsUint + 1;
+
+            foreach (var catalogDevice in devices)
+            {
+                var device = catalogDevice as T;
+                if (device == null) return false;
+
+                while (slotNr <= slots.Count && Tree.Entries.Any(e => e.Dst == this && e.TypeDataAsUint == slotNr))
+                    slotNr++;
+                if (slotNr > slots.Count) return false;
+
+                if (!ApplySlot(slots[(int)slotNr - 1], moduleEntryOf(device), true)) return false;
+            }
+            return UpdateGatewayDependencies(skipUpdateDependencies);
+        }
+
+        #endregion
 
         public enum EGatewayType
         {

@@ -44,40 +44,21 @@ namespace SolreDor
 
         private readonly List<GatewaySlot> _slots;
         private readonly List<GatewayModule> _modules;
-        private List<OdEntry> _odEntries;
-        private CatalogDeviceGroup[] _catalogDeviceGroups;
-        private CatalogDevice[] _catalogDevices;
+        private readonly CatalogCache _catalog;
 
         public static bool IsSupportedGateway(SyvoLioSlave slave)
         {
-            if (InternalError.AssertArgument(slave != null))
-                return false;
-            if (!SolreDorDefaults.IsSupported(EGatewayType.EBk1120))
-                return false;
-            if (slave.VendorId != 0x00000002)
-                return false;
-            if (slave.ProductCode != 0x04602C22)
-                return false;
-            return true;
+            return IsGatewayTerminal(slave, EGatewayType.EBk1120, 0x04602C22);
         }
 
         public SyvoLioGatewayBk1120(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.ESlotModuleData);
-            GatewayFeatures.Add(EGatewayFeature.EModulesView);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SlotFeatures);
 
             Settings = new Bk1120Settings();
-
-            _slots = new List<GatewaySlot>();
-            for (uint i = 1; i <= MaxSlots; i++)
-            {
-                _slots.Add(new GatewaySlot { Index = i, Name = string.Format("Slot {0}", i) });
-            }
+            _catalog = new CatalogCache(FillCatalog);
+            _slots = CreateSlots(MaxSlots);
 
             _modules = new List<GatewayModule>();
             foreach (var dataType in DataTypes)
@@ -120,11 +101,7 @@ namespace SolreDor
                 return pdos;
             }
 
-            var isOutput = moduleEntry.TypeName == "Out";
-            var pdo = CreateGatewayPdo(isOutput ? 0x1600u : 0x1A00u, moduleEntry.Name, isOutput);
-            pdo.PdoEntries.Add(CreateGatewayPdoEntry(isOutput ? 0x7000u : 0x6000u, 1, moduleEntry.Name, dataType.Item1, dataType.Item2));
-            pdo.CalcBitLen();
-            pdos.Add(pdo);
+            pdos.Add(CreateGatewayPdo(0, moduleEntry.Name, moduleEntry.TypeName == "Out", 1, i => moduleEntry.Name, dataType.Item1, dataType.Item2));
             return pdos;
         }
 
@@ -144,24 +121,16 @@ namespace SolreDor
 
         public override CatalogDeviceGroup[] GetCatalogDeviceGroups()
         {
-            FillCatalog();
-            return _catalogDeviceGroups;
+            return _catalog.Groups;
         }
 
         public override CatalogDevice[] GetCatalogDevices()
         {
-            FillCatalog();
-            return _catalogDevices;
+            return _catalog.Devices;
         }
 
-        private void FillCatalog()
+        private void FillCatalog(List<CatalogDeviceGroup> groups, List<CatalogDevice> devices)
         {
-            if (_catalogDeviceGroups != null && _catalogDevices != null)
-            {
-                return;
-            }
-            var groups = new List<CatalogDeviceGroup>();
-            var devices = new List<CatalogDevice>();
             foreach (var module in _modules)
             {
                 var group = new CatalogDeviceGroup { Name = module.Name };
@@ -171,8 +140,6 @@ namespace SolreDor
                     devices.Add(new Bk1120CatalogDevice { Id = entry.Name, Name = entry.Name, Group = group, ModuleEntry = entry });
                 }
             }
-            _catalogDeviceGroups = groups.ToArray();
-            _catalogDevices = devices.ToArray();
         }
 
         #endregion
@@ -181,19 +148,7 @@ namespace SolreDor
 
         public override GatewaySlotModuleData ReadSlotModuleData()
         {
-            var data = new GatewaySlotModuleData();
-            data.Slots.AddRange(_slots);
-            data.Modules.AddRange(_modules);
-            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayBk1120Slave))
-            {
-                var slot = _slots.FirstOrDefault(s => s.Index == entry.TypeDataAsUint);
-                var terminal = (SyvoLioGatewayBk1120Slave)entry.Src;
-                if (slot != null && terminal.ModuleEntry != null)
-                {
-                    data.Pairs[slot] = terminal.ModuleEntry;
-                }
-            }
-            return data;
+            return CreateSlotModuleData<SyvoLioGatewayBk1120Slave>(_slots, _modules, t => t.ModuleEntry);
         }
 
         public override bool ApplySlot(GatewaySlot slot, GatewayModuleEntry moduleEntry, bool skipUpdateDependencies = false)
@@ -202,70 +157,28 @@ namespace SolreDor
             {
                 return false;
             }
-            RemoveTerminal(slot.Index);
+            RemoveFromSlot(slot.Index);
 
             var terminal = new SyvoLioGatewayBk1120Slave(this, moduleEntry);
             terminal.CatalogDevice = (GetCatalogDevices() ?? new CatalogDevice[0]).OfType<Bk1120CatalogDevice>().FirstOrDefault(d => d.ModuleEntry == moduleEntry);
             terminal.LoadCatalogData(Slave);
-            Children.Add(terminal);
-            ProcessImage.Update(terminal);
-            Tree.Add(this, terminal, slot.Index);
-
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return AddToSlot(slot, terminal, skipUpdateDependencies);
         }
 
         public override bool ClearSlot(GatewaySlot slot, bool skipUpdateDependencies = false)
         {
-            if (slot == null || !RemoveTerminal(slot.Index))
-            {
-                return false;
-            }
-            return UpdateGatewayDependencies(skipUpdateDependencies);
-        }
-
-        private bool RemoveTerminal(uint slotNr)
-        {
-            var entry = Tree.Entries.FirstOrDefault(e => e.Dst == this && e.TypeDataAsUint == slotNr);
-            if (entry == null)
-            {
-                return false;
-            }
-            Tree.Remove(entry);
-            Children.Remove(entry.Src);
-            return true;
+            return ClearGatewaySlot(slot, skipUpdateDependencies);
         }
 
         public override bool CanAppend(SyvoLioTreeDevice parent, bool subModule)
         {
-            if (!Settings.Activated)
-                return false;
-            if (subModule)
-                return false;
-            return Tree.Entries.Count(e => e.Dst == this) < MaxSlots;
+            return CanAppendToSlots(subModule, MaxSlots);
         }
 
+        // first free slots behind the selected terminal
         public override bool Append(SyvoLioTreeDevice parent, CatalogDevice[] devices, bool skipUpdateDependencies = false)
         {
-            if (devices == null || devices.Length == 0) return false;
-
-            // first slot behind the selected terminal
-            uint slotNr = 1;
-            var selected = Tree.Entries.FirstOrDefault(e => e.Src == parent);
-            if (selected != null)
-                slotNr = selected.TypeDataAsUint + 1;
-
-            foreach (var catalogDevice in devices)
-            {
-                var device = catalogDevice as Bk1120CatalogDevice;
-                if (device == null) return false;
-
-                while (slotNr <= MaxSlots && Tree.Entries.Any(e => e.Dst == this && e.TypeDataAsUint == slotNr))
-                    slotNr++;
-                if (slotNr > MaxSlots) return false;
-
-                if (!ApplySlot(_slots[(int)slotNr - 1], device.ModuleEntry, true)) return false;
-            }
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return AppendToSlots<Bk1120CatalogDevice>(parent, devices, _slots, d => d.ModuleEntry, skipUpdateDependencies);
         }
 
         #endregion
@@ -274,37 +187,20 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (!ActivateProcessImage(piData))
             {
                 return;
             }
-            piData.Activated = true;
 
+            // the terminals in slot order, the entries of slot n in 0x6000/0x7000 + (n - 1) * 0x10
             var inputPdo = CreateGatewayPdo(0x1A00, "Inputs", false);
             var outputPdo = CreateGatewayPdo(0x1600, "Outputs", true);
             foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayBk1120Slave).OrderBy(e => e.TypeDataAsUint))
             {
-                var terminal = (SyvoLioGatewayBk1120Slave)entry.Src;
-                terminal.ProcessImagePdos.Clear();
-                foreach (var pdo in terminal.Pdos)
-                {
-                    var target = pdo.IsOutput ? outputPdo : inputPdo;
-                    foreach (var pdoEntry in pdo.PdoEntries)
-                    {
-                        var newEntry = pdoEntry.Clone();
-                        newEntry.EcPdoEntryObject = null;
-                        newEntry.Index = (pdo.IsOutput ? 0x7000u : 0x6000u) + (entry.TypeDataAsUint - 1) * 0x10;
-                        target.PdoEntries.Add(newEntry);
-                    }
-                    terminal.ProcessImagePdos.Add(pdo);
-                }
+                var slotIdx = entry.TypeDataAsUint - 1;
+                MapDevicePdos((SyvoLioGatewayBk1120Slave)entry.Src, inputPdo, outputPdo, (newEntry, target) => newEntry.Index = GatewayEntryIndex(target.IsOutput, slotIdx));
             }
-            foreach (var pdo in new[] { inputPdo, outputPdo })
-            {
-                if (pdo.PdoEntries.Count == 0) continue;
-                pdo.CalcBitLen();
-                piData.Pdos.Add(pdo);
-            }
+            AddFilledPdos(piData, inputPdo, outputPdo);
         }
 
         #endregion
@@ -313,25 +209,18 @@ namespace SolreDor
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
-            {
-                return _odEntries;
-            }
-            _odEntries = CreateActivationEntries(Settings.Activated);
-            return _odEntries;
+            return ReadActivationOdEntries(Settings.Activated);
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, "0")) == 1;
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            Settings.Activated = IsActivatedIn(entries);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
 
         #endregion

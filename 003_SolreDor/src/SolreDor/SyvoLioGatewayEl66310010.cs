@@ -39,42 +39,21 @@ namespace SolreDor
         private readonly List<GatewaySlot> _slots;
         private readonly List<GatewayModule> _modules;
         private readonly List<El66310010CatalogDevice> _moduleDevices;
-        private List<OdEntry> _odEntries;
         private CatalogDeviceGroup[] _catalogDeviceGroups;
 
         public static bool IsSupportedGateway(SyvoLioSlave slave)
         {
-            if (InternalError.AssertArgument(slave != null))
-                return false;
-            if (!SolreDorDefaults.IsSupported(EGatewayType.EEl66310010))
-                return false;
-            if (slave.VendorId != 0x00000002)
-                return false;
-            if (slave.ProductCode != 0x19E73052)
-                return false;
-            if ((slave.RevisionNo & 0x0000FFFF) != 0x0000000A)
-                return false;
-            return true;
+            return IsGatewayTerminal(slave, EGatewayType.EEl66310010, 0x19E73052) && IsSlaveTerminal(slave);
         }
 
         public SyvoLioGatewayEl66310010(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.ESlotModuleData);
-            GatewayFeatures.Add(EGatewayFeature.EModulesView);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SlotFeatures);
             GatewayFeatures.Add(EGatewayFeature.ESlaveByRevision);
 
             Settings = new El66310010Settings();
-
-            _slots = new List<GatewaySlot>();
-            for (uint i = 1; i <= MaxSlots; i++)
-            {
-                _slots.Add(new GatewaySlot { Index = i, Name = string.Format("Slot {0}", i) });
-            }
+            _slots = CreateSlots(MaxSlots);
 
             // IO modules of 1 to 64 bytes
             _modules = new List<GatewayModule>();
@@ -174,18 +153,10 @@ namespace SolreDor
 
         private static SyvoLioSlavePdo.Pdo CreateModulePdo(List<SyvoLioSlavePdo.Pdo> pdos, El66310010CatalogDevice device, bool isOutput, uint length)
         {
-            var firstIndex = isOutput ? 0x1600u : 0x1A00u;
+            var firstIndex = GatewayPdoIndex(isOutput, 0);
             var used = pdos.Where(p => p.IsOutput == isOutput && p.Index >= firstIndex && p.Index < firstIndex + 0x200).ToList();
             var index = used.Count > 0 ? used.Max(p => p.Index) + 1 : firstIndex;
-            var entryIndex = (isOutput ? 0x7000u : 0x6000u) + (index - firstIndex) * 0x10;
-
-            var pdo = CreateGatewayPdo(index, device.Name, isOutput);
-            for (uint i = 1; i <= length; i++)
-            {
-                pdo.PdoEntries.Add(CreateGatewayPdoEntry(entryIndex, i, string.Format("{0} {1}", isOutput ? "Output" : "Input", i), "BYTE", 8));
-            }
-            pdo.CalcBitLen();
-            return pdo;
+            return CreateGatewayPdo(index - firstIndex, device.Name, isOutput, length, i => string.Format("{0} {1}", isOutput ? "Output" : "Input", i), "BYTE", 8);
         }
 
         #endregion
@@ -204,19 +175,7 @@ namespace SolreDor
 
         public override GatewaySlotModuleData ReadSlotModuleData()
         {
-            var data = new GatewaySlotModuleData();
-            data.Slots.AddRange(_slots);
-            data.Modules.AddRange(_modules);
-            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayEl66310010Slave))
-            {
-                var slot = _slots.FirstOrDefault(s => s.Index == entry.TypeDataAsUint);
-                var module = (SyvoLioGatewayEl66310010Slave)entry.Src;
-                if (slot != null && module.ModuleEntry != null)
-                {
-                    data.Pairs[slot] = module.ModuleEntry;
-                }
-            }
-            return data;
+            return CreateSlotModuleData<SyvoLioGatewayEl66310010Slave>(_slots, _modules, m => m.ModuleEntry);
         }
 
         public override bool ApplySlot(GatewaySlot slot, GatewayModuleEntry moduleEntry, bool skipUpdateDependencies = false)
@@ -230,70 +189,28 @@ namespace SolreDor
             {
                 return false;
             }
-            RemoveModule(slot.Index);
+            RemoveFromSlot(slot.Index);
 
             var module = new SyvoLioGatewayEl66310010Slave(this, moduleEntry);
             module.CatalogDevice = device;
             module.LoadCatalogData(Slave);
-            Children.Add(module);
-            ProcessImage.Update(module);
-            Tree.Add(this, module, slot.Index);
-
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return AddToSlot(slot, module, skipUpdateDependencies);
         }
 
         public override bool ClearSlot(GatewaySlot slot, bool skipUpdateDependencies = false)
         {
-            if (slot == null || !RemoveModule(slot.Index))
-            {
-                return false;
-            }
-            return UpdateGatewayDependencies(skipUpdateDependencies);
-        }
-
-        private bool RemoveModule(uint slotNr)
-        {
-            var entry = Tree.Entries.FirstOrDefault(e => e.Dst == this && e.TypeDataAsUint == slotNr);
-            if (entry == null)
-            {
-                return false;
-            }
-            Tree.Remove(entry);
-            Children.Remove(entry.Src);
-            return true;
+            return ClearGatewaySlot(slot, skipUpdateDependencies);
         }
 
         public override bool CanAppend(SyvoLioTreeDevice parent, bool subModule)
         {
-            if (!Settings.Activated)
-                return false;
-            if (subModule)
-                return false;
-            return Tree.Entries.Count(e => e.Dst == this) < MaxSlots;
+            return CanAppendToSlots(subModule, MaxSlots);
         }
 
+        // first free slots behind the selected module
         public override bool Append(SyvoLioTreeDevice parent, CatalogDevice[] devices, bool skipUpdateDependencies = false)
         {
-            if (devices == null || devices.Length == 0) return false;
-
-            // first free slot behind the selected module
-            uint slotNr = 1;
-            var selected = Tree.Entries.FirstOrDefault(e => e.Src == parent);
-            if (selected != null)
-                slotNr = selected.TypeDataAsUint + 1;
-
-            foreach (var catalogDevice in devices)
-            {
-                var device = catalogDevice as El66310010CatalogDevice;
-                if (device == null) return false;
-
-                while (slotNr <= MaxSlots && Tree.Entries.Any(e => e.Dst == this && e.TypeDataAsUint == slotNr))
-                    slotNr++;
-                if (slotNr > MaxSlots) return false;
-
-                if (!ApplySlot(_slots[(int)slotNr - 1], device.ModuleEntry, true)) return false;
-            }
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return AppendToSlots<El66310010CatalogDevice>(parent, devices, _slots, d => d.ModuleEntry, skipUpdateDependencies);
         }
 
         #endregion
@@ -302,11 +219,10 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (!ActivateProcessImage(piData))
             {
                 return;
             }
-            piData.Activated = true;
 
             var modules = Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayEl66310010Slave)
                 .OrderBy(e => e.TypeDataAsUint)
@@ -330,25 +246,18 @@ namespace SolreDor
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
-            {
-                return _odEntries;
-            }
-            _odEntries = CreateActivationEntries(Settings.Activated);
-            return _odEntries;
+            return ReadActivationOdEntries(Settings.Activated);
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, "0")) == 1;
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            Settings.Activated = IsActivatedIn(entries);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
 
         #endregion

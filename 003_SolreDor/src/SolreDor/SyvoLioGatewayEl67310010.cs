@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -13,19 +12,7 @@ namespace SolreDor
     {
         public static bool IsSupportedGateway(SyvoLioSlave slave)
         {
-            if (InternalError.AssertArgument(slave != null))
-                return false;
-            if (!SolreDorDefaults.IsSupported(EGatewayType.EEl67310010))
-                return false;
-            if (!SolreDorDefaults.EnableGatewayMasters)
-                return false;
-            if (slave.VendorId != 0x00000002)
-                return false;
-            if (slave.ProductCode != 0x1A4B3052)
-                return false;
-            if ((slave.RevisionNo & 0x0000FFFF) != 0x0000000A)
-                return false;
-            return true;
+            return IsGatewayTerminal(slave, EGatewayType.EEl67310010, 0x1A4B3052) && SolreDorDefaults.EnableGatewayMasters && IsSlaveTerminal(slave);
         }
 
         internal SyvoLioGatewayEl67310010(SyvoLioSlave slave)

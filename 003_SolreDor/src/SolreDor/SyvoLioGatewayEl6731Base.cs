@@ -46,26 +46,21 @@ namespace SolreDor
 
         public El6731Settings Settings { get; set; }
 
-        private List<OdEntry> _odEntries;
-        private CatalogDeviceGroup[] _catalogDeviceGroups;
-        private CatalogDevice[] _catalogDevices;
+        private readonly CatalogCache _catalog;
 
         public SyvoLioGatewayEl6731Base(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.ESubChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SubBusFeatures);
 
             Settings = new El6731Settings();
+            _catalog = new CatalogCache(FillCatalog);
         }
 
         // the slave terminal (revision 10) has no PROFIBUS master
         private bool IsProfibusMaster
         {
-            get { return (Slave.RevisionNo & 0x0000FFFF) != 0x0000000A; }
+            get { return !IsSlaveTerminal(Slave); }
         }
 
         public override bool GatewayIsActivated()
@@ -87,32 +82,21 @@ namespace SolreDor
 
         public override void ResetCatalog()
         {
-            _catalogDeviceGroups = null;
-            _catalogDevices = null;
+            _catalog.Reset();
         }
 
         public override CatalogDeviceGroup[] GetCatalogDeviceGroups()
         {
-            FillCatalog();
-            return _catalogDeviceGroups;
+            return _catalog.Groups;
         }
 
         public override CatalogDevice[] GetCatalogDevices()
         {
-            FillCatalog();
-            return _catalogDevices;
+            return _catalog.Devices;
         }
 
-        private void FillCatalog()
+        private void FillCatalog(List<CatalogDeviceGroup> groups, List<CatalogDevice> devices)
         {
-            if (_catalogDeviceGroups != null && _catalogDevices != null)
-            {
-                return;
-            }
-
-            var groups = new List<CatalogDeviceGroup>();
-            var devices = new List<CatalogDevice>();
-
             // slaves
             var slaveGroup = new CatalogDeviceGroup { Name = "Module" };
             groups.Add(slaveGroup);
@@ -156,9 +140,6 @@ namespace SolreDor
                     });
                 }
             }
-
-            _catalogDeviceGroups = groups.ToArray();
-            _catalogDevices = devices.ToArray();
         }
 
         public override bool IsCatalogDeviceAllowed(SyvoLioTreeDevice parent, CatalogDevice device, bool subModule)
@@ -219,17 +200,9 @@ namespace SolreDor
 
             foreach (var modulePdo in modulePdos)
             {
-                var dataType = modulePdo.Words ? "UINT" : "USINT";
-                var bitLen = modulePdo.Words ? 16u : 8u;
                 var direction = modulePdo.IsOutput ? "Output" : "Input";
-
-                var pdo = CreateGatewayPdo(modulePdo.IsOutput ? 0x1600u : 0x1A00u, string.Format("{0} {1}", slaveName, device.Name), modulePdo.IsOutput);
-                for (uint i = 1; i <= modulePdo.Length; i++)
-                {
-                    pdo.PdoEntries.Add(CreateGatewayPdoEntry(modulePdo.IsOutput ? 0x7000u : 0x6000u, i, string.Format("{0} {1}", direction, i), dataType, bitLen));
-                }
-                pdo.CalcBitLen();
-                pdos.Add(pdo);
+                pdos.Add(CreateGatewayPdo(0, string.Format("{0} {1}", slaveName, device.Name), modulePdo.IsOutput, modulePdo.Length,
+                    i => string.Format("{0} {1}", direction, i), modulePdo.Words ? "UINT" : "USINT", modulePdo.Words ? 16u : 8u));
             }
             return pdos;
         }
@@ -348,16 +321,9 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (ActivateProcessImage(piData))
             {
-                return;
-            }
-            piData.Activated = true;
-
-            uint slaveIdx = 0;
-            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayEl6731BaseSlave).OrderBy(e => e.TypeDataAsUint))
-            {
-                AddSlaveToProcessImage(piData, (SyvoLioGatewaySlave)entry.Src, slaveIdx++);
+                AddSlavesToProcessImage<SyvoLioGatewayEl6731BaseSlave>(piData);
             }
         }
 
@@ -367,26 +333,18 @@ namespace SolreDor
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
-            {
-                return _odEntries;
-            }
-
-            _odEntries = CreateActivationEntries(Settings.Activated);
-            return _odEntries;
+            return ReadActivationOdEntries(Settings.Activated);
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, "0")) == 1;
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            Settings.Activated = IsActivatedIn(entries);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -61,38 +60,22 @@ namespace SolreDor
 
         public El6751Settings Settings { get; set; }
 
-        private List<OdEntry> _odEntries;
-        private CatalogDeviceGroup[] _catalogDeviceGroups;
-        private CatalogDevice[] _catalogDevices;
+        private readonly CatalogCache _catalog;
 
         public static bool IsSupportedGateway(SyvoLioSlave slave)
         {
-            if (InternalError.AssertArgument(slave != null))
-                return false;
-            if (!SolreDorDefaults.IsSupported(EGatewayType.EEl6751))
-                return false;
-            if (!SolreDorDefaults.EnableGatewayMasters)
-                return false;
-            if (slave.VendorId != 0x00000002)
-                return false;
-            if (slave.ProductCode != 0x1A5F3052)
-                return false;
-            if ((slave.RevisionNo & 0x0000FFFF) == 0x0000000A) // This device has no master
-                return false;
-            return true;
+            // the slave terminal has no master
+            return IsGatewayTerminal(slave, EGatewayType.EEl6751, 0x1A5F3052) && SolreDorDefaults.EnableGatewayMasters && !IsSlaveTerminal(slave);
         }
 
         internal SyvoLioGatewayEl6751(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.ESubChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SubBusFeatures);
             GatewayFeatures.Add(EGatewayFeature.EMasterByRevision);
 
             Settings = new El6751Settings();
+            _catalog = new CatalogCache((groups, devices) => CreateCatalog(true, groups, devices));
         }
 
         public override string ToString()
@@ -114,28 +97,22 @@ namespace SolreDor
 
         public override void ResetCatalog()
         {
-            _catalogDeviceGroups = null;
-            _catalogDevices = null;
+            _catalog.Reset();
         }
 
         public override CatalogDeviceGroup[] GetCatalogDeviceGroups()
         {
-            if (_catalogDeviceGroups == null) CreateCatalog(true, out _catalogDeviceGroups, out _catalogDevices);
-            return _catalogDeviceGroups;
+            return _catalog.Groups;
         }
 
         public override CatalogDevice[] GetCatalogDevices()
         {
-            if (_catalogDevices == null) CreateCatalog(true, out _catalogDeviceGroups, out _catalogDevices);
-            return _catalogDevices;
+            return _catalog.Devices;
         }
 
         // Catalogue of the CANopen gateways; slaves, SDOs and filters exist on the master only.
-        internal static void CreateCatalog(bool master, out CatalogDeviceGroup[] catalogGroups, out CatalogDevice[] catalogDevices)
+        internal static void CreateCatalog(bool master, List<CatalogDeviceGroup> groups, List<CatalogDevice> devices)
         {
-            var groups = new List<CatalogDeviceGroup>();
-            var devices = new List<CatalogDevice>();
-
             var deviceGroup = new CatalogDeviceGroup { Name = "Devices" };
             groups.Add(deviceGroup);
             if (master)
@@ -157,9 +134,6 @@ namespace SolreDor
             {
                 devices.Add(new El6751CatalogDevice { Id = string.Format("0x{0:X4}", dataType.Item1), Name = dataType.Item2, Group = variableGroup, Kind = EEl6751DeviceKind.EVariable, DataType = dataType.Item1 });
             }
-
-            catalogGroups = groups.ToArray();
-            catalogDevices = devices.ToArray();
         }
 
         #endregion
@@ -329,12 +303,10 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (ActivateProcessImage(piData))
             {
-                return;
+                AddCanPdosToProcessImage(this, piData, false);
             }
-            piData.Activated = true;
-            AddCanPdosToProcessImage(this, piData, false);
         }
 
         // Every CANopen PDO becomes one PDO of the EtherCAT slave with its variables as entries.
@@ -349,14 +321,14 @@ namespace SolreDor
                 var isOutput = IsRxCobId(canPdo.Settings.CobId) != slaveTerminal;
                 var idx = isOutput ? outputIdx++ : inputIdx++;
 
-                var pdo = CreateGatewayPdo((isOutput ? 0x1600u : 0x1A00u) + idx, canPdo.Name, isOutput);
+                var pdo = CreateGatewayPdo(GatewayPdoIndex(isOutput, idx), canPdo.Name, isOutput);
                 canPdo.ProcessImagePdos.Clear();
                 foreach (var variableEntry in gateway.Tree.Entries.Where(e => e.Dst == canPdo && e.Src is SyvoLioGatewayEl6751Variable).OrderBy(e => e.TypeDataAsUint))
                 {
                     var variable = (SyvoLioGatewayEl6751Variable)variableEntry.Src;
                     var dataType = DataTypes.FirstOrDefault(t => t.Item1 == variable.DataType);
                     if (dataType == null) continue;
-                    pdo.PdoEntries.Add(CreateGatewayPdoEntry((isOutput ? 0x7000u : 0x6000u) + idx * 0x10, (uint)(pdo.PdoEntries.Count + 1), variable.Name, dataType.Item2, dataType.Item3));
+                    pdo.PdoEntries.Add(CreateGatewayPdoEntry(GatewayEntryIndex(isOutput, idx), (uint)(pdo.PdoEntries.Count + 1), variable.Name, dataType.Item2, dataType.Item3));
                 }
                 pdo.CalcBitLen();
                 canPdo.ProcessImagePdos.Add(pdo);
@@ -380,25 +352,18 @@ namespace SolreDor
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
-            {
-                return _odEntries;
-            }
-            _odEntries = CreateActivationEntries(Settings.Activated);
-            return _odEntries;
+            return ReadActivationOdEntries(Settings.Activated);
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, DraneZa.GatewayTexts.ConstFalse)) == 1;
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            Settings.Activated = IsActivatedIn(entries);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
 
         #endregion

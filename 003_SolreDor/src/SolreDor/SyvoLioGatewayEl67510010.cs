@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DraneZa.Logger;
 
 namespace SolreDor
 {
@@ -23,38 +22,21 @@ namespace SolreDor
 
         public El67510010Settings Settings { get; set; }
 
-        private List<OdEntry> _odEntries;
-        private CatalogDeviceGroup[] _catalogDeviceGroups;
-        private CatalogDevice[] _catalogDevices;
+        private readonly CatalogCache _catalog;
 
         public static bool IsSupportedGateway(SyvoLioSlave slave)
         {
-            if (InternalError.AssertArgument(slave != null))
-                return false;
-            if (!SolreDorDefaults.IsSupported(EGatewayType.EEl67510010))
-                return false;
-            if (!SolreDorDefaults.EnableGatewayMasters)
-                return false;
-            if (slave.VendorId != 0x00000002)
-                return false;
-            if (slave.ProductCode != 0x1A5F3052)
-                return false;
-            if ((slave.RevisionNo & 0x0000FFFF) != 0x0000000A)
-                return false;
-            return true;
+            return IsGatewayTerminal(slave, EGatewayType.EEl67510010, 0x1A5F3052) && SolreDorDefaults.EnableGatewayMasters && IsSlaveTerminal(slave);
         }
 
         internal SyvoLioGatewayEl67510010(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.ESubChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SubBusFeatures);
             GatewayFeatures.Add(EGatewayFeature.ESlaveByRevision);
 
             Settings = new El67510010Settings();
+            _catalog = new CatalogCache((groups, devices) => SyvoLioGatewayEl6751.CreateCatalog(false, groups, devices));
         }
 
         public override string ToString()
@@ -74,20 +56,17 @@ namespace SolreDor
 
         public override void ResetCatalog()
         {
-            _catalogDeviceGroups = null;
-            _catalogDevices = null;
+            _catalog.Reset();
         }
 
         public override CatalogDeviceGroup[] GetCatalogDeviceGroups()
         {
-            if (_catalogDeviceGroups == null) SyvoLioGatewayEl6751.CreateCatalog(false, out _catalogDeviceGroups, out _catalogDevices);
-            return _catalogDeviceGroups;
+            return _catalog.Groups;
         }
 
         public override CatalogDevice[] GetCatalogDevices()
         {
-            if (_catalogDevices == null) SyvoLioGatewayEl6751.CreateCatalog(false, out _catalogDeviceGroups, out _catalogDevices);
-            return _catalogDevices;
+            return _catalog.Devices;
         }
 
         public override bool CanAppend(SyvoLioTreeDevice parent, bool subModule)
@@ -118,25 +97,17 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (ActivateProcessImage(piData))
             {
-                return;
+                SyvoLioGatewayEl6751.AddCanPdosToProcessImage(this, piData, true);
             }
-            piData.Activated = true;
-            SyvoLioGatewayEl6751.AddCanPdosToProcessImage(this, piData, true);
         }
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
+            return ReadActivationOdEntries(Settings.Activated, od => od.SubEntries.Add(new OdSubEntry
             {
-                return _odEntries;
-            }
-
-            var entries = CreateActivationEntries(Settings.Activated);
-            entries[0].SubEntries.Add(new OdSubEntry
-            {
-                Parent = entries[0],
+                Parent = od,
                 Name = DraneZa.GatewayTexts.ParBusNodeId,
                 DataType = OdDataType.EUint,
                 ReadOnly = false,
@@ -144,23 +115,19 @@ namespace SolreDor
                 MinValue = "1",
                 MaxValue = "127",
                 Visible = true
-            });
-            _odEntries = entries;
-            return _odEntries;
+            }));
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, DraneZa.GatewayTexts.ConstFalse)) == 1;
+            Settings.Activated = IsActivatedIn(entries);
             Settings.NodeId = ushort.Parse(GetOdValue(entries, 1, 1, Settings.NodeId.ToString()));
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
     }
 }

@@ -44,21 +44,16 @@ namespace SolreDor
         /// </summary>
         public bool IsDeviceNetMaster { get; private set; }
 
-        private List<OdEntry> _odEntries;
-        private CatalogDeviceGroup[] _catalogDeviceGroups;
-        private CatalogDevice[] _catalogDevices;
+        private readonly CatalogCache _catalog;
 
         public SyvoLioGatewayEl6752Base(SyvoLioSlave slave)
             : base(slave)
         {
-            GatewayFeatures.Add(EGatewayFeature.EChildren);
-            GatewayFeatures.Add(EGatewayFeature.ESubChildren);
-            GatewayFeatures.Add(EGatewayFeature.EOdEntries);
-            GatewayFeatures.Add(EGatewayFeature.EOdActions);
-            GatewayFeatures.Add(EGatewayFeature.EAppendMultipleDevices);
+            GatewayFeatures.AddRange(SubBusFeatures);
 
-            IsDeviceNetMaster = (slave.RevisionNo & 0x0000FFFF) != 0x0000000A;
+            IsDeviceNetMaster = !IsSlaveTerminal(slave);
             Settings = new El6752Settings();
+            _catalog = new CatalogCache(FillCatalog);
         }
 
         public override bool GatewayIsActivated()
@@ -85,32 +80,21 @@ namespace SolreDor
 
         public override void ResetCatalog()
         {
-            _catalogDeviceGroups = null;
-            _catalogDevices = null;
+            _catalog.Reset();
         }
 
         public override CatalogDeviceGroup[] GetCatalogDeviceGroups()
         {
-            FillCatalog();
-            return _catalogDeviceGroups;
+            return _catalog.Groups;
         }
 
         public override CatalogDevice[] GetCatalogDevices()
         {
-            FillCatalog();
-            return _catalogDevices;
+            return _catalog.Devices;
         }
 
-        private void FillCatalog()
+        private void FillCatalog(List<CatalogDeviceGroup> groups, List<CatalogDevice> devices)
         {
-            if (_catalogDeviceGroups != null && _catalogDevices != null)
-            {
-                return;
-            }
-
-            var groups = new List<CatalogDeviceGroup>();
-            var devices = new List<CatalogDevice>();
-
             var slaveGroup = new CatalogDeviceGroup { Name = SlaveGroupName };
             groups.Add(slaveGroup);
             devices.Add(new El6752CatalogDevice { Id = "0", Name = IsDeviceNetMaster ? "DeviceNet Slave" : "DeviceNet Node", Group = slaveGroup });
@@ -133,9 +117,6 @@ namespace SolreDor
                     });
                 }
             }
-
-            _catalogDeviceGroups = groups.ToArray();
-            _catalogDevices = devices.ToArray();
         }
 
         public override bool IsCatalogDeviceAllowed(SyvoLioTreeDevice parent, CatalogDevice device, bool subModule)
@@ -172,11 +153,7 @@ namespace SolreDor
                 return pdos;
             }
 
-            var isOutput = !module.IsInput;
-            var pdo = CreateGatewayPdo(isOutput ? 0x1600u : 0x1A00u, string.Format("{0} {1}", slaveName, module.Name), isOutput);
-            pdo.PdoEntries.Add(CreateGatewayPdoEntry(isOutput ? 0x7000u : 0x6000u, 1, module.Name, module.DataType, module.BitSize));
-            pdo.CalcBitLen();
-            pdos.Add(pdo);
+            pdos.Add(CreateGatewayPdo(0, string.Format("{0} {1}", slaveName, module.Name), !module.IsInput, 1, i => module.Name, module.DataType, module.BitSize));
             return pdos;
         }
 
@@ -186,16 +163,9 @@ namespace SolreDor
 
         public override void OnRebuildProcessImage(ProcessImageData piData, bool force)
         {
-            if (!Settings.Activated)
+            if (ActivateProcessImage(piData))
             {
-                return;
-            }
-            piData.Activated = true;
-
-            uint slaveIdx = 0;
-            foreach (var entry in Tree.Entries.Where(e => e.Dst == this && e.Src is SyvoLioGatewayEl6752BaseSlave).OrderBy(e => e.TypeDataAsUint))
-            {
-                AddSlaveToProcessImage(piData, (SyvoLioGatewaySlave)entry.Src, slaveIdx++);
+                AddSlavesToProcessImage<SyvoLioGatewayEl6752BaseSlave>(piData);
             }
         }
 
@@ -205,32 +175,23 @@ namespace SolreDor
 
         public override List<OdEntry> ReadOdEntries()
         {
-            if (_odEntries != null)
+            return ReadActivationOdEntries(Settings.Activated, od =>
             {
-                return _odEntries;
-            }
-
-            var entries = CreateActivationEntries(Settings.Activated);
-            var od = entries[0];
-            od.SubEntries.Add(new OdSubEntry { Name = "Mac Id", DataType = OdDataType.EUint, ReadOnly = false, Value = Settings.MacId.ToString(), MinValue = "0", MaxValue = "63", Visible = true });
-            od.UpdateParentOfSubEntries();
-
-            _odEntries = entries;
-            return _odEntries;
+                od.SubEntries.Add(new OdSubEntry { Name = "Mac Id", DataType = OdDataType.EUint, ReadOnly = false, Value = Settings.MacId.ToString(), MinValue = "0", MaxValue = "63", Visible = true });
+                od.UpdateParentOfSubEntries();
+            });
         }
 
         public override bool WriteOdEntries(List<OdEntry> entries, bool skipUpdateDependencies = false)
         {
-            Settings.Activated = uint.Parse(GetOdValue(entries, 1, 0, "0")) == 1;
+            Settings.Activated = IsActivatedIn(entries);
             Settings.MacId = ushort.Parse(GetOdValue(entries, 1, 1, Settings.MacId.ToString()));
-
-            _odEntries = null;
-            return UpdateGatewayDependencies(skipUpdateDependencies);
+            return OnActivationOdEntriesWritten(skipUpdateDependencies);
         }
 
         public override OdAction[] GetOdActions()
         {
-            return new[] { new OdAction { Name = EGatewayAction.EActivate, OdIndex = 1, OdSubIndex = 0 } };
+            return CreateActivationActions();
         }
 
         #endregion

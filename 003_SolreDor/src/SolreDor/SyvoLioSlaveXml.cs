@@ -28,6 +28,62 @@ namespace SolreDor {
 
             public virtual void EnsureFilterData() {
             }
+
+            /// <param name="swapPdoAreas">true for a gateway, whose inputs are the outputs of the other side.</param>
+            protected SyvoLioSlaveXmlImpl(SyvoLioSlaveXml xml, bool swapPdoAreas = false) {
+                Xml = xml;
+                SwapPdoAreas = swapPdoAreas;
+            }
+
+            protected SyvoLioSlaveXml Xml { get; private set; }
+
+            protected bool SwapPdoAreas { get; private set; }
+
+            /// <summary>
+            /// Adds the features of the settings entries: EGeneralSettings (and the features given
+            /// with it) when an entry of the XML is visible, EFixedPdos when its fixed PDOs are enabled.
+            /// </summary>
+            protected void AddSettingsFeatures(params EFeature[] withGeneralSettings) {
+                var item = Xml.XmlDataItem;
+                if (item.Entries.Any(e => e.IsVisible))
+                {
+                    Xml.Features.Add(EFeature.EGeneralSettings);
+                    Xml.Features.AddRange(withGeneralSettings);
+                }
+                if (item.Fixpdos.Enabled)
+                {
+                    Xml.Features.Add(EFeature.EFixedPdos);
+                }
+            }
+
+            /// <summary>
+            /// True when the settings give other fixed PDOs than the slave has, or a PDO of the XML
+            /// is not yet in the slave configuration.
+            /// </summary>
+            protected bool FixedPdosOrPdosChanged() {
+                var item = Xml.XmlDataItem;
+                return (item.Fixpdos.Enabled && Xml.FixedPdosChanged(item)) || Xml.HasMissingPdos(item);
+            }
+
+            /// <summary>
+            /// Applies the fixed PDOs of the settings (when enabled), adds the PDOs of the XML
+            /// (AddXmlPdos) and reads the process data of the slave again.
+            /// </summary>
+            protected bool ActivatePdos() {
+                var item = Xml.XmlDataItem;
+                if (item.Fixpdos.Enabled)
+                {
+                    Xml.UpdateFromXmlDataItem(item);
+                }
+                AddXmlPdos(item);
+                Xml.Slave.PdosData.Read();
+                return true;
+            }
+
+            /// <summary>Adds the PDOs of the XML that are not yet in the slave configuration.</summary>
+            protected virtual void AddXmlPdos(XmlRepository.XmlItem item) {
+                Xml.UpdatePdos(item);
+            }
         }
 
         //---------------------------------------------------------------------

@@ -11,56 +11,36 @@ namespace SolreDor
     /// </summary>
     internal class SyvoLioSlaveXmlCanOpen : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
     {
-        private readonly SyvoLioSlaveXml _xml;
-
-        public SyvoLioSlaveXmlCanOpen(SyvoLioSlaveXml xml)
+        public SyvoLioSlaveXmlCanOpen(SyvoLioSlaveXml xml) : base(xml)
         {
-            _xml = xml;
         }
 
         public override bool Read()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Entries.Any(e => e.IsVisible))
+            AddSettingsFeatures(SyvoLioSlaveXml.EFeature.EFilterView);
+            if (Xml.XmlDataItem.Datatypes.Count > 0)
             {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EGeneralSettings);
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EFilterView);
-            }
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EFixedPdos);
-            }
-            if (item.Datatypes.Count > 0)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.ECustomAssignment);
+                Xml.Features.Add(SyvoLioSlaveXml.EFeature.ECustomAssignment);
             }
             return true;
         }
 
         public override bool IsActivated()
         {
-            var item = _xml.XmlDataItem;
-            return (item.Fixpdos.Enabled && _xml.FixedPdosChanged(item)) || _xml.HasMissingPdos(item);
+            return FixedPdosOrPdosChanged();
         }
 
         public override bool Activate()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.UpdateFromXmlDataItem(item);
-            }
-            _xml.UpdatePdos(item);
-            _xml.Slave.PdosData.Read();
-            return true;
+            return ActivatePdos();
         }
 
         public override void EnsureFilterData()
         {
-            var filterData = _xml.FilterData;
+            var filterData = Xml.FilterData;
             var heads = new Dictionary<uint, SyvoLioSlaveXml.Filter>();
 
-            foreach (var entry in _xml.Entries)
+            foreach (var entry in Xml.Entries)
             {
                 if (!entry.Visible)
                     continue;

@@ -1,5 +1,3 @@
-using System.Linq;
-
 namespace SolreDor
 {
     /// <summary>
@@ -8,52 +6,28 @@ namespace SolreDor
     /// </summary>
     internal class SyvoLioSlaveXmlEtherCat : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
     {
-        private readonly SyvoLioSlaveXml _xml;
-
-        public SyvoLioSlaveXmlEtherCat(SyvoLioSlaveXml xml)
+        public SyvoLioSlaveXmlEtherCat(SyvoLioSlaveXml xml) : base(xml)
         {
-            _xml = xml;
-        }
-
-        protected SyvoLioSlaveXml Xml
-        {
-            get { return _xml; }
         }
 
         public override bool Read()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Entries.Any(e => e.IsVisible))
+            AddSettingsFeatures();
+            if (Xml.XmlDataItem.Pdos.Count > 0)
             {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EGeneralSettings);
-            }
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EFixedPdos);
-            }
-            if (item.Pdos.Count > 0)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.ERenamePdos);
+                Xml.Features.Add(SyvoLioSlaveXml.EFeature.ERenamePdos);
             }
             return true;
         }
 
         public override bool IsActivated()
         {
-            var item = _xml.XmlDataItem;
-            return (item.Fixpdos.Enabled && _xml.FixedPdosChanged(item)) || _xml.HasMissingPdos(item);
+            return FixedPdosOrPdosChanged();
         }
 
         public override bool Activate()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.UpdateFromXmlDataItem(item);
-            }
-            _xml.UpdatePdos(item);
-            _xml.Slave.PdosData.Read();
-            return true;
+            return ActivatePdos();
         }
     }
 }

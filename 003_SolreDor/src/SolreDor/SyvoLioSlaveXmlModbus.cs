@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 namespace SolreDor
 {
@@ -10,55 +9,37 @@ namespace SolreDor
     /// </summary>
     internal class SyvoLioSlaveXmlModbus : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
     {
-        private readonly SyvoLioSlaveXml _xml;
-        private readonly bool _swapPdoAreas;
-
-        public SyvoLioSlaveXmlModbus(SyvoLioSlaveXml xml) : this(xml, false)
+        public SyvoLioSlaveXmlModbus(SyvoLioSlaveXml xml) : base(xml)
         {
         }
 
-        /// <param name="swapPdoAreas">true for a gateway, whose inputs are the outputs of the other side.</param>
-        protected SyvoLioSlaveXmlModbus(SyvoLioSlaveXml xml, bool swapPdoAreas)
+        protected SyvoLioSlaveXmlModbus(SyvoLioSlaveXml xml, bool swapPdoAreas) : base(xml, swapPdoAreas)
         {
-            _xml = xml;
-            _swapPdoAreas = swapPdoAreas;
         }
 
         public override bool Read()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Entries.Any(e => e.IsVisible))
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EGeneralSettings);
-            }
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EFixedPdos);
-            }
+            AddSettingsFeatures();
             return true;
         }
 
         public override bool IsActivated()
         {
-            var item = _xml.XmlDataItem;
-            return (item.Fixpdos.Enabled && _xml.FixedPdosChanged(item)) || _xml.HasMissingPdos(item);
+            return FixedPdosOrPdosChanged();
         }
 
         public override bool Activate()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.UpdateFromXmlDataItem(item);
-            }
+            return ActivatePdos();
+        }
 
+        protected override void AddXmlPdos(SyvoLioSlaveXml.XmlRepository.XmlItem item)
+        {
             // Only PDOs not yet in the configuration are added, so variables the user changed stay.
             var pdos = new List<EcPdo>();
-            _xml.BuildPdos(item, pdos);
-            _xml.AddDataTypeVariables(item, item.Datatypes, pdos, _swapPdoAreas);
-            _xml.AddPdos(item, pdos);
-            _xml.Slave.PdosData.Read();
-            return true;
+            Xml.BuildPdos(item, pdos);
+            Xml.AddDataTypeVariables(item, item.Datatypes, pdos, SwapPdoAreas);
+            Xml.AddPdos(item, pdos);
         }
     }
 }

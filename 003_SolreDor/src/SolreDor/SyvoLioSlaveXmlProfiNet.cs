@@ -12,60 +12,39 @@ namespace SolreDor
     /// </summary>
     internal class SyvoLioSlaveXmlProfiNet : SyvoLioSlaveXml.SyvoLioSlaveXmlImpl
     {
-        private readonly SyvoLioSlaveXml _xml;
-        private readonly bool _swapPdoAreas;
-
-        public SyvoLioSlaveXmlProfiNet(SyvoLioSlaveXml xml) : this(xml, false)
+        public SyvoLioSlaveXmlProfiNet(SyvoLioSlaveXml xml) : base(xml)
         {
         }
 
-        /// <param name="swapPdoAreas">true for a gateway, whose inputs are the outputs of the other side.</param>
-        protected SyvoLioSlaveXmlProfiNet(SyvoLioSlaveXml xml, bool swapPdoAreas)
+        protected SyvoLioSlaveXmlProfiNet(SyvoLioSlaveXml xml, bool swapPdoAreas) : base(xml, swapPdoAreas)
         {
-            _xml = xml;
-            _swapPdoAreas = swapPdoAreas;
         }
 
         public override bool Read()
         {
-            var item = _xml.XmlDataItem;
+            var item = Xml.XmlDataItem;
             if (item.Pdos.Count > 0 && item.Datatypes.Count > 0)
             {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.ESlotModuleAssignment);
+                Xml.Features.Add(SyvoLioSlaveXml.EFeature.ESlotModuleAssignment);
             }
-            if (item.Entries.Any(e => e.IsVisible))
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EGeneralSettings);
-            }
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.Features.Add(SyvoLioSlaveXml.EFeature.EFixedPdos);
-            }
+            AddSettingsFeatures();
             return true;
         }
 
         public override bool IsActivated()
         {
-            var item = _xml.XmlDataItem;
-            return (item.Fixpdos.Enabled && _xml.FixedPdosChanged(item)) || _xml.HasMissingPdos(item);
+            return FixedPdosOrPdosChanged();
         }
 
         public override bool Activate()
         {
-            var item = _xml.XmlDataItem;
-            if (item.Fixpdos.Enabled)
-            {
-                _xml.UpdateFromXmlDataItem(item);
-            }
-            _xml.UpdatePdos(item);
-            _xml.Slave.PdosData.Read();
-            return true;
+            return ActivatePdos();
         }
 
         public override void EnsureSlotModData()
         {
             // Slots and modules depend on the XML only and are shared by all slaves of its type.
-            var item = _xml.XmlDataItem;
+            var item = Xml.XmlDataItem;
             var cache = SyvoLioSlaveXml.XmlSlotModCache.Instance;
             var slotMod = cache.GetSlotMod(item.Type);
             if (slotMod == null)
@@ -78,7 +57,7 @@ namespace SolreDor
                 cache.Set(item.Type, slotMod);
             }
 
-            var slotModData = _xml.SlotModData;
+            var slotModData = Xml.SlotModData;
             slotModData.Slots = slotMod.Slots.AsReadOnly();
             slotModData.Modules = slotMod.Modules.AsReadOnly();
             foreach (var slot in slotMod.Slots)
@@ -138,7 +117,7 @@ namespace SolreDor
         /// </summary>
         private SyvoLioSlaveXml.ModuleEntry FindModuleEntryOfSlot(uint slotIndex)
         {
-            var pdosData = _xml.Slave.PdosData;
+            var pdosData = Xml.Slave.PdosData;
             foreach (var isInput in new[] { true, false })
             {
                 var pdos = isInput ? pdosData.InputPdos : pdosData.OutputPdos;
@@ -151,7 +130,7 @@ namespace SolreDor
                 if (variable == null)
                     continue;
 
-                var moduleEntry = _xml.FindXmlModuleEntry(_xml.Slave, variable.Datatype, isInput != _swapPdoAreas);
+                var moduleEntry = Xml.FindXmlModuleEntry(Xml.Slave, variable.Datatype, isInput != SwapPdoAreas);
                 if (moduleEntry != null)
                     return moduleEntry;
             }
