@@ -66,6 +66,7 @@ namespace Tests
             Assert.Contains("busNo=0x80000001", CardCalls("APS_initial").Single());
             Assert.Equal(new[] { "Board Id search error !" }, dialogs.Messages);
             Assert.False(Get<GroupBox>("grp_BoardId").Enabled);
+            Assert.Single(CardCalls("APS_close"));
 
             Environment.SetEnvironmentVariable("APS168_CARDS", "3:26:5:6");
             Click("btn_Initial");
@@ -133,6 +134,7 @@ namespace Tests
 
             Assert.Equal(new[] { "Command out of range!!" }, dialogs.Messages);
             Assert.Empty(CardCalls("APSI_833x_appagent_control"));
+            Assert.True(Get<Button>("btn_CmdSend").Enabled && Get<GroupBox>("grp_ControlFunction").Enabled);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace AppAgent_Control
 
         // Flag
         private bool _isEngineerMode;
+        private bool _isSending;
 
         public frm_Main()
         {
@@ -81,6 +82,11 @@ namespace AppAgent_Control
         // Form Event
         private void frm_Main_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (_isSending)
+            {
+                e.Cancel = true;
+                return;
+            }
             // APS_close is called only if APS_initial succeeded and a supported card was found.
             if (_isInitial)
             {
@@ -179,11 +185,19 @@ namespace AppAgent_Control
                     }
                 }
 
-                // The driver stays open in this case, but _isInitial is false, so Close and
-                // FormClosing will not call APS_close.
+                // _isInitial stays false in this case, so Close and FormClosing will not call
+                // APS_close; the driver is closed here instead.
                 if (cbbox_BoardID.Items.Count == 0)
                 {
                     MessageBox.Show("Board Id search error !");
+                    try
+                    {
+                        APS168_W32.APS168.APS_close();
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.ToString(), "Function Failed");
+                    }
                     return;
                 }
 
@@ -232,8 +246,7 @@ namespace AppAgent_Control
 
         /// <summary>
         /// Locks the command controls, resolves the checked button's index, then dispatches by
-        /// mode. Initial and Close are unlocked again afterwards, but Send and the function group
-        /// are re-enabled only inside the senders.
+        /// mode. Initial, Close, Send and the function group are unlocked again afterwards.
         /// </summary>
         private void btn_CmdSend_Click(object sender, EventArgs e)
         {
@@ -247,6 +260,7 @@ namespace AppAgent_Control
 
             btn_Initial.Enabled = false;
             btn_close.Enabled = false;
+            _isSending = true;
 
             // The first checked button wins. If none is checked, the index stays 0 (run backup).
             for (int i = 0; i < _lstControlFunction.Count; i++)
@@ -269,6 +283,9 @@ namespace AppAgent_Control
 
             btn_Initial.Enabled = true;
             btn_close.Enabled = true;
+            btn_CmdSend.Enabled = true;
+            grp_ControlFunction.Enabled = true;
+            _isSending = false;
         }
 
         /// <summary>
@@ -394,6 +411,7 @@ namespace AppAgent_Control
 
                 }
                 //check for echo
+                cntTime = 0;
                 do
                 {
                     // Polls the echo for code 3. isFinish == 1 ends the loop. Otherwise cntTime
@@ -412,6 +430,8 @@ namespace AppAgent_Control
                             break;
                         }
                         cntTime++;
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(1000);
                     }
                 } while (isFinish == 0);// End echo check
 
@@ -458,6 +478,8 @@ namespace AppAgent_Control
                             break;
                         }
                         cntTime++;
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(1000);
                     }
 
                 } while (isFinish == 0);// End echo check
@@ -534,6 +556,8 @@ namespace AppAgent_Control
                             break;
                         }
                         cntTime++;
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(1000);
                     }
 
                 } while (isFinish == 0);// End echo check
