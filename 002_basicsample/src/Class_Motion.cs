@@ -299,7 +299,17 @@ namespace basic_sample
             
             System.Threading.Thread.Sleep(500);
             ret = APS168.APS_set_2d_compensation_table(Axis_ID_Array, mapmethod, SamplingCounts, LowerP_Limit, UpperP_Limit, Axis_1map, Axis_2map);
+            if (ret != (double)ErrorCode.ERR_NoError)
+            {
+                System.Windows.Forms.MessageBox.Show("Function Fail, " + "ErrorCode:  " + ret.ToString());
+                return;
+            }
             ret = APS168.APS_start_2d_compensation(Axis_ID_Array[0], 1);  //Each API in 2D Position Compensation Start with "_2d_compensation"
+            if (ret != (double)ErrorCode.ERR_NoError)
+            {
+                System.Windows.Forms.MessageBox.Show("Function Fail, " + "ErrorCode:  " + ret.ToString());
+                return;
+            }
             ret = APS168.APS_absolute_linear_move_2d_compensation(Axis_ID_Array, cmd, cmd_vel);  // compensated motion
             if (ret != (double)ErrorCode.ERR_NoError)
             {
