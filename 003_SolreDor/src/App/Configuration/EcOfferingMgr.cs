@@ -250,11 +250,11 @@ namespace App.Configuration
                 {
                     text = pdoEntry.C();
                 }
-                // An entry joins the open run when its key matches. Because previous is not moved
+                // An entry joins the open run when its key and H() match. Because previous is not moved
                 // on a merge, each H() is compared with the entry that started the run. For
                 // example, two entries with the same H() and sizes 8 and 8 give one entry with
                 // Amount 16.
-                if ((current != null) && (currentKey != null) && !string.IsNullOrEmpty(pdoEntry.H()) && ((currentKey == pdoEntry.b()) || (currentKey == pdoEntry.H())))
+                if ((current != null) && (currentKey != null) && !string.IsNullOrEmpty(pdoEntry.H()) && ((currentKey == pdoEntry.b()) || (currentKey == pdoEntry.H())) && (pdoEntry.H() == previous.H()))
                 {
                     if (pdoEntry.H() == previous.H())
                     {
