@@ -167,7 +167,7 @@ namespace App.Configuration
             // are not set by this method.
             settings.HasIpAddress = info.SlaveConfiguration.GetEsiDevice().Mailbox.Eoe.IpAddressAssigned;
             ((EoeDetails)settings).HasSubnetMask = info.SlaveConfiguration.GetEsiDevice().Mailbox.Eoe.VirtualMacAddressAssigned;
-            settings.HasGateway = info.SlaveConfiguration.GetEsiDevice().Mailbox.Eoe.TimeStampSupported;
+            settings.HasTimestamp = info.SlaveConfiguration.GetEsiDevice().Mailbox.Eoe.TimeStampSupported;
             var initCommands = info.SlaveConfiguration.GetEsiDevice().Mailbox.Eoe.EoEInitCommands;
             foreach (var initCommand in initCommands)
             {
