@@ -172,6 +172,10 @@ namespace App.Layout
         private static void SplitOversizedEntry(SectionLayout section, CyclicFrameSource frame)
         {
             SlaveInfo leading = frame.Slaves[0];
+            if (leading.ConfiguredAddress <= 0x5cau)
+            {
+                return;
+            }
             uint remainder = leading.ConfiguredAddress - 0x5cau;
             leading.ConfiguredAddress = 0x5cau;
             CyclicFrameSource newFrame = new CyclicFrameSource();
@@ -216,9 +220,9 @@ namespace App.Layout
             long frameLength = 0L;
             for (int i = 0; i < frame.Slaves.Count; i++)
             {
+                uint entryLength = 12 + frame.Slaves[i].ConfiguredAddress;
                 if (i != 0)
                 {
-                    uint entryLength = 12 + frame.Slaves[i].ConfiguredAddress;
                     if ((frameLength + entryLength) > 0x5d2L)
                     {
                         CyclicFrameSource newFrame = new CyclicFrameSource();
@@ -233,8 +237,8 @@ namespace App.Layout
                         section.Frames.Add(newFrame);
                         return true;
                     }
-                    frameLength += entryLength;
                 }
+                frameLength += entryLength;
             }
             return false;
         }
