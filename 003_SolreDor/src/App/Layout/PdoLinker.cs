@@ -78,6 +78,8 @@ namespace App.Layout
 
             foreach (SlaveDevice device in context.GetLayout().GetDevices())
             {
+                if (device.GetProcessData() == null) continue;
+
                 foreach (EntryRef entryRef in device.GetProcessData().GetEntryRefs())
                 {
                     ushort address = device.GetInfo().GetAddress();
