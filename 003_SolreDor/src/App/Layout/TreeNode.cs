@@ -170,7 +170,7 @@ namespace App.Layout
 			}
 			this.GetChildren()[childindex] = newchild;
 			newchild.SetParent(this);
-			return false;
+			return true;
 		}
 
 		public void ReplaceWith(TreeNode<T> victim)
