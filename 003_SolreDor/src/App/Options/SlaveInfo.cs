@@ -864,8 +864,8 @@ namespace App.Options
         }
 
         /// <summary>
-        /// Returns the live list; LoadInfo appends to it and nothing clears it, so loading twice
-        /// leaves the ports of both loads in it.
+        /// Returns the live list; LoadInfo clears it and then appends the described ports, so
+        /// loading twice leaves only the ports of the last load in it.
         /// </summary>
         public List<SlaveInfo.PortInfo> GetPorts()
         {
@@ -1094,7 +1094,7 @@ namespace App.Options
 
         public bool HasValidationFailure()
         {
-            return (GetValidationResult() != ValidationResult.Unknown);
+            return (GetValidationResult() == ValidationResult.Incompatible);
         }
 
         public ValidationResult GetValidationResult()
@@ -1947,10 +1947,11 @@ namespace App.Options
             SetIdentificationReg134(info.SlaveConfiguration.B().Info.IdentificationReg134);
 
             // Physical ports
+            GetPorts().Clear();
             foreach (SolreDor.Xml.Esi.EcEsiInfoSlave.Port esiPort in info.SlaveConfiguration.B().Info.Ports)
             {
                 // Each description port becomes a new PortInfo appended to the shared list; ports
-                // from an earlier load are not removed.
+                // from an earlier load were removed above.
                 PortInfo port = new PortInfo();
 
                 port.SetPortType(esiPort.Type);
@@ -2114,7 +2115,7 @@ namespace App.Options
         /// <summary>
         /// Builds a new EcSerializationInfo of file type EEsi from the stored slave configuration
         /// with the requested language tag and runs Load with it. Every field Load sets is
-        /// overwritten, while ports are appended again.
+        /// overwritten, and the ports are replaced.
         /// </summary>
         internal void LoadWithLanguage(string language)
         {
