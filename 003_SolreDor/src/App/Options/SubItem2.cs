@@ -90,7 +90,8 @@ namespace App.Options
             SubIndex = esiInfoOdDataTypeSubItem.SubIndex;
             Name = esiInfoOdDataTypeSubItem.Name;
             TypeName = esiInfoOdDataTypeSubItem.TypeName;
-            BitSize = esiInfoOdDataTypeSubItem.BitOffs;
+            BitSize = esiInfoOdDataTypeSubItem.BitSize;
+            BitOffset = esiInfoOdDataTypeSubItem.BitOffs;
 
             if (esiInfoOdDataTypeSubItem.Flags != null) {
                 Flags = new SubItemFlags();
