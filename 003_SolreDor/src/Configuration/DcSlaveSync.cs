@@ -312,7 +312,8 @@ namespace Configuration
                 {
                     UInt32 address = slave.Item.Info.PhysicalAddress;
                     referenceAddress = context.Master.DcSettings.ReferenceClockAddress;
-                    if (referenceAddress.HasValue && (address == referenceAddress.Value))
+                    if (referenceAddress.HasValue && (address == referenceAddress.Value)
+                            && slave.DcSync != null)
                     {
                         slave.DcSync.DcActive = true;
                         context.Topology.SetReferenceClock(slave);
