@@ -76,7 +76,10 @@ namespace DraneZa
 					return null;
 				}
 
-				return newKey.GetSubKeyNames();
+				using (newKey)
+				{
+					return newKey.GetSubKeyNames();
+				}
 			}
 		}
 
