@@ -77,6 +77,7 @@ namespace EniExport
                 if (firstSubDevice == null || firstSubDevice.IsPreviousDeviceNull() || firstSubDevice.IsPreviousPortNoNull())
                 {
                     PhysicsNode previousNode = nodes[index - 1];
+                    if (node.GetContent().Device.Physics.Length == 0) continue;
                     int port = previousNode.FindChildIndex(node.GetContent().Device.Physics[0], true);
                     if (port < 0) continue;
                     previousNode.AttachChildAt(node, port);
