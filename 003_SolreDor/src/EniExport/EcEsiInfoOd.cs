@@ -177,7 +177,7 @@ namespace EniExport {
             if (!od.Objects.ContainsKey(index)) {
                 od.Objects.Add(index, obj);
             }
-            if (category == ObjectCategory.Simple || category == ObjectCategory.Variable) {
+            if (category == ObjectCategory.Simple || category == ObjectCategory.Variable || category == ObjectCategory.Empty) {
                 // An undeclared data type gets the GetString172 name and a bit size of 0. String
                 // kinds are named and sized with length 0 here.
                 obj.TypeName = RegisterSimpleType(od, dataType);
@@ -246,13 +246,13 @@ namespace EniExport {
                 }
                 // The element type is taken from the last sub-entry and registered under its own
                 // name if absent. Example: sub 0 plus three UNSIGNED16 entries gives Count 4, an
-                // array BitSize of 16 * 3 = 48, Elements 4 with LBound 1, and a complex BitSize of
+                // array BitSize of 16 * 3 = 48, Elements 3 with LBound 1, and a complex BitSize of
                 // 16 + 48 = 64.
                 var lastItem = complexType.SubItems.Last().Value;
                 AddSimpleType(od, lastItem.Type.Name, lastItem.Type.BitSize);
                 arrayType.BaseTypeName = lastItem.TypeName;
                 arrayType.BitSize = (uint) (lastItem.Type.BitSize * (complexType.SubItems.Count - 1));
-                arrayType.Dim[0].Elements = (uint) complexType.SubItems.Count;
+                arrayType.Dim[0].Elements = (uint) (complexType.SubItems.Count - 1);
                 arrayType.Dim[0].LBound = 1;
                 complexType.BitSize = 16 + arrayType.BitSize;
                 var firstItem = complexType.SubItems.First().Value;
