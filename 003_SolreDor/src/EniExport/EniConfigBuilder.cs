@@ -1616,7 +1616,7 @@ namespace EniExport
                 }
 
                 // if not found, just add
-                if (found == false)
+                if (addMatches == false && found == false)
                     diffModules.Add(module);
             }
         }
