@@ -56,11 +56,17 @@ namespace EniExport
 				}
 				context.Rebuild();
 			}
-			this.WriteReport(context, path);
-			if (previousPass != null)
+			try
 			{
-				context.GetPassHost().SetPass(previousPass);
-				context.Rebuild();
+				this.WriteReport(context, path);
+			}
+			finally
+			{
+				if (previousPass != null)
+				{
+					context.GetPassHost().SetPass(previousPass);
+					context.Rebuild();
+				}
 			}
 			return true;
 		}
