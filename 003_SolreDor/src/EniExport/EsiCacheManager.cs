@@ -240,7 +240,7 @@ namespace EniExport
                                     eniEngine.Notify(SolreDorCode.EInfDuplicateEsiDeviceFound, fileName,
                                         deviceRow.FileRow.FileName, file.EsiFile.Vendor.Id, device.ProductCode, device.RevisionNo, device.Name, deviceRow.Name);
 
-                                return;
+                                continue;
                             }
                         }
                     }
