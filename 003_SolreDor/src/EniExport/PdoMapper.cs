@@ -453,7 +453,7 @@ namespace EniExport
         foreach (SortOrder DirFlag in new SortOrder[] { SortOrder.Ascending, SortOrder.Descending })
         {
           List<PdoBinding> Lrws = pdoList.Where(L => !L.IsPlaceholder()).Select(L => DirFlag == SortOrder.Ascending ? L.Input() : L.Output()).ToList();
-          List<Pdo2> eSlave = Lrws.Select(binding => binding.MatchedPdo()).Distinct().ToList();
+          List<Pdo2> eSlave = Lrws.Select(binding => binding.MatchedPdo()).Where(pdo => pdo != null).Distinct().ToList();
           foreach (Pdo2 es in eSlave)
           {
             List<PdoBinding> enSlave = Lrws.Where(binding => object.ReferenceEquals(binding.MatchedPdo(), es)).ToList();
@@ -579,7 +579,10 @@ namespace EniExport
             {
               placeholder.SetInput(first.Input());
             }
-            list.Add(placeholder);
+            if (binding.Info() != null && binding.Slave() != null)
+            {
+              list.Add(placeholder);
+            }
           }
         }
         // OrderBy is stable, so pairs with equal EntryIndex keep their collection order, with
@@ -744,10 +747,10 @@ namespace EniExport
             connAcsdic.Add(entry.A(), frame.Anchor);
           }
           // For an anchor with d() set, a non-default name, no B() and no e(), the new entry is
-          // replaced by the first unit in ConnAcsList with the same a().
+          // replaced by the first unit in ConnAcsList with the same a(), when one exists.
           if (frame.Anchor.d() && !entry.a().Equals(StringTable.GetString22()) && !frame.Anchor.B() && frame.Anchor.e() == null)
           {
-            entry = ConnAcsList.FirstOrDefault(conn => conn.a().Equals(entry.a()));
+            entry = ConnAcsList.FirstOrDefault(conn => conn.a().Equals(entry.a())) ?? entry;
           }
           // The Contains check stops a reused unit from being added to either list a second time.
           if (!ConnAcsList.Contains(entry))
