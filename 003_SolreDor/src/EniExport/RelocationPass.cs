@@ -327,14 +327,14 @@ namespace EniExport
 
                     double lineResistance = 0D;
                     // Gauges containing GetString1395 scale line resistance with length. Others
-                    // use 0.175 divided by length, so a zero length gives infinite resistance.
+                    // use 0.175 times length.
                     if (node.GetSlave().GetWireGauge().Contains(StringTable.GetString1395()))
                     {
                         lineResistance = 0.11D * node.GetSlave().GetWireLength();
                     }
                     else
                     {
-                        lineResistance = 0.175D / node.GetSlave().GetWireLength();
+                        lineResistance = 0.175D * node.GetSlave().GetWireLength();
                     }
 
                     // Series resistance is this slave's port 0, plus the previous slave's chosen
@@ -507,7 +507,7 @@ namespace EniExport
                     }
                     else
                     {
-                        lineResistance = 0.175D / node.GetSlave().GetWireLength();
+                        lineResistance = 0.175D * node.GetSlave().GetWireLength();
                     }
 
                     double resistance = node.GetSlave().GetPorts()[0].GetResistanceUp() + portResistance + lineResistance;
