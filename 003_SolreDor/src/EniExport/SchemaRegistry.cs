@@ -216,8 +216,10 @@ namespace EniExport
             {
                 schemaSet.Compile();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                DraneZa.Logger.LogManager.GlobalLogger.LogException(
+                    "Schema set could not be compiled: " + string.Join(", ", fileNames), ex);
                 return null;
             }
             return schemaSet;
