@@ -47,7 +47,7 @@ namespace SolreDor
 
         public virtual Stream CreateEmi(string emiName)
         {
-            string path = emiName;
+            string path = null;
 
             try
             {
