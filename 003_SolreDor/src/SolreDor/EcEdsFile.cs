@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 
 using DraneZa.Logger;
 
@@ -176,7 +177,12 @@ namespace SolreDor
             {
                 if ( !GetValues().ContainsKey( name ) ) { return defVal; }
                 UInt32 val;
-                if ( !UInt32.TryParse( GetValues()[ name ], out val ) ) { return defVal; }
+                String text = GetValues()[ name ].Trim();
+                if ( text.StartsWith( "0x", StringComparison.OrdinalIgnoreCase ) )
+                {
+                    return UInt32.TryParse( text.Substring( 2 ), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out val ) ? val : defVal;
+                }
+                if ( !UInt32.TryParse( text, out val ) ) { return defVal; }
                 return val;
             }
         }
@@ -533,6 +539,10 @@ namespace SolreDor
                 {
                     vals[ vals.Count - 1 ] += ", " + str2.Trim( new char[] { '\"' } );
                     appendParam = false;
+                }
+                else if ( appendParam )
+                {
+                    vals[ vals.Count - 1 ] += ", " + str2;
                 }
                 else
                 {
