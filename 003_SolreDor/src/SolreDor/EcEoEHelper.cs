@@ -45,8 +45,8 @@ namespace SolreDor
             }
 
             var result = new byte[6];
-            var hexBytes = macAddressAsString.Split(new char[]{' '});
-            for (var i=0;i<hexBytes.Length;++i)
+            var hexBytes = macAddressAsString.Split(new char[]{' '}, StringSplitOptions.RemoveEmptyEntries);
+            for (var i=0;i<hexBytes.Length && i<result.Length;++i)
             {
                 uint tmpVal;
                 if (uint.TryParse(hexBytes[i], System.Globalization.NumberStyles.AllowHexSpecifier, null, out tmpVal))

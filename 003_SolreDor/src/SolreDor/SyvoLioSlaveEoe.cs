@@ -188,7 +188,7 @@ namespace SolreDor
 			}
 
 			var result = new byte[6];
-			var splits = macAddressAsString.Split(' ');
+			var splits = macAddressAsString.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 			for (var i = 0; i < splits.Length && i < result.Length; i++)
 			{
