@@ -1373,7 +1373,8 @@ namespace SolreDor
                 PortNode[] newPorts = ConvertPortArray(ports);
                 List<PortNode> temp = new List<PortNode>();
                 temp.Add(_slavePorts[0]);
-                temp.AddRange(newPorts);
+                if (newPorts != null)
+                    temp.AddRange(newPorts);
                 _slavePorts = temp.ToArray();
             }
 
