@@ -25,12 +25,15 @@ namespace SolreDor
         if (InternalError.AssertArgument(id != null, StringTable.GetString746())) return null;
 
         id = FixPathInId(id); //CR507576: important for subdirectories
+        if (_references.ContainsKey(id))
+          return _references[id];
+
         var item = _references.Keys.FirstOrDefault(k => k.EndsWith(id, StringComparison.InvariantCultureIgnoreCase));
 
         if (item != null)
           return _references[item];
         else
-          return _references.ContainsKey(id) ? _references[id] : null;
+          return null;
       }
     }
 

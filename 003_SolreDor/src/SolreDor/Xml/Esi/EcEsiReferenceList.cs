@@ -25,14 +25,14 @@ namespace SolreDor.Xml.Esi {
         {
             id = EnsureFullPath(id);
 
+            if(_references.ContainsKey(id))
+                return _references[id];
+
             string localRef = _references.Keys.FirstOrDefault(p => p.EndsWith(id, System.StringComparison.InvariantCultureIgnoreCase));
             if(localRef != null)
             {
                 return _references[localRef];
             }
-
-            if(_references.ContainsKey(id))
-                return _references[id];
             return null;
         }
 
