@@ -812,11 +812,11 @@ namespace SolreDor
                     list.Add(pair);
                 }
             }
-            else if (Modules.Any(x => x.Preset != null && x.Preset.Value))
+            else if (Modules.Any(x => x != null && x.Preset != null && x.Preset.Value))
             {
                 foreach (var mod in Modules)
                 {
-                    if (mod.Preset != null && mod.Preset.Value)
+                    if (mod != null && mod.Preset != null && mod.Preset.Value)
                     {
                         var pair = new SlotModulePair()
                         {

@@ -309,6 +309,7 @@ namespace SolreDor
       Modules.Clear();
       foreach (var module in gsdContent.Modules)
       {
+        if (module == null) continue;
         var mdl = new El6731SlaveModuleGsd { Id = module.ModuleReference, Name = module.Name, Config = module.Config };
         Modules.Add(mdl);
       }
