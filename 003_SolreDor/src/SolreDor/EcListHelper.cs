@@ -347,7 +347,7 @@ namespace SolreDor {
 			Type type = obj1.GetType();
 			PropertyInfo[] propInfo = type.GetProperties();
 			if (propInfo.Length == 0) {
-				return obj1.GetHashCode() == obj2.GetHashCode();
+				return obj1.Equals(obj2);
 			}
 			string [] ignoredList = !String.IsNullOrEmpty(ignored) ? ignored.Split(',') : null;
 			foreach (PropertyInfo info in propInfo) {
@@ -379,7 +379,7 @@ namespace SolreDor {
 						return false;
 					}
 				}
-				else if (val1.GetHashCode() != val2.GetHashCode ()) {
+				else if (!val1.Equals(val2)) {
 					return false;
 				}
 			}
