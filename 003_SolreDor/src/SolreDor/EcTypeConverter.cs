@@ -875,6 +875,10 @@ namespace SolreDor
                 {
                     value = null;
                 }
+                catch (OverflowException)
+                {
+                    value = null;
+                }
             }
             else if (coeOdEntry.Value.Type == SyvoLioOdDataType.EVisibleString ||
               coeOdEntry.Value.Type == SyvoLioOdDataType.EArrayOfUnsigned16 ||
@@ -1124,7 +1128,7 @@ namespace SolreDor
                 return null;
             }
             object newValue = valueAsString;
-            if (coeOdObject.Value.Type == SyvoLioOdDataType.EBoolean)
+            if (coeOdObject.Value.Type == SyvoLioOdDataType.EBoolean || coeOdObject.Value.Type == SyvoLioOdDataType.EBit)
             {
                 List<string> constants = new List<string>() { StringTable.GetString287(), StringTable.GetString288() };
                 for (int i = 0; i < constants.Count; i++)
@@ -1144,7 +1148,7 @@ namespace SolreDor
                 {
                     if (val.Name.Equals(valueAsString) == true)
                     {
-                        return val.Value;
+                        return coeOdObject.EnumDescription.Constants.IndexOf(val);
                     }
                 }
                 // return the first one!
