@@ -42,11 +42,14 @@ namespace SolreDor
 
             try
             {
-                WebClient wc = new WebClient();
-                // Split() with no arguments cuts on any whitespace, so the text is read as a flat
-                // token stream, for example [M, 2.5.1, L] where M is the marker, 2.5.1 the version
-                // and L the link.
-                String[] latestData = wc.DownloadString(App.Strings.StringTable.GetString311()).Split();
+                String[] latestData;
+                using (WebClient wc = new WebClient())
+                {
+                    // Split() with no arguments cuts on any whitespace, so the text is read as a flat
+                    // token stream, for example [M, 2.5.1, L] where M is the marker, 2.5.1 the version
+                    // and L the link.
+                    latestData = wc.DownloadString(App.Strings.StringTable.GetString311()).Split();
+                }
                 for (int i = 0; i < latestData.Length; ++i)
                 {
                     // The inspector setting only picks which marker token is sought; the rest of
@@ -298,13 +301,13 @@ namespace SolreDor
             // The basic right says only whether reading is possible at all; ReadWrite grants both
             // reading and writing, while ReadOnly and WriteOnly each grant one.
             bool hasRead = (flags.GetReadWriteRight() == App.Configuration.ReadWriteRight.ReadWrite) || (flags.GetReadWriteRight() == App.Configuration.ReadWriteRight.ReadOnly);
-            if (flags.GetReadRestriction() != App.Configuration.AccessLevel.PreOp)
+            if (psimpl || simpl || impl)
             {
                 hasRead = hasRead && read; // Only make available in this state if access is available
             }
 
             bool hasWrite = (flags.GetReadWriteRight() == App.Configuration.ReadWriteRight.ReadWrite) || (flags.GetReadWriteRight() == App.Configuration.ReadWriteRight.WriteOnly);
-            if (flags.GetWriteRestriction() != App.Configuration.AccessLevel.PreOp)
+            if (psopp || sopp || iopp)
             {
                 hasWrite = hasWrite && write; // Only make available in this state if access is available
             }
@@ -460,7 +463,7 @@ namespace SolreDor
                 text = Encoding.Convert(uniEncoding, utf8Enconding, text);
             }
 
-            string s = new ASCIIEncoding().GetString(text);
+            string s = isUnicode ? Encoding.UTF8.GetString(text) : new ASCIIEncoding().GetString(text);
 
             // The text ends at the first zero character and anything after it is dropped, so "AB"
             // followed by two zero bytes comes out as "AB".
