@@ -292,9 +292,10 @@ namespace SolreDor
                 params object[]                 args
             )
         {
-            if (NotificationEvent != null)
+            var handler = NotificationEvent;
+            if (handler != null)
             {
-                NotificationEvent(code, args);
+                handler(code, args);
             }
         }
 
