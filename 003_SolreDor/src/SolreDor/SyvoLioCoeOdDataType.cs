@@ -290,7 +290,7 @@ namespace SolreDor
 				return null;
 
 			// evaluate member count
-			int cnt = SyvoLioCoeOdArrayDataType.getCount(datatype);
+			int cnt = SyvoLioCoeOdArrayDataType.getCount(datatype.Trim().ToUpper());
 			if (cnt == -1)
 				return null;
 
