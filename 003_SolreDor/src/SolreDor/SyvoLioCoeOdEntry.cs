@@ -118,7 +118,7 @@ namespace SolreDor
 
             var ascii = new System.Text.ASCIIEncoding();
 
-            string result = ascii.GetString(text);
+            string result = isUnicode ? System.Text.Encoding.UTF8.GetString(text) : ascii.GetString(text);
 
             // cut the string at the zero termination
             if (result.IndexOf('\0') != -1)
