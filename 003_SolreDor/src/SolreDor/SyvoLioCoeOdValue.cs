@@ -324,7 +324,7 @@ namespace SolreDor
             if (data == null || data.Length < 1 || data.Length > 8 || length < 1 || length > 8)
                 return false;
             this.RawValue = new byte[length];
-            Buffer.BlockCopy(data, 0, this.RawValue, 0, Math.Min(this.RawValue.Length, (int)length));
+            Buffer.BlockCopy(data, 0, this.RawValue, 0, Math.Min(data.Length, (int)length));
             return true;
         }//private bool SetData(byte[] data, uint length)
 

@@ -433,7 +433,7 @@ namespace SolreDor
             }
 
             RawValue = new byte[byteLen];
-            Buffer.BlockCopy(uintBytes, 0, RawValue, 0, Math.Min(RawValue.Length, (int) (byteLen)));
+            Buffer.BlockCopy(uintBytes, 0, RawValue, 0, Math.Min(uintBytes.Length, (int) (byteLen)));
             return true;
         }
 
