@@ -459,7 +459,7 @@ namespace SolreDor
 
         public bool DetachHcGroup(Group @group)
         {
-            HcSlaveAttach(@group.HeadSlave, true);
+            HcSlaveAttach(@group.HeadSlave, false);
             return true;
         }
 
@@ -550,7 +550,7 @@ namespace SolreDor
             {
                 if (g.HeadSlave == slave)
                 {
-                    return true;
+                    return g.Slaves.Count == 0;
                 }
                 if (g.Slaves.Count > 0 && g.Slaves[g.Slaves.Count - 1] == slave)
                 {
