@@ -124,6 +124,10 @@ namespace SolreDor
         public void Clear()
         {
             EniEngineErrors.Clear();
+            if (Device != null)
+            {
+                Device.Dispose();
+            }
             Device = SyvoLioDevice.CreateDevice(this);
         }
 
