@@ -192,7 +192,7 @@ namespace SolreDor
             {
                 if (reference.StartsWith(".." + Path.DirectorySeparatorChar))
                 {
-                    reference = reference.Substring(2);
+                    reference = reference.Substring(3);
                 }
                 String reffolderPath = esiName.Substring(0, i + 1);
 
@@ -206,7 +206,7 @@ namespace SolreDor
                 // Create all subfoldres for reference path
                 if (reference.IndexOf(Path.DirectorySeparatorChar) != -1)
                 {
-                    String path = EsiPath + reference.Substring(0, reference.IndexOf(Path.DirectorySeparatorChar));
+                    String path = EsiPath + reference.Substring(0, reference.LastIndexOf(Path.DirectorySeparatorChar));
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
@@ -251,7 +251,7 @@ namespace SolreDor
 
         public virtual bool DeleteEsi(string path)
         {
-            String reference = path;
+            String reference = Path.IsPathRooted(path) ? Path.GetFileName(path) : path;
 
             if (!Path.IsPathRooted(path))
                 path = Path.Combine(EsiPath, path);
