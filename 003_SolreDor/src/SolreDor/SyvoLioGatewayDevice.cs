@@ -187,7 +187,8 @@ namespace SolreDor
                 if (odSubEntry.MinValue != null)
                 {
                     var minUint = UInt32.Parse(odSubEntry.MinValue);
-                    if (UInt32.Parse(newValue.ToString()) < minUint)
+                    UInt32 v;
+                    if (!UInt32.TryParse(newValue.ToString(), out v) || v < minUint)
                     {
                         errMsg = string.Format("Value is out of range.\nMin: {0}", odSubEntry.MinValue);
                         return false;
@@ -197,7 +198,8 @@ namespace SolreDor
                 if (odSubEntry.MaxValue != null)
                 {
                     var maxUint = UInt32.Parse(odSubEntry.MaxValue);
-                    if (UInt32.Parse(newValue.ToString()) > maxUint)
+                    UInt32 v;
+                    if (!UInt32.TryParse(newValue.ToString(), out v) || v > maxUint)
                     {
                         errMsg = string.Format("Value is out of range.\nMax: {0}", odSubEntry.MaxValue);
                         return false;
@@ -209,7 +211,8 @@ namespace SolreDor
                 if (odSubEntry.MinValue != null)
                 {
                     var minInt = Int32.Parse(odSubEntry.MinValue);
-                    if (Int32.Parse(newValue.ToString()) < minInt)
+                    Int32 v;
+                    if (!Int32.TryParse(newValue.ToString(), out v) || v < minInt)
                     {
                         errMsg = string.Format("Value is out of range.\nMin: {0}", odSubEntry.MinValue);
                         return false;
@@ -219,7 +222,8 @@ namespace SolreDor
                 if (odSubEntry.MaxValue != null)
                 {
                     var maxInt = Int32.Parse(odSubEntry.MaxValue);
-                    if (Int32.Parse(newValue.ToString()) > maxInt)
+                    Int32 v;
+                    if (!Int32.TryParse(newValue.ToString(), out v) || v > maxInt)
                     {
                         errMsg = string.Format("Value is out of range.\nMax: {0}", odSubEntry.MaxValue);
                         return false;
