@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -551,6 +552,8 @@ namespace SolreDor
                                 childDevice.VendorId = 0;
                                 childDevice.DeviceName = StringTable.GetString58();
                                 childDevice.Filename = StringTable.GetString58();
+                                childDevice.Pdos.Clear();
+                                childDevice.InitCmds.Clear();
 
                                 // no csv => nothing to parse
                                 if (string.IsNullOrEmpty(dataCsv))
@@ -815,7 +818,7 @@ namespace SolreDor
                         if (reader.LocalName.Equals(StringTable.GetString2641()))
                         {
                             byte timeBase = 0;
-                            double cycle = Convert.ToDouble(reader.GetAttribute(StringTable.GetString2642()));
+                            double cycle = Convert.ToDouble(reader.GetAttribute(StringTable.GetString2642()), CultureInfo.InvariantCulture);
                             cycle /= 1000d;
                             if (cycle >= 0d && cycle <= 6.3)
                             {
