@@ -107,6 +107,8 @@ namespace SolreDor
                 VendorId = 0;
                 DeviceName = StringTable.GetString58();
                 Filename = StringTable.GetString58();
+                Pdos.Clear();
+                InitCmds.Clear();
                 var filePath = filename;
                 if (!EcIoddFile.IsValid(filePath))
                 {
