@@ -286,6 +286,9 @@ namespace SolreDor
 
       if (Settings.GsdContent == null)
       {
+        GsdContent = null;
+        Modules.Clear();
+        PrmData.Clear();
         return;
       }
 
