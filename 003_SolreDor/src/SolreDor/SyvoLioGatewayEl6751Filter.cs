@@ -74,9 +74,9 @@ namespace SolreDor
 
 		public override bool WriteOdEntries(List<SyvoLioGatewayDevice.OdEntry> entries, bool skipUpdateDependencies = false)
 		{
-			Settings.AcceptanceStart = ushort.Parse(SyvoLioGateway.GetOdValue(entries, 1, 0x00,
+			Settings.AcceptanceStart = uint.Parse(SyvoLioGateway.GetOdValue(entries, 1, 0x00,
 				Settings.AcceptanceStart.ToString()));
-			Settings.AcceptanceEnd = ushort.Parse(SyvoLioGateway.GetOdValue(entries, 1, 0x01,
+			Settings.AcceptanceEnd = uint.Parse(SyvoLioGateway.GetOdValue(entries, 1, 0x01,
 				Settings.AcceptanceEnd.ToString()));
 			_odEntries = null;
 			return UpdateSlaveDependencies(skipUpdateDependencies);
