@@ -413,6 +413,7 @@ namespace SolreDor
             //
             this.Tree.Clear();
             this.Children.Clear();
+            this._odEntries = null;
             
             bool deactivated = uint.Parse(GetOdValue(entries, 0x0001, 0, DraneZa.Info.False)) == 0;
             if (deactivated != this.Deactivated)
@@ -569,6 +570,7 @@ namespace SolreDor
             this.SlotModulePairs = pairs.AsReadOnly();
 
             this.DownloadSlotConfiguration = this.Slave.SlaveConfig.SupportsMdp().MDP_Configuration.Value;
+            this._odEntries = null;
         }
 
         #region Methods
