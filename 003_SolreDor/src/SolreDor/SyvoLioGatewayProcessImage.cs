@@ -104,7 +104,7 @@ namespace SolreDor
             {
                 // do not allow to break performance measuring
                 DraneZa.Logger.LogManager.GlobalLogger.LogException(StringTable.GetString110(), ex);
-                IsDirty = false;
+                IsDirty = true;
                 return false;
             }
 
