@@ -375,7 +375,7 @@ namespace SolreDor
 
             // copy via byte-order is not supported from Compact Framework, so explicitly copy 
             RawValue = new Byte[byteLen];
-            Buffer.BlockCopy(newRaw, 0, RawValue, 0, Math.Min(RawValue.Length, (int)byteLen));
+            Buffer.BlockCopy(newRaw, 0, RawValue, 0, Math.Min(newRaw.Length, (int)byteLen));
 
             return true;
         }
