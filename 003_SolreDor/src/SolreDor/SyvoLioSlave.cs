@@ -369,7 +369,7 @@ namespace SolreDor
                     Features.Add(EFeature.EBootstrap);
                 }
 
-                if ((SlaveConfig.CurrentDeviceCategory.MailboxSupport != null) && (SlaveConfig.CurrentDeviceCategory.MailboxSupport.AoE != null))
+                if ((SlaveConfig.CurrentDeviceCategory.MailboxSupport != null) && (SlaveConfig.CurrentDeviceCategory.MailboxSupport.Foe != null))
                 {
                     Features.Add(EFeature.EFoe);
                 }
@@ -1256,7 +1256,7 @@ namespace SolreDor
             }
             PortPhysicsDescriptor p = new PortPhysicsDescriptor();
             p.SetValueAndWcState(physicsString);
-            if (i > 0 && i >= p.GetValuesWcState().Length)
+            if (i > 0 && i > p.GetValuesWcState().Length)
             {
                 return ' ';
             }
