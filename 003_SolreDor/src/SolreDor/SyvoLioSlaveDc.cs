@@ -97,7 +97,10 @@ namespace SolreDor
 
 				_slave.SlaveConfig.daz().ad().A(opMode);
 
-				_slave.Device.UpdateDependencies();
+				if (!skipUpdateDependencies)
+				{
+					_slave.Device.UpdateDependencies();
+				}
 
 				return true;
 			}
@@ -112,7 +115,10 @@ namespace SolreDor
 
 			_slave.SlaveConfig.daz().ad().A(output);
 
-			_slave.Device.UpdateDependencies();
+			if (!skipUpdateDependencies)
+			{
+				_slave.Device.UpdateDependencies();
+			}
 
 			return true;
 		}
