@@ -178,7 +178,7 @@ namespace SolreDor
             {
                 // User-defined entries are never reused, so a free-run entry is always rebuilt
                 // from the current data.
-                opEntry = OpModes.FirstOrDefault(o => !o.IsUserDefined && o.Name.Equals(m.Name));
+                opEntry = OpModes.FirstOrDefault(o => !o.IsUserDefined && o.Name.Equals(m.Name) && Equals(o.Description, m.Description));
             }
             // Already cached
             if (opEntry != null)
