@@ -166,6 +166,9 @@ namespace SolreDor
 			}
 
 			macAddress[0] = 0x02;
+			macAddress[1] = 0x00;
+			macAddress[2] = 0x00;
+			macAddress[3] = 0x00;
 			macAddress[4] = (byte)((physAddr & 0xFF00) >> 8);
 			macAddress[5] = (byte)((physAddr & 0xFF) >> 0);
 		}
