@@ -615,11 +615,11 @@ namespace SolreDor
             foreach (var actPdo in isOutput ? OutputPdos : InputPdos)
             {
                 // An existing PDO on this side is deleted when a PDO in pdosToWrite has its Index,
-                // or when no PDO in pdoList has its Index; both tests also require p.IsOutput and
-                // actPdo.IsOutput to be true. The loop walks the InputPdos or OutputPdos snapshot,
+                // or when no PDO in pdoList has its Index; both tests also require p.IsOutput to
+                // equal actPdo.IsOutput. The loop walks the InputPdos or OutputPdos snapshot,
                 // which Delete never replaces, so deleting inside the loop does not disturb the
                 // enumeration.
-                if (pdosToWrite.Any(p => p.Index == actPdo.Index && p.IsOutput && actPdo.IsOutput) || !pdoList.Any(p => p.Index == actPdo.Index && p.IsOutput && actPdo.IsOutput))
+                if (pdosToWrite.Any(p => p.Index == actPdo.Index && p.IsOutput == actPdo.IsOutput) || !pdoList.Any(p => p.Index == actPdo.Index && p.IsOutput == actPdo.IsOutput))
                 {
                     // A failed Delete ends the method at once; deletions already done stay in
                     // place, since nothing is rolled back.
@@ -637,9 +637,9 @@ namespace SolreDor
             foreach (var pdo in pdosToWrite)
             {
                 // Checks the Pdos snapshot built from InputPdos and OutputPdos; a hit needs the
-                // same Index with both IsOutput flags true, and it ends the method with false,
+                // same Index with equal IsOutput flags, and it ends the method with false,
                 // leaving earlier deletes and adds in place.
-                if (Pdos.Any(p => p.Index == pdo.Index && p.IsOutput && pdo.IsOutput))       // PDO already there?
+                if (Pdos.Any(p => p.Index == pdo.Index && p.IsOutput == pdo.IsOutput))       // PDO already there?
                 {
                     return false;
                 }
