@@ -219,7 +219,7 @@ namespace SolreDor
                 // early through the inner loop.
                 if (occursInfo.Equals(""))
                 {
-                    occursInfo = "Slave's SU:" + su.SyncUnit + ";Master's SU:" + su.SyncUnit;
+                    occursInfo = "Slave's SU:" + su.SlaveSu + ";Master's SU:" + su.SyncUnit;
                 }
 
                 foreach (SyvoLioDeviceCyclicTasks.MasterSyncUnit masterSu in msuList)
