@@ -613,12 +613,12 @@ namespace SolreDor {
                                 }
                                 if (type == DraneZa.ECDatatypeTypeUint16)
                                 {
-                                    raw = BitConverter.GetBytes(Convert.ToInt16(value));
+                                    raw = BitConverter.GetBytes(Convert.ToUInt16(value));
                                     break;
                                 }
                                 if (type == DraneZa.ECDatatypeTypeUint32)
                                 {
-                                    raw = BitConverter.GetBytes(Convert.ToInt32(value));
+                                    raw = BitConverter.GetBytes(Convert.ToUInt32(value));
                                     break;
                                 }
 
@@ -698,7 +698,7 @@ namespace SolreDor {
             foreach (var entryOrg in XmlDataItem.Entries){
                 if (entryOrg.Index == index && entryOrg.Subentries.Count > subIndex){
                     var subEntryOrg = entryOrg.Subentries[(int) subIndex];
-                    return (string)GetValueAsString(subEntryOrg);
+                    return subEntryOrg.DefaultValue;
                 }
             }
             return null;
@@ -1036,7 +1036,7 @@ namespace SolreDor {
                             {
                                 Index = 0,
                                 SubIndex = 0u,
-                                BitLen = padding,
+                                BitLen = 16 - padding,
                                 Name = null,
                                 DataType = null
                             };
@@ -1194,7 +1194,7 @@ namespace SolreDor {
                 var item = new XmlItem { Type = type };
                 try
                 {
-                    using (var reader = XmlReader.Create(stream))
+                    using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true }))
                     {
                         reader.MoveToContent();
                         while (reader.Read())
