@@ -127,7 +127,7 @@ namespace SolreDor
 				text = System.Text.Encoding.Convert(srcEnc, dstEnc, text);
 			}
 			System.Text.ASCIIEncoding asciiDtor = new System.Text.ASCIIEncoding();
-			string tmpText = asciiDtor.GetString(text);
+			string tmpText = isUnicode ? System.Text.Encoding.UTF8.GetString(text) : asciiDtor.GetString(text);
 			if (tmpText.IndexOf('\0') != -1)
 				return tmpText.Substring(0, tmpText.IndexOf('\0'));
 			return tmpText;
