@@ -724,22 +724,22 @@ namespace SolreDor
                             return SyvoLioSoeOdDataType.EUnicodeString;
                         }
 
-                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](int16)"))
+                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](INT16)"))
                         {
                             return SyvoLioSoeOdDataType.EArrayOfInteger16;
                         }
 
-                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](int8)"))
+                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](INT8)"))
                         {
                             return SyvoLioSoeOdDataType.EArrayOfInteger8;
                         }
 
-                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](int32)"))
+                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](INT32)"))
                         {
                             return SyvoLioSoeOdDataType.EArrayOfInteger32;
                         }
 
-                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](uint32)"))
+                        if (dtString.StartsWith("OCTSTRING") && dtString.EndsWith("[](UINT32)"))
                         {
                             return SyvoLioSoeOdDataType.EArrayOfUnsigned32;
                         }
