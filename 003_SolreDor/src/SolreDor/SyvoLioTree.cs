@@ -179,6 +179,7 @@ namespace SolreDor
                     // at start for real slaves, the some data is not yet set, which is why sorting throws exceptions, so if (Dest==null || Src==null) exit (no code should depend on thye sorted list)
                     if (Entries.Any(x => (x.Dst == null) || (x.Src == null)))
                     {
+                        _modified = true;
                         _sortedEntries = _entries.ToList<Entry>();
                         return _sortedEntries.AsReadOnly();
                     }
