@@ -206,7 +206,11 @@ namespace SolreDor.Xml.Ebi
                     // if an error as been thrown and there are other schema left to probe, 
                     // then give it another try...
                     if (set != schemaSets[schemaSets.Length - 1] && exception is XmlSchemaValidationException)
+                    {
+                        Slaves.Clear();
+                        Device = new EcEbiDevice();
                         continue;
+                    }
 
                     // otherwise report the most relevant exception
                     exceptions.FindBestWarn(out lineNo, out linePos, out exception);
@@ -1189,7 +1193,7 @@ namespace SolreDor.Xml.Ebi
                     {
                         _xmlWriter.WriteAttributeString(StringTable.GetString1318(), groupDictionary[StringTable.GetString1318()]);
                     }
-                    if (groupDictionary.ContainsKey(StringTable.GetString1319()) || groupDictionary.ContainsKey(StringTable.GetString1320()))
+                    if (groupDictionary.ContainsKey(StringTable.GetString1319()) && groupDictionary.ContainsKey(StringTable.GetString1320()))
                     {
                         _xmlWriter.WriteAttributeString(StringTable.GetString1319(), groupDictionary[StringTable.GetString1319()]);
                         _xmlWriter.WriteAttributeString(StringTable.GetString1320(), groupDictionary[StringTable.GetString1320()]);
@@ -1961,6 +1965,10 @@ namespace SolreDor.Xml.Ebi
                     { StringTable.GetString909(), input[StringTable.GetString909()] },
                     { StringTable.GetString915(), input[StringTable.GetString915()] }
                 };
+                if (input.ContainsKey(StringTable.GetString1269()))
+                {
+                    newNode.Add(StringTable.GetString1269(), input[StringTable.GetString1269()]);
+                }
                 newInputs.Add(newNode);
             }
             // write outputs
@@ -1972,6 +1980,10 @@ namespace SolreDor.Xml.Ebi
                     { StringTable.GetString909(), output[StringTable.GetString909()] },
                     { StringTable.GetString915(), output[StringTable.GetString915()] }
                 };
+                if (output.ContainsKey(StringTable.GetString1269()))
+                {
+                    newNode.Add(StringTable.GetString1269(), output[StringTable.GetString1269()]);
+                }
                 newOutputs.Add(newNode);
             }
             WriteTypeSpecificList(StringTable.GetString1263(), newSettings, newInputs, newOutputs);
