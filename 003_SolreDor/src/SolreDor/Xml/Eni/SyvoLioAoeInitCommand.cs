@@ -32,7 +32,7 @@ using DraneZa;
 
 			writer.WriteStartElement(StringTable.InitCmdTag());
 			EcXmlUtility.WriteOptionalBoolAttr(writer, StringTable.FixedAttr(), Fixed);
-			foreach (SyvoLioTransitionType tran in Transition)
+			foreach (SyvoLioTransitionType tran in Transition ?? new List<SyvoLioTransitionType>())
 			{
 				writer.WriteElementString(StringTable.TransitionTag(), SyvoLioTransitionTypeHelper.GetName(tran));
 			}
