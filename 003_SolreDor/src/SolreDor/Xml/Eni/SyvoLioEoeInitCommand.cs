@@ -36,9 +36,12 @@ using DraneZa;
 
 			writer.WriteStartElement(StringTable.InitCmdTag());
 			EcXmlUtility.WriteOptionalBoolAttr(writer, StringTable.FixedAttr(), Fixed);
-			foreach (SyvoLioTransitionType tran in Transition)
+			if (Transition != null)
 			{
-				writer.WriteElementString(StringTable.TransitionTag(), SyvoLioTransitionTypeHelper.GetName(tran));
+				foreach (SyvoLioTransitionType tran in Transition)
+				{
+					writer.WriteElementString(StringTable.TransitionTag(), SyvoLioTransitionTypeHelper.GetName(tran));
+				}
 			}
 			if (!string.IsNullOrEmpty(Comment))
 			{
