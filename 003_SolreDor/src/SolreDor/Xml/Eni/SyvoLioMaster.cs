@@ -53,6 +53,10 @@ using DraneZa;
 		private void GenerateInitCmds(SyvoLioFile file, XmlWriter writer, SyvoLioSerializationInfo serInfo)
 		{
 			// init commands container is optional
+			if (InitCommands == null || InitCommands.Count == 0)
+			{
+				return;
+			}
 			writer.WriteStartElement(StringTable.InitCmdsTag());
 			foreach (SyvoLioInitCommand command in InitCommands)
 			{
