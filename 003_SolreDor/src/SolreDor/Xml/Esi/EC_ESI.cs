@@ -237,7 +237,7 @@ namespace SolreDor.Xml.Esi
 
             // Class.
             var classNode = node.SelectSingleNode(StringTable.ClassNodeName());
-            Class = classNode.Value;
+            Class = classNode != null ? classNode.Value : null;
 
             // VendorId.
             var vendorIdNode = node.SelectSingleNode(StringTable.GetString853());
