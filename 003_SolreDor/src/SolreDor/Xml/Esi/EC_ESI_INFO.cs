@@ -285,7 +285,7 @@ namespace SolreDor.Xml.Esi
                             // Us line.
                             //
                             // Power supply.
-                            var psNode = upEnodes.SelectSingleNode(StringTable.PowerSupplyNodeName());
+                            var psNode = upEnodes?.SelectSingleNode(StringTable.PowerSupplyNodeName());
                             if (psNode != null)
                             {
                                 PowerSupplyUs = EcXmlUtility.ParseBoolean(serInfo, psNode.Value);
@@ -296,14 +296,14 @@ namespace SolreDor.Xml.Esi
                             }
 
                             // Minimum voltage.
-                            psNode = upEnodes.SelectSingleNode(StringTable.MinVoltageNodeName());
+                            psNode = upEnodes?.SelectSingleNode(StringTable.MinVoltageNodeName());
                             if (psNode != null)
                             {
                                 this.MinVoltageUs = EcXmlUtility.ParseDouble(serInfo, psNode.Value, psNode);
                             }
 
                             // Current.
-                            psNode = upEnodes.SelectSingleNode(StringTable.CurrentNodeName());
+                            psNode = upEnodes?.SelectSingleNode(StringTable.CurrentNodeName());
                             if (psNode != null)
                             {
                                 this.CurrentUs = EcXmlUtility.ParseDouble(serInfo, psNode.Value, psNode);
@@ -325,7 +325,7 @@ namespace SolreDor.Xml.Esi
                             }
 
                             // Load enable.
-                            psNode = upEnodes.SelectSingleNode(StringTable.LoadEnableNodeName());
+                            psNode = upEnodes?.SelectSingleNode(StringTable.LoadEnableNodeName());
                             if (psNode != null)
                             {
                                 UsLoadEnable = true;
