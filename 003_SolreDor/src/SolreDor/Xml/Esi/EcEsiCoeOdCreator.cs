@@ -433,7 +433,7 @@ namespace SolreDor.Xml.Esi
                 var temp = new Temp1()
                 {
                     Flags =  eesc.Flags,
-                    Index = (int)(esiSubItem.SubIndex ?? 1),
+                    Index = (int)(esiSubItem.SubIndex ?? (uint)subItemIdx),
                     Name =  EcEsiText.Get(esiObject.Name)
                 };
 

@@ -513,8 +513,8 @@ namespace SolreDor.Xml.Esi
             var odDataTypeComplex = odDataType.GetDataType() as EcEsiInfoOdDataTypeComplex;
             var objectFlags       = odDataType.GetFlags();
 
-            // Counts sub-items by position from zero and is used only to build the lookup name for
-            // sub-items whose name equals StringTable.Text666().
+            // Counts sub-items by position from zero. It is the sub-index of a sub-item without one, and
+            // builds the lookup name for sub-items whose name equals StringTable.Text666().
             int index = 0;
             foreach (var itemPair in odDataTypeComplex.SubItems)
             {
@@ -526,9 +526,9 @@ namespace SolreDor.Xml.Esi
                 // name
                 var objectName = EcEsiText.Get(offlineObject.Name);
                 odItem.SetName(objectName);
-                // A sub-item without an explicit sub-index gets 1. The object name set just above
-                // is replaced by subItem.Name once the type is known.
-                odItem.SetSubIndex((subItem.SubIndex != null) ? (int)subItem.SubIndex.Value : 1);
+                // A sub-item without an explicit sub-index gets its position. The object name set just
+                // above is replaced by subItem.Name once the type is known.
+                odItem.SetSubIndex((subItem.SubIndex != null) ? (int)subItem.SubIndex.Value : index);
 
                 // datatype
                 if (!offlineObject.Parent.DataTypes.TryGetValue(subItem.TypeName, out var itemDataType))
