@@ -35,9 +35,10 @@ namespace SolreDor.Xml.Esi
 
         public void Notify( EcEsiEngineCode code, params object[] args )
         {
-            if( NotificationEvent != null )
+            NotificationHandler handler = NotificationEvent;
+            if( handler != null )
             {
-                NotificationEvent( code, args );
+                handler( code, args );
             }
         }
 
