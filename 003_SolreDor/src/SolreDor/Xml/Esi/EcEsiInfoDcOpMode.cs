@@ -431,6 +431,8 @@ namespace SolreDor.Xml.Esi {
             if (ShiftTimeSync0.HasValue) {
                 writer.WriteStartElement("ShiftTimeSync0");
                 EcXmlUtility.WriteOptionalIntAttr(writer, "Factor", FactorShiftTimeSync0);
+                if (InputShiftTimeSync0)
+                    writer.WriteAttributeString("Input", "true");
                 writer.WriteValue(ShiftTimeSync0.Value);
                 writer.WriteEndElement();
             }
@@ -443,6 +445,8 @@ namespace SolreDor.Xml.Esi {
             if (ShiftTimeSync1.HasValue) {
                 writer.WriteStartElement("ShiftTimeSync1");
                 EcXmlUtility.WriteOptionalIntAttr(writer, "Factor", FactorShiftTimeSync1);
+                if (InputShiftTimeSync1)
+                    writer.WriteAttributeString("Input", "true");
                 writer.WriteValue(ShiftTimeSync1.Value);
                 writer.WriteEndElement();
             }
