@@ -126,7 +126,7 @@ namespace SolreDor.Xml.Esi
                 }
 
                 XPathNavigator configIt = node.SelectSingleNode(StringTable.GetString1742());
-                this.ConfigData = EcXmlUtility.ParseHexBinary(configIt.Value);
+                this.ConfigData = (configIt != null) ? EcXmlUtility.ParseHexBinary(configIt.Value) : null;
                 if (this.ConfigData == null)
                 {
                     EcXmlUtility.ReportEsiError(serInfo, configIt, StringTable.GetString1743());
