@@ -91,7 +91,7 @@ namespace SolreDor.Xml.Esi
             XPathNodeIterator safetyPdoIt = node.Select("SafetyParaMapping");
             this.SafetyParaMapping = EcEsiSerializeableList<EcEsiInfoPdo>.DeserializeXml(serInfo, safetyPdoIt, EcEsiPdoType.ESafetyParaMapping);
 
-            XPathNodeIterator coeCmdIt = node.Select("CmdInitList");
+            XPathNodeIterator coeCmdIt = node.Select("CmdInitList | Mailbox/CoE/InitCmd");
             this.CoEInitCommands = EcEsiSerializeableList<EcEsiInfoCoeInitCommand>.DeserializeXml(serInfo, coeCmdIt);
             XPathNavigator profileNode = node.SelectSingleNode("Profile");
             if (profileNode != null)
