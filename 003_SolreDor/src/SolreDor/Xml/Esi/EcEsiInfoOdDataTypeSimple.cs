@@ -41,7 +41,14 @@ namespace SolreDor.Xml.Esi
             // Required elements
 
             System.Xml.XPath.XPathNavigator nameNavigator = node.SelectSingleNode( App.Strings.StringTable.GetString909() );
-            dataType.Name = nameNavigator.Value;
+            if (nameNavigator != null)
+            {
+                dataType.Name = nameNavigator.Value;
+            }
+            else
+            {
+                EcXmlUtility.ReportEsiError(serInfo, node, "Missing data type name");
+            }
 
             System.Xml.XPath.XPathNavigator bitSizeNavigator = node.SelectSingleNode( App.Strings.StringTable.GetString1181() );
             dataType.BitSize = EcXmlUtility.ParseUint( serInfo, bitSizeNavigator );
