@@ -140,7 +140,6 @@ namespace SolreDor.Xml.Esi
                 }
 
                 profiles.Add(profile);
-                break;
             }
 
             return profiles;
