@@ -393,6 +393,10 @@ namespace SolreDor.Xml.Esi
                 {
                     productCodeStr = string.Format("{0:X}", productCode2);
                     revisionNoStr = string.Format("{0:X}", revision2);
+                    if (String.IsNullOrEmpty(Physics))
+                    {
+                        Physics = physics2;
+                    }
                 }
             }
 
