@@ -463,7 +463,7 @@ namespace SolreDor.Xml.Esi
             RawValue = new byte[size];
 
             // Now copy as much as possiblet into the low byte
-            System.Buffer.BlockCopy(data, 0, RawValue, 0, Math.Min(RawValue.Length, (int)size));
+            System.Buffer.BlockCopy(data, 0, RawValue, 0, Math.Min(data.Length, (int)size));
 
             return true;
         }
