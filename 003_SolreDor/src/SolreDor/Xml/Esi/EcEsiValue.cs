@@ -347,7 +347,7 @@ namespace SolreDor.Xml.Esi
             }
 
             RawValue = new byte[byteLen];
-            Buffer.BlockCopy(rawVal, 0, RawValue, 0, Math.Min(RawValue.Length, (int)byteLen));
+            Buffer.BlockCopy(rawVal, 0, RawValue, 0, Math.Min(rawVal.Length, (int)byteLen));
 
             return true;
         }
