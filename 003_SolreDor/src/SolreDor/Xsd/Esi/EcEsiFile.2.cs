@@ -96,7 +96,7 @@ namespace SolreDor.Xsd.Esi
                 configSlave.Information.Invisible = device.InvisibleSpecified && device.Invisible;
                 if (!string.IsNullOrEmpty(device.Crc32))
                 {
-                    configSlave.Information.Crc32 = Convert.ToUInt32(device.Crc32);
+                    configSlave.Information.Crc32 = EcXmlUtility.ParseHexUInt32(device.Crc32);
                 }
                 if (device.Info != null)
                 {
