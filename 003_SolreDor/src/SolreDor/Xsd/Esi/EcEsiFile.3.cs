@@ -544,7 +544,7 @@ namespace SolreDor.Xsd.Esi
 
                 #region Modules
 
-                if (configSlave.Information.ModulesCache != null)
+                if (configSlave.Information.ModulesCache != null && configSlave.Information.InfoReferenceList != null)
                 {
                     var moduleList = new List<EtherCATInfoDescriptionsModule>();
 
