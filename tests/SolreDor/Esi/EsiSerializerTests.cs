@@ -162,5 +162,15 @@ namespace Tests.SolreDor.Esi
             Assert.False(back[1].ShiftTimeSync0.FactorSpecified);
             Assert.Null(back[0].CycleTimeSync0);
         }
+
+        [Fact]
+        public void Conversions_ReadHexVendorIdsAndFlagAttributesAsTheFormatWritesThem()
+        {
+            var classes = (List<EcEsiInfoModuleClass>)Convert("FromModuleClassArray", new object[] { new object[] { new SlotTypeModuleClass { VendorId = "#x00000ABC" } } });
+            Assert.Equal(0xABCu, classes.Single().VendorId);
+
+            var flags = (EcEsiInfoOdFlags)Convert("ToEcFlags", new ObjectTypeFlags { Attribute = "#x10" });
+            Assert.Equal(16u, flags.Attribute);
+        }
     }
 }

@@ -120,7 +120,7 @@ namespace SolreDor.Xsd.Esi
 					EcEsiInfoModuleClass ecClass = new EcEsiInfoModuleClass
 					{
 						Name = ToEsiText(sc.Name),
-						VendorId = sc.VendorId != null ? (uint?)Convert.ToUInt32(sc.VendorId) : null,
+						VendorId = sc.VendorId != null ? (uint?)EcXmlUtility.ParseHexUInt32(sc.VendorId, null, null) : null,
 						Class = sc.Class,
 						ImageData16X14 = AsByteArray(sc.Item)
 					};
