@@ -110,7 +110,7 @@ namespace SolreDor.Xsd.Esi {
 				return null;
 			}
 			ObjectTypeFlags result = new ObjectTypeFlags() {
-				Access = new ObjectTypeFlagsAccess() {
+				Access = flagData.Access == null ? null : new ObjectTypeFlagsAccess() {
 					Value = AccessFlagsToString(flagData.Access.AccessFlags),
 					ReadRestrictionsSpecified = flagData.Access.ReadRestrictions != 0,
 					ReadRestrictions = EsiRestrictionsToReadRestrictions(flagData.Access.ReadRestrictions),
@@ -174,7 +174,7 @@ namespace SolreDor.Xsd.Esi {
 				SafetyMapping = flagData.SafetyMappingSpecified ? ToEcSafetyMapping(flagData.SafetyMapping) : null,
 				Backup = flagData.BackupSpecified ? Convert.ToBoolean(flagData.Backup) : (Boolean?)null,
 				Setting = flagData.SettingSpecified ? Convert.ToBoolean(flagData.Setting) : (Boolean?)null,
-				Attribute = flagData.Attribute == null ? (UInt32?)null : Convert.ToUInt32(flagData.Attribute),
+				Attribute = flagData.Attribute == null ? (UInt32?)null : EcXmlUtility.ParseHexUInt32B(flagData.Attribute, null, null),
 				SdoAccess = flagData.SdoAccessSpecified ? SdoAccessToEsi(flagData.SdoAccess) : (EcEsiInfoOdSdoAccess?)null,
 			};
 			if (flagData.Access != null) {
@@ -197,7 +197,7 @@ namespace SolreDor.Xsd.Esi {
 				SafetyMapping = flagData.SafetyMappingSpecified ? SubItemSafetyToEsi(flagData.SafetyMapping) : (EcEsiInfoOdSafetyMapping?)null,
 				Backup = flagData.BackupSpecified ? Convert.ToBoolean(flagData.Backup) : (Boolean?)null,
 				Setting = flagData.SettingSpecified ? Convert.ToBoolean(flagData.Setting) : (Boolean?)null,
-				Attribute = flagData.Attribute == null ? (UInt32?)null : Convert.ToUInt32(flagData.Attribute),
+				Attribute = flagData.Attribute == null ? (UInt32?)null : EcXmlUtility.ParseHexUInt32B(flagData.Attribute, null, null),
 			};
 			if (flagData.Access != null) {
 				result.Access = new EcEsiInfoOdAccess() {
