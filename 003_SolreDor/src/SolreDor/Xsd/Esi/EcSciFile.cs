@@ -755,7 +755,7 @@ namespace SolreDor.Xsd.Esi
 			var xmlPdos = new List<PdoType>();
 			foreach (var pdo in pdos)
 			{
-				if (pdo.Sm != null && pdo.Sm != 0)
+				if (pdo.Sm != null)
 				{
 					var xmlPdo = new PdoType {
 						Name = Convert(pdo.Name),
