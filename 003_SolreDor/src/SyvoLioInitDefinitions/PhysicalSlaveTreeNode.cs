@@ -171,7 +171,7 @@ namespace SyvoLioInitDefinitions
 				// that target's instance id and a priority from the slot: Automatic Normal, Hybrid
 				// High, Manual Critical. This is the inverse of the mapping in AddSlaves.
 				config.IsInitialized(!rootIsTarget);
-				if (config.IsInitialized() && config.Metadata().A() != target.SlaveConfig.b().InstanceId()) {
+				if (config.IsInitialized()) {
 					config.Metadata().A(target.SlaveConfig.b().InstanceId());
 					switch ((ModeKind)index) {
 					case ModeKind.Automatic:
