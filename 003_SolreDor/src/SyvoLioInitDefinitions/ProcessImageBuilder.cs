@@ -1316,7 +1316,7 @@ namespace SyvoLioInitDefinitions
                     {
                         _area = StringTable.LookupString2021();
                     }
-                    if (direction == SortOrder.Ascending)
+                    else if (direction == SortOrder.Ascending)
                     {
                         _area = StringTable.LookupString2022();
                     }

@@ -1351,7 +1351,7 @@ namespace SyvoLioInitDefinitions {
           {
             str = EsiNames.StringTable.LookupString2021();
           }
-          if (k == SortOrder.Ascending)
+          else if (k == SortOrder.Ascending)
           {
             str = EsiNames.StringTable.LookupString2022();
           }
