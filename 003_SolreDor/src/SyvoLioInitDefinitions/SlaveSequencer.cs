@@ -24,7 +24,7 @@ namespace SyvoLioInitDefinitions
 		public void ArrangeSlaves()
 		{
 			List<TreeNode<SyvoLioSlave>> children = new List<TreeNode<SyvoLioSlave>>();
-			children.AddRange(this.GetChildren());
+			children.AddRange(this.GetChildren().Where(node => node != null));
 			InitializeSlots();
 			if (children.Count <= 0)
 			{
