@@ -1,7 +1,5 @@
 /*
- * The parts of a slave's configuration the module layout of a modular slave updates. The short
- * names are the ones the module list uses: a for the PDOs, B for the init commands and b for the
- * object dictionary.
+ * The parts of a slave's configuration the module layout of a modular slave updates.
  */
 namespace t
 {
@@ -11,8 +9,5 @@ namespace t
         Pdos = 1,
         InitCommands = 2,
         ObjectDictionary = 4,
-        a = Pdos,
-        B = InitCommands,
-        b = ObjectDictionary,
     }
 }

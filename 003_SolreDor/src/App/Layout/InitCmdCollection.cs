@@ -488,7 +488,7 @@ namespace App.Layout
         ///<summary>
         /// True when the module layout updates the given parts of the slave; every slave has the
         /// PDOs, the init commands and the object dictionary updated.</summary>
-        public bool A(global::t.ProcessOptions option)
+        public bool HasOption(global::t.ProcessOptions option)
         {
             return (this.processOptions & option) == option;
         }

@@ -292,12 +292,12 @@ namespace App.Layout
 				if (kvp.Value == module.Id())
 				{
 					RemapDependentCommands(fir, module, kvp.Key, kvp.Value);
-					if (Project().b().A(ProcessOptions.a)) {
+					if (Project().b().HasOption(ProcessOptions.Pdos)) {
 						RemapPdos(fir, module.Profile().A(), kvp.Key, kvp.Value);
 						RemapPdos(fir, module.Profile().a(), kvp.Key, kvp.Value);
 					}
-					Project().b().A(ProcessOptions.B);
-					if (Project().b().A(ProcessOptions.b)) {
+					Project().b().HasOption(ProcessOptions.InitCommands);
+					if (Project().b().HasOption(ProcessOptions.ObjectDictionary)) {
 						RemapObjects(fir, module, kvp.Key, kvp.Value);
 					}
 

@@ -1425,7 +1425,7 @@ namespace App.Options
         /// <summary>True when the module layout is to update the given part of the slave.</summary>
         public bool HasOption(global::t.ProcessOptions option)
         {
-            return GetSlaveConfiguration().b().A(option);
+            return GetSlaveConfiguration().b().HasOption(option);
         }
 
         /// <summary>
