@@ -368,8 +368,8 @@ namespace AppAgent_Control
 
         /// <summary>
         /// Only indices 0 and 1 are allowed. It first sends control code 3 (the kill-process index)
-        /// and waits for its echo, then sends Cmd and waits again. It returns early, without the
-        /// final UI reset, if either send fails.
+        /// and waits for its echo, then sends Cmd and waits again. It returns early,
+        /// before the label reads Done, if either send fails.
         /// </summary>
         private void CmdSend_UserMode(byte Cmd)
         {
@@ -488,8 +488,6 @@ namespace AppAgent_Control
                 // return.
                 System.Threading.Thread.Sleep(500);
                 lb_Process.Text = "Done";
-                btn_CmdSend.Enabled = true;
-                grp_ControlFunction.Enabled = true;
             }
             catch (Exception ex)
             {
@@ -564,8 +562,6 @@ namespace AppAgent_Control
 
                 System.Threading.Thread.Sleep(500);
                 lb_Process.Text = "Done";
-                btn_CmdSend.Enabled = true;
-                grp_ControlFunction.Enabled = true;
             }
             catch (Exception ex)
             {
