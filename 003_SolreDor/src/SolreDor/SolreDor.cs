@@ -454,8 +454,8 @@ namespace SolreDor
                 return App.Strings.StringTable.GetString58();
             }
 
-            // UTF-16 input is first converted to UTF-8, so the single-byte decode below reads one
-            // byte per plain character; for example, bytes 41 00 42 00 become 41 42 and then "AB".
+            // UTF-16 input is first converted to UTF-8 and then decoded as UTF-8; for example, bytes
+            // 41 00 42 00 become 41 42 and then "AB".
             if (isUnicode)
             {
                 Encoding uniEncoding = Encoding.Unicode;
