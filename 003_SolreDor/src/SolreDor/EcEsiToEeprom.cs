@@ -21,7 +21,7 @@ namespace SolreDor
         {
             if (DraneZa.Logger.InternalError.AssertArgument(device != null, "Device")) { return; }
             if (DraneZa.Logger.InternalError.AssertArgument(!string.IsNullOrEmpty(testDir), "Test Dir")) { return; }
-            string[] esiFiles = Directory.GetFiles(testDir, @"*.xml");
+            string[] esiFiles = Directory.GetFiles(testDir, @"*.bin");
             foreach (string esiFile in esiFiles)
             {
                 if (!Test(device, esiFile)) { return; }
@@ -864,6 +864,7 @@ namespace SolreDor
                         dc.ShiftTimeSync1 = (uint)opMode.ShiftTimeSync1;
                         dc.RegLatchWord = (ushort)(opMode.RegSyncControl << 8 | opMode.RegLatch);
                         dc.FactorCycleTimeSync0 = (short)(opMode.FactorCycleTimeSync0 ?? 0);
+                        dc.FactorCycleTimeSync1 = (short)(opMode.CycleTimeSync1Factor ?? 0);
                         dc.NameIndex = this.Strings.AddOrGetIndex(opMode.Name);
                         dc.DescIndex = 0;
                         this.DistributedClocks.DcEntries.Add(dc);

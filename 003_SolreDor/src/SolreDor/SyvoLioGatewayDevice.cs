@@ -442,12 +442,7 @@ namespace SolreDor
             if (ai == 1)
                 return dt;
 
-            if (dt.Equals("BOOL"))
-                dt = "Bit2";
-            if (dt.Equals("WORD"))
-                dt = "BYTE";
-
-            return string.Format("{0} Bit{1}", (ai - 1), (dt));
+            return string.Format("ARRAY [0..{0}] OF {1}", (ai - 1), (dt));
         }
     }   
 }

@@ -922,7 +922,7 @@ namespace SolreDor
 		/// </summary>
 		public void Read()
 		{
-			this.Slave.CoeData.Settings.PdoConfig = new bool?(this.Slave.SlaveConfig.daz().aD().c().b());
+			this.Slave.CoeData.Settings.PdoConfig = this.Slave.SlaveConfig.daz().aD()?.c()?.b();
 
 			if (this.Slave.SlaveConfig.daz().aD() != null && this.Slave.SlaveConfig.daz().aD().c() != null && this.Slave.SlaveConfig.daz().aD().c().A() != null)
 			{
@@ -2207,6 +2207,10 @@ namespace SolreDor
 
                 bitOffset += subEntry.BitSize;
             }
+
+            // Bits that close the object have no byte-sized entry after them
+            if (bits.Count == 8)
+                data[(bitOffset - 8) / 8] = (byte)EcByteArrayReader.WriteBits(bits.ToArray());
 
             return data;
         }

@@ -419,6 +419,7 @@ namespace SolreDor
             ((IInitCmdData)newInitCmd).SetIdn(initCmd.Idn);
             newInitCmd.SetFilter(initCmd.Data);
             newInitCmd.SetPolicy(initCmd.Comment);
+            ((IInitCmdData)newInitCmd).SetManualValue(initCmd.ManualValue);
             foreach (SyvoLioSlaveInitCmd.ETransition trans in initCmd.Transition)
             {
                 ((IInitCmdData)newInitCmd).GetTransitions().Add((ResultCode)trans);

@@ -164,6 +164,20 @@ namespace Tests.SolreDor.Esi
         }
 
         [Fact]
+        public void DcOpModeSyncManager_ReadsItsPdosAndWritesThemBack()
+        {
+            var sm = new EcEsiInfoDcOpMode.Sm();
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<Sm No=\"3\"><Pdo OSFac=\"2\">#x1A00</Pdo><Pdo>#x1A01</Pdo></Sm>");
+            sm.DeserializeXml(null, doc.DocumentElement.CreateNavigator());
+            Assert.Equal(new[] { (0x1A00u, (int?)2), (0x1A01u, (int?)null) }, sm.Pdos.Select(p => (p.Index, p.OsFac)));
+
+            var text = new StringWriter();
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true })) sm.SerializeXml(writer);
+            Assert.Equal("<Sm No=\"3\"><Pdo OSFac=\"2\">6656</Pdo><Pdo>6657</Pdo></Sm>", text.ToString());
+        }
+
+        [Fact]
         public void Conversions_ReadHexVendorIdsAndFlagAttributesAsTheFormatWritesThem()
         {
             var classes = (List<EcEsiInfoModuleClass>)Convert("FromModuleClassArray", new object[] { new object[] { new SlotTypeModuleClass { VendorId = "#x00000ABC" } } });

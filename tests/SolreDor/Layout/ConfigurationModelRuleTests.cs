@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using App.Configuration;
+using App.Layout;
 using App.Options;
 using Configuration;
 using EniExport;
@@ -272,6 +273,41 @@ namespace Tests.SolreDor.Layout
             Assert.Equal(new[] { outputs, inputs, outputs }, separate.Select(e => e.Range));
             Assert.All(separate, e => Assert.Null(e.SecondRange));
             Assert.Equal(new uint[] { 8, 24, 8 }, separate.Select(e => e.Size));
+        }
+
+        [Fact]
+        public void Module_profile_copy_owns_its_objects_and_a_moved_module_shifts_every_object_index()
+        {
+            var od = new EcEsiInfoOd();
+            foreach (uint index in new uint[] { 0x6000, 0x6010 })
+            {
+                od.Objects.Add(index, new EcEsiInfoOdObject(od) { Index = index, Info = new EcEsiInfoOdObjectInfo() });
+            }
+            var copy = new EcEsiInfoProfile { ObjectDictionary = od }.DepthCopy();
+            EcEsiInfoOdObject first = copy.ObjectDictionary.Objects[0x6000];
+            first.Flags.PdoMapping = EcEsiInfoOdPdoMapping.ETxPdo;
+            first.Info.DefaultValue = 1;
+            first.Properties.Add(new EcEsiInfoOdProperty());
+            Assert.Equal((EcEsiInfoOdPdoMapping.ENone, (ulong?)null, 0), (od.Objects[0x6000].Flags.PdoMapping, od.Objects[0x6000].Info.DefaultValue, od.Objects[0x6000].Properties.Count));
+
+            // The module moves from slot 1 (objects at offset 0) to slot 2 (offset 0x10): 0x6000 takes the key 0x6010 still held.
+            var module = new ModuleEntry2(2, null, null, "Module");
+            var state = new U();
+            state.A(copy);
+            module.Profile(state);
+            var from = new ModuleCollection.MappingSlot();
+            var to = new ModuleCollection.MappingSlot();
+            from.Index(1);
+            to.Index(2);
+            to.Offset(0x10);
+            from.Direction(ModuleCollection.MappingSlot.PortDirection.Output);
+            to.Direction(ModuleCollection.MappingSlot.PortDirection.Output);
+            var slots = new List<ModuleCollection.MappingSlot> { from, to };
+            typeof(ModuleCollection).GetMethod("RemapObjects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new ModuleCollection(null), new object[] { slots, module, 1u, 2u });
+
+            Assert.Equal(new uint[] { 0x6010, 0x6020 }, copy.ObjectDictionary.Objects.Select(o => o.Value.Index));
+            Assert.Equal(new uint[] { 0x6010, 0x6020 }, copy.ObjectDictionary.Objects.Keys);
         }
     }
 }

@@ -144,6 +144,14 @@ namespace Tests.SolreDor.Slave
             Assert.Equal(Canonical(), File.ReadAllBytes(file + ".netonly"));
             var frames = TableStop.Assert(ex, typeof(SyvoLioSlave), "CreateSlave");
             Assert.Equal(new[] { "CreateSlave", "TestEngineRoundTrip", "Test" }, frames.Skip(1).Take(3).Select(f => f.GetMethod().Name));
+
+            // The folder test takes the images and leaves the description files beside them alone.
+            File.Delete(file + ".netonly");
+            File.Copy(Paths.Examples("esi/TwoDevices.xml"), Path.Combine(dir, "TwoDevices.xml"));
+            ex = Record.Exception(() => EcEsiToEeprom.TestDir(device, dir));
+            Assert.Equal(Canonical(), File.ReadAllBytes(file + ".netonly"));
+            Assert.False(File.Exists(Path.Combine(dir, "TwoDevices.xml.netonly")));
+            TableStop.Assert(ex, typeof(SyvoLioSlave), "CreateSlave");
         }
 
         [Theory]

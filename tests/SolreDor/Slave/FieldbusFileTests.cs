@@ -165,6 +165,13 @@ namespace Tests.SolreDor.Slave
             Assert.Equal("Parse", frames[1].GetMethod().Name);
         }
 
+        [Fact]
+        public void GatewayArrayTypeName_NamesTheMappedTypeAndTheUpperBound()
+        {
+            Assert.Equal("ARRAY [0..3] OF WORD", SyvoLioGatewayDevice.ParseArrayTypeName("4 Bit16"));
+            Assert.Equal("ARRAY [0..1] OF BOOL", SyvoLioGatewayDevice.ParseArrayTypeName("2 Bit2"));
+        }
+
         // ---- IODD ----
 
         [Fact]

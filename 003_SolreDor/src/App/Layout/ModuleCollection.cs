@@ -349,6 +349,7 @@ namespace App.Layout
                 return;
             var objects = module.Profile().b().ObjectDictionary.Objects;
             var current = objects;
+            var moved = new List<EcEsiInfoOdObject>();
 
             foreach (var dictionary_entry in current.ToList())
             {
@@ -360,9 +361,12 @@ namespace App.Layout
                     dictionary_entry.Value.Index -= from_.Offset();
                     dictionary_entry.Value.Index += from.Offset();
                     current.Remove(dictionary_entry.Key);
-                    current.Add(dictionary_entry.Value.Index, dictionary_entry.Value);
+                    moved.Add(dictionary_entry.Value);
                 }
             }
+            // Added back once all are out, so a new index may be the old key of another moved object
+            foreach (var odObject in moved)
+                current.Add(odObject.Index, odObject);
         }
 
 		/// <summary>

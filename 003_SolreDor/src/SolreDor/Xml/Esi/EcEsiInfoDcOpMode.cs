@@ -492,7 +492,7 @@ namespace SolreDor.Xml.Esi {
                 No = EcXmlUtility.ParseInt(strNo, serInfo, node);
                 if (No == int.MaxValue)
                     EcXmlUtility.ReportEsiError(serInfo, node, "Can't parse sm no");
-                XPathNodeIterator itPdo = node.Select("SyncError");
+                XPathNodeIterator itPdo = node.Select("Pdo");
                 while (itPdo.MoveNext()) {
                     if (itPdo.Current != null) {
                         XPathNavigator pdoNav = itPdo.Current;
@@ -501,7 +501,7 @@ namespace SolreDor.Xml.Esi {
                         if (pdo.Index == uint.MaxValue)
                             EcXmlUtility.ReportEsiError(serInfo, itPdo.Current, "Could not parse pdos osfac value");
 
-                        String osfac = pdoNav.GetAttribute("Factor", string.Empty);
+                        String osfac = pdoNav.GetAttribute("OSFac", string.Empty);
                         if (!String.IsNullOrEmpty(osfac)) {
                             pdo.OsFac = EcXmlUtility.ParseInt(osfac, serInfo, itPdo.Current);
                             if (pdo.OsFac == int.MaxValue)
@@ -522,8 +522,8 @@ namespace SolreDor.Xml.Esi {
                 writer.WriteStartElement("Sm");
                 writer.WriteAttributeString("No", No.ToString());
                 foreach (Pdo pdo in Pdos) {
-                    writer.WriteStartElement("SyncError");
-                    EcXmlUtility.WriteOptionalIntAttr(writer, "Factor", pdo.OsFac);
+                    writer.WriteStartElement("Pdo");
+                    EcXmlUtility.WriteOptionalIntAttr(writer, "OSFac", pdo.OsFac);
                     writer.WriteValue(pdo.Index.ToString());
                     writer.WriteEndElement();
                 }

@@ -60,6 +60,14 @@ namespace SolreDor.Xml.Esi
             this.Access			= new EcEsiInfoOdAccess( );
             this.PdoMapping		= EcEsiInfoOdPdoMapping.ENone;
         }
+
+        /// <summary>
+        /// Copy of the flags.
+        /// </summary>
+        public EcEsiInfoOdFlags Copy( )
+        {
+            return (EcEsiInfoOdFlags)this.MemberwiseClone();
+        }
         #endregion
 
         #region IEcEsiSerializeable

@@ -103,7 +103,11 @@ namespace SolreDor.Xml.Esi
         /// <returns>Depth copy.</returns>
         public EcEsiInfoOdObject DepthCopy( )
         {
-            return (EcEsiInfoOdObject)this.MemberwiseClone();
+            EcEsiInfoOdObject copy = (EcEsiInfoOdObject)this.MemberwiseClone();
+            copy.Flags = (this.Flags != null) ? this.Flags.Copy() : null;
+            copy.Info = (this.Info != null) ? this.Info.Copy() : null;
+            copy.Properties = new System.Collections.Generic.List<EcEsiInfoOdProperty>( this.Properties );
+            return copy;
         }
         #endregion
 

@@ -76,6 +76,16 @@ namespace SolreDor.Xml.Esi
         {
             SubItems = new System.Collections.Generic.List<EcEsiInfoOdSubItem>( );
         }
+
+        /// <summary>
+        /// Copy of the info with its own subitem list.
+        /// </summary>
+        public EcEsiInfoOdObjectInfo Copy( )
+        {
+            EcEsiInfoOdObjectInfo copy = (EcEsiInfoOdObjectInfo)this.MemberwiseClone();
+            copy.SubItems = new System.Collections.Generic.List<EcEsiInfoOdSubItem>( this.SubItems );
+            return copy;
+        }
         #endregion
 
         #region Private Methods
